@@ -1,0 +1,19 @@
+using System.ComponentModel;
+
+namespace VelvoVex.Core.DAO
+{
+    /// <summary>
+    /// sbyte, so na can be -1; none is 0 and the default.
+    /// </summary>
+    public enum EMsi : sbyte
+    {
+        [Description("na")]
+        na = -1,
+        [Description("none")]
+        none = 0,
+        [Description("c1_day_limit")]
+        c1DayLimit = 1,
+        [Description("c2_work_limit")]
+        c2WorkLimit = 2
+    }
+}

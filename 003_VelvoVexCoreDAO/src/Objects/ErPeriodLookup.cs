@@ -1,0 +1,214 @@
+using MySqlConnector;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using VelvoVex.Data.DataClients.Interface;
+using VelvoVex.Data.DataClients.MySqlConnector;
+
+namespace VelvoVex.Core.DAO.Objects
+{
+    /// <summary>
+    /// One row per reporting period, keyed by year and period number together.
+    /// </summary>
+    [SqlName("er_period_lookup")]
+    public class ErPeriodLookup : IDbCrud
+    {
+        /// <summary>
+        /// YearNo and PeriodNo form a composite primary key, so Update and Select need both.
+        /// </summary>
+        [SqlName("year_no", isPrimaryKey: true)]
+        public short YearNo { get; private set; }
+        [SqlName("period_no", isPrimaryKey: true)]
+        public sbyte PeriodNo { get; private set; }
+        [SqlName("p_start")]
+        public DateTime PStart { get; private set; }
+        [SqlName("p_end")]
+        public DateTime PEnd { get; private set; }
+        [SqlName("p_submit")]
+        public DateTime PSubmit { get; private set; }
+        [SqlName("iso_week_count")]
+        public sbyte IsoWeekCount { get; private set; }
+        [SqlName("iso_weeks")]
+        public string IsoWeeks { get; private set; }
+        [SqlName("dvsa_subject")]
+        public string DvsaSubject { get; private set; }
+        [SqlName("long_year")]
+        public bool LongYear { get; private set; }
+        /// <summary>
+        /// Set by the database and left out of inserts, so a new object has no value here until it
+        /// is read back.
+        /// </summary>
+        [SqlName("created", isVersionStamp: true, includeInsert: false)]
+        public DateTime Created { get; private set; }
+
+        public override string ToString()
+        {
+            return $"[ErPeriodLookup YearNo='{YearNo}' PeriodNo='{PeriodNo}' PStart='{PStart.MyDt()}' PEnd='{PEnd.MyDt()}' PSubmit='{PSubmit.MyDt()}' IsoWeekCount='{IsoWeekCount}' IsoWeeks='{IsoWeeks}' DvsaSubject='{DvsaSubject}' LongYear='{LongYear}' ]";
+        }
+        /// <summary>
+        /// Prints only the two key columns, to identify a row without the rest of its data.
+        /// </summary>
+        public string ToString_PrimaryKey()
+        {
+            return $"[PK YearNo='{YearNo}' PeriodNo='{PeriodNo}' ]";
+        }
+
+        /// <summary>
+        /// Public constructor with no Created, since the database supplies that on insert.
+        /// </summary>
+        public ErPeriodLookup(short yearNo, sbyte periodNo, DateTime pStart, DateTime pEnd, DateTime pSubmit, sbyte isoWeekCount, string isoWeeks, string dvsaSubject, bool longYear)
+        {
+            YearNo = yearNo;
+            PeriodNo = periodNo;
+            PStart = pStart;
+            PEnd = pEnd;
+            PSubmit = pSubmit;
+            IsoWeekCount = isoWeekCount;
+            IsoWeeks = isoWeeks;
+            DvsaSubject = dvsaSubject;
+            LongYear = longYear;
+        }
+
+        private ErPeriodLookup(short yearNo, sbyte periodNo, DateTime pStart, DateTime pEnd, DateTime pSubmit, sbyte isoWeekCount, string isoWeeks, string dvsaSubject, bool longYear, DateTime created)
+        {
+            YearNo = yearNo;
+            PeriodNo = periodNo;
+            PStart = pStart;
+            PEnd = pEnd;
+            PSubmit = pSubmit;
+            IsoWeekCount = isoWeekCount;
+            IsoWeeks = isoWeeks;
+            DvsaSubject = dvsaSubject;
+            LongYear = longYear;
+            Created = created;
+        }
+
+        /// <summary>
+        /// Update based on the primary key from underlying table on DB.
+        /// </summary>
+        /// <param name="sql">Connection used to manage database interactions.</param>
+        /// <exception cref="Exception"></exception>
+        public string Update(ISql sql)
+        {
+            // The update is matched on both primary key columns, YearNo and PeriodNo.
+            string query = SqlAtt.GetUpdateQuery(this);
+            sql.ExecNon(query);
+            return query;
+        }
+
+        /// <summary>
+        /// Inserts an object into the underlying table.
+        /// </summary>
+        /// <param name="sql">Connection object used to maintain DB connection.</param>
+        /// <exception cref="Exception"></exception>
+        public string Insert(ISql sql)
+        {
+            // Plain INSERT, so a row whose key already exists makes the statement fail rather than
+            // be skipped or replaced.
+            return Insert(sql, SqlAtt.EInsertOption.insert);
+        }
+        /// <summary>
+        /// Inserts an object into the underlying table.
+        /// </summary>
+        /// <param name="sql">Connection object used to maintain DB connection.</param>
+        /// <param name="insertOption"></param>
+        /// <exception cref="Exception"></exception>
+        public string Insert(ISql sql, SqlAtt.EInsertOption insertOption)
+        {
+            // The true includes the key columns, because year and period are supplied by the
+            // caller, not generated by the database.
+            string query = SqlAtt.GetInsertQuery(this, true, insertOption);
+            sql.ExecNon(query);
+            return query;
+        }
+
+        /// <summary>
+        /// Select for a single item.
+        /// </summary>
+        /// <param name="sql">Connection object used to maintain DB connection.</param>
+        /// <returns>An instance of the object in the DB with the specified primary key.</returns>
+        public static ErPeriodLookup? Select(ISql sql, short yearNo, sbyte periodNo)
+        {
+            // PeriodNo is widened to short for Esc. sbyte to short keeps the value, so period 13
+            // is still written as 13.
+            string where = "year_no = " + sql.Esc(yearNo) + " AND period_no = " + sql.Esc((short)periodNo);
+            List<ErPeriodLookup> items = SelectList(sql, where);
+            if (items.Count == 0) { return null; }
+            return items[0];
+        }
+
+        /// <summary>
+        /// Select for a list of items. If no where clause is specified, all items are returned.
+        /// </summary>
+        /// <param name="sql">Connection object used to maintain DB connection.</param>
+        /// <param name="where">Where-clause.</param>
+        /// <returns>An list of instances of the object in the DB.</returns>
+        /// <exception cref="Exception"></exception>
+        public static List<ErPeriodLookup> SelectList(ISql sql, string? where = null)
+        {
+            List<ErPeriodLookup> lOut = new List<ErPeriodLookup>();
+
+            // The column order must match the private constructor's parameters, since reads are by
+            // position.
+            string query = $"SELECT year_no, period_no, p_start, p_end, p_submit, iso_week_count, iso_weeks, dvsa_subject, long_year, created FROM er_period_lookup";
+            if (!String.IsNullOrEmpty(where))
+            {
+                query = query + $" WHERE " + where;
+            }
+            int i = 0;
+            using (IRtMySqlDataReader dr = sql.Exec(query))
+            {
+                while (dr.Read())
+                {
+                    // The index restarts at 0 for every row.
+                    i = 0;
+                    ErPeriodLookup err = new ErPeriodLookup(dr.GetInt16(i++), dr.GetSByte(i++), dr.GetDateTime(i++), dr.GetDateTime(i++), dr.GetDateTime(i++), dr.GetSByte(i++), dr.GetString(i++)!, dr.GetString(i++)!, dr.GetBoolean(i++), dr.GetDateTime(i++));
+                    lOut.Add(err);
+                }
+            }
+            return lOut;
+        }
+        /// <summary>
+        /// This will bulk insert all of the objects in the list (any number from 1 to thousands).
+        /// </summary>
+        /// <param name="sql">Connection object used to maintain DB connection.</param>
+        /// <param name="items">List of items to create INSERT statements for.</param>
+        /// <param name="includePrimaryKey">Are keys (primary and foreign) to be included in the query.</param>
+        /// <param name="insertOption">Is the query to be "standard" INSERT, an IGNORE variant or a REPLACE variant.</param>
+        /// <exception cref="Exception"></exception>
+        public static void BulkInsert(ISql sql, IEnumerable<ErPeriodLookup> items, bool includePrimaryKey = true, SqlAtt.EInsertOption insertOption = SqlAtt.EInsertOption.insert)
+        {
+            // A null or empty list returns without running any query.
+            if (items == null || items.Count() == 0) { return; }
+            StringBuilder query = new StringBuilder();
+            foreach (ErPeriodLookup item in items)
+            {
+                if (query.Length == 0)
+                {
+                    // The header is written whenever the buffer is empty, which includes just
+                    // after a flush, so every executed chunk is a complete INSERT statement.
+                    query.Append(SqlAtt.GetInsertHeader(item, includePrimaryKey, insertOption));
+                }
+                else
+                {
+                    query.Append(", ");
+                }
+                query.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
+                // To prevent large queries encouter DB limits of 1048576, we will chunk to around 1MB and execute the inserts periodically.
+                if (query.Length > 1047552)
+                {
+                    sql.ExecNon(query);
+                    // Emptying the buffer makes the next item start a new statement with its own
+                    // header.
+                    query.Length = 0;
+                }
+            }
+            // Sends whatever is left after the last full chunk. It never runs an empty statement.
+            if (query.Length > 0)
+            {
+                sql.ExecNon(query);
+            }
+        }
+    }
+}

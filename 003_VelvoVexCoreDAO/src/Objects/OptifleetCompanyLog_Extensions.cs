@@ -1,0 +1,15 @@
+using System.Linq;
+using VelvoVex.Data.DataClients.Interface;
+using VelvoVex.Data.DataClients.Lib;
+using VelvoVex.Foundation.BaseException.RTException;
+
+namespace VelvoVex.Core.DAO.Objects {
+    public static class OptifleetCompanyLog_Extensions {
+        /// <summary>
+        /// Returns "Hello from " plus the key text, for example "Hello from [PK Id='7' ]".
+        /// </summary>
+        public static string TestHello(this OptifleetCompanyLog obj) {
+            return $"Hello from {obj.ToString_PrimaryKey()}";
+        }
+    }
+}

@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using VelvoVex.Foundation.Extensions.SystemExtensions;
+using VelvoVex.Data.DataClients.Interface;
+using VelvoVex.Data.DataClients.MySqlConnector;
+using System.Text;
+
+namespace VelvoVex.Core.DAO.Objects
+{
+    /// Creates a scania_company_log record, a bean to represent database row
+    
+    /// This class represents the scania_company_log table and its SQL name attribute is 'scania_company_log'
+    [SqlName("scania_company_log")]
+    public class ScaniaCompanyLog
+    {
+        ///
+        /// This field is mapped to id in Mysql.
+
+        [SqlName("id", true)]
+        public int Id { get; private set; }
+
+        ///
+        /// This field is mapped to scania_comp_id in Mysql.
+
+        [SqlName("scania_comp_id")]
+        public int ScaniaCompId { get; set; }
+
+        ///
+        /// This field is mapped to comp_code in Mysql.
+
+        [SqlName("comp_code")]
+        public string CompCode { get; set; }
+
+        ///
+        /// This field is mapped to t in Mysql.
+        /// The database type is timestamp. The Cs type is DateTime.
+
+        [SqlName("t", readOnly: true)]
+        public DateTime T { get; set; }
+
+        ///
+        /// This field is mapped to in_error in Mysql.
+
+        [SqlName("in_error")]
+        public bool InError { get; set; }
+
+        ///
+        /// This field is mapped to last_error in Mysql.
+
+        [SqlName("last_error")]
+        public string LastError { get; set; }
+
+        ///
+        /// This field is mapped to last_drvier_download_count in Mysql.
+        /// The database type is int. The Cs type is int.
+
+        [SqlName("last_drvier_download_count")]
+        public int LastDrvierDownloadCount { get; set; }
+
+        ///
+        /// This field is mapped to last_vu_download_count in Mysql.
+        /// The database type is int. The Cs type is int.
+
+        [SqlName("last_vu_download_count")]
+        public int LastVuDownloadCount { get; set; }
+
+        ///
+        /// This field is mapped to last_vu_count in Mysql.
+        /// The database type is int. The Cs type is int.
+
+        [SqlName("last_vu_count")]
+        public int LastVuCount { get; set; }
+
+        ///
+        /// This field is mapped to last_driver_count in Mysql.
+        /// The database type is int. The Cs type is int.
+
+        [SqlName("last_driver_count")]
+        public int LastDriverCount { get; set; }
+
+        ///
+        /// The generic toString()
+
+        [System.Diagnostics.DebuggerStepThrough]
+        public override string ToString()
+        {
+            // This row holds no credentials. T is not included in the text.
+            return $"[ScaniaCompanyLog Id='{Id}' ScaniaCompId='{ScaniaCompId}' CompCode='{CompCode}' InError='{InError}' LastError='{LastError}' LastDrvierDownloadCount='{LastDrvierDownloadCount}' LastVuDownloadCount='{LastVuDownloadCount}' LastVuCount='{LastVuCount}' LastDriverCount='{LastDriverCount}' ]";
+        }
+
+
+
+        /// Construct ScaniaCompanyLog - bean to represent scania_company_log
+        /// Default empty constructor
+        
+        public ScaniaCompanyLog()
+        {
+        }
+
+        /// Construct ScaniaCompanyLog - bean to represent scania_company_log
+        /// Create class with primary key
+        /// 
+        /// The primary key
+
+        public ScaniaCompanyLog(int id)
+        {
+            // Only the key is set, and every other field keeps its type default.
+            this.Id = id;
+        }
+
+        /// Construct ScaniaCompanyLog - bean to represent scania_company_log
+        /// Create class with all fields.
+        /// 
+        /// The id
+        /// The scania_comp_id
+        /// The comp_code
+        /// The t
+        /// The in_error
+        /// The last_error
+        /// The last_drvier_download_count
+        /// The last_vu_download_count
+        /// The last_vu_count
+        /// The last_driver_count
+
+        public ScaniaCompanyLog(int id, int scaniaCompId, string compCode, DateTime t, bool inError, string lastError, int lastDrvierDownloadCount, int lastVuDownloadCount, int lastVuCount, int lastDriverCount)
+        {
+            // This constructor is public, so callers can set every value, Id and T included.
+            this.Id = id;
+            this.ScaniaCompId = scaniaCompId;
+            this.CompCode = compCode;
+            this.T = t;
+            this.InError = inError;
+            this.LastError = lastError;
+            this.LastDrvierDownloadCount = lastDrvierDownloadCount;
+            this.LastVuDownloadCount = lastVuDownloadCount;
+            this.LastVuCount = lastVuCount;
+            this.LastDriverCount = lastDriverCount;
+        }
+
+        /// Persist ScaniaCompanyLog - bean to represent scania_company_log
+        /// Update this class to the database using all SqlName Attributes
+        /// 
+        /// The SQL class
+        /// The SQL update string generated by this class
+
+        public string Update(ISql sql)
+        {
+            // Id must hold the row's key, set by Insert or read by a Select.
+            string qy = SqlAtt.GetUpdateQuery(this);
+            sql.ExecNon(qy);
+            return qy;
+        }
+
+        /// Persist ScaniaCompanyLog - bean to represent scania_company_log
+        /// Adds ScaniaCompanyLog to the database using all SqlName Attributes
+        /// 
+        /// The SQL class
+        /// The SQL insert string generated by this class
+
+        public string Insert(ISql sql)
+        {
+            string qy = SqlAtt.GetInsertQuery(this);
+            sql.ExecNon(qy);
+            // The key is read from the same sql instance right after the insert, so no other
+            // insert may run on that connection in between.
+            Id = (int)sql.LastInsertID;
+            return qy;
+        }
+
+        /// Select ScaniaCompanyLog
+        /// Simple record recovery on Primary Key
+        /// 
+        /// The SQL class
+        /// The value for field id
+        /// null if no rows, else the first row
+
+        public static ScaniaCompanyLog Select(ISql sql, int id)
+        {
+            // An int key needs no quoting or escaping.
+            string where = $"id = {id.ToString()}";
+            List<ScaniaCompanyLog> aScaniaCompanyLogList = ScaniaCompanyLog.SelectList(sql, where);
+            // At most one row per key. No rows gives null.
+            if (aScaniaCompanyLogList.Count == 0) return null;
+            return aScaniaCompanyLogList[0];
+        }
+
+        /// Select ScaniaCompanyLog
+        /// 
+        /// The SQL class
+        /// String 'WHERE' condition (exclude the 'WHERE' word)
+
+        public static List<ScaniaCompanyLog> SelectList(ISql sql, string where = null)
+        {
+            List<ScaniaCompanyLog> res = new List<ScaniaCompanyLog>();
+            string qyS = "SELECT id, scania_comp_id, comp_code, t, in_error, last_error, last_drvier_download_count, last_vu_download_count, last_vu_count, last_driver_count FROM scania_company_log";
+            // where is appended unchanged after " WHERE ", so it must be a complete condition with
+            // string values already escaped. Null or empty reads every row.
+            if (!string.IsNullOrEmpty(where))
+            {
+                qyS += " WHERE " + where;
+            }
+
+            using IRtMySqlDataReader dr = sql.Exec(qyS);
+            while (dr.Read())
+            {
+                // Ordinals 0 to 9 follow the SELECT column order, scania_comp_id at 1 and
+                // comp_code at 2. Changing one side means changing the other.
+                ScaniaCompanyLog n = new ScaniaCompanyLog(dr.GetInt32(0),
+                    dr.GetInt32(1),
+                    dr.GetString(2),
+                    dr.GetDateTime(3),
+                    dr.GetBoolean(4),
+                    dr.GetString(5),
+                    dr.GetInt32(6),
+                    dr.GetInt32(7),
+                    dr.GetInt32(8),
+                    dr.GetInt32(9));
+                res.Add(n);
+            }
+            return res;
+        }
+
+    }
+}

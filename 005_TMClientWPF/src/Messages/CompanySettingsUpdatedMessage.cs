@@ -1,0 +1,10 @@
+namespace TMClientWPF.Messages
+{
+    /// <summary>
+    /// Carries no data and is a different type from CompanySettingsChangedMessage, so each has its
+    /// own subscribers.
+    /// </summary>
+    public class CompanySettingsUpdatedMessage
+    {
+    }
+}

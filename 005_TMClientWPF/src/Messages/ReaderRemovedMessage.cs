@@ -1,0 +1,10 @@
+using PCSC;
+
+namespace TMClientWPF.Messages;
+
+/// <summary>
+/// Fired when a card reader is removed.
+/// </summary>
+public class ReaderRemovedMessage
+{
+}

@@ -1,0 +1,21 @@
+using VelvoVex.Tachomaster.DriversHours.Main07.Classes;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Windows;
+using System.Windows.Threading;
+using Tachosys.System;
+using TachoUtilities.Tacho;
+using TachoUtilities.Tacho.Base;
+
+namespace TMClientWPF.ViewModels
+{
+    /// <summary>
+    /// Adds nothing to the base; a new instance leaves every field null.
+    /// </summary>
+    internal class DriverAssessmentViewModelDT : DriverAssessmentViewModel
+    {
+        public DriverAssessmentViewModelDT()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TMClientWPF.ViewModels
+{
+  /// <summary>
+  /// Adds no members. It exists only as a parameterless subtype of InfringementViewModel.
+  /// </summary>
+  internal class InfringementViewModelDT : InfringementViewModel
+  {
+  }
+}

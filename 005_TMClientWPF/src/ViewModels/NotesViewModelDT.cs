@@ -1,0 +1,10 @@
+namespace TMClientWPF.ViewModels
+{
+    internal class NotesViewModelDT : NotesViewModel
+    {
+        /// <summary>
+        /// All three services are passed as null.
+        /// </summary>
+        public NotesViewModelDT() : base(null, null, null) { }
+    }
+}

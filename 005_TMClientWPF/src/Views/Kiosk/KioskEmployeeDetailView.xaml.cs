@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+using TMClientWPF.ViewModels.Kiosk;
+
+namespace TMClientWPF.Views.Kiosk;
+
+public partial class KioskEmployeeDetailView : UserControl
+{
+    public KioskEmployeeDetailView(KioskEmployeeDetailViewModel viewModel)
+    {
+        // The view model is bound before the XAML loads, so bindings resolve immediately.
+        DataContext = viewModel;
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+using TMClientWPF.ViewModels.Kiosk;
+
+namespace TMClientWPF.Views.Kiosk;
+
+public partial class KioskHistoryView : UserControl
+{
+    public KioskHistoryView(KioskHistoryViewModel viewModel)
+    {
+        // The view model is bound before the XAML loads, so bindings resolve immediately.
+        DataContext = viewModel;
+        InitializeComponent();
+    }
+}

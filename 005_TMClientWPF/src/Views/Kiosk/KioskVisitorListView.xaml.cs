@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+using TMClientWPF.ViewModels.Kiosk;
+
+namespace TMClientWPF.Views.Kiosk
+{
+    public partial class KioskVisitorListView : UserControl
+    {
+        public KioskVisitorListView(KioskVisitorListViewModel viewModel)
+        {
+            // Set before InitializeComponent so bindings resolve against this view model.
+            DataContext = viewModel;
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace VelvoVex.Tachomaster.DriversHours.Base
+{
+	/// <summary>
+	/// unknown is the zero value, so an unset field reads as unknown.
+	/// </summary>
+	public enum EDayStartEvent
+	{
+		unknown,
+		by24h,
+		byLongNightRest,            // L or a combination of N/R
+
+		byShortNightRest,
+		byShortNightRest_1,         // S+N   S=S+x     4545    
+		byShortNightRest_2,         // S+N   L=S+x     5544
+		byShortNightRest_3,         // S+S+N
+
+		bySplitRest,
+		byCrewRest,
+		byWeekRestEnd,
+	}
+}

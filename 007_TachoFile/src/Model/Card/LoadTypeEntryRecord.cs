@@ -1,0 +1,6 @@
+namespace TachoFile.Model.Card;
+
+// LoadTypeEntryRecord.
+public sealed record LoadTypeEntryRecord(
+    DateTime? Timestamp,
+    LoadType Type);

@@ -1,0 +1,6 @@
+namespace VelvoVex.Tachomaster.WTD;
+
+/// <summary>
+/// A leave entry for one date, with its duration in days and its type.
+/// </summary>
+public sealed record WtdLeaveDay(System.DateOnly Date, decimal DurationDays, WtdLeaveType Type);
