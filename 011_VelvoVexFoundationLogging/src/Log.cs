@@ -150,7 +150,7 @@ namespace VelvoVex.Foundation.Logging
 			_logOpen = true;
 
 			if (bHeader)
-				logEvent("=================File Log Started=================");
+				logEventInt("=================File Log Started=================");
 		}
 
 		/// <summary>
@@ -160,7 +160,7 @@ namespace VelvoVex.Foundation.Logging
 		{
 			if (_logOpen)
 			{
-				logEvent("File Log Ended");
+				logEventInt("File Log Ended");
 				// The writer is closed before the stream so its buffered text is written into the
 				// stream first.
 				_swLogFile.Close();
