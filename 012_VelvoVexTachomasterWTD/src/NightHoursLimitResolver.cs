@@ -54,3 +54,6 @@ public static class NightHoursLimitResolver
         return (rules.DefaultNightHours, NightHoursSource.Default);
     }
 }
+
+/// <summary>Where <see cref="NightHoursLimitResolver.Resolve"/> took the night-hours limit from.</summary>
+public enum NightHoursSource { NotMobile, Worker, Department, Company, CompanyOff, Default }

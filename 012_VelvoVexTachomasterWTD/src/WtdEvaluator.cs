@@ -77,3 +77,9 @@ public sealed class WtdEvaluator : IWtdEvaluator
         return (covered, input.To);
     }
 }
+
+/// <summary>Evaluates a worker's period against the Working Time Directive.</summary>
+public interface IWtdEvaluator
+{
+    WtdEvaluationResult Evaluate(WtdEvaluationInput input);
+}

@@ -12,13 +12,16 @@ namespace VelvoVex.Tachomaster.WTD;
 public enum WtdInfringementCode
 {
     /// <summary>
-    /// Members take the values 0 to 3 in declaration order, so inserting or reordering one changes
+    /// Members take the values 0 to 6 in declaration order, so inserting or reordering one changes
     /// the numbers of those after it. The code itself is not written into the details string.
     /// </summary>
     WPE,
     WRP,
     WRD,
     DLE,
+    IB,
+    MWW,
+    TFE,
 }
 
 /// <summary>

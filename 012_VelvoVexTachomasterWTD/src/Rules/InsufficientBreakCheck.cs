@@ -167,14 +167,14 @@ internal static class InsufficientBreakCheck
 
         int validBreaks = period.BreaksValid.Count(v => v);
         return new InsufficientBreak(
-            T: act.T,
-            WorkSum: period.Work,
-            BreakSum: period.Break,
-            NumberOfValidBreaks: validBreaks,
-            NumberOfInvalidBreaks: period.BreaksValid.Count - validBreaks,
-            RequiredBreak: required,
-            FirstActId: period.FirstActId,
-            EndActId: act.Id);
+            OccurredAtUtc: act.T,
+            WorkMinutes: period.Work,
+            BreakMinutes: period.Break,
+            ValidBreaks: validBreaks,
+            ShortBreaks: period.BreaksValid.Count - validBreaks,
+            RequiredBreakMinutes: required,
+            StartActivityId: period.FirstActId,
+            EndActivityId: act.Id);
     }
 
     private sealed record Period(long FirstActId)

@@ -102,6 +102,7 @@ internal static class NightWorkCheck
         var actIds = new List<long>();
         DateTime? previousStart = null;
         var previousWorks = false;
+        var previousId = 0L;
         foreach (var a in acts)
         {
             // Only activities starting from the duty start up to 24 hours after the duty end build
@@ -120,11 +121,12 @@ internal static class NightWorkCheck
                 {
                     working.Add((byte)(previousWorks ? 1 : 0));
                     minutes.Add(m);
-                    actIds.Add(a.Id);
+                    actIds.Add(previousId);
                 }
             }
             previousStart = start;
             previousWorks = a.OnDuty && a.Activity is TachoActivity.Work or TachoActivity.Drive;
+            previousId = a.Id;
         }
 
         // prefix[i] = working minutes among points [0, i)
@@ -155,9 +157,9 @@ internal static class NightWorkCheck
             }
             return new NightWorkLimitExceeded(
                 OccurredAtUtc: TruncateToMinute(minutes[lastJ]),
-                NightWorkMinutes: working24,
-                MaxNightWorkMinutes: maxMinutes,
-                StartsAt: TruncateToMinute(minutes[start]),
+                WorkMinutes: working24,
+                MaxMinutes: maxMinutes,
+                WindowStartUtc: TruncateToMinute(minutes[start]),
                 ActivityId: actIds[start],
                 DutyStartUtc: TruncateToMinute(duty.StartUtc),
                 DutyEndUtc: TruncateToMinute(duty.EndUtc));

@@ -4,6 +4,9 @@ using System.Linq;
 
 namespace VelvoVex.Tachomaster.WTD.Rules;
 
+/// <summary>How an activity counts for the working-time rules.</summary>
+internal enum ActKind { Work, Poa, Break, Rest, Unknown }
+
 /// <summary>Internal working activity used during one evaluation.</summary>
 internal sealed record WorkingAct
 {
