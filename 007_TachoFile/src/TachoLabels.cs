@@ -15,7 +15,7 @@ public static class TachoLabels
     /// <param name="nation">The decoded <see cref="NationNumeric"/> value.</param>
     public static string NationName(NationNumeric nation) => nation switch
     {
-        NationNumeric.NotAvailable => "No information",
+        NationNumeric.NoInformation => "No information",
         NationNumeric.Austria => "Austria",
         NationNumeric.Albania => "Albania",
         NationNumeric.Andorra => "Andorra",
@@ -50,7 +50,7 @@ public static class TachoLabels
         NationNumeric.Latvia => "Latvia",
         NationNumeric.Malta => "Malta",
         NationNumeric.Monaco => "Monaco",
-        NationNumeric.Republic_of_Moldova => "Republic of Moldova",
+        NationNumeric.RepublicOfMoldova => "Republic of Moldova",
         NationNumeric.NorthMacedonia => "North Macedonia",
         NationNumeric.Norway => "Norway",
         NationNumeric.Netherlands => "Netherlands",
@@ -65,14 +65,14 @@ public static class TachoLabels
         NationNumeric.Turkmenistan => "Turkmenistan",
         NationNumeric.Turkey => "Turkey",
         NationNumeric.Ukraine => "Ukraine",
-        NationNumeric.VaticanCityState => "Vatican City",
+        NationNumeric.VaticanCity => "Vatican City",
         NationNumeric.SerbiaAndMontenegro => "Serbia and Montenegro",
         NationNumeric.Montenegro => "Montenegro",
         NationNumeric.Serbia => "Serbia",
         NationNumeric.Uzbekistan => "Uzbekistan",
         NationNumeric.Tajikistan => "Tajikistan",
         NationNumeric.EuropeanCommunity => "European Community",
-        NationNumeric.EuropeOther => "Europe (rest of)",
+        NationNumeric.EuropeRestOf => "Europe (rest of)",
         NationNumeric.World => "World",
         _ => "Unknown",
     };

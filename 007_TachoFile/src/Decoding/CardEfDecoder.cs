@@ -115,7 +115,7 @@ internal static class CardEfDecoder
                         // Only generation 2 is read with the trailing short fields. Both results
                         // are kept, because the image exposes each generation's application
                         // identification separately.
-                        var parsed = CardScalarDecoders.DecodeApplicationIdentification(data, hasTrailingShortFields: ef.Generation == 2);
+                        var parsed = CardScalarDecoders.DecodeApplicationIdentification(data, isGen2: ef.Generation == 2);
                         if (ef.Generation == 1)
                         {
                             appId = parsed;
@@ -262,13 +262,13 @@ internal static class CardEfDecoder
             icc: icc,
             chipIdentification: chipId,
             identification: identificationGen2 ?? identification,
-            drivingLicence: drivingLicenceGen2 ?? drivingLicence,
+            drivingLicenceInfo: drivingLicenceGen2 ?? drivingLicence,
             lastCardDownload: lastDownloadGen2 ?? lastDownload,
-            applicationIdentification: appId,
+            applicationIdentificationGen1: appId,
             applicationIdentificationGen2: appIdGen2,
             applicationIdentificationV2: appIdV2,
-            generation1: gen1.Build(),
-            generation2: gen2.Build());
+            gen1: gen1.Build(),
+            gen2: gen2.Build());
     }
 
     /// <summary>

@@ -129,7 +129,7 @@ internal static class CardRecordDecoders
         }, ef, diagnostics);
 
     /// <summary>
-    /// GNSS places on this EF are read without the accuracy field, unlike border crossings and
+    /// GNSS places on this EF are read without the authentication status byte, unlike border crossings and
     /// load/unload operations.
     /// </summary>
     internal static List<CardGnssPlaceRecord> DecodeGnssPlaces(
@@ -137,7 +137,7 @@ internal static class CardRecordDecoders
         CardArrayDecoder.DecodeArray<CardGnssPlaceRecord>(payload, 2, 18, 0, 4, static (ref TachoSpanReader r) =>
         {
             var time = r.ReadTimeReal();
-            var gnss = r.ReadGnssPlace(hasAccuracy: false);
+            var gnss = r.ReadGnssPlace(authenticated: false);
             var odometer = r.ReadOdometer();
             return new CardGnssPlaceRecord(time, gnss, odometer);
         }, ef, diagnostics);

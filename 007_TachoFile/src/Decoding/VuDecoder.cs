@@ -14,10 +14,10 @@ internal static class VuDecoder
         // entries come first.
         var allDiag = new List<TachoDiagnostic>(raw.Diagnostics);
         // Every kind other than VuGen1 takes the Gen-2 path.
-        var result = raw.Kind == TachoFileKind.VuGen1
+        var (overview, dailyActivities, eventsAndFaults, detailedSpeed, technicalData) = raw.Kind == TachoFileKind.VuGen1
             ? VuGen1Decoder.Decode(raw, allDiag)
             : VuGen2Decoder.Decode(raw, raw.Kind == TachoFileKind.VuGen2V2, allDiag);
-        return (result.Overview, result.DailyActivities, result.EventsAndFaults,
-            result.DetailedSpeed, result.TechnicalData, allDiag);
+        return (overview, dailyActivities, eventsAndFaults,
+            detailedSpeed, technicalData, allDiag);
     }
 }

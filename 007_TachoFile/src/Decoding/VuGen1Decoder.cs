@@ -401,7 +401,7 @@ internal static class VuGen1Decoder
 
             return new VuOverview(Vin, Registration, CurrentDateTime,
                 DownloadablePeriodMin, DownloadablePeriodMax,
-                CardSlots, DownloadActivity, CompanyLocks, ControlActivities);
+                CardSlots, DownloadActivity, CompanyLocks, ControlActivities, null);
         }
     }
 

@@ -21,4 +21,7 @@ public enum DiagnosticCode
     RecordSizeMismatch,
     EmptyFile,
     InvalidRingPointer,
+    DamagedDataStructure,
+    BadCompression,
+    ContainerTruncated,
 }

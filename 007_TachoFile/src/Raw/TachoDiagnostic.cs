@@ -8,5 +8,9 @@ public sealed record TachoDiagnostic(
     DiagnosticCode Code,
     string Message,
     int Offset,
-    ushort? Fid,
-    byte? RecordType);
+    ushort? Fid = null,
+    byte? RecordType = null)
+{
+    public TachoDiagnostic(DiagnosticSeverity severity, DiagnosticCode code, string message, int offset, ushort fid, byte blockType)
+        : this(severity, code, message, offset, (ushort?)fid, blockType) { }
+}
