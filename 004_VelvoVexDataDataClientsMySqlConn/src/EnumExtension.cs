@@ -32,7 +32,7 @@ public static class EnumExtension
     /// <summary>
     /// Gets a description for an enum
     /// </summary>
-    public static string? GetEnumDescription(Enum value)
+    public static string? GetEnumDescription(this Enum value)
     {
         // The value must be a single named member, since ToString of an undefined or combined
         // value names no field.
@@ -44,7 +44,7 @@ public static class EnumExtension
     /// <summary>
     /// Finds the enum value whose name or description equals the supplied value
     /// </summary>
-    public static object Parse(Type enumType, string value)
+    public static object Parse(this Type enumType, string value)
     {
         if (string.IsNullOrEmpty(value))
         {

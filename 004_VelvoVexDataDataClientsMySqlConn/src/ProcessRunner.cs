@@ -124,7 +124,7 @@ public class ProcessRunner
                         MySqlBrokenPipeException or 
                         MySqlCantReplaceActiveReaderException)
                 {
-                   // Handle receives the pause and decides through ref retry whether another
+                   // Handle receives the pause and decides through out retry whether another
                    // attempt follows.
                    var exception = (MySqlExceptionBase)ex;
 
@@ -134,7 +134,7 @@ public class ProcessRunner
                         sqlExceptions, 
                         logInfo, 
                         sleepBeforeRetryMs,
-                        ref retry);
+                        out retry);
                 }
                 else
                 {

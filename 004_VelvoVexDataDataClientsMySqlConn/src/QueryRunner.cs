@@ -65,7 +65,7 @@ public static class QueryRunner
                     MySqlBrokenPipeException or MySqlCantReplaceActiveReaderException)
                 {
                     MySqlExceptionManager.Handle((MySqlExceptionBase)ex, attempt,
-                        MaxAttempts, sql, "", ref retry);
+                        MaxAttempts, sql, "", out retry);
                 }
                 else
                 {

@@ -279,7 +279,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 				string name = r.GetName(i);
 				if (r.IsDBNull(i)) {
 					SetValue(myProperties, o, name, null);
-				} else if (r.GetType() == typeof(byte[])) {
+				} else if (r.GetFieldType(i) == typeof(byte[])) {
 					SetValue_Blob(myProperties, o, name, r, i);
 				} else {
 					SetValue(myProperties, o, name, r[i]);
@@ -375,10 +375,10 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 		}
 
 		[DebuggerStepThrough]
-		public static string GetInsertHeader(object o, bool IncludePrimaryKey = true, EInsertOption InsertOption = EInsertOption.Insert) {
+		public static string GetInsertHeader(object o, bool includePrimaryKey = true, EInsertOption insertOption = EInsertOption.Insert) {
 			StringBuilder sb = new StringBuilder();
 
-			switch (InsertOption) {
+			switch (insertOption) {
 				case EInsertOption.Insert:
 					sb.AppendFormat("INSERT INTO {0} (", GetTableName_ForQuery(o));
 					break;
@@ -390,12 +390,12 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 					break;
 
 				default:
-					throw new Exception("Unhandled EInsertOption: '" + InsertOption.ToString() + "'");
+					throw new Exception("Unhandled EInsertOption: '" + insertOption.ToString() + "'");
 			}
 
 
 
-			SqlField[] nvs = GetNameValues(o, IncludePrimaryKey);
+			SqlField[] nvs = GetNameValues(o, includePrimaryKey);
 
 
 			bool x = true;
@@ -413,8 +413,8 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 		}
 
 		[DebuggerStepThrough]
-		public static string GetInsertRow(object o, bool IncludePrimaryKey = true) {
-			SqlField[] nvs = GetNameValues(o, IncludePrimaryKey);
+		public static string GetInsertRow(object o, bool includePrimaryKey = true) {
+			SqlField[] nvs = GetNameValues(o, includePrimaryKey);
 
 			StringBuilder sb = new StringBuilder();
 			sb.Append('(');
@@ -445,17 +445,31 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 		public enum EInsertOption : int {
 			Insert,
 			InsertIgnore,
-			Replace
+			Replace,
+			// Other names the table classes give the same three options.
+			None = Insert, Normal = Insert, Default = Insert, insert = Insert, normal = Insert, INSERT = Insert, Standard = Insert,
+			Regular = Insert, OptNone = Insert, Nothing = Insert, ERROR_IF_EXISTS = Insert, Error = Insert, NONE = Insert, NORMAL = Insert,
+			REGULAR = Insert, none = Insert, plain = Insert, Plain = Insert, regular = Insert, standard = Insert, kNone = Insert,
+			Basic = Insert, Append = Insert, EInsertOption_NORMAL = Insert, InsertInto = Insert, insertInto = Insert, InsertStandard = Insert,
+			New = Insert, NoIgnore = Insert, NoRepl = Insert, NormalInsert = Insert, OptionNone = Insert, TableDefault = Insert, byInsert = Insert, Set = Insert,
+			Ignore = InsertIgnore, ignore = InsertIgnore, IGNORE = InsertIgnore, IgnoreDuplicates = InsertIgnore, eIgnoreOnUniqueKey = InsertIgnore,
+			insertOrIgnore = InsertIgnore, InsertIfNew = InsertIgnore, DoNothing = InsertIgnore,
+			replace = Replace, Overwite = Replace, OrUpdate = Replace, OnDuplicateKeyUpdate = Replace, update = Replace, SuRIUD = Replace
 		}
+
+		/// <summary>
+		/// Largest query the bulk inserts build: the server's max_allowed_packet of 1 MiB.
+		/// </summary>
+		public const int maxPacketSize = 1048576;
 
 		/// <summary>
 		/// Single-statement insert. ReadOnly columns are left out of both the column list and the
 		/// value list.
 		/// </summary>
-		public static string GetInsertQuery(object o, bool IncludePrimaryKey = true, EInsertOption InsertOption = EInsertOption.Insert) {
+		public static string GetInsertQuery(object o, bool includePrimaryKey = true, EInsertOption insertOption = EInsertOption.Insert) {
 			StringBuilder sb = new StringBuilder();
 
-			switch (InsertOption) {
+			switch (insertOption) {
 				case EInsertOption.Insert:
 					sb.AppendFormat("INSERT INTO {0} (", GetTableName_ForQuery(o));
 					break;
@@ -467,9 +481,9 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 					break;
 
 				default:
-					throw new Exception("Unhandled EInsertOption: '" + InsertOption.ToString() + "'");
+					throw new Exception("Unhandled EInsertOption: '" + insertOption.ToString() + "'");
 			}
-			SqlField[] nvs = GetNameValues(o, IncludePrimaryKey);
+			SqlField[] nvs = GetNameValues(o, includePrimaryKey);
 
 			bool x;
 			x = true;
@@ -487,7 +501,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 
 			x = true;
 			for (int i = 0; i < nvs.Length; i++) {
-				if (nvs[i].ReadOnly) { continue; }
+				if (nvs[i].ReadOnly || nvs[i].AutoIncrement) { continue; }
 
 				if (x) {
 					x = false;

@@ -69,7 +69,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector
         /// Throws if no table name can be read from queryHead. A non-null idColumn picks the
         /// ID-list form; otherwise the time column's min and max bound the final query.
         /// </summary>
-        public static void ExecuteTimeRangedQuery(ISql sql, string queryHead, string whereClauseStub, string timeColumn, DateTime? startTime, DateTime? endTime, string idColumn)
+        public static void ExecuteTimeRangedQuery(ISql sql, string queryHead, string whereClauseStub, string timeColumn, DateTime? startTime, DateTime? endTime = null, string idColumn = null)
         {
             string tableName = SqlBase.GetTableNameFromExecNonQuery(queryHead);
             if (tableName == null) throw new Exception("ExecuteTimeRangedQuery() could not identify the table name from query: " + queryHead + ((whereClauseStub != null) ? " WHERE " + whereClauseStub : ""));

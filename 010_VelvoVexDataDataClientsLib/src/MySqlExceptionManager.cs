@@ -224,7 +224,8 @@ namespace VelvoVex.Data.DataClients.Lib
                             log += "\r\n\r\nadditional: " + rdr.GetString(8);
                         }
 
-                        // mark as retry_success
+                        // mark as retry_success; the reader is closed first, as its connection runs the update
+                        rdr.Close();
                         string sql = "UPDATE mysql_exceptions SET status = 'retry_success' WHERE rec_id = " + id.ToString();
                         sqlLog.ExecNon(sql);
                     }

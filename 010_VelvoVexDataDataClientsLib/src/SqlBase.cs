@@ -180,7 +180,7 @@ public abstract class SqlBase : IDisposable
 
     private void PostConnect()
     {
-        ConnectionId = (ulong)ExecuteCommandScalar("SELECT CONNECTION_ID()");
+        ConnectionId = Convert.ToUInt64(ExecuteCommandScalar("SELECT CONNECTION_ID()"));
 
         if (SetTimeZoneUtc)
         {
@@ -280,11 +280,11 @@ public abstract class SqlBase : IDisposable
         return result;
     }
 
-    public virtual void ExecNon(StringBuilder query) => 
+    public virtual int ExecNon(StringBuilder query) => 
         ExecNon(query.ToString());
     
-    public virtual void ExecNon(string query) => 
-        ExecuteCommandNonQuery(query);
+    public virtual int ExecNon(string query) => 
+        ExecuteWithRetry(() => ExecuteCommandNonQuery(query), query);
     
     public virtual void ExecPreparedCommandNoResult(IRtMySqlCommand preparedCommand)
     {
@@ -866,10 +866,10 @@ public abstract class SqlBase : IDisposable
     /// 
     /// </summary>
     /// <param name="query"></param>
-    private void ExecuteCommandNonQuery(string query)
+    private int ExecuteCommandNonQuery(string query)
     {
         using var cmd = GetCommand(query);
-        cmd.ExecuteNonQuery();
+        return cmd.ExecuteNonQuery();
     }
 
     protected virtual T? ExecuteWithRetry<T>(Func<T?> process, string query, bool isParameterisedCommand = false)
@@ -2000,7 +2000,7 @@ public abstract class SqlBase : IDisposable
             
             try
             {
-                success = (long)ExecuteCommandScalar("SELECT 1") == 1;
+                success = Convert.ToInt64(ExecuteCommandScalar("SELECT 1")) == 1;
                 if (mySqlEx is not null)
                 {
                     mySqlEx.ReconnectionSucceeded = true;

@@ -1,0 +1,46 @@
+using VelvoVex.Data.DataClients.Interface;
+
+namespace VelvoVex.Data.DataClients.MySqlConnector;
+
+/// <summary>
+/// The host and database that hold one card holder's (RRID's) data, as set up in tg_card_issue on
+/// the main server. Found shards are kept for the life of the process; a miss is not kept.
+/// </summary>
+public class RridShard
+{
+    public int Rrid { get; private set; }
+    public string DbHost { get; private set; }
+    public string DbName { get; private set; }
+
+    private static readonly Dictionary<int, RridShard> _cache = new();
+
+    private RridShard(int rrid, string dbHost, string dbName)
+    {
+        Rrid = rrid;
+        DbHost = dbHost;
+        DbName = dbName;
+    }
+
+    /// <summary>
+    /// Returns null when the RRID has no shard that is set up and in use.
+    /// </summary>
+    public static RridShard CacheGet(ISql sqlMain, int rrid)
+    {
+        lock (_cache)
+        {
+            if (_cache.TryGetValue(rrid, out RridShard cached))
+                return cached;
+
+            using IRtMySqlDataReader r = sqlMain.Exec("SELECT db_host, db_name FROM tg_card_issue WHERE rrid = " + sqlMain.Esc(rrid) + " AND shard_state = 'setup_using'");
+            if (!r.Read() || r.IsDBNull(0) || r.IsDBNull(1))
+                return null;
+
+            RridShard rs = new(rrid, r.GetString(0), r.GetString(1));
+            _cache.Add(rrid, rs);
+            return rs;
+        }
+    }
+
+    public override string ToString()
+        => $"[RridShard rrid='{Rrid}' dbHost='{DbHost}' dbName='{DbName}']";
+}

@@ -1,0 +1,33 @@
+using VelvoVex.Data.DataClients.MySqlConnector.BuildStandardDatabaseClass;
+
+namespace VelvoVex.Data.DataClients.MySqlConnector.Tests;
+
+public class DbTableTests
+{
+    private const string Schema = "CREATE TABLE `tg_demo_log` (\n" +
+        "  `rec_id` int(11) unsigned NOT NULL AUTO_INCREMENT,\n" +
+        "  `comp_code` varchar(10) NOT NULL, -- owner\n" +
+        "  `note` varchar(255) DEFAULT NULL,\n" +
+        "  `state` enum('in use','done') NOT NULL,\n" +
+        "  `created` timestamp NOT NULL DEFAULT current_timestamp(),\n" +
+        "  PRIMARY KEY (`rec_id`),\n" +
+        "  UNIQUE KEY `uk` (`comp_code`,`note`)\n" +
+        ") ENGINE=InnoDB DEFAULT CHARSET=latin1";
+
+    [Fact]
+    public void CreateTableTextBecomesAClass()
+    {
+        var t = new DbTable(Schema, false, false, "My.Ns");
+        Assert.Equal("TgDemoLog", t.ClassName);
+        Assert.Contains("namespace My.Ns {", t.ClassOut);
+        Assert.Contains("[SqlName(\"tg_demo_log\")]\r\npublic partial class TgDemoLog : IDbCrud {", t.ClassOut);
+        Assert.Contains("[SqlName(\"rec_id\", PrimaryKey: true, AutoIncrement: true)]\r\npublic uint RecId { get; private set; }", t.ClassOut);
+        Assert.Contains("[SqlName(\"note\", Nullable: true)]\r\npublic string Note", t.ClassOut);
+        Assert.Contains("[Description(\"in use\")]\r\n  @inUse,", t.ClassOut);
+        Assert.Contains("[SqlName(\"created\", CreatedTimeStamp: true)]", t.ClassOut);
+        Assert.Contains("public TgDemoLog(string compCode, string note, EState state) {", t.ClassOut);
+        Assert.Contains("string cacheKey = string.Format(\"UK0_{0}_{1}\", compCode, note);", t.ClassOut);
+        Assert.Contains("public string CacheTableName => \"tg_demo_log\";", t.ClassOut);
+        Assert.DoesNotContain("owner", t.ClassOut);
+    }
+}
