@@ -7,6 +7,10 @@ namespace VelvoVex.Core.DAO
     {
         single,
         duel,
-        unknown
+        unknown,
+        // Names the rule engines (002) and the client use for the same values.
+        SINGLE = single, Single = single, Alone = single,
+        CREW = duel, CoDrive = duel, Crew = duel,
+        NoCrew = unknown
     }
 }

@@ -8,6 +8,11 @@ namespace VelvoVex.Core.DAO
         resting,
         driving,
         other,
-        outOfScope
+        outOfScope,
+        // Names the rule engines (002, 006) and the client use for the same values.
+        Rest = resting, REST = resting, rest = resting, eRest = resting, eOff = resting, Daily = resting, Single = resting, unknown = resting, Any = resting,
+        Drive = driving, DRIVE = driving, eDrive = driving, eOn = driving, Driving = driving,
+        Work = other, WORK = other, Other = other, available = other, eLoad = other, eOther = other, Working = other,
+        Availability = outOfScope
     }
 }

@@ -52,6 +52,8 @@ public enum EPeriodStage
     period_new,
     break_1,
     break_2,
+    PeriodLife0 = period_new,
+    PeriodLife1 = break_1,
 }
 
 public enum EPeriods
@@ -137,12 +139,18 @@ public enum ERuleType : byte
     ec = 1 << 1,
     aetr = 1 << 2,
     uk_domestic_psv = 1 << 3,
+    // Names 002 and the client use for the same values.
+    None = none, UkDomesticGb = uk_domestic, UK_Only = uk_domestic, Eec = ec, DIV = ec, Europe_Only_Driver = ec,
+    AETR_Only = aetr, UkPsv = uk_domestic_psv, UK_PSV_Only = uk_domestic_psv,
 }
 
 public enum EScope
 {
     normal,
     out_scope,
+    /// <summary>UK domestic HGV: driving counts toward neither the EU week nor fortnight (002 Ep3_Week).</summary>
+    HgvDomestic,
+    immediate = normal, OutOfScope = out_scope, OUT_OF_SCOPE = out_scope,
 }
 
 /// <summary>
@@ -178,6 +186,15 @@ public enum ETachoMode : byte
     [Description("poa")] poa,
     [Description("work")] work,
     [Description("drive")] drive,
+    /// <summary>Modes 002/006 use beside the four card modes: a manual entry and a ferry/train crossing.</summary>
+    [Description("manual_entry")] ManualEntry,
+    [Description("ferry_train")] MODE_FERRY_TRAIN,
+    // Names 002, 006 and the client use for the same values.
+    [Description("rest")] Rest = rest, [Description("rest")] Break = rest,
+    [Description("poa")] Poa = poa, [Description("poa")] ShowTime = poa,
+    [Description("work")] Work = work,
+    [Description("drive")] Drive = drive, [Description("drive")] Driver = drive,
+    [Description("manual_entry")] Individual = ManualEntry,
 }
 
 public enum ETachographType
@@ -198,6 +215,7 @@ public enum ETerminalType
     vt,
     card,
     dot,
+    unknown,
 }
 
 public enum ETgVuLogEvent
@@ -301,4 +319,159 @@ public enum EWtdMissuseInfringementType : ulong
     [Description("auto_warning")] auto_warning = 1ul << 26,
     [Description("correction_warning")] correction_warning = 100,
     [Description("unforeseen_warning")] unforeseen_warning = 101,
+}
+
+/// <summary>
+/// A driver's weekly charge state in rk_payment and the child payment tables, stored as its
+/// Description (the same texts as RkPaymentAudit.EPayState).
+/// </summary>
+public enum EPayState
+{
+    [Description("unpaid")] unpaid = 0,
+    [Description("paid")] paid = 1,
+    [Description("demo-foc")] demoFoc = 2,
+    [Description("data-deleted")] dataDeleted = 3,
+    [Description("out-of-scope-foc")] outOfScopeFoc = 4,
+    [Description("written-off")] writtenOff = 5,
+}
+
+/// <summary>
+/// What SiteOpId.Select does with a driver who has no site: give him the default operator's, leave
+/// him out, or throw.
+/// </summary>
+public enum ENullSiteBehaviour
+{
+    [Description("use_default")] useDefault,
+    [Description("exclude_site")] excludeSite,
+    [Description("throw_exception")] throwException,
+}
+
+/// <summary>
+/// Why RiskExclusion leaves a member out of RISK charging; OR-ed onto memberIncluded.
+/// </summary>
+[Flags]
+public enum ERiskExclusion
+{
+    memberIncluded = 0,
+    memberExcluded_NotWorker = 1 << 0,
+    memberExcluded_OfficeNonDriver = 1 << 1,
+    memberExcluded_LongTermAbsense = 1 << 2,
+    memberExcluded_Casual = 1 << 3,
+    memberExcluded_Agency = 1 << 4,
+}
+
+/// <summary>
+/// Where a tachograph mode or member state came from, stored as its Description.
+/// </summary>
+public enum EVTSource
+{
+    [Description("card")] card,
+    [Description("falcon")] falcon,
+    [Description("vt")] vt,
+    [Description("wtd")] wtd,
+}
+
+/// <summary>
+/// The kind of payload a tg_rd2_auth_log row holds, stored by name.
+/// </summary>
+public enum ERd2LogPayloadType
+{
+    comment,
+    data,
+    error,
+}
+
+/// <summary>
+/// Bits of tg_payment.flags, as its column comment lists them.
+/// </summary>
+[Flags]
+public enum EPaymentFlags : ulong
+{
+    userAdminIssue = 0x01,
+    fuelMerge = 0x02,
+    multicardMerge = 0x04,
+    smart21Delete = 0x10,
+    paymentFailedOnDownloadAttempt = 0x40,
+    cardFailedAceAssessment = 0x80,
+    notAllCardsCheckedDuringAuthorisation = 0x100,
+    externalTruckerFlags = 0x200,
+    truckerUserDownloadDelete = 0x300,
+}
+
+// Bit sets stored as numbers: the code names none of their bits, and a stored value round-trips
+// whole through the cast.
+[Flags] public enum ENotUsed : ulong { }
+[Flags] public enum EOdoFlags : uint { }
+[Flags] public enum ETgParseELogFlags : uint { }
+
+// Enum columns of the rd2 remote download tables, stored by member name; the code names only these.
+public enum ERd2DownloadState { pending }
+public enum ERd2RequestDownloadState { pending }
+public enum ERd2TrepDownloadState { pending }
+public enum ERd2TachoState { auth_un }
+public enum ERd2Protocol { }
+public enum ERd2LogHost { }
+
+/// <summary>
+/// tg_unforeseen_infringe.inf_type, stored by name; any selects every type in GetList.
+/// </summary>
+public enum EUnforeseenInfType { any }
+
+// Enum columns whose values no line of the code names: each is stored as its text and gets its
+// members when a caller names one.
+public enum ELevelUpTrigger { }
+public enum EProcCreated { }
+public enum ELinkedToInfType { }
+public enum EUsedInLevelChange { }
+public enum EUserAction { }
+public enum ELuaSystemName { }
+public enum EMMName { }
+public enum EMemberCardType { }
+public enum ENoipStatus { }
+public enum ENotificationType { }
+public enum EReparseState { }
+public enum EReparseStatus { }
+public enum ESubmissionType { }
+public enum ESubmitted { }
+public enum ETgDynafleetImageState { }
+public enum ETgInfringePointsAuditInfSourceTable { }
+public enum ETgInfringePointsAuditInfType { }
+public enum EUnforeseenState { }
+public enum EWtdState { }
+public enum FlGradingItemCode { }
+
+/// <summary>
+/// cm_driver_current_status.tl_status, stored as its Description (the column's enum values).
+/// </summary>
+public enum ETlStatus
+{
+    [Description("-1_not_required")] notRequired = -1,
+    [Description("1_fl_d_licence")] flDLicence = 1,
+    [Description("2_cbc_l_licence")] cbcLLicence = 2,
+    [Description("3_not_trained")] notTrained = 3,
+    [Description("4_lapsed_licence")] lapsedLicence = 4,
+    [Description("5_probationary")] probationary = 5,
+    [Description("10_conditional")] conditional = 10,
+    [Description("12_conditional_suspended")] conditionalSuspended = 12,
+}
+
+/// <summary>
+/// cm_driver_current_status.section88, stored as its Description (the column's enum values).
+/// </summary>
+public enum ESection88
+{
+    [Description("awaiting_decision")] awaitingDecision,
+    [Description("receipt_due")] receiptDue,
+    [Description("suspended")] suspended,
+    [Description("unsuspended")] unsuspended,
+}
+
+/// <summary>
+/// er_media.media_type, stored as its Description (the values the table holds).
+/// </summary>
+public enum EMediaType
+{
+    [Description("Tacho")] tacho,
+    [Description("Harbour CCT")] harbourCct,
+    [Description("CCT")] cct,
 }

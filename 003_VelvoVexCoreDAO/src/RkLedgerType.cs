@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
 using VelvoVex.Core.DAO.BI.Objects;
-using VelvoVex.Core.DAO.EntityModels;
-using VelvoVex.Core.DAO.RkTargetLedger;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using Newtonsoft.Json;

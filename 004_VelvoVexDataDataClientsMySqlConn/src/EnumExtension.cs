@@ -75,4 +75,12 @@ public static class EnumExtension
 
         throw new ArgumentException($"The requested value '{value}' was not found.  ENum: {enumType}");
     }
+
+    /// <summary>
+    /// Parse in the value.Parse&lt;EType&gt;() form the table classes use.
+    /// </summary>
+    public static T Parse<T>(this string value) where T : Enum
+    {
+        return (T)Parse(typeof(T), value);
+    }
 }

@@ -59,7 +59,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 				SqlNameAttribute attr = (SqlNameAttribute)Attribute.GetCustomAttribute(myPropInfo, typeof(SqlNameAttribute));
 				if (attr != null) {
 					if (IncludePrimaryKey || !attr.PrimaryKey) {
-						ret.Add(new SqlField(attr.SqlName, myPropInfo.GetValue(o, null), myPropInfo.PropertyType, attr.PrimaryKey, attr.Nullable, attr.ReadOnly, attr.CreatedTimeStamp, false));
+						ret.Add(new SqlField(attr.SqlName, myPropInfo.GetValue(o, null), myPropInfo.PropertyType, attr.PrimaryKey, attr.Nullable, attr.ReadOnly, attr.CreatedTimeStamp, attr.AutoIncrement));
 					}
 				}
 			}
@@ -74,7 +74,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 				SqlNameAttribute attr = (SqlNameAttribute)Attribute.GetCustomAttribute(myPropInfo, typeof(SqlNameAttribute));
 				if (attr != null) {
 					if (IncludePrimaryKey || !attr.PrimaryKey) {
-						ret.Add(attr.SqlName, new SqlField(attr.SqlName, myPropInfo.GetValue(o, null), myPropInfo.PropertyType, attr.PrimaryKey, attr.Nullable, attr.ReadOnly, attr.CreatedTimeStamp, false));
+						ret.Add(attr.SqlName, new SqlField(attr.SqlName, myPropInfo.GetValue(o, null), myPropInfo.PropertyType, attr.PrimaryKey, attr.Nullable, attr.ReadOnly, attr.CreatedTimeStamp, attr.AutoIncrement));
 					}
 				}
 			}
@@ -301,7 +301,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 			foreach (SqlField kv in nvs) {
 				if (x) { x = false; }
 				else { sb.Append(", "); }
-				sb.AppendFormat("{0} {1}", kv.SqlName_ForQuery, Type2SqlType(kv.Type));
+				sb.AppendFormat("{0} {1}{2}", kv.SqlName_ForQuery, Type2SqlType(kv.Type), kv.AutoIncrement ? " AUTO_INCREMENT" : "");
 			}
 
 			x = true;
@@ -345,18 +345,26 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 
 			// The idea is to handle things like: "Value Type BaseCore.bint(In32) BaseCore.bint(System.Int32)" :|
 
-			if (tn.Contains("Int32")) {
+			if (tn.Contains("Int32") && !tn.Contains("UInt32")) {
 				return tn.Contains("Nullable") ? "INT" : "INT NOT NULL";
 			}
-			if (tn.Contains("Int64")) {
+			if (tn.Contains("Int64") && !tn.Contains("UInt64")) {
 				return tn.Contains("Nullable") ? "BIGINT" : "BIGINT NOT NULL";
 			}
 			if (tn.Contains("UInt32")) {
-				return tn.Contains("Nullable") ? "INT UNSINGED" : "INT UNSINGED NOT NULL";
+				return tn.Contains("Nullable") ? "INT UNSIGNED" : "INT UNSIGNED NOT NULL";
 			}
 			if (tn.Contains("UInt64")) {
-				return tn.Contains("Nullable") ? "BIGINT UNSINGED" : "BIGINT UNSINGED NOT NULL";
+				return tn.Contains("Nullable") ? "BIGINT UNSIGNED" : "BIGINT UNSIGNED NOT NULL";
 			}
+			string notNull = tn.Contains("Nullable") ? "" : " NOT NULL";
+			if (tn.Contains("UInt16")) { return "SMALLINT UNSIGNED" + notNull; }
+			if (tn.Contains("Int16")) { return "SMALLINT" + notNull; }
+			if (tn.Contains("SByte")) { return "TINYINT" + notNull; }
+			if (tn.Contains("Byte")) { return "TINYINT UNSIGNED" + notNull; }
+			if (tn.Contains("Decimal")) { return "DECIMAL(20,6)" + notNull; }
+			if (tn.Contains("Double")) { return "DOUBLE" + notNull; }
+			if (tn.Contains("Single")) { return "FLOAT" + notNull; }
 			if (tn.Contains("DateTime")) {
 				return tn.Contains("Nullable") ? "TIMESTAMP NULL" : "TIMESTAMP NOT NULL DEFAULT '2000-01-01'";
 			}

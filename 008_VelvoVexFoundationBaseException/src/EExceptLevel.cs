@@ -12,5 +12,7 @@ namespace VelvoVex.Foundation.BaseException
         error, //Добавить в ошибки
         warning, //Добавить в предупреждения
         info, //Добавить в информацию
+        Ignorable, // accepted and stored nowhere
+        Critical = error,
     }
 }

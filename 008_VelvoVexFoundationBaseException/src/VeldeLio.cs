@@ -282,7 +282,7 @@ namespace VelvoVex.Foundation.BaseException
         public static void AddException(
             string message, 
             string trace, 
-            EExceptLevel level)
+            EExceptLevel level = EExceptLevel.error)
         {
             // This path never reads or fills the tables. Entries added here are never merged, and
             // later repeats are not merged into them either.

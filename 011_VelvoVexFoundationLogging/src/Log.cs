@@ -5,6 +5,11 @@ namespace VelvoVex.Foundation.Logging
 {
 	public class Log
 	{
+		/// <summary>
+		/// A log sink in format-and-arguments form; callers hand one to the data-access jobs.
+		/// </summary>
+		public delegate void LogDelegate(string format, params object[] args);
+
 		private DateTime _dtLastEvent = DateTime.Now;
 
 		private const string DefaultLogDirectory = "/var/log/sdi/";

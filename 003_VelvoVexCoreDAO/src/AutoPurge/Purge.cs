@@ -92,7 +92,7 @@ namespace VelvoVex.Core.DAO.AutoPurge
 			if (table.ThreeYearLock)
 				return TimeSpan.FromDays(ThreeYearsAsDays);
 			else
-				return TimeSpan.FromDays(table.DaysMax);
+				return TimeSpan.FromDays((double)table.DaysMax);
         }
 
         /// <summary>

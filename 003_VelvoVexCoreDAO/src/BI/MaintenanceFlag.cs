@@ -129,7 +129,7 @@ public static class MaintenanceFlag
             {
                 // With no connection passed in, a new one is opened and disposed for this single
                 // query.
-                using (sqlMain = SqlConnections.OpenMain())
+                using (sqlMain = (Sql)SqlConnections.OpenMain())
                 {
                     return AreWeOnMaintenance_int_Db(sqlMain);
                 }

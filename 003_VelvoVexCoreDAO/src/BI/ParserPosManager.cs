@@ -6,7 +6,7 @@
 
 using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Data.DataClients.MySqlConnector.SqlAtt;
+using static VelvoVex.Data.DataClients.MySqlConnector.SqlAtt;
 using System;
 using System.Collections.Generic;
 using EInsertOption = VelvoVex.Data.DataClients.MySqlConnector.SqlAtt.EInsertOption;

@@ -24,11 +24,10 @@ namespace VelvoVex.Core.DAO.BusinessIntelligence
                 SqlConnections.SqlThreadPooling = threadPooling;
                 // Only the label before the first dot is compared, so "dbms-04.x" is treated like
                 // "dbms-04".
-                if (server.Contains("."))
-                    server = server.Split('.')[0];
+                string label = server.Split('.')[0];
                 // These two names spread each role across its own host. Any other name sends every
                 // role to that single server.
-                if (server == "dbms" || server == "dbms-04")
+                if (label == "dbms" || label == "dbms-04")
                 {
                     SqlConnections.HostDbms04 = "dbms-04";
                     SqlConnections.HostDbms05 = "dbms-05";

@@ -3,7 +3,6 @@ using System.Linq;
 using VelvoVex.Core.DAO.Objects;
 
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Shared;
 using VelvoVex.Core.DAO.Cache;
 

@@ -1,7 +1,5 @@
 using System;
 
-using VelvoVex.Foundation.Base.Types;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Data.DataClients.Interface;

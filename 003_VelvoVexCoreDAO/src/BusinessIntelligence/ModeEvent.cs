@@ -1,11 +1,7 @@
 using System;
 using VelvoVex.Core.DAO.Objects;
 
-using VelvoVex.Foundation.BaseException.RTException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Shared;
-using VelvoVex.Foundation.Base.Types;
-using VelvoVex.Core.DAO.BusinessLogic;
 using System.Collections.Generic;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;

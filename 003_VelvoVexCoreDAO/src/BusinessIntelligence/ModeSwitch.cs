@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Shared;
-using VelvoVex.Core.DAO.BusinessLogic;
 
 namespace VelvoVex.Core.DAO.BusinessIntelligence
 {

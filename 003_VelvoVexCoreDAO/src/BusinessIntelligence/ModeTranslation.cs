@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using VelvoVex.Foundation.Extensions;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Shared;
 
 namespace VelvoVex.Core.DAO.BusinessIntelligence

@@ -1,4 +1,3 @@
-using VelvoVex.Foundation.Base.Types;
 
 namespace VelvoVex.Core.DAO.BusinessIntelligence
 {

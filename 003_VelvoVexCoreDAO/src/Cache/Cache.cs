@@ -2,7 +2,6 @@ namespace VelvoVex.Core.DAO.Cache
 {
     using VelvoVex.Data.DataClients.Interface;
     using VelvoVex.Data.DataClients.MySqlConnector;
-    using VelvoVex.Foundation.Extensions.SystemExtensions;
     using System;
 
     using Objects = VelvoVex.Core.DAO.Objects;

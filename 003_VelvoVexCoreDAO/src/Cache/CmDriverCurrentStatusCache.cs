@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Core.DAO.Objects;
 
 namespace VelvoVex.Core.DAO.Cache

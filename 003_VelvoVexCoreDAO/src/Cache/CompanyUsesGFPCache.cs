@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Core.DAO.BusinessIntelligence;
 

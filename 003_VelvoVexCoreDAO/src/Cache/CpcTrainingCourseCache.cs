@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Core.DAO.Objects;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Cache
 {

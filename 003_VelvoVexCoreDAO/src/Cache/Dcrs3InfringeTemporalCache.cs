@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Cache
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Core.DAO.Objects;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Cache
 {

@@ -4,7 +4,6 @@ using VelvoVex.Data.DataClients.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Cache
 {

@@ -1,4 +1,5 @@
 namespace VelvoVex.Core.DAO.Cache;
+using EMMPeriod = VelvoVex.Core.DAO.Objects.MemberMetricsSum.EPeriod;
 
 using System;
 using System.Collections.Generic;

@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VelvoVex.Core.DAO.Objects;
+using VelvoVex.Foundation.BaseException;
 using VelvoVex.Data.DataClients;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Core.DAO.BusinessIntelligence;
 using Newtonsoft.Json;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
-using VelvoVex.Foundation.BaseException.RTException;
 
 ////For a member, what site has been the member record at time stamp t?
 namespace VelvoVex.Core.DAO.Cache
@@ -271,11 +270,11 @@ namespace VelvoVex.Core.DAO.Cache
         }
         public static void Write(ISql sqlPar, string compCode, int memCode, DateTime t, int site, ELogic logic, ESource source) {
             // Only entries with both a logic and a source are written.
-            if(logic == ELogic.none) { //"none" applies when at 0-5 und site is not detemined.
+            if(logic == ELogic.do_not_write) { //"none" applies when at 0-5 und site is not detemined.
                 //Don't store this in the site logger.
                 return;
             }
-            if(source == ESource.none) {//Don't edit this one.
+            if(source == ESource.do_not_write) {//Don't edit this one.
                 //Don't store this in the site logger.
                 return;
             }

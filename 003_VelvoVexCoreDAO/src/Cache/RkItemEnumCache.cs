@@ -4,7 +4,6 @@ using System.Linq;
 using VelvoVex.Data.DataClients;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Core.DAO.Objects;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Cache
 {

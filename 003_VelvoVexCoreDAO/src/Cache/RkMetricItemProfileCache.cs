@@ -1,6 +1,5 @@
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Core.DAO.Objects;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Cache;
 

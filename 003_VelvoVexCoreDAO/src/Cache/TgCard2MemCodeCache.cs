@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Linq;
 
-using VelvoVex.Core.DAO.PropertyCapture;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Core.DAO.Structure;
 using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using static VelvoVex.Core.DAO.Objects.TgDd_Overview_EntryDb;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital;
 
 namespace VelvoVex.Core.DAO.Cache

@@ -2,7 +2,6 @@ using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Data.DataClients.Interface;
 using System;
 using System.Collections.Generic;
-using static VelvoVex.Core.DAO.Objects.TgDd_Overview_EntryDb;
 
 namespace VelvoVex.Core.DAO.Cache
 {

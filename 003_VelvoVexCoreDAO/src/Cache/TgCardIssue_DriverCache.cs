@@ -3,7 +3,6 @@ using VelvoVex.Data.DataClients.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static VelvoVex.Core.DAO.Objects.TgDd_Overview_EntryDb;
 
 namespace VelvoVex.Core.DAO.Cache
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Foundation.BaseException;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Shared;
 

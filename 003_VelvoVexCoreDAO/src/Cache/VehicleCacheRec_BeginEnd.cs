@@ -1,5 +1,4 @@
 using System;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Shared;
 
 namespace VelvoVex.Core.DAO.Cache;

@@ -8,11 +8,9 @@ using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Foundation.BaseException;
 using VelvoVex.Core.DAO.BI.Objects;
 using System.Data;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Core.DAO.EmploymentMap;
 using VelvoVex.Core.DAO.Cache;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital;
-using VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Abstract;
 
 namespace VelvoVex.Core.DAO.EmploymentMap
 {

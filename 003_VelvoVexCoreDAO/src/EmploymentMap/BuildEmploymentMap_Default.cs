@@ -2,13 +2,11 @@ using System.Diagnostics;
 using MySqlConnector;
 using VelvoVex.Core.DAO.BI.Objects;
 using VelvoVex.Core.DAO.Cache;
-using VelvoVex.Core.DAO.Dql.RTime;
 using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.Lib;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Foundation.BaseException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital;
 
 namespace VelvoVex.Core.DAO.EmploymentMap;
@@ -134,7 +132,7 @@ public class BuildEmploymentMap_Default
 
     private void GetEmployeeType()
     {
-        _permanent = _member.EmployeeType == EEmployeeType.Permanent;
+        _permanent = _member.EmployeeType == EEmployeeType.permanent;
     }
 
     private void ShowDays()
@@ -538,7 +536,7 @@ public class BuildEmploymentMap_Default
             foreach (DayRecord dr in drItems)
             {
                 // Every false branch in BuildDay sets a reason, so misc is only a fallback.
-                tgNotEmplItems.Add(new TgNotEmployMap(_memCode, dr.T, dr.NotReason ?? TgNotEmployMap.EReason.misc));
+                tgNotEmplItems.Add(new TgNotEmployMap(_memCode, dr.T, dr.NotReason ?? TgNotEmployMap.EReason.unknown));
             }
 
             //--------------------------------------------
@@ -802,7 +800,7 @@ public class BuildEmploymentMap_Default
     {
         // The charts live in a separate database with their own connection, which is disposed once
         // the rows have been read.
-        using (Sql sqlAnalogueTacho = new("dbms-05", "analogue_tacho"))
+        using (ISql sqlAnalogueTacho = SqlConnections.OpenBlob())
         {
             string cmd = "SELECT start_duty, end_duty FROM at_chart_img WHERE comp_code = " + SqlBase.esc(_compCode) + " AND mem_code = " + _memCode.ToString() +
                         " AND deleted = FALSE AND start_duty BETWEEN '" + _dtStart.ToString("yyyy-MM-dd") + " 00:00:00' AND '" + _dtEnd.ToString("yyyy-MM-dd") + " 23:59:59'";

@@ -9,7 +9,6 @@ using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.Lib;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Foundation.BaseException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.EmploymentMap;
 

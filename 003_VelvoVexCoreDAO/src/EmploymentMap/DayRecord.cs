@@ -1,6 +1,5 @@
 using System;
 using VelvoVex.Core.DAO.Objects;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.EmploymentMap;
 

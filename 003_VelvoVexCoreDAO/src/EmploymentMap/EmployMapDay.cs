@@ -1,5 +1,4 @@
 using System;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.EmploymentMap;
 

@@ -3,7 +3,6 @@ using VelvoVex.Core.DAO.AutoPurge;
 using VelvoVex.Core.DAO.Cache;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.Lib;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.EmploymentMap;
 

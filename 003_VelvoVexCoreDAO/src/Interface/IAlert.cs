@@ -1,5 +1,4 @@
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.BaseException.RTException;
 using System;
 
 namespace VelvoVex.Core.DAO.Interface;

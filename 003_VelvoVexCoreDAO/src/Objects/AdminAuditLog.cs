@@ -60,7 +60,7 @@ namespace VelvoVex.Core.DAO.Objects
             }
         }
 
-        [SqlName("creation_date", columnPrecreate:true)]
+        [SqlName("creation_date", CreatedTimeStamp: true)]
         public DateTime CreationDate { get; set; }
 
         [SqlName("table_name")]

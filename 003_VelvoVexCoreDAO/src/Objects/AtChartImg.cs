@@ -5,7 +5,6 @@ using System.Data;
 using System.Diagnostics;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 // ReSharper disable All
 // Ignore Spelling: YS Lhd
 
@@ -20,7 +19,7 @@ namespace VelvoVex.Core.DAO.Objects
 	{
 		#region Properties
 	
-		[SqlName("rec_id", isPrimary:true)]
+		[SqlName("rec_id", PrimaryKey: true)]
 		public long RecId { get; private set; }
 	
 		[SqlName("rrid")]

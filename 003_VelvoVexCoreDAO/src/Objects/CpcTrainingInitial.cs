@@ -13,7 +13,7 @@ namespace VelvoVex.Core.DAO.Objects
     public class CpcTrainingInitial : IDbCrud
     {
         /// <summary>Primary Key in database</summary>
-        [SqlName("id", isPk: true)]
+        [SqlName("id", PrimaryKey: true)]
         public int Id { get; private set; }
 
         /// <summary>Property for database column 'description'. </summary>

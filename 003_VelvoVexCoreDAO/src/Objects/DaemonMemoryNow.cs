@@ -37,7 +37,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Get/Sets the Id property.
         /// </summary>
-        [SqlName("id", isSqlPrimaryKey : true, isSqlSetByServer : true)]
+        [SqlName("id", PrimaryKey: true, ReadOnly: true)]
         public uint Id { get; private set; }
 
         /// <summary>

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.BaseException.RTException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using Newtonsoft.Json;
 
 namespace VelvoVex.Core.DAO.Objects {

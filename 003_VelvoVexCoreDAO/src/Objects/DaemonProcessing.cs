@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System.Data;
 using System.ComponentModel;
 

@@ -7,8 +7,6 @@ using System.Text;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.Lib;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.BaseException.RTException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -341,7 +339,7 @@ namespace VelvoVex.Core.DAO.Objects
                 if (builder.Length == 0)
                     builder.Append(
                         SqlAtt.GetInsertHeader(
-                            obj: item,
+                            o: item,
                             includePrimaryKey: includePrimaryKey,
                             insertOption: insertOption));
                 else

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -230,13 +229,13 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Gets the value of the AuditId field.
         /// </summary>
-        [SqlNameAttribute("audit_id", true, true, bInsertable: true)]
+        [SqlNameAttribute("audit_id", PrimaryKey: true)]
 	    public int AuditId { get; private set; }
 
 	    /// <summary>
         /// Gets or sets the value of the AuditT field.
         /// </summary>
-        [SqlNameAttribute("audit_t", sqlCanWrite: true, bDateValueFix: true)]
+        [SqlNameAttribute("audit_t")]
 	    public DateTime AuditT { get; set; }
 
         /// <summary>
@@ -843,7 +842,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Gets the value of the Id field.
         /// </summary>
-        [SqlNameAttribute("id", true, true, bInsertable: true)]
+        [SqlNameAttribute("id", PrimaryKey: true)]
 	    public int Id { get; private set; }
 
 	    /// <summary>

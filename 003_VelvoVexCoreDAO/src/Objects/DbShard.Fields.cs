@@ -14,7 +14,7 @@ namespace VelvoVex.Core.DAO.Objects
 		/// <summary>
 		/// The private setter means only Insert and the loading constructor assign Id.
 		/// </summary>
-		[SqlName("id", isPrimaryKey:true, isAutoInc:true)]							public int Id { get; private set; }
+		[SqlName("id", PrimaryKey: true, AutoIncrement: true)]							public int Id { get; private set; }
 		[SqlName("db_host")]														public string DbHost { get; set; }
 		[SqlName("db_name")]														public string DbName { get; set; }
 		[SqlName("server_pri")]														public string ServerPri { get; set; }
@@ -29,8 +29,8 @@ namespace VelvoVex.Core.DAO.Objects
 		/// Only the loading constructor sets Created and Updated from a read. The public
 		/// constructor leaves them at their default.
 		/// </summary>
-		[SqlName("created", isGenerated:true)]										public DateTime Created { get; set; }
-		[SqlName("updated", isGenerated:true)]										public DateTime Updated { get; set; }
+		[SqlName("created", ReadOnly: true)]										public DateTime Created { get; set; }
+		[SqlName("updated", ReadOnly: true)]										public DateTime Updated { get; set; }
 
 		#endregion Record Properties
 		#region Static Cache Helpers

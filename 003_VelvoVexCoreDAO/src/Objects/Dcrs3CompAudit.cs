@@ -20,13 +20,13 @@ public partial class Dcrs3CompAudit : IDbCrud
     /// <summary>
     /// ID
     /// </summary>
-    [SqlName("id", isPrimaryKey: true)]
+    [SqlName("id", PrimaryKey: true)]
     public int Id { get; private set; }
 
     /// <summary>
     /// 变更时刻
     /// </summary>
-    [SqlName("t", isLoadOnly: true)]
+    [SqlName("t", ReadOnly: true)]
     public DateTime T { get; private set; }
 
     /// <summary>

@@ -17,7 +17,7 @@ public class Dcrs3Events
     /// <summary>
     /// 自增索引
     /// </summary>
-    [SqlName("id", isPrimaryKey: true)]
+    [SqlName("id", PrimaryKey: true)]
     public int Id { get; private set; }
 
     /// <summary>
@@ -47,13 +47,13 @@ public class Dcrs3Events
     /// <summary>
     /// 创建时间 自动产生 到秒。服务器处理
     /// </summary>
-    [SqlName("created", isLoadOnly: true)]
+    [SqlName("created", ReadOnly: true)]
     public DateTime Created { get; private set; }
 
     /// <summary>
     /// 更新时间 自动产生 到秒。服务器处理
     /// </summary>
-    [SqlName("updated", isLoadOnly: true)]
+    [SqlName("updated", ReadOnly: true)]
     public DateTime Updated { get; private set; }
 
     #endregion

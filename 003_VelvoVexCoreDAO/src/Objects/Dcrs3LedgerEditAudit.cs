@@ -3,7 +3,6 @@ using System.Text;
 using System.Linq;
 using System.Collections.Generic;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 #pragma warning disable
@@ -16,7 +15,7 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlNameAttribute("id", true, true)]
         public int Id { get; private set; }
 
-        [SqlNameAttribute("t", forceGeneratedAlwaysTypeDbKeyword:true, isReadOnly: false)]
+        [SqlNameAttribute("t", ReadOnly: true)]
         public DateTime T { get; private set; }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System.Diagnostics;
 using VelvoVex.Core.DAO.Helpers;
 

@@ -1,6 +1,5 @@
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 using System.Collections.Generic;
 

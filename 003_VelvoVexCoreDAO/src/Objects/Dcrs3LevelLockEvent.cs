@@ -8,7 +8,6 @@ using System.Text;
 using System;
 using Newtonsoft.Json;
 using System.Diagnostics;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -20,7 +19,7 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName( "dcrs3_level_lock_event" )]
     public class Dcrs3LevelLockEvent : IDbCrud
     {
-        [ SqlName( "id", isPk: true ) ]
+        [ SqlName("id", PrimaryKey: true) ]
         public int             Id                        { get; private set; }
         [ SqlName( "profile_id" ) ]
         public int             ProfileId                 { get; private set; }
@@ -71,9 +70,9 @@ namespace VelvoVex.Core.DAO.Objects
         /// Created and Updated are marked exclude, so Insert and Update never write them. They only
         /// hold values on rows loaded through SelectList.
         /// </summary>
-        [ SqlName( "created", exclude: true ) ]
+        [ SqlName("created", ReadOnly: true) ]
         public DateTime        Created                   { get; private set; }
-        [ SqlName( "updated", exclude: true ) ]
+        [ SqlName("updated", ReadOnly: true) ]
         public DateTime        Updated                   { get; private set; }
 
         [ DebuggerStepThrough ]

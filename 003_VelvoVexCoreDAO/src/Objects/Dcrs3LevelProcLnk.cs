@@ -13,14 +13,14 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName( "dcrs3_level_proc_lnk" )]
     public class Dcrs3LevelProcLnk
     {
-        [ SqlName( "level_id", isPk: true ) ]
+        [ SqlName("level_id", PrimaryKey: true) ]
         public int      LevelId                 { get; private set; }
-        [ SqlName( "procedure_template_id", isPk: true ) ]
+        [ SqlName("procedure_template_id", PrimaryKey: true) ]
         public int      ProcedureTemplateId     { get; private set; }
         /// <summary>
         /// Excluded from writes, so Created is set only on rows loaded through SelectList.
         /// </summary>
-        [ SqlName( "created", exclude: true ) ]
+        [ SqlName("created", ReadOnly: true) ]
         public DateTime Created                 { get; private set; }
 
         [ DebuggerStepThrough ]

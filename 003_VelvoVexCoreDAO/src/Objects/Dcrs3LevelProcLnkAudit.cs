@@ -3,7 +3,6 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 using System.Collections.Generic;
 using System;
 using System.Diagnostics;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -14,12 +13,12 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName( "dcrs3_level_proc_lnk_audit" )]
     public class Dcrs3LevelProcLnkAudit
     {
-        [ SqlName( "id", isPk: true ) ]
+        [ SqlName("id", PrimaryKey: true) ]
         public int               Id                    { get; private set; }
         /// <summary>
         /// t is excluded from writes, so T only holds a value on rows loaded through SelectList.
         /// </summary>
-        [ SqlName( "t", exclude: true ) ]
+        [ SqlName("t", ReadOnly: true) ]
         public DateTime          T                     { get; private set; }
         [ SqlName( "dml" ) ]
         public string            _dml                   { get { return Dml.GetEnumDescription(); } set { Dml = (EDml)EnumExtension.Parse( typeof( EDml ), value ); } }

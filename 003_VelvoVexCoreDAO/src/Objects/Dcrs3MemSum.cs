@@ -4,10 +4,8 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.BaseException.RTException;
 
 namespace VelvoVex.Core.DAO.Objects
 {

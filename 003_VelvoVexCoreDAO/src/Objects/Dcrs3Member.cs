@@ -4,7 +4,6 @@ using System.Linq;
 using VelvoVex.Core.DAO.Helpers;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {

@@ -151,7 +151,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Only set from a read row or from the insert id after Insert; it stays 0 on a new object
         /// until then.
         /// </summary>
-        [SqlName("id", isPrimaryKey: true, isIdentity: true)]
+        [SqlName("id", PrimaryKey: true, AutoIncrement: true)]
         public Int32 Id { get; private set; }
 
         [SqlName("profile_id")]
@@ -206,10 +206,10 @@ namespace VelvoVex.Core.DAO.Objects
         /// The public constructor does not set this; only objects read from the table carry a
         /// value.
         /// </summary>
-        [SqlName("created", useOnce: true, useOnInsert: true)]
+        [SqlName("created", ReadOnly: true, CreatedTimeStamp: true)]
         public DateTime Created { get; set; }
 
-        [SqlName("updated", useOnce: true, useOnUpdate: true)]
+        [SqlName("updated", ReadOnly: true, CreatedTimeStamp: true)]
         public DateTime Updated { get; set; }
         #endregion
 

@@ -13,7 +13,7 @@ namespace VelvoVex.Core.DAO.Objects
     public class Dcrs3ProcedureAction
     {
         #region Member Variables
-        [SqlName("id", isPrimaryKey: true)]
+        [SqlName("id", PrimaryKey: true)]
         public Int32 Id { get; private set; }
 
         [SqlName("profile_id")]
@@ -34,10 +34,10 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlName("ordering")]
         public float Ordering { get; private set; }
 
-        [SqlName("created", useOnce: true, useOnInsert: true)]
+        [SqlName("created", ReadOnly: true, CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
 
-        [SqlName("updated", useOnce: true, useOnUpdate: true)]
+        [SqlName("updated", ReadOnly: true, CreatedTimeStamp: true)]
         public DateTime Updated { get; private set; }
         #endregion
 

@@ -5,16 +5,14 @@ using System.Text;
 using VelvoVex.Data.DataClients.MySqlConnector;
 
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.BaseException.RTException;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
 	[SqlName("dcrs3_procedure_action_audit", false)]
 	public class Dcrs3ProcedureActionAudit
 	{
-		[SqlName("id", primaryKey: true)]
+		[SqlName("id", PrimaryKey: true)]
 		public int Id { get; private set; }
 
 		[SqlName("t", false, true, false, true)]

@@ -6,16 +6,14 @@ using System.Text;
 using VelvoVex.Data.DataClients.MySqlConnector;
 
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.BaseException.RTException;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
 	[SqlName("dcrs3_procedure_audit", false)]
 	public class Dcrs3ProcedureAudit : IDbCrud
 	{
-		[SqlName("id", primaryKey: true, noInsert:true)]
+		[SqlName("id", PrimaryKey: true, ReadOnly: true)]
 		public int Id { get; private set; }
 
 		[SqlName("t", false, true, false, true)]

@@ -5,8 +5,6 @@ using System.Text;
 using System.Diagnostics;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.BaseException.RTException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital;
 using System.Collections;
 using System.Net.Mail;
@@ -18,6 +16,7 @@ using System.Xml.XPath;
 
 namespace VelvoVex.Core.DAO.Objects
 {
+    using EOpenState = VelvoVex.Core.DAO.Objects.EDcrs3OpenState;
     [SqlName("dcrs3_procedure_item", false, true, false, false, false)]
     public class Dcrs3ProcedureItem : IDbCrud
     {

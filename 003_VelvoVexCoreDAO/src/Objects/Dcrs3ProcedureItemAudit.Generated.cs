@@ -7,6 +7,7 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 #nullable enable
 namespace VelvoVex.Core.DAO.Objects
 {
+    using EOpenState = VelvoVex.Core.DAO.Objects.EDcrs3OpenState;
 	/// <summary>
 	/// Generated class that represents records in the "dcrs3_procedure_item_audit" SQL table
 	/// </summary>

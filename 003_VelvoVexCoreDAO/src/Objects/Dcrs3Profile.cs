@@ -90,7 +90,7 @@ FROM
 
     #region Properties ...
 
-    [SqlName("id", isPrimaryKey: true, isDbGenerated: true)]
+    [SqlName("id", PrimaryKey: true, ReadOnly: true)]
     public int Id { get; private set; }
     [SqlName("name")]
     public String Name { get; set; }

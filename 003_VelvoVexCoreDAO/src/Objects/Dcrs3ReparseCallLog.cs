@@ -9,7 +9,6 @@ namespace VelvoVex.Core.DAO.Objects
 	using System.Diagnostics;
 	using VelvoVex.Data.DataClients.Interface;
 	using VelvoVex.Data.DataClients.MySqlConnector;
-	using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 	/// <summary>
 	/// Data Access Object class for the Dcrs3ReparseCallLog table.

@@ -5,48 +5,48 @@ using System;
 
 namespace VelvoVex.Core.DAO.Objects
 {
-	[SqlName("dcrs3_tw_mem_hist", schema: false, crud: ECrudType.SelectOnly, hgw: false, ini: false, obsolete: false, relationship: false)]
+	[SqlName("dcrs3_tw_mem_hist")]
 	public class Dcrs3TwMemHist
 	{
-		[SqlName("profile_id", pk: true, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("profile_id", PrimaryKey: true)]
 		public Int32 ProfileId { get; private set; }
-		[SqlName("mem_code", pk: true, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("mem_code", PrimaryKey: true)]
 		public Int32 MemCode { get; private set; }
-		[SqlName("t", pk: true, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("t", PrimaryKey: true)]
 		public DateTime T { get; private set; }
-		[SqlName("site_no", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("site_no")]
 		public Int32 SiteNo { get; private set; }
-		[SqlName("comp_code", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("comp_code")]
 		public String CompCode { get; private set; }
-		[SqlName("pro_now", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("pro_now")]
 		public Decimal ProNow { get; private set; }
-		[SqlName("pro_now_norm_site", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("pro_now_norm_site")]
 		public Decimal ProNowNormSite { get; private set; }
-		[SqlName("pro_now_norm_profile", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("pro_now_norm_profile")]
 		public Decimal ProNowNormProfile { get; private set; }
-		[SqlName("int_last_year", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("int_last_year")]
 		public Decimal IntLastYear { get; private set; }
-		[SqlName("int_last_year_norm_site", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("int_last_year_norm_site")]
 		public Decimal IntLastYearNormSite { get; private set; }
-		[SqlName("int_last_year_norm_profile", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("int_last_year_norm_profile")]
 		public Decimal IntLastYearNormProfile { get; private set; }
-		[SqlName("dif_28_days", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("dif_28_days")]
 		public Decimal Dif28Days { get; private set; }
-		[SqlName("dif_28_days_norm_site", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("dif_28_days_norm_site")]
 		public Decimal Dif28DaysNormSite { get; private set; }
-		[SqlName("dif_28_days_norm_profile", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("dif_28_days_norm_profile")]
 		public Decimal Dif28DaysNormProfile { get; private set; }
-		[SqlName("mean_norm_site", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("mean_norm_site")]
 		public Decimal MeanNormSite { get; private set; }
-		[SqlName("mean_norm_profile", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("mean_norm_profile")]
 		public Decimal MeanNormProfile { get; private set; }
-		[SqlName("worst_norm_site", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("worst_norm_site")]
 		public Decimal WorstNormSite { get; private set; }
-		[SqlName("worst_norm_profile", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("worst_norm_profile")]
 		public Decimal WorstNormProfile { get; private set; }
-		[SqlName("best_norm_site", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("best_norm_site")]
 		public Decimal BestNormSite { get; private set; }
-		[SqlName("best_norm_profile", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("best_norm_profile")]
 		public Decimal BestNormProfile { get; private set; }
 		public override string ToString() { return $"[Dcrs3TwMemHist ProfileId='{ProfileId}' MemCode='{MemCode}' T='{T.MyDt()}' SiteNo='{SiteNo}' CompCode='{CompCode}' ProNow='{ProNow}' ProNowNormSite='{ProNowNormSite}' ProNowNormProfile='{ProNowNormProfile}' IntLastYear='{IntLastYear}' IntLastYearNormSite='{IntLastYearNormSite}' IntLastYearNormProfile='{IntLastYearNormProfile}' Dif28Days='{Dif28Days}' Dif28DaysNormSite='{Dif28DaysNormSite}' Dif28DaysNormProfile='{Dif28DaysNormProfile}' MeanNormSite='{MeanNormSite}' MeanNormProfile='{MeanNormProfile}' WorstNormSite='{WorstNormSite}' WorstNormProfile='{WorstNormProfile}' BestNormSite='{BestNormSite}' BestNormProfile='{BestNormProfile}' ]"; }
 

@@ -7,30 +7,30 @@ using System.Linq;
 
 namespace VelvoVex.Core.DAO.Objects
 {
-	[SqlName("dcrs3_tw_mem_metric", schema: false, crud: ECrudType.All, hgw: false, ini: false, obsolete: false, relationship: false)]
+	[SqlName("dcrs3_tw_mem_metric")]
 	public class Dcrs3TwMemMetric : IDbCrud
 	{
-		[SqlName("profile_id", pk: true, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("profile_id", PrimaryKey: true)]
 		public Int32 ProfileId { get; private set; }
-		[SqlName("mem_code", pk: true, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("mem_code", PrimaryKey: true)]
 		public Int32 MemCode { get; private set; }
-		[SqlName("site_no", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("site_no")]
 		public Int32 SiteNo { get; private set; }
-		[SqlName("comp_code", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("comp_code")]
 		public String CompCode { get; private set; }
-		[SqlName("t", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("t")]
 		public DateTime T { get; set; }
-		[SqlName("pro_now", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("pro_now")]
 		public Decimal ProNow { get; set; }
-		[SqlName("int_last_year", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("int_last_year")]
 		public Decimal IntLastYear { get; set; }
-		[SqlName("dif_28_days", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("dif_28_days")]
 		public Decimal Dif28Days { get; set; }
 		/// <summary>Create Time.</summary>
-		[SqlName("created", pk: false, insert: true, obsolete: false, notNull: true, unique: false, index: false)]
+		[SqlName("created", Nullable: false)]
 		public DateTime Created { get; private set; }
 		/// <summary>Update Time.</summary>
-		[SqlName("updated", pk: false, insert: true, obsolete: false, notNull: true, unique: false, index: false)]
+		[SqlName("updated", Nullable: false)]
 		public DateTime Updated { get; private set; }
 		public override string ToString() { return $"[Dcrs3TwMemMetric ProfileId='{ProfileId}' MemCode='{MemCode}' SiteNo='{SiteNo}' CompCode='{CompCode}' T='{T.MyDt()}' ProNow='{ProNow}' IntLastYear='{IntLastYear}' Dif28Days='{Dif28Days}' ]"; }
 		public string ToString_PrimaryKey() { return $"[PK ProfileId='{ProfileId}' MemCode='{MemCode}' ]"; }

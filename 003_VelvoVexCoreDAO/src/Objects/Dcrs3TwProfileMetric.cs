@@ -7,34 +7,34 @@ using System.Text;
 
 namespace VelvoVex.Core.DAO.Objects
 {
-	[SqlName("dcrs3_tw_profile_metric", schema: false, crud: ECrudType.All, hgw: false, ini: false, obsolete: false, relationship: false)]
+	[SqlName("dcrs3_tw_profile_metric")]
 	public class Dcrs3TwProfileMetric : IDbCrud
 	{
-		[SqlName("profile_id", pk: true, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("profile_id", PrimaryKey: true)]
 		public Int32 ProfileId { get; private set; }
-		[SqlName("t", pk: true, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("t", PrimaryKey: true)]
 		public DateTime T { get; private set; }
-		[SqlName("comp_code", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("comp_code")]
 		public String CompCode { get; private set; }
-		[SqlName("mem_count", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("mem_count")]
 		public Int32 MemCount { get; private set; }
-		[SqlName("pro_max", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("pro_max")]
 		public Decimal ProMax { get; set; }
-		[SqlName("pro_min", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("pro_min")]
 		public Decimal ProMin { get; set; }
-		[SqlName("int_max", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("int_max")]
 		public Decimal IntMax { get; set; }
-		[SqlName("int_min", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("int_min")]
 		public Decimal IntMin { get; set; }
-		[SqlName("dif_max", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("dif_max")]
 		public Decimal DifMax { get; set; }
-		[SqlName("dif_min", pk: false, insert: true, obsolete: false, notNull: false, unique: false, index: false)]
+		[SqlName("dif_min")]
 		public Decimal DifMin { get; set; }
 		/// <summary>Create Time.</summary>
-		[SqlName("created", pk: false, insert: true, obsolete: false, notNull: true, unique: false, index: false)]
+		[SqlName("created", Nullable: false)]
 		public DateTime Created { get; private set; }
 		/// <summary>Update Time.</summary>
-		[SqlName("updated", pk: false, insert: true, obsolete: false, notNull: true, unique: false, index: false)]
+		[SqlName("updated", Nullable: false)]
 		public DateTime Updated { get; private set; }
 		public override string ToString() { return $"[Dcrs3TwProfileMetric ProfileId='{ProfileId}' T='{T.MyDt()}' CompCode='{CompCode}' MemCount='{MemCount}' ProMax='{ProMax}' ProMin='{ProMin}' IntMax='{IntMax}' IntMin='{IntMin}' DifMax='{DifMax}' DifMin='{DifMin}' ]"; }
 		public string ToString_PrimaryKey() { return $"[PK ProfileId='{ProfileId}' T='{T.MyDt()}' ]"; }

@@ -6,7 +6,6 @@ using System.Linq;
 using MySqlConnector;
 using System.Xml.Serialization;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 using VelvoVex.Data.DataClients.Lib;
 using VelvoVex.Data.DataClients.Interface;

@@ -5,7 +5,6 @@ using System.Linq;
 using MySqlConnector;
 using System.Xml.Serialization;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 using VelvoVex.Data.DataClients.Lib;
 using VelvoVex.Data.DataClients.Interface;
@@ -15,6 +14,7 @@ using static VelvoVex.Data.DataClients.MySqlConnector.EnumExtension;
 
 namespace VelvoVex.Core.DAO.Objects
 {
+    using EProv = VelvoVex.Core.DAO.Objects.RtEyesightExamHist.EProv;
 	// =================== Table employment ===================
 	
 	[SqlName("employment", false, true, false, false, false)]

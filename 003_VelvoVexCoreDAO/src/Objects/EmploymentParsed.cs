@@ -1,7 +1,6 @@
 using VelvoVex.Core.DAO.Helpers;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +11,7 @@ namespace VelvoVex.Core.DAO.Objects {
     /// Rows of employment_parsed. Columns and key come from the SqlName attributes, which SqlAtt
     /// reads to build the insert and update statements.
     /// </summary>
-    [SqlName("employment_parsed", includeColumns: true)]
+    [SqlName("employment_parsed")]
     public class EmploymentParsed : IDbCrud {
         protected EmploymentParsed() { }
 
@@ -30,7 +29,7 @@ namespace VelvoVex.Core.DAO.Objects {
         public DateTime? StartDatePresentation { get; set; }
         [SqlName("finish_date")]
         public DateTime? FinishDate { get; set; }
-        [SqlName("created", insertAutoDefault: true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
         [SqlName("furloughed")]
         public bool Furloughed { get; set; }

@@ -1,6 +1,5 @@
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 using System.Collections.Generic;
 
@@ -8,11 +7,11 @@ namespace VelvoVex.Core.DAO.Objects {
     /// <summary>
     /// Read-only mapping like ErCompanySettingsAudit. Instances come only from SelectList.
     /// </summary>
-    [SqlName("er_comp_settings_audit", includeColumns: true)]
+    [SqlName("er_comp_settings_audit")]
     public class ErCompSettingsAudit {
-        [SqlName("id", isKey: true)]
+        [SqlName("id", PrimaryKey: true)]
         public ulong Id { get; private set; }
-        [SqlName("t", insertAutoDefault: true)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; private set; }
         /// <summary>
         /// Text form of Dml. The enum is set only through this setter.

@@ -1,7 +1,6 @@
 using MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 using System.Collections.Generic;
 using System.Runtime;
@@ -11,9 +10,9 @@ namespace VelvoVex.Core.DAO.Objects {
     /// <summary>
     /// Keyed by comp_code, which the caller supplies. No ID is generated on insert.
     /// </summary>
-    [SqlName("er_company_settings", includeColumns: true)]
+    [SqlName("er_company_settings")]
     public class ErCompanySettings {
-        [SqlName("comp_code", isKey: true)]
+        [SqlName("comp_code", PrimaryKey: true)]
         public string CompCode { get; private set; }
         [SqlName("default_op_id")]
         public int DefaultOpId { get; set; }
@@ -37,9 +36,9 @@ namespace VelvoVex.Core.DAO.Objects {
         /// Created and Updated are only filled when a row is read back. On a newly constructed
         /// instance they hold default(DateTime).
         /// </summary>
-        [SqlName("created", insertAutoDefault: true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
-        [SqlName("updated", insertAutoDefault: true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         public override string ToString() {

@@ -1,6 +1,5 @@
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 using System.Collections.Generic;
 
@@ -9,11 +8,11 @@ namespace VelvoVex.Core.DAO.Objects {
     /// Read-only mapping. There is no Insert or Update, and the only constructor is private, so
     /// instances come only from SelectList.
     /// </summary>
-    [SqlName("er_company_settings_audit", includeColumns: true)]
+    [SqlName("er_company_settings_audit")]
     public class ErCompanySettingsAudit {
-        [SqlName("id", isKey: true)]
+        [SqlName("id", PrimaryKey: true)]
         public ulong Id { get; private set; }
-        [SqlName("t", insertAutoDefault: true)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; private set; }
         /// <summary>
         /// Text form of Dml as stored in the dml column. Dml itself is set only through this

@@ -8,9 +8,9 @@ namespace VelvoVex.Core.DAO.Objects {
     /// <summary>
     /// Keyed by id, which the database assigns on insert.
     /// </summary>
-    [SqlName("er_customernotification", includeColumns: true)]
+    [SqlName("er_customernotification")]
     public class ErCustomernotification {
-        [SqlName("id", isKey: true)]
+        [SqlName("id", PrimaryKey: true)]
         public int Id { get; private set; }
         /// <summary>
         /// A NULL mem_code is read as null via GetInt32N.
@@ -27,7 +27,7 @@ namespace VelvoVex.Core.DAO.Objects {
         [SqlName("notification_type")]
         public string _notificationType { get => NotificationType.GetEnumDescription(); set => NotificationType = (ENotificationType)EnumExtension.Parse(typeof(ENotificationType), value); }
         public ENotificationType NotificationType { get; private set; }
-        [SqlName("t", insertAutoDefault: true)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; private set; }
 
         public override string ToString() {

@@ -10,7 +10,6 @@ using System.Text;
 
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital;
 using static VelvoVex.Data.DataClients.MySqlConnector.SqlAtt;
 #endregion

@@ -6,7 +6,6 @@ using VelvoVex.Core.DAO.BI;
 using VelvoVex.Core.DAO.Cache;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 
 namespace VelvoVex.Core.DAO.Objects

@@ -17,7 +17,7 @@ namespace VelvoVex.Core.DAO.Objects
         #region "Member Attributes"
 
         // primary keys in the DB:
-        [SqlNameAttribute("op_id", pk: true)]
+        [SqlNameAttribute("op_id", PrimaryKey: true)]
         public int OpId { get; set; }
         /// <summary>
         /// Not flagged as a key column, so Select does not filter on it. Two rows differing only
@@ -25,11 +25,11 @@ namespace VelvoVex.Core.DAO.Objects
         /// </summary>
         [SqlNameAttribute("comp_code_op_id")]
         public string CompCodeOpId { get; set; }
-        [SqlNameAttribute("comp_code_site_no", pk: true)]
+        [SqlNameAttribute("comp_code_site_no", PrimaryKey: true)]
         public string CompCodeSiteNo { get; set; }
-        [SqlNameAttribute("site_no", pk: true)]
+        [SqlNameAttribute("site_no", PrimaryKey: true)]
         public int SiteNo { get; set; }
-        [SqlNameAttribute("p_start", pk: true)]
+        [SqlNameAttribute("p_start", PrimaryKey: true)]
         public DateTime PStart { get; set; }
         [SqlNameAttribute("p_end")]
         public DateTime PEnd { get; set; }
@@ -275,6 +275,16 @@ namespace VelvoVex.Core.DAO.Objects
 
         public EParseState ParseState { get; set; }
 
+        /// <summary>
+        /// Whose figures a row holds: the operator's own, or an external supplier's
+        /// (external_supplier_id).
+        /// </summary>
+        public enum ESource
+        {
+            [System.ComponentModel.Description("own")] own,
+            [System.ComponentModel.Description("external")] external,
+        }
+
         [SqlNameAttribute("source")]
         public string _source
         {
@@ -299,9 +309,9 @@ namespace VelvoVex.Core.DAO.Objects
         /// Created and Updated are flagged insertAuto and can only be set from a database read. On
         /// a newly built object they stay at DateTime's default value.
         /// </summary>
-        [SqlNameAttribute("created", insertAuto: true)]
+        [SqlNameAttribute("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
-        [SqlNameAttribute("updated", insertAuto: true)]
+        [SqlNameAttribute("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         #endregion

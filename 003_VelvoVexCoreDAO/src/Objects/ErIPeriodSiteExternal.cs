@@ -2,11 +2,15 @@ using System;
 using MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System.Collections.Generic;
 
 namespace VelvoVex.Core.DAO.Objects
 {
+    using EOverallTrigger = VelvoVex.Core.DAO.ETriggerLevel;
+    using EWtdTrigger = VelvoVex.Core.DAO.ETriggerLevel;
+    using EMsiTrigger = VelvoVex.Core.DAO.ETriggerLevel;
+    using ERoTrigger = VelvoVex.Core.DAO.ETriggerLevel;
+    using EMissingOdoTrigger = VelvoVex.Core.DAO.ETriggerLevel;
   /// <summary>
   /// Maps this class to er_i_period_site_external. Every column listed in SelectList has a property
   /// here with a matching SqlName.

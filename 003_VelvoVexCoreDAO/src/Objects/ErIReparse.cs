@@ -1,11 +1,11 @@
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 using System.Diagnostics;
 
 namespace VelvoVex.Core.DAO.Objects
 {
+    using EReparseType = VelvoVex.Core.DAO.Objects.RkReparseComplete.EReparseType;
     /// <summary>
     /// Row of er_i_reparse. Each enum value is stored through a string twin that carries the
     /// SqlName attribute. The enum property itself has no column mapping, so only the string is

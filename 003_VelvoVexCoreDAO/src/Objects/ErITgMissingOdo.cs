@@ -6,7 +6,6 @@ using System.Text;
 using System.Linq;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 /// <summary>
 /// One row of er_i_tg_missing_odo. Rows read through Select or SelectList can be kept in a static
@@ -15,7 +14,7 @@ using VelvoVex.Foundation.Extensions.SystemExtensions;
 [SqlName("er_i_tg_missing_odo")]
 public class ErITgMissingOdo : IDbCrud {
 
-	[SqlName("rec_id", primaryKey:true)]
+	[SqlName("rec_id", PrimaryKey: true)]
 	public int RecId { get; private set; }
 
 	[SqlName("p_start")]
@@ -63,7 +62,7 @@ public class ErITgMissingOdo : IDbCrud {
 
 	public EOdoFlags OdoFlags { get; private set; }
 
-	[SqlName("created", omniOnInsert:true)]
+	[SqlName("created", ReadOnly: true)]
 	public DateTime Created { get; set; }
 
 	/// <summary>
@@ -148,7 +147,7 @@ public class ErITgMissingOdo : IDbCrud {
 	}
 
 	public string Insert(ISql sql, SqlAtt.EInsertOption insertOption) {
-		string q = SqlAtt.GetInsertQuery(this, primaryKeyIncluded:true, insertOption);
+		string q = SqlAtt.GetInsertQuery(this, includePrimaryKey:true, insertOption);
 		sql.ExecNon(q);
 		return q;
 	}

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 [SqlName("er_i_tg_missing_odo_audit")]
 public class ErITgMissingOdoAudit {
@@ -19,10 +18,10 @@ public class ErITgMissingOdoAudit {
 		[System.ComponentModel.Description("delete")]	delete = 2
 	}
 
-	[SqlName("id", primaryKey:true)]
+	[SqlName("id", PrimaryKey: true)]
 	public int Id { get; private set; }
 
-	[SqlName("t", omniOnInsert:true)]
+	[SqlName("t", ReadOnly: true)]
 	public DateTime T { get; private set; }
 
 	[SqlName("dml")]
@@ -78,7 +77,7 @@ public class ErITgMissingOdoAudit {
 	[SqlName("odo_flags")]
 	public EOdoFlags OdoFlags { get; private set; }
 
-	[SqlName("created", omniOnInsert:true)]
+	[SqlName("created", ReadOnly: true)]
 	public DateTime Created { get; private set; }
 
 	[SqlName("mysql_user")]
@@ -140,7 +139,7 @@ public class ErITgMissingOdoAudit {
 	public string Insert(ISql sql) {
 		// The primary key is left out so the database assigns it. It is then read back as
 		// LastInsertID and narrowed to int.
-		string q = SqlAtt.GetInsertQuery(this, primaryKeyIncluded:false, SqlAtt.EInsertOption.Insert);
+		string q = SqlAtt.GetInsertQuery(this, includePrimaryKey:false, SqlAtt.EInsertOption.Insert);
 		sql.ExecNon(q);
 		Id = (int)sql.LastInsertID;
 		return q;

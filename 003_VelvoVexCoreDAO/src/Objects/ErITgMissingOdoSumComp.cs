@@ -13,9 +13,9 @@ namespace VelvoVex.Core.DAO.Objects
   [SqlNameAttribute("er_i_tg_missing_odo_sum_comp")]
   public class ErITgMissingOdoSumComp
   {
-    [SqlNameAttribute("comp_code", IsKey: true)]
+    [SqlNameAttribute("comp_code", PrimaryKey: true)]
     public string CompCode { get; private set; }
-    [SqlNameAttribute("p_start", IsKey: true)]
+    [SqlNameAttribute("p_start", PrimaryKey: true)]
     public DateTime PStart { get; private set; }
     [SqlNameAttribute("tally")]
     public int Tally { get; private set; }
@@ -27,7 +27,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// Generated inserts leave this column out, so the stored value comes from the database and not
     /// from this object.
     /// </summary>
-    [SqlNameAttribute("created", IsInsertOmit: true)]
+    [SqlNameAttribute("created", ReadOnly: true)]
     public DateTime Created { get; private set; }
 
     [DebuggerStepThrough]

@@ -12,9 +12,9 @@ namespace VelvoVex.Core.DAO.Objects
   [SqlNameAttribute("er_i_tg_missing_odo_sum_operator")]
   public class ErITgMissingOdoSumOperator
   {
-    [SqlNameAttribute("op_id", IsKey: true)]
+    [SqlNameAttribute("op_id", PrimaryKey: true)]
     public int OpId { get; private set; }
-    [SqlNameAttribute("p_start", IsKey: true)]
+    [SqlNameAttribute("p_start", PrimaryKey: true)]
     public DateTime PStart { get; private set; }
     [SqlNameAttribute("comp_code")]
     public string CompCode { get; private set; }
@@ -28,7 +28,7 @@ namespace VelvoVex.Core.DAO.Objects
     public int SumOdo { get; set; }
     [SqlNameAttribute("sum_minutes")]
     public int SumMinutes { get; set; }
-    [SqlNameAttribute("created", IsInsertOmit: true)]
+    [SqlNameAttribute("created", ReadOnly: true)]
     public DateTime Created { get; private set; }
 
     [DebuggerStepThrough]

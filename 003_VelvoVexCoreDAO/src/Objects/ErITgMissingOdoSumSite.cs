@@ -13,20 +13,20 @@ namespace VelvoVex.Core.DAO.Objects
     /// An auto-increment id that is not part of the key. The public constructor leaves it at 0
     /// until the row is read back.
     /// </summary>
-    [SqlNameAttribute("id", IsAutoInc: true)]
+    [SqlNameAttribute("id", AutoIncrement: true)]
     public int Id { get; private set; }
 
     /// <summary>
     /// The key is comp_code, site_no and p_start. Select relies on these three to return at most
     /// one row.
     /// </summary>
-    [SqlNameAttribute("comp_code", IsKey: true)]
+    [SqlNameAttribute("comp_code", PrimaryKey: true)]
     public string CompCode { get; private set; }
 
-    [SqlNameAttribute("site_no", IsKey: true)]
+    [SqlNameAttribute("site_no", PrimaryKey: true)]
     public int SiteNo { get; private set; }
 
-    [SqlNameAttribute("p_start", IsKey: true)]
+    [SqlNameAttribute("p_start", PrimaryKey: true)]
     public DateTime PStart { get; private set; }
 
     [SqlNameAttribute("tally")]
@@ -44,7 +44,7 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlNameAttribute("summarised_er_i_period_site")]
     public bool SummarisedErIPeriodSite { get; set; }
 
-    [SqlNameAttribute("created", IsInsertOmit: true)]
+    [SqlNameAttribute("created", ReadOnly: true)]
     public DateTime Created { get; private set; }
 
     [DebuggerStepThrough]

@@ -19,7 +19,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// This is our internal operator id, and the main reference for the fleet-rate operator settings.
         /// </summary>
-        [SqlName("op_id_rt", isPrimaryKey: true)]
+        [SqlName("op_id_rt", PrimaryKey: true)]
         public int OpId { get; private set; }
         /// <summary>
         /// This is the DVSA operator number (is unique across VelvoVex, not just this company code). We want to drop this as a foreign key, hence the presence of the primary key on op_id_rt.
@@ -90,10 +90,10 @@ namespace VelvoVex.Core.DAO.Objects
         /// Filled by the database: left out of inserts and only loaded on select, so on a newly
         /// constructed object this stays at its default until it is re-read.
         /// </summary>
-        [SqlName("created", includeInsert: false, includeSelect: true, isVersionStamp: true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
 
-        [SqlName("updated", includeInsert: false, includeSelect: true, isVersionStamp: true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         /// <summary>

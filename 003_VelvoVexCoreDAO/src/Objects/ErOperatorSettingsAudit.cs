@@ -16,12 +16,12 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Audit ID to easily reference records.
         /// </summary>
-        [SqlName("id", isPrimaryKey: true)]
+        [SqlName("id", PrimaryKey: true)]
         public ulong Id { get; private set; }
         /// <summary>
         /// Time that the interaction was completed.
         /// </summary>
-        [SqlName("t", includeInsert: false, includeSelect: true, isVersionStamp: true)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; private set; }
         /// <summary>
         /// Database manipulation - Insert, Update, Delete.

@@ -17,9 +17,9 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// YearNo and PeriodNo form a composite primary key, so Update and Select need both.
         /// </summary>
-        [SqlName("year_no", isPrimaryKey: true)]
+        [SqlName("year_no", PrimaryKey: true)]
         public short YearNo { get; private set; }
-        [SqlName("period_no", isPrimaryKey: true)]
+        [SqlName("period_no", PrimaryKey: true)]
         public sbyte PeriodNo { get; private set; }
         [SqlName("p_start")]
         public DateTime PStart { get; private set; }
@@ -39,7 +39,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Set by the database and left out of inserts, so a new object has no value here until it
         /// is read back.
         /// </summary>
-        [SqlName("created", isVersionStamp: true, includeInsert: false)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
 
         public override string ToString()

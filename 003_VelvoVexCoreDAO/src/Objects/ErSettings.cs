@@ -29,6 +29,21 @@ namespace VelvoVex.Core.DAO.Objects
             return _htOpId2Site[opId];
         }
 
+        /// <summary>
+        /// The company's settings with its operators (er_operator_settings of the same comp_code)
+        /// and each operator's sites. OperatorDefault is the operator whose id is DefaultOpId.
+        /// </summary>
+        private ErSettings(ISql sqlMain, ErCompanySettings compSettings)
+            : base(compSettings.CompCode, compSettings.DefaultOpId, compSettings.NullSiteBehaviour, compSettings.PaymentWarningEmail, compSettings.SendTestEmailToDvsaRequest, compSettings.SendTestEmailToDvsaActioned)
+        {
+            _htOperatorSettings = new Dictionary<int, ErOperatorSettings>();
+            _htOpId2Site = new Dictionary<int, List<SiteOpId>>();
+            _operatorSettingsItems = ErOperatorSettings.SelectList(sqlMain, "comp_code = " + sqlMain.Esc(compSettings.CompCode));
+            foreach (ErOperatorSettings opSettings in _operatorSettingsItems)
+                OperatorSiteMatching(sqlMain, compSettings, opSettings);
+            OperatorDefault = GetOperatorSettings(compSettings.DefaultOpId);
+        }
+
         private string SiteKey(string compCode, int siteNo)
         {
             return compCode + "-" + siteNo.ToString();

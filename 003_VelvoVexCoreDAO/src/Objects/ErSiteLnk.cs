@@ -15,22 +15,22 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("er_site_lnk")]
 	public class ErSiteLnk : IDbCrud
 	{
-		[SqlName("comp_code_site", isPrimaryKey: true)]
+		[SqlName("comp_code_site", PrimaryKey: true)]
 		public string CompCodeSite{ get; private set;} 
 		
-		[SqlName("site_no", isPrimaryKey: true)]
+		[SqlName("site_no", PrimaryKey: true)]
 		public int SiteNo{ get; private set;} 
 		
 		[SqlName("comp_code_op_id")]
 		public string CompCodeOpId{ get; private set;} 
 		
-		[SqlName("op_id", isPrimaryKey: true)]
+		[SqlName("op_id", PrimaryKey: true)]
 		public int OpId{ get; private set;} 
 		
 		[SqlName("mem_code_user")]
 		public int? MemCodeUser{ get; private set;} 
 		
-		[SqlName("created", isNeverSave: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created{ get; private set;} 
 		
 		[SqlName("rt_user")]

@@ -14,10 +14,10 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("er_site_lnk_audit")]
 	public class ErSiteLnkAudit : ISiteKey
 	{
-		[SqlName("id", isPrimaryKey: true)]
+		[SqlName("id", PrimaryKey: true)]
 		public ulong Id{ get; private set;} 
 		
-		[SqlName("t", isNeverSave: true)]
+		[SqlName("t", ReadOnly: true)]
 		public DateTime T{ get; private set;} 
 		
 		// DML (String)

@@ -13,7 +13,7 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("er_supplier")]
 	public class ErSupplier
 	{
-		[SqlName("id", isPrimaryKey: true)]
+		[SqlName("id", PrimaryKey: true)]
 		public int Id{ get; private set;} 
 		
 		[SqlName("login_code")]
@@ -25,7 +25,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("supplier_contact")]
 		public string SupplierContact{ get; private set;} 
 		
-		[SqlName("created", isNeverSave: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created{ get; private set;} 
 		
 		public override string ToString()

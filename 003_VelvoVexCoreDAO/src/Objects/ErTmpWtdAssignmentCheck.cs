@@ -14,7 +14,7 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("er_tmp_wtd_assignment_check")]
 	public class ErTmpWtdAssignmentCheck
 	{
-		[SqlName("id", isPrimaryKey: true)]
+		[SqlName("id", PrimaryKey: true)]
 		public int Id{ get; private set;} 
 		
 		[SqlName("inf_id")]
@@ -48,14 +48,14 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("error_text")]
 		public string ErrorText { get; set; }
 
-		[SqlName("created", isNeverSave: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created{ get; private set;} 
 
 		/// <summary>
 		/// Set only from reads. The public constructor leaves Created and Updated at
 		/// default(DateTime).
 		/// </summary>
-		[SqlName("updated", isNeverSave: true)]
+		[SqlName("updated", ReadOnly: true)]
 		public DateTime Updated{ get; private set;} 
 		
 		public override string ToString()

@@ -14,7 +14,7 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("events")]
 	public class Events
 	{
-		[SqlName("rec_id", isPrimaryKey: true)]
+		[SqlName("rec_id", PrimaryKey: true)]
 		public int RecId{ get; private set;} 
 		
 		/// <summary>
@@ -66,7 +66,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("orig_id")]
 		public long? OrigId{ get; private set;} 
 		
-		[SqlName("created", isNeverSave: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created{ get; private set;} 
 		
 		[SqlName("style")]

@@ -10,10 +10,10 @@ namespace VelvoVex.Core.DAO.Objects
 	/// Maps one row of fl_asset_tracker_battery, keyed by terminal_id. SqlAtt builds the INSERT and
 	/// UPDATE text from these attributes.
 	/// </summary>
-	[SqlName("fl_asset_tracker_battery", isTypePublic: false)]
+	[SqlName("fl_asset_tracker_battery")]
 	public class FlAssetTrackerBattery
 	{
-		[SqlName("terminal_id", primaryKey: true)]
+		[SqlName("terminal_id", PrimaryKey: true)]
 		public string TerminalId { get; private set; }
 		[SqlName("battery_install")]
 		public DateTime BatteryInstall { get; set; }
@@ -104,7 +104,7 @@ namespace VelvoVex.Core.DAO.Objects
 
 		public string Insert(ISql sql)
 		{
-			string query = SqlAtt.GetInsertQuery(this, primaryKeyIsAuto: true);
+			string query = SqlAtt.GetInsertQuery(this, includePrimaryKey: false);
 			sql.ExecNon(query);
 			return query;
 		}

@@ -11,10 +11,10 @@ namespace VelvoVex.Core.DAO.Objects
 	/// Maps one row of fl_asset_tracker_battery_audit. Each row records a dml kind and a time t for
 	/// one terminal.
 	/// </summary>
-	[SqlName("fl_asset_tracker_battery_audit", isTypePublic: false)]
+	[SqlName("fl_asset_tracker_battery_audit")]
 	public class FlAssetTrackerBatteryAudit
 	{
-		[SqlName("id", primaryKey: true)]
+		[SqlName("id", PrimaryKey: true)]
 		public int Id { get; private set; }
 		[SqlName("t", false, true, false, true, false)]
 		public DateTime T { get; private set; }
@@ -101,7 +101,7 @@ namespace VelvoVex.Core.DAO.Objects
         public string Insert(ISql sql)
         {
             // Id is refreshed from LastInsertID after the insert runs.
-            string query = SqlAtt.GetInsertQuery(this, primaryKeyIsAuto: false);
+            string query = SqlAtt.GetInsertQuery(this, includePrimaryKey: true);
             sql.ExecNon(query);
             Id = (int)sql.LastInsertID;
             return query;

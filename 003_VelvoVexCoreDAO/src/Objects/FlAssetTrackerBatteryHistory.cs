@@ -10,10 +10,10 @@ namespace VelvoVex.Core.DAO.Objects
 	/// Maps one row of fl_asset_tracker_battery_history. It holds the same battery fields as the
 	/// live table under its own id.
 	/// </summary>
-	[SqlName("fl_asset_tracker_battery_history", isTypePublic: false)]
+	[SqlName("fl_asset_tracker_battery_history")]
 	public class FlAssetTrackerBatteryHistory
 	{
-		[SqlName("id", primaryKey: true)]
+		[SqlName("id", PrimaryKey: true)]
 		public int Id { get; private set; }
 		[SqlName("terminal_id")]
 		public string TerminalId { get; private set; }
@@ -79,7 +79,7 @@ namespace VelvoVex.Core.DAO.Objects
         public string Insert(ISql sql)
         {
             // primaryKeyIsAuto is false here, unlike FlAssetTrackerBattery.Insert.
-            string query = SqlAtt.GetInsertQuery(this, primaryKeyIsAuto: false);
+            string query = SqlAtt.GetInsertQuery(this, includePrimaryKey: true);
             sql.ExecNon(query);
             // Id is overwritten with LastInsertID after the insert runs.
             Id = (int)sql.LastInsertID;

@@ -4,13 +4,11 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 using VelvoVex.Data.DataClients.MySqlConnector;
 
 namespace VelvoVex.Core.DAO.Objects
 {
-    [SqlName("fl_state")]
     public partial class FlState : IDbCrud
     {
         #region Inner Types

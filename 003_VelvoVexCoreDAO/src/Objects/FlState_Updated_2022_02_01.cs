@@ -3,7 +3,6 @@ using System;
 
 namespace VelvoVex.Core.DAO.Objects
 {
-  [SqlName("fl_state")]
   public partial class FlState : IDbCrud
   {
     #region FlState

@@ -20,8 +20,8 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// VehRtid and T together form the key used by Select and ToString_PrimaryKey.
     /// </summary>
-    [SqlName("veh_rtid", escEmptyString2Null:true, isPrimaryKey:true)] public int VehRtid { get; private set; }
-    [SqlName("t", escEmptyString2Null:true, isPrimaryKey:true)] public DateTime T { get; private set; }
+    [SqlName("veh_rtid", PrimaryKey: true)] public int VehRtid { get; private set; }
+    [SqlName("t", PrimaryKey: true)] public DateTime T { get; private set; }
     [SqlName("match_type")] public string MatchType { get; private set; }
     [SqlName("short_description")] public string ShortDescription { get; private set; }
     [SqlName("admin_area")] public string AdminArea { get; private set; }
@@ -221,8 +221,8 @@ namespace VelvoVex.Core.DAO.Objects
     /// Unsigned 64-bit here and read with GetUInt64, where FlStoryGazetteer uses an int RecId.
     /// </summary>
     [SqlName("id", false, true, false, false, true)] public ulong Id { get; private set; }
-    [SqlName("veh_rtid", escEmptyString2Null:true, isPrimaryKey:true)] public int VehRtid { get; private set; }
-    [SqlName("t", escEmptyString2Null:true, isPrimaryKey:true)] public DateTime T { get; private set; }
+    [SqlName("veh_rtid", PrimaryKey: true)] public int VehRtid { get; private set; }
+    [SqlName("t", PrimaryKey: true)] public DateTime T { get; private set; }
     [SqlName("match_type")] public string MatchType { get; private set; }
     [SqlName("short_description")] public string ShortDescription { get; private set; }
     [SqlName("admin_area")] public string AdminArea { get; private set; }

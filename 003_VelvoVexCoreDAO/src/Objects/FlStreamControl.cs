@@ -16,7 +16,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// The single key column; Select and ToString_PrimaryKey use only this.
     /// </summary>
-    [SqlName("veh_rtid", escEmptyString2Null:true, isPrimaryKey:true)] public int VehRtid { get; private set; }
+    [SqlName("veh_rtid", PrimaryKey: true)] public int VehRtid { get; private set; }
     [SqlName("comp_code")] public string CompCode { get; private set; }
     [SqlName("veh_code")] public string VehCode { get; private set; }
     /// <summary>

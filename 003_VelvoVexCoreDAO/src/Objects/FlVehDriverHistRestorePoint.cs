@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects;
+using ETachoDrvNull = VelvoVex.Core.DAO.Objects.FlStory.ETachoDrv1Null;
 
 /// <summary>
 /// Row of fl_veh_driver_hist_restore_point. A row is identified by veh_rtid together with

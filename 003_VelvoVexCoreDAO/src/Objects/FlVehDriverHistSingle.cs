@@ -5,6 +5,7 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 
 namespace VelvoVex.Core.DAO.Objects
 {
+using ETachoDrvNull = VelvoVex.Core.DAO.Objects.FlStory.ETachoDrv1Null;
     [SqlName("fl_veh_driver_hist_single")]
     public class FlVehDriverHistSingle
     {

@@ -1,8 +1,6 @@
 using MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.BaseException.RTException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital;
 using System;
 using System.Collections.Generic;

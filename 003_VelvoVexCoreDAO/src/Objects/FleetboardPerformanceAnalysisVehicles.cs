@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VelvoVex.Data.DataClients.MySqlConnector;
 
 namespace VelvoVex.Core.DAO.Objects
 {

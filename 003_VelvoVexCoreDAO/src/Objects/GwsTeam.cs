@@ -52,13 +52,13 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Property for table column created.<br/>
         /// </summary>
-        [SqlName("created", forceCanInsert: false)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
 
         /// <summary>
         /// Property for table column updated.<br/>
         /// </summary>
-        [SqlName("updated", forceCanInsert: false)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         /// <summary>

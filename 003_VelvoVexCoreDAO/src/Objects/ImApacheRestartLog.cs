@@ -21,13 +21,13 @@ namespace VelvoVex.Core.DAO.Objects
         /// Primary Key (PK)<br/>
         /// Important Primary or Unique Key<br/>
         /// </summary>
-        [SqlName("id", forceIsPrimaryKey: true, forceIsImportant: true, forceInsertLastInsertID: true)]
+        [SqlName("id", PrimaryKey: true)]
         public int Id { get; private set; }
 
         /// <summary>
         /// Property for table column t.<br/>
         /// </summary>
-        [SqlName("t", forceCanInsert: false)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; private set; }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace VelvoVex.Core.DAO.Objects
         // ====================================
         // Public Properties
         // ====================================
-        [SqlName("id", forceIsPrimaryKey: true, forceIsImportant: true, forceInsertLastInsertID: true)]
+        [SqlName("id", PrimaryKey: true)]
         public int Id { get; private set; }
 
         [SqlName("db_host")]
@@ -47,10 +47,10 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlName("live_table_pass_count")]
         public int? LiveTablePassCount { get; set; }
 
-        [SqlName("created", forceCanInsert: false)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; set; }
 
-        [SqlName("updated", forceCanInsert: false)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; set; }
 
         // ------------------------------------

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using SqlAtt = VelvoVex.Data.DataClients.MySqlConnector.SqlAtt;
 

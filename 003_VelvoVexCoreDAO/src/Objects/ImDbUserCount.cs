@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System.Diagnostics;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using Newtonsoft.Json;
 
 namespace VelvoVex.Core.DAO.Objects

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.BaseException.RTException;
 
 namespace VelvoVex.Core.DAO.Objects
 {

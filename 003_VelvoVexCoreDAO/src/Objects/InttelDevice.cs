@@ -22,7 +22,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// The only key column. Select looks devices up by it, and Insert's duplicate-key option
         /// acts on it.
         /// </summary>
-        [SqlName(SQL_COLUMN.serial, IS_KEY_COLUMN: true)]
+        [SqlName(SQL_COLUMN.serial, PrimaryKey: true)]
         public string serial { get; set;}
 
         /// <summary>
@@ -125,10 +125,10 @@ namespace VelvoVex.Core.DAO.Objects
         /// Flagged as neither insertable nor updatable, so the Created and Updated values given to
         /// the constructor are only carried for reading and logging.
         /// </summary>
-        [SqlName("created", CAN_INSERT = false, CAN_UPDATE = false, IS_DATE_CREATED = true)]
+        [SqlName("created", ReadOnly: true, CreatedTimeStamp: true)]
         public DateTime Created { get; set;}
 
-        [SqlName("updated", CAN_INSERT = false, CAN_UPDATE = false,  IS_DATE_UPDATED = true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; set;}
         
         [SqlName("comp_code")]

@@ -18,7 +18,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// The setter is private, so Id changes only through the row constructor or Insert.
         /// </summary>
-        [SqlName("id", IS_KEY_COLUMN: true, IS_AUTO_INCREMENT = true)]
+        [SqlName("id", PrimaryKey: true, AutoIncrement: true)]
         public int Id { get; private set; } // int(11) NOT NULL AUTO_INCREMENT = yes
 
         [SqlName(SQL_COLUMN.serial)]
@@ -43,10 +43,10 @@ namespace VelvoVex.Core.DAO.Objects
         /// Flagged as not insertable, so Created and Updated only get values from rows read by
         /// SelectList.
         /// </summary>
-        [SqlName("created", IS_AUTO_INCREMENT = false, CAN_INSERT = false, IS_DATE_CREATED = true)]
+        [SqlName("created", ReadOnly: true, CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
 
-        [SqlName("updated", IS_AUTO_INCREMENT = false, CAN_INSERT = false, IS_DATE_UPDATED = true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         [SqlName("veh_rtid")]

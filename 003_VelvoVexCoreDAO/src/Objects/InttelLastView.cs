@@ -17,13 +17,13 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// PK. <see cref="VelvoVex.Core.DAO.Objects.InttelLdapUser.ldapuser"/>
         /// </summary>
-        [SqlName("ldap_user", IS_KEY_COLUMN: true)]
+        [SqlName("ldap_user", PrimaryKey: true)]
         public string LdapUser { get; private set; }
 
         /// <summary>
         /// The second half of the key, so there is one row per ldap user and comp code pair.
         /// </summary>
-        [SqlName("comp_code", IS_KEY_COLUMN: true)]
+        [SqlName("comp_code", PrimaryKey: true)]
         public string CompCode { get; private set; }
 
         /// <summary>
@@ -33,10 +33,10 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlName("id")]
         public int Id { get; set; } // int(10) unsigned NULL DEFAULT '0'
 
-        [SqlName("created", CAN_INSERT = false, CAN_UPDATE = false, IS_DATE_CREATED = true)]
+        [SqlName("created", ReadOnly: true, CreatedTimeStamp: true)]
         public DateTime Created { get; private set; } // CREATED NOT NULL
 
-        [SqlName("updated", CAN_INSERT = false, CAN_UPDATE = false, IS_DATE_UPDATED = true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; } // UPDATED NOT NULL
 
         [DebuggerStepThrough]

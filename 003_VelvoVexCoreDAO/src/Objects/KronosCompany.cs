@@ -22,7 +22,7 @@ namespace VelvoVex.Core.DAO.Objects
 		/// </summary>
 		private const string SelectFieldList = "SELECT `kronos_company`.`id`, `kronos_company`.`comp_code`, `kronos_company`.`is_live`, `kronos_company`.`username`, `kronos_company`.`pass`, `kronos_company`.`url`, `kronos_company`.`last_run`, `kronos_company`.`total_runs`, `kronos_company`.`in_error`, `kronos_company`.`last_error`, `kronos_company`.`paycodeedit_processed_date`, `kronos_company`.`paycodeedit_processed_last_error`, `kronos_company`.`created`, `kronos_company`.`updated` FROM `kronos_company`";
 
-		[SqlName("id", true, true, isPrimaryKey: true)]
+		[SqlName("id", PrimaryKey: true)]
 		public int Id { get; private set; }
 
 		[SqlName("comp_code")]
@@ -58,10 +58,10 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("paycodeedit_processed_last_error")]
 		public string PaycodeeditProcessedLastError { get; set; }
 
-		[SqlName("created", isDbManagedDateTime: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; set; }
 
-		[SqlName("updated", isDbManagedDateTime: true)]
+		[SqlName("updated", ReadOnly: true)]
 		public DateTime Updated { get; set; }
 
 		[DebuggerStepThrough]

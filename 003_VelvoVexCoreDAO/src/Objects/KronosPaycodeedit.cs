@@ -22,7 +22,7 @@ namespace VelvoVex.Core.DAO.Objects
 		/// </summary>
 		private const string SelectFieldList = "SELECT `kronos_paycodeedit`.`id`, `kronos_paycodeedit`.`comp_code`, `kronos_paycodeedit`.`person_number`, `kronos_paycodeedit`.`edit_date`, `kronos_paycodeedit`.`edit_pay_code_name`, `kronos_paycodeedit`.`processed`, `kronos_paycodeedit`.`processed_date`, `kronos_paycodeedit`.`created` FROM `kronos_paycodeedit`";
 
-		[SqlName("id", true, true, isPrimaryKey: true)]
+		[SqlName("id", PrimaryKey: true)]
 		public int Id { get; private set; }
 
 		[SqlName("comp_code")]
@@ -43,7 +43,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("processed_date")]
 		public DateTime? ProcessedDate { get; set; }
 
-		[SqlName("created", isDbManagedDateTime: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; set; }
 
 		[DebuggerStepThrough]

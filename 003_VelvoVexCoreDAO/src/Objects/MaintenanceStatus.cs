@@ -1,4 +1,3 @@
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System;

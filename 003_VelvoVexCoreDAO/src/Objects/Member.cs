@@ -136,7 +136,7 @@ namespace VelvoVex.Core.DAO.Objects
                     else
                         return null;
                 }
-                DateTime? maxDriverData = rdr.GetMySqlDateTime(4);
+                DateTime? maxDriverData = rdr.GetMySqlDateTime(4) is { IsValidDateTime: true } mdd ? mdd.GetDateTime() : null;
 
 
 
@@ -226,7 +226,7 @@ namespace VelvoVex.Core.DAO.Objects
                 {
                     throw new Exception("Member not found: " + memCode);
                 }
-                DateTime? maxDriverData = rdr.GetMySqlDateTime(4);
+                DateTime? maxDriverData = rdr.GetMySqlDateTime(4) is { IsValidDateTime: true } mdd ? mdd.GetDateTime() : null;
 
 
                 mem = new Member(memCode, compCode: rdr.GetString(0), cardNoShort: cardNoShort, siteNo: rdr.GetInt32(1), cName: rdr.GetString(2), sName: rdr.GetString(3),
@@ -257,7 +257,7 @@ namespace VelvoVex.Core.DAO.Objects
 
                     // Column positions here are shifted from the single-member query, because
                     // mem_code and card_no are also selected.
-                    DateTime? maxDriverData = rdr.GetMySqlDateTime(6);
+                    DateTime? maxDriverData = rdr.GetMySqlDateTime(6) is { IsValidDateTime: true } mdd ? mdd.GetDateTime() : null;
                     var mem = new Member(memCode: rdr.GetInt32(0), compCode: rdr.GetString(1), cardNoShort: rdr.IsDBNull(5) ? null : rdr.GetString(5), siteNo: rdr.GetInt32(2), cName: rdr.GetString(3), sName: rdr.GetString(4),
                     maxDriverData: maxDriverData, creationDate: rdr.GetDateTime(7), deleted: rdr.GetBoolean(8), startDate: rdr.GetDateTimeN(9), finishDate: rdr.GetDateTimeN(10),
                     agencyCode: null, employeeType: EEmployeeType.permanent,
@@ -292,7 +292,7 @@ namespace VelvoVex.Core.DAO.Objects
             {
                 while (rdr.Read())
                 {
-                    DateTime? maxDriverData = rdr.GetMySqlDateTime(6);
+                    DateTime? maxDriverData = rdr.GetMySqlDateTime(6) is { IsValidDateTime: true } mdd ? mdd.GetDateTime() : null;
 
                     var mem = new Member(memCode: rdr.GetInt32(0), compCode: rdr.GetString(1), cardNoShort: rdr.IsDBNull(5) ? null : rdr.GetString(5), siteNo: rdr.GetInt32(2), cName: rdr.GetString(3), sName: rdr.GetString(4),
                     maxDriverData: maxDriverData, creationDate: rdr.GetDateTime(7), deleted: rdr.GetBoolean(8), startDate: rdr.GetDateTimeN(9), finishDate: rdr.GetDateTimeN(10),

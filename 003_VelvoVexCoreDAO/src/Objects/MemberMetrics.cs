@@ -4,6 +4,7 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
 
 namespace VelvoVex.Core.DAO.Objects {
+using EMMPeriod = VelvoVex.Core.DAO.Objects.MemberMetricsSum.EPeriod;
     [SqlNameAttribute("member_metrics", false, true, false, false, false)]
 	public class MemberMetrics {
 	

@@ -12,6 +12,7 @@ using System.Linq;
 
 namespace VelvoVex.Core.DAO.Objects
 {
+using EMMPeriod = VelvoVex.Core.DAO.Objects.MemberMetricsSum.EPeriod;
     /// <summary>
     /// Represents a record in the member_metrics_comp_summary table
     /// </summary>

@@ -55,10 +55,10 @@ namespace VelvoVex.Core.DAO.Objects
             return MembershipGood(membership, DateTime.UtcNow);
         }
 
-        [SqlName("comp_code", isPrimaryKeyPart: true)]
+        [SqlName("comp_code", PrimaryKey: true)]
         public string CompCode { get; private set; }
 
-        [SqlName("service_code", isPrimaryKeyPart: true)]
+        [SqlName("service_code", PrimaryKey: true)]
         public string ServiceCode { get; set; }
 
         [SqlName("country_code")]
@@ -111,7 +111,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Left out of INSERT statements because the database supplies it. A newly constructed
         /// object holds default(DateTime) here until it is reloaded.
         /// </summary>
-        [SqlName("last_update", isPrimaryKeyPart: false, isUpdatable: true, isInsertable: false)]
+        [SqlName("last_update", ReadOnly: true)]
         public DateTime LastUpdate { get; set; }
 
         [SqlName("on_stop")]

@@ -12,14 +12,14 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("membership_audit")]
     public class MembershipAudit
     {
-        [SqlName("rec_id", isPrimaryKeyPart: true)]
+        [SqlName("rec_id", PrimaryKey: true)]
         public int RecId { get; private set; }
 
         /// <summary>
         /// Never written on INSERT, so the database sets t. It has only a private setter and gets
         /// its value from loaded rows.
         /// </summary>
-        [SqlName("t", isPrimaryKeyPart: false, isUpdatable: true, isInsertable: false)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; private set; }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace VelvoVex.Core.DAO.Objects
 		/// With a private setter, Id can only be set by the PopRec constructor and by Insert, so
 		/// callers cannot aim Update at a different row.
 		/// </summary>
-		[SqlName("id", isPrimaryKey: true, isAutoInc: true, isNullValueInvalid: true)]
+		[SqlName("id", PrimaryKey: true, Nullable: false, AutoIncrement: true)]
 		public int Id { get; private set; }
 
 		[SqlName("comp_code")]
@@ -65,10 +65,10 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("last_vu_download_count")]
 		public int LastVuDownloadCount { get; set; }
 
-		[SqlName("created", IsNullValueInvalid = true, DefaultValue = Constants.SqlNowUtc)]
+		[SqlName("created", Nullable: false)]
 		public DateTime Created { get; set; }
 
-		[SqlName("updated", IsNullValueInvalid = true, DefaultValue = Constants.SqlNowUtc)]
+		[SqlName("updated", Nullable: false)]
 		public DateTime Updated { get; set; }
 		#endregion //Properties
 
@@ -611,7 +611,7 @@ namespace VelvoVex.Core.DAO.Objects
 		/// <summary>
 		/// With a private setter, Id can only be set by the PopRec constructor and by Insert.
 		/// </summary>
-		[SqlName("id", isPrimaryKey: true, isAutoInc: true, isNullValueInvalid: true)]
+		[SqlName("id", PrimaryKey: true, Nullable: false, AutoIncrement: true)]
 		public int Id { get; private set; }
 
 		[SqlName("transics_comp_id")]
@@ -620,7 +620,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("comp_code")]
 		public string CompCode { get; set; }
 
-		[SqlName("t", IsNullValueInvalid = true, DefaultValue = Constants.SqlNow)]
+		[SqlName("t", Nullable: false)]
 		public DateTime T { get; set; }
 
 		[SqlName("in_error")]

@@ -7,9 +7,7 @@ using System.Text;
 using VelvoVex.Data.DataClients.Lib;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using SqlAtt = VelvoVex.Data.DataClients.MySqlConnector.SqlAtt;
-using VelvoVex.Foundation.BaseException.RTException;
 
 
 namespace VelvoVex.Core.DAO.Objects {

@@ -1,7 +1,6 @@
 using System.Linq;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.Lib;
-using VelvoVex.Foundation.BaseException.RTException;
 
 namespace VelvoVex.Core.DAO.Objects {
     public static class OptifleetCompanyLog_Extensions {

@@ -10,30 +10,30 @@ namespace VelvoVex.Core.DAO.Objects
     /// Keyed on Filename, not Id. Select and ToString_PrimaryKey both look rows up by filename,
     /// while Id is only an auto-increment value filled in after Insert.
     /// </summary>
-    [SqlName("optifleet_download_log", IsView: false, IsReadOnly: true, IsAudit: false, IsLog: false)]
+    [SqlName("optifleet_download_log", ReadOnly: true)]
     public class OptifleetDownloadLog : IDbCrud
     {
-        [SqlName("id", IsReadOnly: true, IsAutoIncrement: true)]
+        [SqlName("id", ReadOnly: true, AutoIncrement: true)]
         public int Id { get; private set; }
 
 
-        [SqlName("optifleet_comp_id", IsReadOnly: true)]
+        [SqlName("optifleet_comp_id", ReadOnly: true)]
         public int OptifleetCompId { get; set; }
 
 
-        [SqlName("comp_code", IsReadOnly: true)]
+        [SqlName("comp_code", ReadOnly: true)]
         public string CompCode { get; set; }
 
 
-        [SqlName("t", IsDateStamp: true)]
+        [SqlName("t", CreatedTimeStamp: true)]
         public DateTime T { get; set; }
 
 
-        [SqlName("download_id", IsReadOnly: true)]
+        [SqlName("download_id", ReadOnly: true)]
         public string DownloadId { get; set; }
 
 
-        [SqlName("download_t", IsReadOnly: true)]
+        [SqlName("download_t", ReadOnly: true)]
         public DateTime DownloadT { get; set; }
 
 
@@ -50,7 +50,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Maps the download_type text column to the enum. The getter writes the Description text.
         /// Here each Description matches its member name, so both spell the same word.
         /// </summary>
-        [SqlName("download_type", IsReadOnly: true)]
+        [SqlName("download_type", ReadOnly: true)]
         public string _downloadType
         { 
             get => EnumExtension.GetEnumDescription(DownloadType);
@@ -64,7 +64,7 @@ namespace VelvoVex.Core.DAO.Objects
         public EDownloadType DownloadType { get; set; }
 
 
-        [SqlName("filename", _IsPrimaryKey: true, IsReadOnly: true)]
+        [SqlName("filename", PrimaryKey: true, ReadOnly: true)]
         public string Filename { get; set; }
 
 
@@ -135,7 +135,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// </summary>
         public string Insert(ISql sql, SqlAtt.EInsertOption insertOption)
         {
-            string q = SqlAtt.GetInsertQuery(this, _includePrimaryKey: false, insertOption);
+            string q = SqlAtt.GetInsertQuery(this, includePrimaryKey: false, insertOption);
             sql.ExecNon(q); // This throws an exception if there was an SQL error.
 
             // Must come right after ExecNon on the same ISql, so LastInsertID refers to the row

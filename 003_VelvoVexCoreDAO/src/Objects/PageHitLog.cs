@@ -4,17 +4,17 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 namespace VelvoVex.Core.DAO.Objects
 {
     // PageHitLog
-    [SqlName("page_hit_log", IsView: false, IsReadOnly: true, IsAudit: false, IsLog: false)]
+    [SqlName("page_hit_log", ReadOnly: true)]
     public class PageHitLog
     {
         /// <summary>
         /// Primary key, but not marked auto-increment. Insert still reads LastInsertID into it.
         /// </summary>
-        [SqlName("id", _IsPrimaryKey: true, IsReadOnly: true)]
+        [SqlName("id", PrimaryKey: true, ReadOnly: true)]
         public int Id { get; private set; }
 
 
-        [SqlName("t", IsDateStamp: true)]
+        [SqlName("t", CreatedTimeStamp: true)]
         public DateTime T { get; private set; }
 
 
@@ -77,7 +77,7 @@ namespace VelvoVex.Core.DAO.Objects
         {
             // The primary key is left out of the insert. Id is assigned afterwards from
             // LastInsertID.
-            string q = SqlAtt.GetInsertQuery(this, _includePrimaryKey: false, SqlAtt.EInsertOption.REGULAR);
+            string q = SqlAtt.GetInsertQuery(this, includePrimaryKey: false, SqlAtt.EInsertOption.REGULAR);
             sql.ExecNon(q); // This throws an exception if there was an SQL error.
 
             this.Id = (int)sql.LastInsertID; // Can throw InvalidCastException.

@@ -6,13 +6,13 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 
 namespace VelvoVex.Core.DAO.Objects
 {
-    [SqlName("parked_veh_log", IsView: false, IsReadOnly: true, IsAudit: false, IsLog: false)]
+    [SqlName("parked_veh_log", ReadOnly: true)]
     public class ParkedVehLog : IDbCrud
     {
         /// <summary>
         /// Primary key and auto-increment. Insert leaves it out and then stores LastInsertID here.
         /// </summary>
-        [SqlName("id", _IsPrimaryKey: true, IsReadOnly: true, IsAutoIncrement: true)]
+        [SqlName("id", PrimaryKey: true, ReadOnly: true, AutoIncrement: true)]
         public int Id { get; private set; }
 
 
@@ -105,11 +105,11 @@ namespace VelvoVex.Core.DAO.Objects
         /// Created and Updated are set only by the private constructor from a read row. The public
         /// constructor leaves them at DateTime default.
         /// </summary>
-        [SqlName("created", IsDateStamp: true)]
+        [SqlName("created", CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
 
 
-        [SqlName("updated", IsDateStamp: true)]
+        [SqlName("updated", CreatedTimeStamp: true)]
         public DateTime Updated { get; private set; }
 
 
@@ -195,7 +195,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// </summary>
         public string Insert(ISql sql, SqlAtt.EInsertOption insertOption)
         {
-            string q = SqlAtt.GetInsertQuery(this, _includePrimaryKey: false, insertOption);
+            string q = SqlAtt.GetInsertQuery(this, includePrimaryKey: false, insertOption);
             sql.ExecNon(q); // This throws an exception if there was an SQL error.
 
             // Read straight after the insert on the same ISql so the id belongs to this row.

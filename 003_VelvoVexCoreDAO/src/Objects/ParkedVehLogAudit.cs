@@ -9,20 +9,20 @@ namespace VelvoVex.Core.DAO.Objects
     /// Instances come only from SelectList, because the sole constructor is private. Insert and
     /// Update always throw.
     /// </summary>
-    [SqlName("parked_veh_log_audit", IsView: false, IsReadOnly: true, IsAudit: false, IsLog: false)]
+    [SqlName("parked_veh_log_audit", ReadOnly: true)]
     public class ParkedVehLogAudit : IDbCrud
     {
         /// <summary>
         /// The key for this table. The id column below is a separate plain value.
         /// </summary>
-        [SqlName("audit_id", _IsPrimaryKey: true, IsReadOnly: true, IsAutoIncrement: true)]
+        [SqlName("audit_id", PrimaryKey: true, ReadOnly: true, AutoIncrement: true)]
         public int AuditId { get; private set; }
 
 
         /// <summary>
         /// Filled only from the audit_t column when read.
         /// </summary>
-        [SqlName("audit_t", IsDateStamp: true)]
+        [SqlName("audit_t", CreatedTimeStamp: true)]
         public DateTime AuditT { get; private set; }
 
 

@@ -37,15 +37,9 @@ public class ParserPosNagiosCheckAudit: IDbCrud
 
     [SqlName("audit_id", true, true, false, false, true)]
     public int AuditId { get; private set; }
-    [SqlName("audit_t", isPrimaryKey: false, isMutable: true, isDatabaseGenerate: false,isUpdateTimestamp: true)]
+    [SqlName("audit_t", ReadOnly: true)]
     public DateTime AuditT { get; set; }
-    [SqlName(
-        "audit_dml",
-        isPrimaryKey: false, 
-        isMutable: true,
-        isDatabaseGenerate: false,
-        isUpdateTimestamp: false
-    )] [DebuggerStepThrough]
+    [SqlName("audit_dml")]
     public string _auditDml
     {
         // The column stores the Description text, not the member name. The descriptions equal the
@@ -55,31 +49,25 @@ public class ParserPosNagiosCheckAudit: IDbCrud
     }
         
     public EAuditDml AuditDml { get; set; }
-    [SqlName("parser_pos_id", isPrimaryKey: false, isMutable: true, isDatabaseGenerate: false,isUpdateTimestamp: false)]
+    [SqlName("parser_pos_id")]
     public int ParserPosId { get; set; }
-    [SqlName("end_last_parse_value", isPrimaryKey: false, isMutable: true, isDatabaseGenerate: false,isUpdateTimestamp: false)]
+    [SqlName("end_last_parse_value")]
     public long? EndLastParseValue { get; set; }
-    [SqlName("nagios_check", isPrimaryKey: false, isMutable: true, isDatabaseGenerate: false,isUpdateTimestamp: false)]
+    [SqlName("nagios_check")]
     public bool NagiosCheck { get; set; }
-    [SqlName("nagios_daemon_name", isPrimaryKey: false, isMutable: true, isDatabaseGenerate: false,isUpdateTimestamp: false)]
+    [SqlName("nagios_daemon_name")]
     public string? NagiosDaemonName { get; set; }
-    [SqlName("nagios_check_interval_minutes", isPrimaryKey: false, isMutable: true, isDatabaseGenerate: false,isUpdateTimestamp: false)]
+    [SqlName("nagios_check_interval_minutes")]
     public int? NagiosCheckIntervalMinutes { get; set; }
-    [SqlName("nagios_last_check", isPrimaryKey: false, isMutable: true, isDatabaseGenerate: false,isUpdateTimestamp: false)]
+    [SqlName("nagios_last_check")]
     public DateTime? NagiosLastCheck { get; set; }
-    [SqlName("nagios_fire_at_night", isPrimaryKey: false, isMutable: true, isDatabaseGenerate: false,isUpdateTimestamp: false)]
+    [SqlName("nagios_fire_at_night")]
     public bool NagiosFireAtNight { get; set; }
-    [SqlName("nagios_fail_count", isPrimaryKey: false, isMutable: true, isDatabaseGenerate: false,isUpdateTimestamp: false)]
+    [SqlName("nagios_fail_count")]
     public int NagiosFailCount { get; set; }
-    [SqlName("nagios_fail_count_max", isPrimaryKey: false, isMutable: true, isDatabaseGenerate: false,isUpdateTimestamp: false)]
+    [SqlName("nagios_fail_count_max")]
     public int NagiosFailCountMax { get; set; }
-    [SqlName(
-        "nagios_state",
-        isPrimaryKey: false, 
-        isMutable: true,
-        isDatabaseGenerate: false,
-        isUpdateTimestamp: false
-    )] [DebuggerStepThrough]
+    [SqlName("nagios_state")]
     public string _nagiosState
     {
         // As with _auditDml, nagios_state holds the Description text, and reading a row goes

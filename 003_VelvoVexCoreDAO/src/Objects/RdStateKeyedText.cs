@@ -3,7 +3,6 @@ using System.ComponentModel;
 using VelvoVex.Data;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.Lib;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using MySqlConnector;
 

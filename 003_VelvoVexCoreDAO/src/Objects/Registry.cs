@@ -19,7 +19,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("value")]
 		public string Value { get; set; }
 
-		[SqlName("last_update", autoUpdateTimestamp: true)]
+		[SqlName("last_update", ReadOnly: true)]
 		public DateTime LastUpdate { get; private set; }
 
 		#endregion properties
@@ -66,7 +66,7 @@ namespace VelvoVex.Core.DAO.Objects
 
 		public string Insert(ISql sql)
 		{
-			var query = SqlAtt.GetInsertQuery(this, insertWhenNotExists: true);
+			var query = SqlAtt.GetInsertQuery(this, insertOption: SqlAtt.EInsertOption.InsertIgnore);
 			sql.ExecNon(query);
 
 			return query;

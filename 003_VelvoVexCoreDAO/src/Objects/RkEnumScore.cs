@@ -2,10 +2,7 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 using System;
 using System.Linq;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.BaseException.RTException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Core.DAO.BI.Objects;
-using VelvoVex.Core.DAO.Cache.MemCodeChanges;
 using VelvoVex.Core.DAO.Cache;
 namespace VelvoVex.Core.DAO.Objects
 {

@@ -5,8 +5,6 @@ using System.Text;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
 using System.Diagnostics;
-using VelvoVex.Foundation.BaseException.RTException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 
 namespace VelvoVex.Core.DAO.Objects

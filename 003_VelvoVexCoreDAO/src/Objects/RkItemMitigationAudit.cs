@@ -18,15 +18,15 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("rk_item_mitigation_audit")]
     public class RkItemMitigationAudit : IDbCrud
     {
-        [SqlName("audit_id", isPrimaryKey: true, isRead: true, isWrite: false, isAutoIncrement: true)]
+        [SqlName("audit_id", PrimaryKey: true, ReadOnly: true, AutoIncrement: true)]
         public int AuditId { get; private set; }
-        [SqlName("audit_t", isPrimaryKey: false, isRead: true, isWrite: false, isAutoDefault: true)]
+        [SqlName("audit_t", ReadOnly: true)]
         public DateTime AuditT { get; private set; }
         /// <summary>
         /// The column is bound to this string wrapper rather than the enum. The setter parses the
         /// stored text into AuditDml, and the getter returns the enum's Description.
         /// </summary>
-        [SqlName("audit_dml", isPrimaryKey: false, isRead: true, isWrite: false)]
+        [SqlName("audit_dml", ReadOnly: true)]
         public string _auditDml { get { return AuditDml.GetEnumDescription(); } set { AuditDml = (EAuditDml)EnumExtension.Parse(typeof(EAuditDml), value); } }
         public EAuditDml AuditDml { get; private set; }
         [SqlName("id")]

@@ -17,9 +17,9 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("rk_item_mitigation_lnk")]
 	public class RkItemMitigationLnk : IDbCrud
 	{
-		[SqlName("item_ledger_id", isPrimaryKey:true)]
+		[SqlName("item_ledger_id", PrimaryKey: true)]
 		public long ItemLedgerId { get; private set; }
-		[SqlName("mitigation_id", isPrimaryKey:true)]
+		[SqlName("mitigation_id", PrimaryKey: true)]
 		public int MitigationId { get; private set; }
 		[SqlName("profile_id")]
 		public int ProfileId { get; private set; }

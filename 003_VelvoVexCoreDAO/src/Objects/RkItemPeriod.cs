@@ -16,9 +16,9 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("rk_item_period")]
 	public class RkItemPeriod
 	{
-		[SqlName("item_id", isPrimaryKey:true)]
+		[SqlName("item_id", PrimaryKey: true)]
 		public int ItemId { get; private set; }
-		[SqlName("max_period", isPrimaryKey:true)]
+		[SqlName("max_period", PrimaryKey: true)]
 		public string MaxPeriod { get; private set; }
 		[SqlName("points")]
         public decimal Points { get; private set; }

@@ -16,11 +16,11 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("rk_item_period_profile")]
 	public class RkItemPeriodProfile
 	{
-		[SqlName("profile_id", isPrimaryKey:true)]
+		[SqlName("profile_id", PrimaryKey: true)]
         public int ProfileId { get; set; }
-		[SqlName("item_id", isPrimaryKey:true)]
+		[SqlName("item_id", PrimaryKey: true)]
         public int ItemId { get; set; }
-		[SqlName("max_period", isPrimaryKey:true)]
+		[SqlName("max_period", PrimaryKey: true)]
         public string MaxPeriod { get; set; }
 		[SqlName("points")]
         public decimal Points { get; set; }

@@ -17,9 +17,9 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("rk_item_training_lnk")]
 	public class RkItemTrainingLnk : IDbCrud
 	{
-		[SqlName("training_course_id", isPrimaryKey:true)]
+		[SqlName("training_course_id", PrimaryKey: true)]
         public int TrainingCourseId { get; set; }
-		[SqlName("metric_item_id", isPrimaryKey:true)]
+		[SqlName("metric_item_id", PrimaryKey: true)]
         public int MetricItemId { get; set; }
 		[SqlName("profile_id")]
         public int ProfileId { get; set; }
@@ -27,7 +27,7 @@ namespace VelvoVex.Core.DAO.Objects
 		/// Filled by the column default on insert. A row built with the public constructor has
 		/// DateTime.MinValue here until it is read back.
 		/// </summary>
-		[SqlName("created", isRead:true, isAutoDefault:true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; private set; }
 
 

@@ -11,16 +11,16 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 /// <summary>
 /// Ledger ammortized per day
 /// </summary>
-[SqlName("rk_ledger_summary", isMySql: true)]
+[SqlName("rk_ledger_summary")]
 public class RkLedgerSummary : IDbCrud, ISummaryStats, IRkLedgerSummary {
 	/** Key field.  */
-	[SqlName("profile_id", true, isMySql: true)]
+	[SqlName("profile_id", PrimaryKey: true)]
 	public int ProfileId { get; private set; } = default;
 
 	/// <summary>
 	/// Daily, weekly, monthly, or yearly period
 	/// </summary>
-	[SqlName("period", true, isMySql: true)]
+	[SqlName("period", PrimaryKey: true)]
 	public string _period { // int this scope supporting property only
 		// The column holds the GetEnumDescription text. The setter parses that text back, so a
 		// value read from the table turns into Period again.
@@ -36,49 +36,49 @@ public class RkLedgerSummary : IDbCrud, ISummaryStats, IRkLedgerSummary {
 	/// <summary>
 	/// Driver
 	/// </summary>
-	[SqlName("mem_code", true, isMySql: true)]
+	[SqlName("mem_code", PrimaryKey: true)]
 	public int MemCode { get; private set; } = default;
 
 	/// <summary>
 	/// Summary data for this day
 	/// </summary>
-	[SqlName("t", true, isMySql: true)]
+	[SqlName("t", PrimaryKey: true)]
 	public DateTime T { get; private set; } = default;
 
-	[SqlName("risk_count", isMySql: true)]
+	[SqlName("risk_count")]
 	public int RiskCount { get; set; } = default;
 
-	[SqlName("risk_score_max", isMySql: true)]
+	[SqlName("risk_score_max")]
 	public decimal RiskScoreMax { get; set; } = default;
 
-	[SqlName("risk_score_min", isMySql: true)]
+	[SqlName("risk_score_min")]
 	public decimal RiskScoreMin { get; set; } = default;
 
-	[SqlName("risk_score_mean", isMySql: true)]
+	[SqlName("risk_score_mean")]
 	public decimal RiskScoreMean { get; set; } = default;
 
-	[SqlName("risk_score_sum", isMySql: true)]
+	[SqlName("risk_score_sum")]
 	public decimal RiskScoreSum { get; set; } = default;
 
-	[SqlName("risk_score_stddev", isMySql: true)]
+	[SqlName("risk_score_stddev")]
 	public decimal RiskScoreStddev { get; set; } = default;
 
-	[SqlName("risk_score_diff", isMySql: true)]
+	[SqlName("risk_score_diff")]
 	public decimal RiskScoreDiff { get; set; } = default;
 
-	[SqlName("risk_score_int", isMySql: true)]
+	[SqlName("risk_score_int")]
 	public decimal RiskScoreInt { get; set; } = default;
 
-	[SqlName("illegal", isMySql: true)]
+	[SqlName("illegal")]
 	public bool Illegal { get; set; } = default;
 
-	[SqlName("t_norm_record", isMySql: true)]
+	[SqlName("t_norm_record")]
 	public DateTime? TNormRecord { get; set; } = default;
 
 	/// <summary>
 	/// Source of null normalisation
 	/// </summary>
-	[SqlName("norm_null", isMySql: true)]
+	[SqlName("norm_null")]
 	public string _normNull { // int this scope supporting property only
 		// This stores NormNull as description text and parses it back the same way as _period.
 		get { return this.NormNull.GetEnumDescription(); }
@@ -93,91 +93,91 @@ public class RkLedgerSummary : IDbCrud, ISummaryStats, IRkLedgerSummary {
 	/// <summary>
 	/// Actual km driven
 	/// </summary>
-	[SqlName("km_driven", isMySql: true)]
+	[SqlName("km_driven")]
 	public int? KmDriven { get; set; } = default;
 
 	/// <summary>
 	/// Either km driven or the constant
 	/// </summary>
-	[SqlName("km_const", isMySql: true)]
+	[SqlName("km_const")]
 	public double? KmConst { get; set; } = default;
 
 	/// <summary>
 	/// Risk score per km (min 1)
 	/// </summary>
-	[SqlName("rs_norm_km", isMySql: true)]
+	[SqlName("rs_norm_km")]
 	public decimal? RsNormKm { get; set; } = default;
 
 	/// <summary>
 	/// Difference from mean (or line) to 0..100
 	/// </summary>
-	[SqlName("rs_norm_km_diff", isMySql: true)]
+	[SqlName("rs_norm_km_diff")]
 	public decimal? RsNormKmDiff { get; set; } = default;
 
 	/// <summary>
 	/// Integer difference (step function) for chart views
 	/// </summary>
-	[SqlName("rs_norm_km_int", isMySql: true)]
+	[SqlName("rs_norm_km_int")]
 	public decimal? RsNormKmInt { get; set; } = default;
 
 	/// <summary>
 	/// Actual shift count
 	/// </summary>
-	[SqlName("shift_count", isMySql: true)]
+	[SqlName("shift_count")]
 	public decimal? ShiftCount { get; set; } = default;
 
 	/// <summary>
 	/// Either shift count or the constant
 	/// </summary>
-	[SqlName("shift_const", isMySql: true)]
+	[SqlName("shift_const")]
 	public double? ShiftConst { get; set; } = default;
 
 	/// <summary>
 	/// Risk score per shift (min 1)
 	/// </summary>
-	[SqlName("rs_norm_shift", isMySql: true)]
+	[SqlName("rs_norm_shift")]
 	public decimal? RsNormShift { get; set; } = default;
 
 	/// <summary>
 	/// Difference from mean (or line) to 0..100
 	/// </summary>
-	[SqlName("rs_norm_shift_diff", isMySql: true)]
+	[SqlName("rs_norm_shift_diff")]
 	public decimal? RsNormShiftDiff { get; set; } = default;
 
 	/// <summary>
 	/// Integer difference (step function) for chart views
 	/// </summary>
-	[SqlName("rs_norm_shift_int", isMySql: true)]
+	[SqlName("rs_norm_shift_int")]
 	public decimal? RsNormShiftInt { get; set; } = default;
 
 	/// <summary>
 	/// Actual mins shift
 	/// </summary>
-	[SqlName("mins_shift", isMySql: true)]
+	[SqlName("mins_shift")]
 	public int? MinsShift { get; set; } = default;
 
 	/// <summary>
 	/// Either mins shift or the constant
 	/// </summary>
-	[SqlName("mins_const", isMySql: true)]
+	[SqlName("mins_const")]
 	public double? MinsConst { get; set; } = default;
 
 	/// <summary>
 	/// Risk score per hour (min 60)
 	/// </summary>
-	[SqlName("rs_norm_mins", isMySql: true)]
+	[SqlName("rs_norm_mins")]
 	public decimal? RsNormMins { get; set; } = default;
 
 	/// <summary>
 	/// Difference from mean (or line) to 0..100
 	/// </summary>
-	[SqlName("rs_norm_mins_diff", isMySql: true)]
+	[SqlName("rs_norm_mins_diff")]
 	public decimal? RsNormMinsDiff { get; set; } = default;
 
 	/// <summary>
 	/// Integer difference (step function) for chart views
 	/// </summary>
-	[SqlName("rs_norm_mins_int", isMySql: true)]
+	[SqlName("rs_norm_mins_int")]
 	public decimal? RsNormMinsInt { get; set; } = default;
 
 	/// <summary>

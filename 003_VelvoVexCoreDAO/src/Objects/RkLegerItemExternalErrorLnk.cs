@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Linq;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 
@@ -13,19 +12,19 @@ namespace VelvoVex.Core.DAO.Objects
 /// Rows are keyed by the pair of ledger item id and external error id. Each row links one ledger
 /// item to one external error.
 /// </summary>
-[SqlName ("rk_leger_item_external_error_lnk", purgeable: false, fetchfullobject: true)]
+[SqlName ("rk_leger_item_external_error_lnk")]
 public class RkLegerItemExternalErrorLnk : IDbCrud
 {
 
 	#region Properties
 
-	[SqlName("ledger_item_id", primary: true, fetchfullobject: true, readonlyProperty: false, autobinding: false)]
+	[SqlName("ledger_item_id", PrimaryKey: true)]
 	public long LedgerItemId { get; set; }
 
-	[SqlName("external_error_id", primary: true, fetchfullobject: true, readonlyProperty: false, autobinding: false)]
+	[SqlName("external_error_id", PrimaryKey: true)]
 	public int ExternalErrorId { get; set; }
 
-	[SqlName("created", primary: false, fetchfullobject: true, readonlyProperty: true, autobinding: false)]
+	[SqlName("created", ReadOnly: true)]
 	public DateTime Created { get; set; }
 
 	#endregion

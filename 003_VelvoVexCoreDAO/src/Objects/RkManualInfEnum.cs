@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Core.DAO.BI.Objects;
@@ -13,7 +12,7 @@ namespace VelvoVex.Core.DAO.Objects
 /// <summary>
 /// Enumerates all possible inspection items codes.
 /// </summary>
-[SqlName ("rk_manual_inf_enum", purgeable: false, fetchfullobject: true)]
+[SqlName ("rk_manual_inf_enum")]
 public class RkManualInfEnum
 {
 
@@ -22,28 +21,28 @@ public class RkManualInfEnum
 	/// <summary>
 	/// No column is marked primary. Select finds a row by code and state together.
 	/// </summary>
-	[SqlName("manual_inf_code", primary: false, fetchfullobject: true, readonlyProperty: false, autobinding: false)]
+	[SqlName("manual_inf_code")]
 	public string   ManualInfCode { get; set; }
 	
-	[SqlName("comp_code", primary: false, fetchfullobject: true, readonlyProperty: false, autobinding: false)]
+	[SqlName("comp_code")]
 	public string   CompCode { get; set; }
 	
-	[SqlName("state", primary: false, fetchfullobject: true, readonlyProperty: false, autobinding: false)]
+	[SqlName("state")]
 	public int      State { get; set; }
 	
-	[SqlName("points", primary: false, fetchfullobject: true, readonlyProperty: false, autobinding: false)]
+	[SqlName("points")]
 	public decimal  Points { get; set; }
 	
-	[SqlName("illegal", primary: false, fetchfullobject: true, readonlyProperty: false, autobinding: false)]
+	[SqlName("illegal")]
 	public bool     Illegal { get; set; }
 	
-	[SqlName("descript", primary: false, fetchfullobject: true, readonlyProperty: false, autobinding: false)]
+	[SqlName("descript")]
 	public string   Descript { get; set; }
 	
-	[SqlName("created", primary: false, fetchfullobject: true, readonlyProperty: true, autobinding: false)]
+	[SqlName("created", ReadOnly: true)]
 	public DateTime Created { get; set; }
 	
-	[SqlName("updated", primary: false, fetchfullobject: true, readonlyProperty: true, autobinding: false)]
+	[SqlName("updated", ReadOnly: true)]
 	public DateTime Updated { get; set; }
 
 	//non-deliniated properties  

@@ -2,17 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Core.DAO.BI.Objects;
 
 namespace VelvoVex.Core.DAO.Objects {
     [SqlName ( "rk_member" )]
     public class RkMember:IRkMember {
-        [SqlName ( "profile_id", isPK: true, isNullable: true )]
+        [SqlName ("profile_id", PrimaryKey: true)]
         public int ProfileId { get; private set; }
 
-        [SqlName ( "period", isPK: true, isNullable: true )]
+        [SqlName ("period", PrimaryKey: true)]
         public string _period {
             get {
                 return Period.ToString ();
@@ -24,55 +23,55 @@ namespace VelvoVex.Core.DAO.Objects {
 
         public EPeriod Period { get; private set; }
 
-        [SqlName ( "mem_code", isPK: true, isNullable: true )]
+        [SqlName ("mem_code", PrimaryKey: true)]
         public int MemCode { get; private set; }
 
-        [SqlName ( "last_parse", isNullable: true )]
+        [SqlName ("last_parse")]
         public DateTime ? LastParse { get; set; }
 
-        [SqlName ( "risk_date", isNullable: true )]
+        [SqlName ("risk_date")]
         public DateTime ? RiskDate { get; set; }
 
-        [SqlName ( "risk_score_max", isNullable: true )]
+        [SqlName ("risk_score_max")]
         public decimal ? RiskScoreMax { get; set; }
 
-        [SqlName ( "risk_score_min", isNullable: true )]
+        [SqlName ("risk_score_min")]
         public decimal ? RiskScoreMin { get; set; }
 
-        [SqlName ( "risk_score_mean", isNullable: true )]
+        [SqlName ("risk_score_mean")]
         public decimal ? RiskScoreMean { get; set; }
 
-        [SqlName ( "risk_score_sum", isNullable: true )]
+        [SqlName ("risk_score_sum")]
         public decimal ? RiskScoreSum { get; set; }
 
-        [SqlName ( "risk_score_stddev", isNullable: true )]
+        [SqlName ("risk_score_stddev")]
         public decimal ? RiskScoreStddev { get; set; }
 
-        [SqlName ( "risk_score_diff", isNullable: true )]
+        [SqlName ("risk_score_diff")]
         public decimal ? RiskScoreDiff { get; set; }
 
-        [SqlName ( "risk_score_int", isNullable: true )]
+        [SqlName ("risk_score_int")]
         public decimal ? RiskScoreInt { get; set; }
 
-        [SqlName ( "illegal", isNullable: true )]
+        [SqlName ("illegal")]
         public bool Illegal { get; set; }
 
-        [SqlName ( "risk_score_year_high", isNullable: true )]
+        [SqlName ("risk_score_year_high")]
         public decimal ? RiskScoreYearHigh { get; set; }
 
-        [SqlName ( "risk_score_year_high_t", isNullable: true )]
+        [SqlName ("risk_score_year_high_t")]
         public DateTime ? RiskScoreYearHighT { get; set; }
 
-        [SqlName ( "risk_score_4_week_avg", isNullable: true )]
+        [SqlName ("risk_score_4_week_avg")]
         public decimal ? RiskScore4WeekAvg { get; set; }
 
-        [SqlName ( "risk_score_12_week_avg", isNullable: true )]
+        [SqlName ("risk_score_12_week_avg")]
         public decimal ? RiskScore12WeekAvg { get; set; }
 
-        [SqlName ( "t_norm_record", isNullable: true )]
+        [SqlName ("t_norm_record")]
         public DateTime ? TNormRecord { get; set; }
 
-        [SqlName ( "norm_null", isNullable: true )]
+        [SqlName ("norm_null")]
         public string _NormNull {
             get {
                 return NormNull.ToString ();
@@ -84,46 +83,46 @@ namespace VelvoVex.Core.DAO.Objects {
 
         public ENormNull NormNull { get; set; }
 
-        [SqlName ( "km_driven", isNullable: true )]
+        [SqlName ("km_driven")]
         public int ? KmDriven { get; set; }
 
-        [SqlName ( "rs_norm_km", isNullable: true )]
+        [SqlName ("rs_norm_km")]
         public decimal ? RsNormKm { get; set; }
 
-        [SqlName ( "rs_norm_km_diff", isNullable: true )]
+        [SqlName ("rs_norm_km_diff")]
         public decimal ? RsNormKmDiff { get; set; }
 
-        [SqlName ( "rs_norm_km_int", isNullable: true )]
+        [SqlName ("rs_norm_km_int")]
         public decimal ? RsNormKmInt { get; set; }
 
-        [SqlName ( "shift_count", isNullable: true )]
+        [SqlName ("shift_count")]
         public decimal ? ShiftCount { get; set; }
 
-        [SqlName ( "rs_norm_shift", isNullable: true )]
+        [SqlName ("rs_norm_shift")]
         public decimal ? RsNormShift { get; set; }
 
-        [SqlName ( "rs_norm_shift_diff", isNullable: true )]
+        [SqlName ("rs_norm_shift_diff")]
         public decimal ? RsNormShiftDiff { get; set; }
 
-        [SqlName ( "rs_norm_shift_int", isNullable: true )]
+        [SqlName ("rs_norm_shift_int")]
         public decimal ? RsNormShiftInt { get; set; }
 
-        [SqlName ( "mins_shift", isNullable: true )]
+        [SqlName ("mins_shift")]
         public int ? MinsShift { get; set; }
 
-        [SqlName ( "rs_norm_mins", isNullable: true )]
+        [SqlName ("rs_norm_mins")]
         public decimal ? RsNormMins { get; set; }
 
-        [SqlName ( "rs_norm_mins_diff", isNullable: true )]
+        [SqlName ("rs_norm_mins_diff")]
         public decimal ? RsNormMinsDiff { get; set; }
 
-        [SqlName ( "rs_norm_mins_int", isNullable: true )]
+        [SqlName ("rs_norm_mins_int")]
         public decimal ? RsNormMinsInt { get; set; }
 
-        [SqlName ( "created", isNullable: true, isDateTime: true )]
+        [SqlName ("created")]
         public DateTime Created { get; set; }
 
-        [SqlName ( "updated", isNullable: true, isDateTime: true )]
+        [SqlName ("updated")]
         public DateTime Updated { get; set; }
 
         public RiskScore RSOut {

@@ -2,37 +2,36 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.MySqlConnector;
 
 namespace VelvoVex.Core.DAO.Objects {
     [SqlName ( "rk_member_reparse_history" )]
     public class RkMemberReparseHistory {
-        [SqlName ( "id", isPK: true, isNullable: true )]
+        [SqlName ("id", PrimaryKey: true)]
         public int Id { get; private set; }
 
-        [SqlName ( "profile_id", isNullable: true )]
+        [SqlName ("profile_id")]
         public int ProfileId { get; set; }
 
-        [SqlName ( "mem_code", isNullable: true )]
+        [SqlName ("mem_code")]
         public int MemCode { get; set; }
 
-        [SqlName ( "t_run", isNullable: true )]
+        [SqlName ("t_run")]
         public DateTime ? TRun { get; set; }
 
-        [SqlName ( "t_complete", isNullable: true )]
+        [SqlName ("t_complete")]
         public DateTime ? TComplete { get; set; }
 
-        [SqlName ( "t_start_parse", isNullable: true )]
+        [SqlName ("t_start_parse")]
         public DateTime ? TStartParse { get; set; }
 
-        [SqlName ( "user_name", isNullable: true )]
+        [SqlName ("user_name")]
         public string UserName { get; set; }
 
-        [SqlName ( "reason", isNullable: true )]
+        [SqlName ("reason")]
         public string Reason { get; set; }
 
-        [SqlName ( "stage", isNullable: true )]
+        [SqlName ("stage")]
         public string _stage {
             get {
                 return Stage.ToString ();
@@ -44,7 +43,7 @@ namespace VelvoVex.Core.DAO.Objects {
 
         public EStage Stage { get; set; }
 
-        [SqlName ( "error_string", isNullable: true )]
+        [SqlName ("error_string")]
         public string ErrorString { get; set; }
 
         [DebuggerStepThrough]

@@ -16,21 +16,21 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("rk_member_type")]
     public class RkMemberType : IRkMember
     {
-        [SqlName("profile_id", primaryKey: true)]
+        [SqlName("profile_id", PrimaryKey: true)]
         public int ProfileId { get; private set; }
 
         /// <summary>
         /// The period column holds the EPeriod name as text. Enum.Parse is case-sensitive here and
         /// throws on an unknown name, so a stray value in the table fails the whole read.
         /// </summary>
-        [SqlName("period", primaryKey: true)]
+        [SqlName("period", PrimaryKey: true)]
         public string _period { get => Period.ToString(); set => Period = (EPeriod)Enum.Parse(typeof(EPeriod), value); }
         public EPeriod Period { get; private set; }
 
-        [SqlName("metric_type_id", primaryKey: true)]
+        [SqlName("metric_type_id", PrimaryKey: true)]
         public int MetricTypeId { get; private set; }
 
-        [SqlName("mem_code", primaryKey: true)]
+        [SqlName("mem_code", PrimaryKey: true)]
         public int MemCode { get; private set; }
 
         [SqlName("last_parse")]
@@ -128,10 +128,10 @@ namespace VelvoVex.Core.DAO.Objects
         /// The generated insert and update queries never write these two columns, so setting them
         /// in code has no effect on the table.
         /// </summary>
-        [SqlName("created", ignoreInsert: true, ignoreUpdate: true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; set; }
 
-        [SqlName("updated", ignoreInsert: true, ignoreUpdate: true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; set; }
 
 

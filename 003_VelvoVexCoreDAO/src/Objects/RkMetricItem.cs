@@ -13,7 +13,7 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("rk_metric_item")]
     public class RkMetricItem : IDbCrud
     {
-        [SqlName("id", primaryKey: true)]
+        [SqlName("id", PrimaryKey: true)]
         public int Id { get; set; }
 
         [SqlName("metric_type")]
@@ -46,10 +46,10 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlName("life_time")]
         public string LifeTime { get; set; }
 
-        [SqlName("created", ignoreInsert: true, ignoreUpdate: true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
 
-        [SqlName("updated", ignoreInsert: true, ignoreUpdate: true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         [SqlName("mitigatable")]

@@ -21,13 +21,13 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// PRIMARY KEY, set by constructor
         /// </summary>
-        [SqlName("profile_id", pk: true)]
+        [SqlName("profile_id", PrimaryKey: true)]
         public int ProfileId { get; private set; }
 
         /// <summary>
         /// PRIMARY KEY, set by constructor
         /// </summary>
-        [SqlName("metric_item_id", pk: true)]
+        [SqlName("metric_item_id", PrimaryKey: true)]
         public int MetricItemId { get; private set; }
 
         /// <summary>

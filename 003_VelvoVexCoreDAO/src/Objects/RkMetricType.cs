@@ -16,7 +16,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// PRIMARY KEY
         /// </summary>
-        [SqlName("id", pk: true)]
+        [SqlName("id", PrimaryKey: true)]
         public int Id { get; private set; }
 
         [SqlName("service")]
@@ -120,7 +120,7 @@ namespace VelvoVex.Core.DAO.Objects
         {
             // The key is left out so the database assigns it. Id is then taken from LastInsertID
             // and cast to int.
-            string query = SqlAtt.GetInsertQuery(this, isHavingValueOfPrimaryKey: false);
+            string query = SqlAtt.GetInsertQuery(this, includePrimaryKey: false);
             sql.ExecNon(query);
             // Read straight after the insert on the same ISql, so that it refers to this row.
             Id = (int)sql.LastInsertID;

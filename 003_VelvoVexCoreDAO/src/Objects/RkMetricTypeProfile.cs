@@ -18,31 +18,31 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// PRIMARY KEY, set by constructor
         /// </summary>
-        [SqlName("profile_id", pk: true)]
+        [SqlName("profile_id", PrimaryKey: true)]
         public int ProfileId {get; private set;}
 
         /// <summary>
         /// PRIMARY KEY, set by constructor
         /// </summary>
-        [SqlName("metric_type_id", pk: true)]
+        [SqlName("metric_type_id", PrimaryKey: true)]
         public int MetricTypeId {get; private set;}
 
         /// <summary>
         /// In use
         /// </summary>
-        [SqlName("in_use", selectOnly: false, insertOnly: false, updateOnly: false)]
+        [SqlName("in_use")]
         public bool InUse { get; set; }
 
         /// <summary>
         /// Weight
         /// </summary>
-        [SqlName("weight", selectOnly: false, insertOnly: false, updateOnly: false)]
+        [SqlName("weight")]
         public decimal Weight { get; set; }
 
         /// <summary>
         /// Life time
         /// </summary>
-        [SqlName("life_time", selectOnly: false, insertOnly: false, updateOnly: false)]
+        [SqlName("life_time")]
         public string LifeTime { get; set; }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace VelvoVex.Core.DAO.Objects
         public void Insert(ISql sqlPar)
         {
             // INSERT INTO rk_metric_type_profile (include primary key)
-            string query = SqlAtt.GetInsertQuery(this, isHavingValueOfPrimaryKey: true);
+            string query = SqlAtt.GetInsertQuery(this, includePrimaryKey: true);
             sqlPar.ExecNon(query);
         }
 

@@ -24,7 +24,7 @@ namespace VelvoVex.Core.DAO.Objects
         }
 
         #region Attributes
-        [SqlName("id", isPrimaryKey: true, isMandatory: true)]
+        [SqlName("id", PrimaryKey: true, Nullable: false)]
         public int Id { get; private set; }
         [SqlName("profile_id")]
         public int ProfileId { get; private set; }
@@ -51,7 +51,7 @@ namespace VelvoVex.Core.DAO.Objects
         public EStatus Status { get; set; }
         [SqlName("error_message")]
         public string ErrorMessage { get; set; }
-        [SqlName("created", isMandatory: true, isInsertOnly: true)]
+        [SqlName("created", Nullable: false, CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
         #endregion
 

@@ -32,20 +32,20 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Mapped key column. It writes and parses the Description text of ReparseType.
         /// </summary>
-        [SqlName("reparse_type", isPrimaryKey: true, isMandatory: true)]
+        [SqlName("reparse_type", PrimaryKey: true, Nullable: false)]
         public string _reparseType
         {
             get { return ReparseType.GetEnumDescription(); }
             set { ReparseType = (EReparseType)EnumExtension.Parse(typeof(EReparseType), value); }
         }
         public EReparseType ReparseType { get; private set; }
-        [SqlName("mem_code", isPrimaryKey: true, isMandatory: true)]
+        [SqlName("mem_code", PrimaryKey: true, Nullable: false)]
         public int MemCode { get; private set; }
-        [SqlName("profile_id", isPrimaryKey: true, isMandatory: true)]
+        [SqlName("profile_id", PrimaryKey: true, Nullable: false)]
         public int ProfileId { get; private set; }
-        [SqlName("reparse_date", isPrimaryKey: true, isMandatory: true)]
+        [SqlName("reparse_date", PrimaryKey: true, Nullable: false)]
         public DateTime ReparseDate { get; private set; }
-        [SqlName("created", isMandatory: true, isInsertOnly: true)]
+        [SqlName("created", Nullable: false, CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
         #endregion
 

@@ -34,9 +34,9 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Together with sum_entity, period, sum_key and t, this column forms the row's key.
         /// </summary>
-        [SqlName("profile_id", isPrimaryKey: true, isMandatory: true)]
+        [SqlName("profile_id", PrimaryKey: true, Nullable: false)]
         public int ProfileId { get; set; }
-        [SqlName("sum_entity", isPrimaryKey: true, isMandatory: true)]
+        [SqlName("sum_entity", PrimaryKey: true, Nullable: false)]
         public string _sumEntity
         {
             get { return SumEntity.GetEnumDescription(); }
@@ -46,16 +46,16 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// The period column holds EPeriod's Description text and is parsed back through it.
         /// </summary>
-        [SqlName("period", isPrimaryKey: true, isMandatory: true)]
+        [SqlName("period", PrimaryKey: true, Nullable: false)]
         public string _period
         {
             get { return Period.GetEnumDescription(); }
             set { Period = (EPeriod)EnumExtension.Parse(typeof(EPeriod), value); }
         }
         public EPeriod Period { get; set; }
-        [SqlName("sum_key", isPrimaryKey: true, isMandatory: true)]
+        [SqlName("sum_key", PrimaryKey: true, Nullable: false)]
         public string SumKey { get; set; }
-        [SqlName("t", isPrimaryKey: true, isMandatory: true)]
+        [SqlName("t", PrimaryKey: true, Nullable: false)]
         public DateTime T { get; set; }
         [SqlName("risk_count")]
         public int RiskCount { get; set; }
@@ -87,9 +87,9 @@ namespace VelvoVex.Core.DAO.Objects
         public double MinsConst { get; set; }
         [SqlName("rs_norm_mins")]
         public decimal RsNormMins { get; set; }
-        [SqlName("created", isMandatory: true, isInsertOnly: true)]
+        [SqlName("created", Nullable: false, CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
-        [SqlName("updated", isMandatory: true, isInsertOnly: true)]
+        [SqlName("updated", Nullable: false, CreatedTimeStamp: true)]
         public DateTime Updated { get; private set; }
         #endregion
 

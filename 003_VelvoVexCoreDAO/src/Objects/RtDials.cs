@@ -7,7 +7,7 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 namespace VelvoVex.Core.DAO.Objects {
 	[SqlName("rt_dials")]
 	public class RtDials: IDbCrud {
-		[SqlName("id", isPrimaryKey: true)]
+		[SqlName("id", PrimaryKey: true)]
 		public int Id { get; private set; }
 		[SqlName("title")]
 		public string Title { get; set; }
@@ -84,9 +84,9 @@ namespace VelvoVex.Core.DAO.Objects {
 		/// Created and Updated are only filled from rows read by SelectList. The public constructor
 		/// leaves them at DateTime.MinValue.
 		/// </summary>
-		[SqlName("created", update: false, readOnly: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; private set; }
-		[SqlName("updated", update: false, readOnly: true)]
+		[SqlName("updated", ReadOnly: true)]
 		public DateTime Updated { get; private set; }
 		
 		public RtDials(string title, EMethod method, bool isLive, int angle00, int angle01, int angle02, int angle03, int angle04, int angle05, int angle06, int angle07, int angle08, int angle09, int angle10, int angle11, int angle12, int angle13, int angle14, int angle15, string label00, string label01, string label02, string label03, string label04, string label05, string label06, string label07, string label08, string label09, string label10, string label11, string label12, string label13, string label14, string label15) {

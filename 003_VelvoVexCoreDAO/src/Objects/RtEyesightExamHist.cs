@@ -10,9 +10,9 @@ namespace VelvoVex.Core.DAO.Objects {
 		/// Together with t_exam this forms the key. Neither is generated, so the caller must supply
 		/// both.
 		/// </summary>
-		[SqlName("mem_code", isPrimaryKey: true, autoInc: false)]
+		[SqlName("mem_code", PrimaryKey: true)]
 		public int MemCode { get; private set; }
-		[SqlName("t_exam", isPrimaryKey: true, autoInc: false)]
+		[SqlName("t_exam", PrimaryKey: true)]
 		public DateTime TExam { get; private set; }
 		[SqlName("comp_code")]
 		public string CompCode { get; private set; }
@@ -21,7 +21,7 @@ namespace VelvoVex.Core.DAO.Objects {
 		[SqlName("prov")]
 		public string _prov { get => Prov.GetEnumDescription(); set=> Prov = (EProv)EnumExtension.Parse(typeof(EProv), value); }
 		public EProv Prov { get; private set; }
-		[SqlName("created", update: false, readOnly: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; private set; }
 		
 		public RtEyesightExamHist(int memCode, DateTime tExam, string compCode, string pyramidTrTitle, EProv prov) {

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System.ComponentModel;
 using System.Linq.Expressions;
 
@@ -45,51 +44,51 @@ public enum EState   // enum values must MATCH the rt_mail.state table values
 
 
 		/// <summary>	Gets the mail id. </summary>
-		[SqlName("mail_id", isPrimaryKey: true, includeInSelect: true, isDatabaseGenerated: true)]
+		[SqlName("mail_id", PrimaryKey: true, AutoIncrement: true)]
 		public uint MailId { get; private set; }
 
 		/// <summary>	Gets the t. </summary>
-		[SqlName("t", includeInSelect: true, includeInInsert: false, includeInUpdate: false)]
+		[SqlName("t", ReadOnly: true)]
 		public DateTime T { get; private set; }
 
 		/// <summary>	Gets to comp. </summary>
-		[SqlName("to_comp", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("to_comp")]
 		public string ToComp { get; private set; }
 
 		/// <summary>	Gets to mem. </summary>
-		[SqlName("to_mem", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("to_mem")]
 		public int? ToMem { get; private set; }
 
 		/// <summary>	Gets to driver. </summary>
-		[SqlName("to_driver", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("to_driver")]
 		public string ToDriver { get; private set; }
 
 		/// <summary>	Gets to site. </summary>
-		[SqlName("to_site", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("to_site")]
 		public int? ToSite { get; private set; }
 
 		/// <summary>	Gets the folder. </summary>
-		[SqlName("folder", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("folder")]
 		public string Folder { get; private set; }
 
 		/// <summary>	Gets from comp. </summary>
-		[SqlName("from_comp", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("from_comp")]
 		public string FromComp { get; private set; }
 
 		/// <summary>	Gets from mem. </summary>
-		[SqlName("from_mem", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("from_mem")]
 		public int FromMem { get; private set; }
 
 		/// <summary>	Gets from driver. </summary>
-		[SqlName("from_driver", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("from_driver")]
 		public string FromDriver { get; private set; }
 
 		/// <summary>	Gets from name. </summary>
-		[SqlName("from_name", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("from_name")]
 		public string FromName { get; private set; }
 
 		/// <summary>	Gets the service. </summary>
-		[SqlName("service", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("service")]
 		public string _service { 
 			// The service column is mapped through this string property. The getter writes the
 			// enum's description, and the setter parses a column value back into Service.
@@ -104,15 +103,15 @@ public enum EState   // enum values must MATCH the rt_mail.state table values
 		public EService Service { get; private set; }
 
 		/// <summary>	Gets the subject. </summary>
-		[SqlName("subject", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("subject")]
 		public string Subject { get; private set; }
 
 		/// <summary>	Gets the subject token. </summary>
-		[SqlName("subject_token", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("subject_token")]
 		public string SubjectToken { get; private set; }
 
 		/// <summary>	Gets the state. </summary>
-		[SqlName("state", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("state")]
 		public string _state { 
 			get { return State.GetEnumDescription(); } 
 			set { State = (EState)EnumExtension.Parse(typeof(EState), value); }
@@ -121,7 +120,7 @@ public enum EState   // enum values must MATCH the rt_mail.state table values
 		public EState State { get; private set; }
 
 		/// <summary>	Gets the identifier of the text. </summary>
-		[SqlName("text_id", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("text_id")]
 		public uint? TextId { get; private set; }
 
 		public override string ToString()

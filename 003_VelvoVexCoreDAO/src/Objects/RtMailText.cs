@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -16,19 +15,19 @@ namespace VelvoVex.Core.DAO.Objects
 	public class RtMailText
 	{
 		/// <summary>	Gets the identifier of the text. </summary>
-		[SqlName("text_id", isPrimaryKey: true, includeInSelect: true)]
+		[SqlName("text_id", PrimaryKey: true)]
 		public uint TextId { get; private set; }
 
 		/// <summary>	Gets the content of the text. </summary>
-		[SqlName("text_content", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("text_content")]
 		public string TextContent { get; private set; }
 
 		/// <summary>	Gets the token. </summary>
-		[SqlName("token", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("token")]
 		public string Token { get; private set; }
 
 		/// <summary>	Gets the vars. </summary>
-		[SqlName("vars", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("vars")]
 		public string Vars { get; private set; }
 
 		public override string ToString()

@@ -1,6 +1,5 @@
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,51 +17,51 @@ namespace VelvoVex.Core.DAO.Objects
 	public class SamsaraCompany : IDbCrud
 	{
 		/// <summary>	Gets the identifier. </summary>
-		[SqlName("id", isPrimaryKey: true, includeInSelect: true, isDatabaseGenerated: true)]
+		[SqlName("id", PrimaryKey: true, AutoIncrement: true)]
 		public int Id { get; private set; }
 
 		/// <summary>	Gets the comporate code. </summary>
-		[SqlName("comp_code", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("comp_code")]
 		public string CompCode { get; set; }
 
 		/// <summary>	Gets a value indicating whether this is live or sandbox. </summary>
-		[SqlName("is_live", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("is_live")]
 		public bool IsLive { get; set; }
 
 		/// <summary>	Gets the API key last used for the company. </summary>
-		[SqlName("api_key", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("api_key")]
 		public string ApiKey { get; set; }
 
 		/// <summary>	Gets the time of the last run. </summary>
-		[SqlName("last_run", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("last_run")]
 		public DateTime? LastRun { get; set; }   // last run time stamp
 
 		/// <summary>	Gets the number of total runs. </summary>
-		[SqlName("total_runs", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("total_runs")]
 		public int TotalRuns { get; set; }
 
 		/// <summary>	Gets a value indicating whether the last run errored. </summary>
-		[SqlName("in_error", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("in_error")]
 		public bool InError { get; set; }
 
 		/// <summary>	Gets the last error message if in error. </summary>
-		[SqlName("last_error", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("last_error")]
 		public string LastError { get; set; }
 
 		/// <summary>	Gets the number of drivers last downloaded. </summary>
-		[SqlName("last_driver_download_count", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("last_driver_download_count")]
 		public int LastDriverDownloadCount { get; set; }
 
 		/// <summary>	Gets the number of VUs last downloaded. </summary>
-		[SqlName("last_vu_download_count", includeInSelect: true, includeInInsert: true, includeInUpdate: true)]
+		[SqlName("last_vu_download_count")]
 		public int LastVuDownloadCount { get; set; }
 
 		/// <summary>	Gets the time created. </summary>
-		[SqlName("created", includeInSelect: true, includeInInsert: false, includeInUpdate: false)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; set; }
 
 		/// <summary>	Gets the time last updated. </summary>
-		[SqlName("updated", includeInSelect: true, includeInInsert: false, includeInUpdate: false)]
+		[SqlName("updated", ReadOnly: true)]
 		public DateTime Updated { get; set; }
 
 		public string ToString_PrimaryKey()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System.Text;
@@ -73,14 +72,14 @@ namespace VelvoVex.Core.DAO.Objects
         /// This field is mapped to created in Mysql.
         /// The database type is timestamp. The Cs type is DateTime.
 
-        [SqlName("created", readOnly: true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
 
         ///
         /// This field is mapped to updated in Mysql.
         /// The database type is timestamp. The Cs type is DateTime.
 
-        [SqlName("updated", readOnly: true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         ///

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System.Text;
@@ -35,7 +34,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// This field is mapped to t in Mysql.
         /// The database type is timestamp. The Cs type is DateTime.
 
-        [SqlName("t", readOnly: true)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; set; }
 
         ///

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System.Linq;

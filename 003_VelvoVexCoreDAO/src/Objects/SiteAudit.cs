@@ -21,7 +21,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Set only by the private constructor used when reading rows. An instance made with the
         /// public constructor keeps 0 here.
         /// </summary>
-        [SqlName("id", p_Primary_key: true)]
+        [SqlName("id", PrimaryKey: true)]
         public int Id { get; private set; }
 
         /// <summary>

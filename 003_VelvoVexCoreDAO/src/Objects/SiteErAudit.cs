@@ -16,7 +16,7 @@ namespace VelvoVex.Core.DAO.Objects
     public class SiteErAudit
     {
 
-        [SqlName("id", p_Primary_key: true)]
+        [SqlName("id", PrimaryKey: true)]
         public ulong Id { get; private set; }
 
         [SqlName("t", false, true, false, true, false)]

@@ -6,9 +6,7 @@ using System.Text;
 using System.ComponentModel;
 using System.Diagnostics;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.BaseException.RTException;
 
 
 namespace VelvoVex.Core.DAO.Objects

@@ -13,7 +13,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// columns, and serial_number is flagged as the key.
     /// </summary>
     [SqlName("tachosys_device")]
-    public class TachosysDevice_Db : IDbCrud
+    public class TachosysDevice : IDbCrud
     {
 		/// <summary>
 		/// SerialNumber has a private setter, so it can only be given through a constructor.
@@ -56,7 +56,7 @@ namespace VelvoVex.Core.DAO.Objects
 		/// has no parameter for it. Objects built with the public constructor keep DateTime's
 		/// default value here.
 		/// </summary>
-		[SqlName("created", updateProtected: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; private set; }
 
 		[SqlName("imsi")]
@@ -249,7 +249,7 @@ namespace VelvoVex.Core.DAO.Objects
 
 		// Constructors
 		#region Constructors
-		public TachosysDevice_Db(string serialNumber, string unitType, string compCode, int? siteNo, string descript, int cardUploadInterval, bool clockingEnabled, DateTime firstUse, DateTime lastAccessed, DateTime? lastVehAccess, bool authorised, string imsi, int cardUploadCount, DateTime? cardUploadT, int vehUploadCount, DateTime? vehUploadT, int vuRdCount, string ipAddress, string firmwareVersion, string firmwareLanguage, string networkInfo, string driverCardNumber, int? memCode, string driverCardNumber2, int? memCode2, string registration, uint clockAdjust, int? firmwareUpgradeId, DateTime? firmwareUpgradeStart, DateTime? firmwareUpgradeRecived, DateTime? firmwareUpgradeSent, int? firmwareWaitOnCommand, ESiteAllocation siteAllocation, string digidlBadOdo, bool dead, string deadReason, DateTime? lastProvisioned, DateTime? confLastRequest, DateTime? confLastReturned, bool confSendModes, bool confSendDds, byte confCheckTasks, byte confWakeFromSleep, byte confSendLogs, byte confCanAddress, string confApnName, string confApnUser, string confApnPass, string imsiFromUnit, string imeiFromUnit, string lastAuthCompCard, string lastAuthCompCardName, DateTime? lastAuthT, long? lastVuImgRecId, bool? lastVuImgLockFail, string lastVuImgCompCard, string lastVuImgCompCardName, bool? dpp2UseClocking, bool? dcToDcForwarding, bool? compCardMiss, int? latencyModeSwitchSec, int? latencyDdsSec, int? parkedVeh)
+		public TachosysDevice(string serialNumber, string unitType, string compCode, int? siteNo, string descript, int cardUploadInterval, bool clockingEnabled, DateTime firstUse, DateTime lastAccessed, DateTime? lastVehAccess, bool authorised, string imsi, int cardUploadCount, DateTime? cardUploadT, int vehUploadCount, DateTime? vehUploadT, int vuRdCount, string ipAddress, string firmwareVersion, string firmwareLanguage, string networkInfo, string driverCardNumber, int? memCode, string driverCardNumber2, int? memCode2, string registration, uint clockAdjust, int? firmwareUpgradeId, DateTime? firmwareUpgradeStart, DateTime? firmwareUpgradeRecived, DateTime? firmwareUpgradeSent, int? firmwareWaitOnCommand, ESiteAllocation siteAllocation, string digidlBadOdo, bool dead, string deadReason, DateTime? lastProvisioned, DateTime? confLastRequest, DateTime? confLastReturned, bool confSendModes, bool confSendDds, byte confCheckTasks, byte confWakeFromSleep, byte confSendLogs, byte confCanAddress, string confApnName, string confApnUser, string confApnPass, string imsiFromUnit, string imeiFromUnit, string lastAuthCompCard, string lastAuthCompCardName, DateTime? lastAuthT, long? lastVuImgRecId, bool? lastVuImgLockFail, string lastVuImgCompCard, string lastVuImgCompCardName, bool? dpp2UseClocking, bool? dcToDcForwarding, bool? compCardMiss, int? latencyModeSwitchSec, int? latencyDdsSec, int? parkedVeh)
         {
 			// Created is not among this constructor's parameters and is left at its default.
 			// SiteAllocation is set directly as the enum.
@@ -323,7 +323,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// accepts created, and it takes site_allocation as raw text. That text goes through
         /// _siteAllocation, so it is parsed into the enum.
         /// </summary>
-        private TachosysDevice_Db(string serialNumber, string unitType, string compCode, int? siteNo, string descript, int cardUploadInterval, bool clockingEnabled, DateTime firstUse, DateTime lastAccessed, DateTime? lastVehAccess, bool authorised, DateTime created, string imsi, int cardUploadCount, DateTime? cardUploadT, int vehUploadCount, DateTime? vehUploadT, int vuRdCount, string ipAddress, string firmwareVersion, string firmwareLanguage, string networkInfo, string driverCardNumber, int? memCode, string driverCardNumber2, int? memCode2, string registration, uint clockAdjust, int? firmwareUpgradeId, DateTime? firmwareUpgradeStart, DateTime? firmwareUpgradeRecived, DateTime? firmwareUpgradeSent, int? firmwareWaitOnCommand, string siteAllocation, string digidlBadOdo, bool dead, string deadReason, DateTime? lastProvisioned, DateTime? confLastRequest, DateTime? confLastReturned, bool confSendModes, bool confSendDds, byte confCheckTasks, byte confWakeFromSleep, byte confSendLogs, byte confCanAddress, string confApnName, string confApnUser, string confApnPass, string imsiFromUnit, string imeiFromUnit, string lastAuthCompCard, string lastAuthCompCardName, DateTime? lastAuthT, long? lastVuImgRecId, bool? lastVuImgLockFail, string lastVuImgCompCard, string lastVuImgCompCardName, bool? dpp2UseClocking, bool? dcToDcForwarding, bool? compCardMiss, int? latencyModeSwitchSec, int? latencyDdsSec, int? parkedVeh)
+        private TachosysDevice(string serialNumber, string unitType, string compCode, int? siteNo, string descript, int cardUploadInterval, bool clockingEnabled, DateTime firstUse, DateTime lastAccessed, DateTime? lastVehAccess, bool authorised, DateTime created, string imsi, int cardUploadCount, DateTime? cardUploadT, int vehUploadCount, DateTime? vehUploadT, int vuRdCount, string ipAddress, string firmwareVersion, string firmwareLanguage, string networkInfo, string driverCardNumber, int? memCode, string driverCardNumber2, int? memCode2, string registration, uint clockAdjust, int? firmwareUpgradeId, DateTime? firmwareUpgradeStart, DateTime? firmwareUpgradeRecived, DateTime? firmwareUpgradeSent, int? firmwareWaitOnCommand, string siteAllocation, string digidlBadOdo, bool dead, string deadReason, DateTime? lastProvisioned, DateTime? confLastRequest, DateTime? confLastReturned, bool confSendModes, bool confSendDds, byte confCheckTasks, byte confWakeFromSleep, byte confSendLogs, byte confCanAddress, string confApnName, string confApnUser, string confApnPass, string imsiFromUnit, string imeiFromUnit, string lastAuthCompCard, string lastAuthCompCardName, DateTime? lastAuthT, long? lastVuImgRecId, bool? lastVuImgLockFail, string lastVuImgCompCard, string lastVuImgCompCardName, bool? dpp2UseClocking, bool? dcToDcForwarding, bool? compCardMiss, int? latencyModeSwitchSec, int? latencyDdsSec, int? parkedVeh)
         {
             SerialNumber = serialNumber;
             UnitType = unitType;
@@ -421,7 +421,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// </summary>
         public string Insert(ISql sql, SqlAtt.EInsertOption insertOption)
         {
-            string query = SqlAtt.GetInsertQuery(this, incPk: true, insertOption: insertOption);
+            string query = SqlAtt.GetInsertQuery(this, includePrimaryKey: true, insertOption: insertOption);
             sql.ExecNon(query);
             return query;
         }
@@ -430,7 +430,7 @@ namespace VelvoVex.Core.DAO.Objects
 		/// Looks a device up by its primary key, serial_number, and returns null when no row
 		/// matches.
 		/// </summary>
-		public static TachosysDevice_Db Select(ISql sql, string serialNumber)
+		public static TachosysDevice Select(ISql sql, string serialNumber)
         {
             string where = @"serial_number = " + sql.Esc(serialNumber);
             var items = SelectList(sql, where);
@@ -439,11 +439,29 @@ namespace VelvoVex.Core.DAO.Objects
         }
 
 		/// <summary>
+		/// The device fitted to a company's vehicle, or null when none is.
+		/// </summary>
+		public static TachosysDevice Select(ISql sql, string compCode, string registration)
+		{
+			var items = SelectList(sql, "comp_code = " + sql.Esc(compCode) + " AND registration = " + sql.Esc(registration));
+			if (items.Count == 0) { return null; }
+			return items[0];
+		}
+
+		/// <summary>
+		/// A device known only by its serial number, for SqlAtt.PopulateSingle to fill.
+		/// </summary>
+		public TachosysDevice(string serialNumber)
+		{
+			SerialNumber = serialNumber;
+		}
+
+		/// <summary>
 		/// imsi is not the key, so several rows may match. In that case the first row the server
 		/// returns is used, and there is no ordering to decide which one that is. It returns null
 		/// when nothing matches.
 		/// </summary>
-		public static TachosysDevice_Db Select_ByImse(ISql sql, string imsi)
+		public static TachosysDevice Select_ByImse(ISql sql, string imsi)
 		{
 			string where = @"imsi = " + sql.Esc(imsi);
 			var items = SelectList(sql, where);
@@ -457,9 +475,9 @@ namespace VelvoVex.Core.DAO.Objects
 		/// any values themselves, as Select does with sql.Esc. A null or empty where returns every
 		/// row in the table.
 		/// </summary>
-		public static List<TachosysDevice_Db> SelectList(ISql sql, string? where = null)
+		public static List<TachosysDevice> SelectList(ISql sql, string? where = null)
         {
-            List<TachosysDevice_Db> retVal = new List<TachosysDevice_Db>();
+            List<TachosysDevice> retVal = new List<TachosysDevice>();
             // The column order in this SELECT is a contract. Each column is read by position
             // through j, and the values are passed in that order to the private constructor.
             // Adding, removing or reordering a column means changing this list, the reads below
@@ -479,7 +497,7 @@ namespace VelvoVex.Core.DAO.Objects
                     // Readers ending in N are used for columns that may hold NULL and yield a
                     // nullable value. The other readers expect a value to be present. Match the
                     // reader to the column's nullability and to the constructor parameter's type.
-                    TachosysDevice_Db item = new TachosysDevice_Db(
+                    TachosysDevice item = new TachosysDevice(
 						r.GetString(j++)                                // serial_number - string 
 						, r.GetString(j++)                                // unit_type - string 
 						, r.GetStringN(j++)                                // comp_code - string 
@@ -555,12 +573,12 @@ namespace VelvoVex.Core.DAO.Objects
 		/// Inserts many rows as one or more multi-row INSERT statements instead of one statement
 		/// per row. includePrimaryKey and insertOption apply to every row and every batch.
 		/// </summary>
-		public static void BulkInsert(ISql sql, IEnumerable<TachosysDevice_Db>? items, bool includePrimaryKey = true, SqlAtt.EInsertOption insertOption = SqlAtt.EInsertOption.Insert)
+		public static void BulkInsert(ISql sql, IEnumerable<TachosysDevice>? items, bool includePrimaryKey = true, SqlAtt.EInsertOption insertOption = SqlAtt.EInsertOption.Insert)
         {
             // With null or no items, nothing is executed.
             if (items == null || items.Count() == 0) { return; }
             StringBuilder query = new StringBuilder();
-            foreach (TachosysDevice_Db item in items)
+            foreach (TachosysDevice item in items)
             {
                 // The header is written only when the buffer is empty, which happens on the first
                 // row and after every flush. Every later row is joined with a comma into the same

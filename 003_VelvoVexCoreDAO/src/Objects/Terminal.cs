@@ -25,7 +25,7 @@ public class Terminal : IDbCrud
   /// <summary>
   /// Primary key with a private setter, so it is fixed once the instance is constructed.
   /// </summary>
-  [SqlName(SqlColumnName:"terminal_id", IsPrimary:true)]
+  [SqlName("terminal_id", PrimaryKey: true)]
   public string TerminalId { get; private set; }
 
   #endregion
@@ -34,13 +34,13 @@ public class Terminal : IDbCrud
   /// Read-only column. Its value is filled from the database, either by SelectList or from the id
   /// reported after Insert.
   /// </summary>
-  [SqlName(SqlColumnName:"rec_id", IsReadOnly:true)]
+  [SqlName("rec_id", ReadOnly: true)]
   public int RecId { get; private set; }
 
-  [SqlName(SqlColumnName:"term_uuid")]
+  [SqlName("term_uuid")]
   public string TermUuid { get; set; }
 
-  [SqlName(SqlColumnName:"imsi")]
+  [SqlName("imsi")]
   public string Imsi { get; set; }
 
   /// <summary>
@@ -49,7 +49,7 @@ public class Terminal : IDbCrud
   /// Description string changes what is written and must still match the values already stored.
   /// TerminalType itself carries no column attribute and is stored only through this property.
   /// </summary>
-  [SqlName(SqlColumnName:"terminal_type")]
+  [SqlName("terminal_type")]
   public string _terminalType { get { return TerminalType.GetEnumDescription(); } set { TerminalType = (ETerminalType)EnumExtension.Parse(typeof(ETerminalType), value); } }
 
   /// <summary>
@@ -57,65 +57,65 @@ public class Terminal : IDbCrud
   /// </summary>
   public ETerminalType TerminalType { get; set; }
 
-  [SqlName(SqlColumnName:"terminal_type_sub")]
+  [SqlName("terminal_type_sub")]
   public string TerminalTypeSub { get; set; }
 
-  [SqlName(SqlColumnName:"descript")]
+  [SqlName("descript")]
   public string Descript { get; set; }
 
-  [SqlName(SqlColumnName:"mem_code")]
+  [SqlName("mem_code")]
   public int? MemCode { get; set; }
 
-  [SqlName(SqlColumnName:"version")]
+  [SqlName("version")]
   public string Version { get; set; }
 
-  [SqlName(SqlColumnName:"version_software")]
+  [SqlName("version_software")]
   public string VersionSoftware { get; set; }
 
-  [SqlName(SqlColumnName:"version_protocol")]
+  [SqlName("version_protocol")]
   public string VersionProtocol { get; set; }
 
-  [SqlName(SqlColumnName:"modem_model")]
+  [SqlName("modem_model")]
   public string ModemModel { get; set; }
 
-  [SqlName(SqlColumnName:"sdi_credits")]
+  [SqlName("sdi_credits")]
   public int SdiCredits { get; set; }
 
-  [SqlName(SqlColumnName:"sdi_credit_valid_until")]
+  [SqlName("sdi_credit_valid_until")]
   public DateTime SdiCreditValidUntil { get; set; }
 
-  [SqlName(SqlColumnName:"comp_code")]
+  [SqlName("comp_code")]
   public string CompCode { get; set; }
 
-  [SqlName(SqlColumnName:"comp_asset_id")]
+  [SqlName("comp_asset_id")]
   public string CompAssetId { get; set; }
 
-  [SqlName(SqlColumnName:"driver_code")]
+  [SqlName("driver_code")]
   public string DriverCode { get; set; }
 
   /// <summary>
   /// VehicleCode has a private setter, so after construction it changes only by building a new
   /// instance or reading the row again.
   /// </summary>
-  [SqlName(SqlColumnName:"vehicle_code")]
+  [SqlName("vehicle_code")]
   public string VehicleCode { get; private set; }
 
-  [SqlName(SqlColumnName:"veh_rtid")]
+  [SqlName("veh_rtid")]
   public int? VehRtid { get; set; }
 
-  [SqlName(SqlColumnName:"veh_rtid_prev")]
+  [SqlName("veh_rtid_prev")]
   public int? VehRtidPrev { get; set; }
 
-  [SqlName(SqlColumnName:"fleet_no")]
+  [SqlName("fleet_no")]
   public string FleetNo { get; set; }
 
-  [SqlName(SqlColumnName:"trailer_code")]
+  [SqlName("trailer_code")]
   public string TrailerCode { get; set; }
 
   /// <summary>
   /// Set only through a constructor, like VehicleCode.
   /// </summary>
-  [SqlName(SqlColumnName:"site")]
+  [SqlName("site")]
   public int? Site { get; private set; }
 
   [SqlName("created", false, true, false, true, false)]
@@ -125,173 +125,173 @@ public class Terminal : IDbCrud
   /// The only unsigned timeout. SelectList reads it with GetUInt32N, so its type and reader must
   /// change together.
   /// </summary>
-  [SqlName(SqlColumnName:"timeout")]
+  [SqlName("timeout")]
   public uint? Timeout { get; set; }
 
-  [SqlName(SqlColumnName:"timeout_trip")]
+  [SqlName("timeout_trip")]
   public int? TimeoutTrip { get; set; }
 
-  [SqlName(SqlColumnName:"timeout_ack")]
+  [SqlName("timeout_ack")]
   public bool TimeoutAck { get; set; }
 
-  [SqlName(SqlColumnName:"timeout_ticket")]
+  [SqlName("timeout_ticket")]
   public int? TimeoutTicket { get; set; }
 
-  [SqlName(SqlColumnName:"timeout_ticket_comm")]
+  [SqlName("timeout_ticket_comm")]
   public int? TimeoutTicketComm { get; set; }
 
-  [SqlName(SqlColumnName:"timeout_ticket_trip")]
+  [SqlName("timeout_ticket_trip")]
   public int? TimeoutTicketTrip { get; set; }
 
-  [SqlName(SqlColumnName:"timeout_ticket_fault")]
+  [SqlName("timeout_ticket_fault")]
   public int? TimeoutTicketFault { get; set; }
 
-  [SqlName(SqlColumnName:"timeout_ticket_bad_imsi")]
+  [SqlName("timeout_ticket_bad_imsi")]
   public int? TimeoutTicketBadImsi { get; set; }
 
-  [SqlName(SqlColumnName:"timeout_ticket_can")]
+  [SqlName("timeout_ticket_can")]
   public int? TimeoutTicketCan { get; set; }
 
-  [SqlName(SqlColumnName:"ignition_on_valid")]
+  [SqlName("ignition_on_valid")]
   public bool IgnitionOnValid { get; set; }
 
-  [SqlName(SqlColumnName:"stationary_on_valid")]
+  [SqlName("stationary_on_valid")]
   public bool StationaryOnValid { get; set; }
 
-  [SqlName(SqlColumnName:"battery_on_valid")]
+  [SqlName("battery_on_valid")]
   public bool BatteryOnValid { get; set; }
 
-  [SqlName(SqlColumnName:"lights_on_valid")]
+  [SqlName("lights_on_valid")]
   public bool LightsOnValid { get; set; }
 
-  [SqlName(SqlColumnName:"terminal_out_of_date")]
+  [SqlName("terminal_out_of_date")]
   public bool TerminalOutOfDate { get; set; }
 
-  [SqlName(SqlColumnName:"send_frequency_on_power")]
+  [SqlName("send_frequency_on_power")]
   public int? SendFrequencyOnPower { get; set; }
 
-  [SqlName(SqlColumnName:"send_frequency_on_power_ignition")]
+  [SqlName("send_frequency_on_power_ignition")]
   public int? SendFrequencyOnPowerIgnition { get; set; }
 
-  [SqlName(SqlColumnName:"send_frequency_on_battery")]
+  [SqlName("send_frequency_on_battery")]
   public int? SendFrequencyOnBattery { get; set; }
 
-  [SqlName(SqlColumnName:"service_code")]
+  [SqlName("service_code")]
   public string ServiceCode { get; set; }
 
-  [SqlName(SqlColumnName:"service_sub_code")]
+  [SqlName("service_sub_code")]
   public string ServiceSubCode { get; set; }
 
-  [SqlName(SqlColumnName:"tag_terminal")]
+  [SqlName("tag_terminal")]
   public bool TagTerminal { get; set; }
 
-  [SqlName(SqlColumnName:"shipping_date")]
+  [SqlName("shipping_date")]
   public DateTime? ShippingDate { get; set; }
 
-  [SqlName(SqlColumnName:"active_from")]
+  [SqlName("active_from")]
   public DateTime? ActiveFrom { get; set; }
 
-  [SqlName(SqlColumnName:"active_to")]
+  [SqlName("active_to")]
   public DateTime? ActiveTo { get; set; }
 
-  [SqlName(SqlColumnName:"fitted_date")]
+  [SqlName("fitted_date")]
   public DateTime? FittedDate { get; set; }
 
-  [SqlName(SqlColumnName:"fitted_who")]
+  [SqlName("fitted_who")]
   public string FittedWho { get; set; }
 
-  [SqlName(SqlColumnName:"fitted_check")]
+  [SqlName("fitted_check")]
   public DateTime FittedCheck { get; set; }
 
   /// <summary>
   /// Unlike the other enum columns, tacho_type may be NULL. A NULL column gives a null TachoType,
   /// and a null TachoType writes NULL.
   /// </summary>
-  [SqlName(SqlColumnName:"tacho_type")]
+  [SqlName("tacho_type")]
   public string _tachoType { get { return TachoType.HasValue ? TachoType.Value.GetEnumDescription() : null; } set { TachoType = value == null ? null : (ETachoType)EnumExtension.Parse(typeof(ETachoType), value); } }
 
   public ETachoType? TachoType { get; set; }
 
-  [SqlName(SqlColumnName:"sending_trips")]
+  [SqlName("sending_trips")]
   public bool SendingTrips { get; set; }
 
-  [SqlName(SqlColumnName:"process_trips")]
+  [SqlName("process_trips")]
   public bool ProcessTrips { get; set; }
 
-  [SqlName(SqlColumnName:"stationary_on_now")]
+  [SqlName("stationary_on_now")]
   public bool StationaryOnNow { get; set; }
 
-  [SqlName(SqlColumnName:"fl_process")]
+  [SqlName("fl_process")]
   public bool FlProcess { get; set; }
 
   /// <summary>
   /// Why was Terminal FlProcess set
   /// </summary>
-  [SqlName(SqlColumnName:"fl_process_reason")]
+  [SqlName("fl_process_reason")]
   public string FlProcessReason { get; set; }
 
-  [SqlName(SqlColumnName:"site_visit_booked")]
+  [SqlName("site_visit_booked")]
   public bool SiteVisitBooked { get; set; }
 
-  [SqlName(SqlColumnName:"upgrade_in_progress")]
+  [SqlName("upgrade_in_progress")]
   public bool UpgradeInProgress { get; set; }
 
-  [SqlName(SqlColumnName:"faulty_flag")]
+  [SqlName("faulty_flag")]
   public bool FaultyFlag { get; set; }
 
-  [SqlName(SqlColumnName:"suspended")]
+  [SqlName("suspended")]
   public bool Suspended { get; set; }
 
-  [SqlName(SqlColumnName:"falcon_sent_first_trip")]
+  [SqlName("falcon_sent_first_trip")]
   public bool FalconSentFirstTrip { get; set; }
 
-  [SqlName(SqlColumnName:"terminal_comp_hist")]
+  [SqlName("terminal_comp_hist")]
   public int? TerminalCompHist { get; set; }
 
-  [SqlName(SqlColumnName:"t_last_ignition_off")]
+  [SqlName("t_last_ignition_off")]
   public DateTime TLastIgnitionOff { get; set; }
 
-  [SqlName(SqlColumnName:"t_last_ignition_on")]
+  [SqlName("t_last_ignition_on")]
   public DateTime TLastIgnitionOn { get; set; }
 
-  [SqlName(SqlColumnName:"dead_date")]
+  [SqlName("dead_date")]
   public DateTime? DeadDate { get; set; }
 
-  [SqlName(SqlColumnName:"dead_comment")]
+  [SqlName("dead_comment")]
   public string DeadComment { get; set; }
 
-  [SqlName(SqlColumnName:"ignore_pto")]
+  [SqlName("ignore_pto")]
   public bool IgnorePto { get; set; }
 
-  [SqlName(SqlColumnName:"asset_tracker")]
+  [SqlName("asset_tracker")]
   public bool AssetTracker { get; set; }
 
   /// <summary>
   /// When no value is assigned, BatteryType is none, the first member, so "none" is written.
   /// </summary>
-  [SqlName(SqlColumnName:"battery_type")]
+  [SqlName("battery_type")]
   public string _batteryType { get { return BatteryType.GetEnumDescription(); } set { BatteryType = (EBatteryType)EnumExtension.Parse(typeof(EBatteryType), value); } }
 
   public EBatteryType BatteryType { get; set; }
 
-  [SqlName(SqlColumnName:"battery_install")]
+  [SqlName("battery_install")]
   public DateTime BatteryInstall { get; set; }
 
-  [SqlName(SqlColumnName:"battery_reports_max")]
+  [SqlName("battery_reports_max")]
   public int? BatteryReportsMax { get; set; }
 
-  [SqlName(SqlColumnName:"virtual_tacho")]
+  [SqlName("virtual_tacho")]
   public bool VirtualTacho { get; set; }
 
-  [SqlName(SqlColumnName:"service_plan_from")]
+  [SqlName("service_plan_from")]
   public string _servicePlanFrom { get { return ServicePlanFrom.GetEnumDescription(); } set { ServicePlanFrom = (EServicePlanFrom)EnumExtension.Parse(typeof(EServicePlanFrom), value); } }
 
   public EServicePlanFrom ServicePlanFrom { get; set; }
 
-  [SqlName(SqlColumnName:"service_plan_id")]
+  [SqlName("service_plan_id")]
   public int? ServicePlanId { get; set; }
 
-  [SqlName(SqlColumnName:"parked_veh")]
+  [SqlName("parked_veh")]
   public int? ParkedVeh { get; set; }
 
   #endregion

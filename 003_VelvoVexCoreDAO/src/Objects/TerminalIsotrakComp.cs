@@ -14,7 +14,7 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("terminal_isotrak_comp")]
 	public class TerminalIsotrakComp : IDbCrud
 	{
-		[SqlName("comp_code", isPk:true)]
+		[SqlName("comp_code", PrimaryKey: true)]
 		public string CompCode { get; private set; }
 
 		[SqlName("is_live")]
@@ -59,7 +59,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("created")]
 		public DateTime Created { get; private set; }
 
-		[SqlName("updated", autoUpdate:true)]
+		[SqlName("updated", ReadOnly: true)]
 		public DateTime Updated { get; private set; }
 
 

@@ -46,7 +46,7 @@ namespace VelvoVex.Core.DAO.Objects
 			idleEnd
 		}
 		
-		[SqlName("entry_no", isPk:true)]
+		[SqlName("entry_no", PrimaryKey: true)]
 		public int EntryNo { get; private set; }
 
 		[SqlName("mem_code")]
@@ -97,7 +97,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("temperature")]
 		public decimal? Temperature { get; private set; }
 
-		[SqlName("created", isCreate:true)]
+		[SqlName("created", CreatedTimeStamp: true)]
 		public DateTime Created { get; private set; }
 
 		/// <summary>

@@ -19,7 +19,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// The private setter means Id is only set by the constructors or by Insert from the
         /// connection's last insert id.
         /// </summary>
-        [SqlName("id", pk: true)]
+        [SqlName("id", PrimaryKey: true)]
        public int Id { get; private set; }
 
         [SqlName("comp_code")]

@@ -17,10 +17,10 @@ namespace VelvoVex.Core.DAO.Objects
   public class TerminalNibcComp : IDbCrud
   {
 
-        [SqlName("nibc_user", pk: true)]
+        [SqlName("nibc_user", PrimaryKey: true)]
        public string NibcUser { get; set; }
 
-        [SqlName("group_name", pk: true)]
+        [SqlName("group_name", PrimaryKey: true)]
        public string GroupName { get; set; }
 
         [SqlName("nibc_pass")]

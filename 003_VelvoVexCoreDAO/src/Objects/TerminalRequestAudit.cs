@@ -102,7 +102,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Mapped from: MySQL type 'INT' 
         /// </summary>
-        [SqlName("rec_id", isPrimaryKey:true, isInsertDefault:true)]
+        [SqlName("rec_id", PrimaryKey: true, ReadOnly: true)]
         public int RecId { get; private set; }
         
         /// <summary>
@@ -176,7 +176,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Mapped from: MySQL type 'TIMESTAMP' 
         /// </summary>
-        [SqlName("updated", isUpdateDefault:true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         /// <summary>
@@ -305,7 +305,7 @@ namespace VelvoVex.Core.DAO.Objects
         public string Insert(ISql sql, SqlAtt.EInsertOption insertOption)
         {
             // The primary key is left out so the database assigns rec_id.
-            string query = SqlAtt.GetInsertQuery(this, isIncludePrimaryKey:false, insertOption);
+            string query = SqlAtt.GetInsertQuery(this, includePrimaryKey:false, insertOption);
             sql.ExecNon(query);
             // Read straight after the insert so it refers to this row, and cast to int to fit
             // RecId.

@@ -69,7 +69,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Mapped from: MySQL type 'CHAR' 
         /// </summary>
-        [SqlName("imsi", isPrimaryKey:true)]
+        [SqlName("imsi", PrimaryKey: true)]
         public string Imsi { get; set; }
 
         /// <summary>
@@ -201,7 +201,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Mapped from: MySQL type 'DATETIME' 
         /// </summary>
-        [SqlName("last_update", isUpdateDefault:true)]
+        [SqlName("last_update", ReadOnly: true)]
         public DateTime LastUpdate { get; private set; }
         
         /// <summary>
@@ -324,7 +324,7 @@ namespace VelvoVex.Core.DAO.Objects
         {
             // Imsi is included because the table does not generate its own key, and no insert id
             // is read back.
-            var query = SqlAtt.GetInsertQuery(this, isIncludePrimaryKey:true, default(SqlAtt.EInsertOption));
+            var query = SqlAtt.GetInsertQuery(this, includePrimaryKey:true, default(SqlAtt.EInsertOption));
             sql.ExecNon(query);
             return query;
         }

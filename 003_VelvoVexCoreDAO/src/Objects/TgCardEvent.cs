@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.BaseException.RTException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -17,7 +15,7 @@ namespace VelvoVex.Core.DAO.Objects
     public class TgCardEvent : IDbCrud
     {
         
-        [SqlName("rec_id", isPrimaryKey : true, isLockForDotLiquid: true)]
+        [SqlName("rec_id", PrimaryKey: true)]
         public Int64 RecId { get; private set; } 
         
         [SqlName("rrid")]
@@ -41,7 +39,7 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlName("reg_no")]
         public String RegNo { get; private set; } 
         
-        [SqlName("last_update", isOnUpdateNow: true)]
+        [SqlName("last_update", ReadOnly: true)]
         public DateTime LastUpdate { get; private set; } 
 
         public override string ToString()

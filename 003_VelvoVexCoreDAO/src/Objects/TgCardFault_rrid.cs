@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.BaseException.RTException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -17,7 +15,7 @@ namespace VelvoVex.Core.DAO.Objects
     public class TgCardFault_rrid : IDbCrud
     {
         
-        [SqlName("id", isPrimaryKey : true, isLockForDotLiquid: true)]
+        [SqlName("id", PrimaryKey: true)]
         public Int32 Id { get; private set; } 
         
         [SqlName("event_fault_type_code")]
@@ -41,7 +39,7 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlName("orig_id")]
         public UInt64? OrigId { get; private set; } 
         
-        [SqlName("created", isOnUpdateNow: true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; } 
 
         public override string ToString()

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel; // Description annotations
 using System.Runtime.Serialization; // ignoring in serialization
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -17,45 +16,45 @@ namespace VelvoVex.Core.DAO.Objects
 	 * Working on tg_card_issue table
 	 * See also: tg_card_issue.sql
 	 */
-	[SqlName(table:"tg_card_issue")]
+	[SqlName("tg_card_issue")]
 	public class TgCardIssue_Driver
 	{
 		#region Fields
 		///<summary>Column 'rrid' </summary>
-		[SqlName(name:"rrid",isPrimary:true)]
+		[SqlName("rrid", PrimaryKey: true)]
 		public int Rrid { get; private set; }
 		///<summary>Column 'card_no' </summary>
-		[SqlName(name:"card_no")]
+		[SqlName("card_no")]
 		public string CardNo { get; private set; }
 		///<summary>Column 'card_type' </summary>
-		[SqlName(name:"card_type")]
+		[SqlName("card_type")]
 		public string CardType { get; private set; }
 		///<summary>Column 'card_replacement' </summary>
-		[SqlName(name:"card_replacement")]
+		[SqlName("card_replacement")]
 		public string CardReplacement { get; private set; }
 		///<summary>Column 'card_renewal' </summary>
-		[SqlName(name:"card_renewal")]
+		[SqlName("card_renewal")]
 		public string CardRenewal { get; private set; }
 		///<summary>Column 'card_issuing_member_state' </summary>
-		[SqlName(name:"card_issuing_member_state")]
+		[SqlName("card_issuing_member_state")]
 		public byte CardIssuingMemberState { get; private set; }
 		///<summary>Column 'card_issuing_authority_name' </summary>
-		[SqlName(name:"card_issuing_authority_name")]
+		[SqlName("card_issuing_authority_name")]
 		public string CardIssuingAuthorityName { get; private set; }
 		///<summary>Column 'card_issue_date' </summary>
-		[SqlName(name:"card_issue_date")]
+		[SqlName("card_issue_date")]
 		public DateTime CardIssueDate { get; private set; }
 		///<summary>Column 'card_validity_begin' </summary>
-		[SqlName(name:"card_validity_begin")]
+		[SqlName("card_validity_begin")]
 		public DateTime CardValidityBegin { get; private set; }
 		///<summary>Column 'card_expiry_date' </summary>
-		[SqlName(name:"card_expiry_date")]
+		[SqlName("card_expiry_date")]
 		public DateTime CardExpiryDate { get; private set; }
 		///<summary>Column 'creator_comp_code' </summary>
-		[SqlName(name:"creator_comp_code")]
+		[SqlName("creator_comp_code")]
 		public string CreatorCompCode { get; private set; }
 		///<summary>Column 'shard_state' </summary>
-		[SqlName(name:"shard_state")]
+		[SqlName("shard_state")]
 		public string _shardState {get {return ((Enum)ShardState).GetEnumDescription(); } set {ShardState = (EShardState) EnumExtension.Parse(typeof(EShardState), value); } }
 		/// <summary>
 		/// The enum has no SqlName of its own. The shard_state column is read and written as text
@@ -63,19 +62,19 @@ namespace VelvoVex.Core.DAO.Objects
 		/// </summary>
 		public EShardState ShardState { get; private set; }
 		///<summary>Column 'db_host' </summary>
-		[SqlName(name:"db_host")]
+		[SqlName("db_host")]
 		public string DbHost { get; private set; }
 		///<summary>Column 'db_name' </summary>
-		[SqlName(name:"db_name")]
+		[SqlName("db_name")]
 		public string DbName { get; private set; }
 		///<summary>Column 'first_non_manual_card_activity' </summary>
-		[SqlName(name:"first_non_manual_card_activity")]
+		[SqlName("first_non_manual_card_activity")]
 		public DateTime? FirstNonManualCardActivity { get; private set; }
 		///<summary>Column 'created' </summary>
-		[SqlName(name:"created")]
+		[SqlName("created")]
 		public DateTime Created { get; private set; }
 		///<summary>Column 'last_update' </summary>
-		[SqlName(name:"last_update",isUpdatedByServer:true, _ignoreForPropertyChangesDetection:true)]
+		[SqlName("last_update", ReadOnly: true)]
 		public DateTime LastUpdate { get; private set; }
 		#endregion
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System.Runtime.Serialization; // ignoring in serialization
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.Interface;
 
 namespace VelvoVex.Core.DAO.Objects
@@ -19,54 +18,54 @@ namespace VelvoVex.Core.DAO.Objects
 	 * Working on tg_card_min_reparse_date table
 	 * See also: tg_card_min_reparse_date.sql
 	 */
-	[SqlName(table:"tg_card_min_reparse_date")]
+	[SqlName("tg_card_min_reparse_date")]
 	public class TgCardMinReparseDate : IDbCrud
 	{
 		#region Fields
 		///<summary>Column 'tg_card_img_id' </summary>
-		[SqlName(name:"tg_card_img_id",isPrimary:true)]
+		[SqlName("tg_card_img_id", PrimaryKey: true)]
 		public long TgCardImgId { get; private set; }
 		///<summary>Column 'mem_code' </summary>
-		[SqlName(name:"mem_code")]
+		[SqlName("mem_code")]
 		public int? MemCode { get; private set; }
 		///<summary>Column 'card_driver_record_null' </summary>
-		[SqlName(name:"card_driver_record_null")]
+		[SqlName("card_driver_record_null")]
 		public bool CardDriverRecordNull { get; set; }
 		///<summary>Column 'card_driver_record_activity_daily_record_null' </summary>
-		[SqlName(name:"card_driver_record_activity_daily_record_null")]
+		[SqlName("card_driver_record_activity_daily_record_null")]
 		public bool CardDriverRecordActivityDailyRecordNull { get; set; }
 		///<summary>Column 'card_driver_record_activity_daily_record_empty' </summary>
-		[SqlName(name:"card_driver_record_activity_daily_record_empty")]
+		[SqlName("card_driver_record_activity_daily_record_empty")]
 		public bool CardDriverRecordActivityDailyRecordEmpty { get; set; }
 		///<summary>Column 'card_driver_record_activity_daily_record_date' </summary>
-		[SqlName(name:"card_driver_record_activity_daily_record_date")]
+		[SqlName("card_driver_record_activity_daily_record_date")]
 		public DateTime? CardDriverRecordActivityDailyRecordDate { get; set; }
 		///<summary>Column 'card_place_daily_record_null' </summary>
-		[SqlName(name:"card_place_daily_record_null")]
+		[SqlName("card_place_daily_record_null")]
 		public bool CardPlaceDailyRecordNull { get; set; }
 		///<summary>Column 'card_place_daily_place_record_null' </summary>
-		[SqlName(name:"card_place_daily_place_record_null")]
+		[SqlName("card_place_daily_place_record_null")]
 		public bool CardPlaceDailyPlaceRecordNull { get; set; }
 		///<summary>Column 'card_place_daily_place_record_empty' </summary>
-		[SqlName(name:"card_place_daily_place_record_empty")]
+		[SqlName("card_place_daily_place_record_empty")]
 		public bool CardPlaceDailyPlaceRecordEmpty { get; set; }
 		///<summary>Column 'card_place_daily_place_record_entrytime_date' </summary>
-		[SqlName(name:"card_place_daily_place_record_entrytime_date")]
+		[SqlName("card_place_daily_place_record_entrytime_date")]
 		public DateTime? CardPlaceDailyPlaceRecordEntrytimeDate { get; set; }
 		///<summary>Column 'card_vehicle_used_record_null' </summary>
-		[SqlName(name:"card_vehicle_used_record_null")]
+		[SqlName("card_vehicle_used_record_null")]
 		public bool CardVehicleUsedRecordNull { get; set; }
 		///<summary>Column 'card_vehicle_used_place_record_null' </summary>
-		[SqlName(name:"card_vehicle_used_place_record_null")]
+		[SqlName("card_vehicle_used_place_record_null")]
 		public bool CardVehicleUsedPlaceRecordNull { get; set; }
 		///<summary>Column 'card_vehicle_used_place_record_empty' </summary>
-		[SqlName(name:"card_vehicle_used_place_record_empty")]
+		[SqlName("card_vehicle_used_place_record_empty")]
 		public bool CardVehicleUsedPlaceRecordEmpty { get; set; }
 		///<summary>Column 'card_vehicle_used_place_record_vehiclefirstuse_date' </summary>
-		[SqlName(name:"card_vehicle_used_place_record_vehiclefirstuse_date")]
+		[SqlName("card_vehicle_used_place_record_vehiclefirstuse_date")]
 		public DateTime? CardVehicleUsedPlaceRecordVehiclefirstuseDate { get; set; }
 		///<summary>Column 'created' </summary>
-		[SqlName(name:"created",isUpdatedByServer:true, _ignoreForPropertyChangesDetection:true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; private set; }
 		#endregion
 

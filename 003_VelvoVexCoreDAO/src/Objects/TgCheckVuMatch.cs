@@ -20,7 +20,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// TgVuId is supplied by the caller, not generated. That is why Insert includes the primary key
     /// and reads no LastInsertID.
     /// </summary>
-    [SqlName("tg_vu_id", primaryKey: true, idMayBeColName: true)]
+    [SqlName("tg_vu_id", PrimaryKey: true)]
     public ulong TgVuId { get; private set; }
 
     [SqlName("comp_code")]
@@ -32,19 +32,19 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("mem_code")]
     public int MemCode { get; private set; }
 
-    [SqlName("insertion_t", primaryKey: false)]
+    [SqlName("insertion_t")]
     public DateTime? InsertionT { get; set; }
 
-    [SqlName("withdraw_t", primaryKey: false)]
+    [SqlName("withdraw_t")]
     public DateTime? WithdrawT { get; set; }
 
     [SqlName("card_no_short")]
     public string CardNoShort { get; set; }
 
-    [SqlName("insertion_odo", primaryKey: false)]
+    [SqlName("insertion_odo")]
     public uint? InsertionOdo { get; set; }
 
-    [SqlName("withdraw_odo", primaryKey: false)]
+    [SqlName("withdraw_odo")]
     public uint? WithdrawOdo { get; set; }
 
     /// <summary>
@@ -71,7 +71,7 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("card_downloads")]
     public int CardDownloads { get; set; }
 
-    [SqlName("created", primaryKey: false, autoInsert: true)]
+    [SqlName("created", ReadOnly: true)]
     public DateTime Created { get; private set; }
 
     /// <summary>

@@ -16,26 +16,26 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// db_host and db_name together form the key, one position row per host and database pair.
     /// </summary>
-    [SqlName("db_host", primaryKey: true, idMayBeColName: true)]
+    [SqlName("db_host", PrimaryKey: true)]
     public string DbHost { get; private set; }
 
-    [SqlName("db_name", primaryKey: true, idMayBeColName: true)]
+    [SqlName("db_name", PrimaryKey: true)]
     public string DbName { get; private set; }
 
     /// <summary>
     /// Nullable. The two-argument constructor leaves it null until a position is assigned.
     /// </summary>
-    [SqlName("tg_vu_iw_id", primaryKey: false)]
+    [SqlName("tg_vu_iw_id")]
     public int? TgVuIwId { get; set; }
 
     /// <summary>
     /// Created and Updated are filled only when a row is loaded through SelectList. The
     /// two-argument constructor leaves them at default(DateTime).
     /// </summary>
-    [SqlName("created", primaryKey: false, autoInsert: true)]
+    [SqlName("created", ReadOnly: true)]
     public DateTime Created { get; private set; }
 
-    [SqlName("updated", primaryKey: false, autoInsert: true)]
+    [SqlName("updated", ReadOnly: true)]
     public DateTime Updated { get; private set;  }
 
     /// <summary>

@@ -16,48 +16,48 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// comp_code and veh_code together form the key, one summary row per vehicle of a company.
     /// </summary>
-    [SqlName("comp_code", primaryKey: true, idMayBeColName: true)]
+    [SqlName("comp_code", PrimaryKey: true)]
     public string CompCode { get; private set; }
 
-    [SqlName("veh_code", primaryKey: true, idMayBeColName: true)]
+    [SqlName("veh_code", PrimaryKey: true)]
     public string VehCode { get; private set; }
 
     /// <summary>
     /// Not nullable. After the two-argument constructor it holds DateTime.MinValue until set.
     /// </summary>
-    [SqlName("max_insertion_t", primaryKey: false)]
+    [SqlName("max_insertion_t")]
     public DateTime MaxInsertionT { get; set; }
 
     /// <summary>
     /// The 30-day counters are stored exactly as assigned; nothing in this class computes them.
     /// After the two-argument constructor they are all 0.
     /// </summary>
-    [SqlName("count_30_days", primaryKey: false)]
+    [SqlName("count_30_days")]
     public int Count30Days { get; set; }
 
-    [SqlName("tally_hit_30_days", primaryKey: false)]
+    [SqlName("tally_hit_30_days")]
     public int TallyHit30Days { get; set; }
 
-    [SqlName("tally_miss_30_days", primaryKey: false)]
+    [SqlName("tally_miss_30_days")]
     public int TallyMiss30Days { get; set; }
 
-    [SqlName("match_30_days", primaryKey: false)]
+    [SqlName("match_30_days")]
     public int Match30Days { get; set; }
 
-    [SqlName("partial_30_days", primaryKey: false)]
+    [SqlName("partial_30_days")]
     public int Partial30Days { get; set; }
 
-    [SqlName("no_match_30_days", primaryKey: false)]
+    [SqlName("no_match_30_days")]
     public int NoMatch30Days { get; set; }
 
     /// <summary>
     /// Created and Updated are filled only by SelectList. The two-argument constructor leaves them
     /// default.
     /// </summary>
-    [SqlName("created", primaryKey: false, autoInsert: true)]
+    [SqlName("created", ReadOnly: true)]
     public DateTime Created { get; private set; }
 
-    [SqlName("updated", primaryKey: false, autoInsert: true)]
+    [SqlName("updated", ReadOnly: true)]
     public DateTime Updated { get; private set;  }
 
     /// <summary>

@@ -1,10 +1,7 @@
-using VelvoVex.Core.General;
 using System;
 using System.Collections.Generic;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Data.DataClients.Lib._Shared;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Data.DataClients.MySqlConnector.Tables;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -24,16 +21,16 @@ namespace VelvoVex.Core.DAO.Objects
 		/// Together with o_id and week_monday this forms the primary key, and Select looks a row up
 		/// by exactly these three values.
 		/// </summary>
-		[SqlName("service_code", isPK: true)] public string ServiceCode { get; }
-		[SqlName("o_id", isPK: true)] public long OId { get; }
-		[SqlName("week_monday", isPK: true)] public DateTime WeekMonday { get; }
-		[SqlName("comp_code", isNN: true)] public string CompCode { get; }
+		[SqlName("service_code", PrimaryKey: true)] public string ServiceCode { get; }
+		[SqlName("o_id", PrimaryKey: true)] public long OId { get; }
+		[SqlName("week_monday", PrimaryKey: true)] public DateTime WeekMonday { get; }
+		[SqlName("comp_code", Nullable: false)] public string CompCode { get; }
 
 		/// <summary>
 		/// The column holds the description text of PayState. The setter parses that text back into
 		/// the enum, which is how the row constructor fills PayState.
 		/// </summary>
-		[SqlName("pay_state", isNN: true)]
+		[SqlName("pay_state", Nullable: false)]
 		public string _payState
 		{
 			get { return PayState.GetEnumDescription(); }
@@ -57,8 +54,8 @@ namespace VelvoVex.Core.DAO.Objects
 		/// Only the row constructor sets Created and Updated. Objects built with the public
 		/// constructors keep default(DateTime) here.
 		/// </summary>
-		[SqlName("created", isNN: true, hasDefault: true, onInsertUpdateValue: true)] public DateTime Created { get; private set; }
-		[SqlName("updated", isNN: true, hasDefault: true, onInsertUpdateValue: true)] public DateTime Updated { get; private set; }
+		[SqlName("created", Nullable: false, ReadOnly: true)] public DateTime Created { get; private set; }
+		[SqlName("updated", Nullable: false, ReadOnly: true)] public DateTime Updated { get; private set; }
 
 		public override string ToString()
 		{

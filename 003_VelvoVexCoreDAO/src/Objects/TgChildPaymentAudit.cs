@@ -1,11 +1,8 @@
-using VelvoVex.Core.General;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Data.DataClients.Lib._Shared;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Data.DataClients.MySqlConnector.Tables;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -31,12 +28,12 @@ namespace VelvoVex.Core.DAO.Objects
 		/// Only the row constructor sets Id and T. The public constructor leaves them at 0 and
 		/// default(DateTime).
 		/// </summary>
-		[SqlName("id", isPK: true)] public int Id { get; }
-		[SqlName("t", isNN: true, onInsertUpdateValue: true)] public DateTime T { get; }
+		[SqlName("id", PrimaryKey: true)] public int Id { get; }
+		[SqlName("t", Nullable: false, ReadOnly: true)] public DateTime T { get; }
 		/// <summary>
 		/// This attribute applies to _dml below, even though a blank line separates them.
 		/// </summary>
-		[SqlName("dml", isNN: true)]
+		[SqlName("dml", Nullable: false)]
 
 		public string _dml
 		{
@@ -45,12 +42,12 @@ namespace VelvoVex.Core.DAO.Objects
 		}
 		public EDml Dml { get; private set; }
 
-		[SqlName("service_code", isNN: true)] public string ServiceCode { get; private set; }
-		[SqlName("o_id", isNN: true)] public long OId { get; private set; }
-		[SqlName("week_monday", isNN: true)] public DateTime WeekMonday { get; private set; }
-		[SqlName("comp_code", isNN: true)] public string CompCode { get; private set; }
+		[SqlName("service_code", Nullable: false)] public string ServiceCode { get; private set; }
+		[SqlName("o_id", Nullable: false)] public long OId { get; private set; }
+		[SqlName("week_monday", Nullable: false)] public DateTime WeekMonday { get; private set; }
+		[SqlName("comp_code", Nullable: false)] public string CompCode { get; private set; }
 
-		[SqlName("pay_state", isNN: true)]
+		[SqlName("pay_state", Nullable: false)]
 		public string _payState
 		{
 			get { return PayState.GetEnumDescription(); }

@@ -1,10 +1,7 @@
-using VelvoVex.Core.General;
 using System;
 using System.Collections.Generic;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Data.DataClients.Lib._Shared;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Data.DataClients.MySqlConnector.Tables;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -15,12 +12,12 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("tg_child_payment_sum")]
 	public class TgChildPaymentSum
 	{
-		[SqlName("service_code", isNN: true, isPK: true)]
+		[SqlName("service_code", PrimaryKey: true, Nullable: false)]
 		public string ServiceCode { get; }
 
-		[SqlName("week_monday", isPK: true)] public DateTime WeekMonday { get; }
+		[SqlName("week_monday", PrimaryKey: true)] public DateTime WeekMonday { get; }
 
-		[SqlName("pay_state", isNN: true, isPK: true)]
+		[SqlName("pay_state", PrimaryKey: true, Nullable: false)]
 		public string _payState
 		{
 			get { return PayState.GetEnumDescription(); }
@@ -36,7 +33,7 @@ namespace VelvoVex.Core.DAO.Objects
 		/// Only the row constructor sets this. The public constructor leaves it at
 		/// default(DateTime).
 		/// </summary>
-		[SqlName("created", isNN: true, isPK: false, hasDefault: true, onInsertUpdateValue: true)]
+		[SqlName("created", Nullable: false, ReadOnly: true)]
 		public DateTime Created { get; private set; }
 
 		public override string ToString()

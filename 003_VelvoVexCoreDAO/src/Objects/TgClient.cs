@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Text;
 using System.Linq;
-using VelvoVex.Foundation.BaseException.RTException;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
 

@@ -1,7 +1,6 @@
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System.Text;
 using System.Linq;
 using System.Collections.Generic;
@@ -81,7 +80,7 @@ namespace VelvoVex.Core.DAO.Objects
         #region ctors
 
         /// <param name="dId">(auto generated in database)</param>
-        public TgDataMap(uint dId, DateTime t, string compCode, string compCodeCross1, string compCodeCross2, string compCodeCross3, int? clientId)
+        public TgDataMap(uint dId, DateTime t, string compCode, string compCodeCross1 = null, string compCodeCross2 = null, string compCodeCross3 = null, int? clientId = null)
         {
             DId = dId;
             T = t;

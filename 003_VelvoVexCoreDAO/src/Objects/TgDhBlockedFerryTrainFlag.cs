@@ -1,7 +1,6 @@
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System.Text;
 using System.Linq;
 using System.Collections.Generic;
@@ -54,7 +53,9 @@ namespace VelvoVex.Core.DAO.Objects
             /// instead.
             /// </summary>
             [Description("not_in_valid_daily_rest")]
-            notInValidDailyRest
+            notInValidDailyRest,
+            [Description("not_in_valid_daily_rest")]
+            NotInDailyRest = notInValidDailyRest
         }
 
         /// <summary>
@@ -79,7 +80,10 @@ namespace VelvoVex.Core.DAO.Objects
             [Description("other")]
             other,
             [Description("out_of_scope")]
-            outOfScope
+            outOfScope,
+            // Names 006 uses for the same values (see EDrive).
+            [Description("resting")] Rest = resting, [Description("driving")] Drive = driving,
+            [Description("other")] Work = other, [Description("out_of_scope")] Availability = outOfScope
         }
 
         /// <summary>

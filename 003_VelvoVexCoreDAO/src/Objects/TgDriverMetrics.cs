@@ -19,7 +19,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// MemCode and CompCode are set only in the constructor or when a row is loaded, because
         /// their setters are private.
         /// </summary>
-        [SqlName("mem_code", isKey : true)]
+        [SqlName("mem_code", PrimaryKey: true)]
         public int MemCode { get; private set; }
 
         [SqlName("comp_code")]
@@ -384,9 +384,9 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// The database fills these columns, so they are marked read-only and have private setters.
         /// </summary>
-        [SqlName("created", readOnly : true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
-        [SqlName("updated", readOnly : true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         #endregion OBJ ATTS

@@ -19,7 +19,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Auto-increment key. It is 0 on objects from the public constructor until Insert stores
         /// the generated id.
         /// </summary>
-        [SqlName("rec_id", isPrimaryKey: true, isAi: true)]
+        [SqlName("rec_id", PrimaryKey: true, AutoIncrement: true)]
         public Int32 RecId { get; private set; }
         [SqlName("mem_code")]
         public Int32 MemCode { get; private set; }
@@ -74,7 +74,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Filled only when a row is read back. Objects built for insertion keep the default
         /// DateTime.
         /// </summary>
-        [SqlName("created", isCreate: true)]
+        [SqlName("created", CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
 
         public override String ToString() =>

@@ -13,7 +13,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Insert overwrites this value with the database's last insert id once the row is written.
         /// </summary>
-        [SqlName("rec_id", INSERT: true, SELECT: true, DUPLICATE: false, AUTO: false, WHERE: false)]
+        [SqlName("rec_id")]
         public ulong RecId { get; private set; }
 
         [SqlName("comp_code")]

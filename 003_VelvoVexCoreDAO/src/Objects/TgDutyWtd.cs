@@ -13,7 +13,7 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("tg_duty_wtd")]
     public class TgDutyWtd
     {
-        [SqlName("rec_id", INSERT: true, SELECT: true, DUPLICATE: false, AUTO: false, WHERE: false)]
+        [SqlName("rec_id")]
         public int RecId { get; private set; }
 
         [SqlName("duty_rec")]
@@ -73,7 +73,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// This column is marked not for insert. In this class it only gets a value through the
         /// full constructor used when reading rows.
         /// </summary>
-        [SqlName("created", INSERT: false, SELECT: true, DUPLICATE: false, AUTO: true, WHERE: false)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
 
         public override string ToString()

@@ -7,7 +7,7 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("tg_dynafleet_comp")]
     public class TgDynafleetComp
     {
-        [SqlName("id", INSERT: true, SELECT: true, DUPLICATE: false, AUTO: false, WHERE: false)]
+        [SqlName("id")]
         public int Id { get; private set; }
 
         [SqlName("comp_code")]
@@ -37,10 +37,10 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlName("last_error")]
         public string? LastError { get; set; }
 
-        [SqlName("created", INSERT: false, SELECT: true, DUPLICATE: false, AUTO: true, WHERE: false)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
 
-        [SqlName("updated", INSERT: false, SELECT: true, DUPLICATE: false, AUTO: true, WHERE: false)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("tg_dynafleet_image")]
     public class TgDynafleetImage
     {
-        [SqlName("id", INSERT: true, SELECT: true, DUPLICATE: false, AUTO: false, WHERE: false)]
+        [SqlName("id")]
         public int Id { get; private set; }
 
         [SqlName("account_id")]
@@ -39,10 +39,10 @@ namespace VelvoVex.Core.DAO.Objects
         public string _state { get { return State.ToString(); } set { State = (ETgDynafleetImageState)Enum.Parse(typeof(ETgDynafleetImageState), value); } }
         public ETgDynafleetImageState State { get; set; }
 
-        [SqlName("created", INSERT: false, SELECT: true, DUPLICATE: false, AUTO: true, WHERE: false)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
 
-        [SqlName("updated", INSERT: false, SELECT: true, DUPLICATE: false, AUTO: true, WHERE: false)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updates { get; private set; }
 
         public TgDynafleetImage(int accountId, DateTime fileT, string fileName, int fileSize, string name, string code, int? tgmId, ETgDynafleetImageState state)

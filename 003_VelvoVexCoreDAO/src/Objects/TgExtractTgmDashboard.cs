@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System.Linq;
 using System.Text;
 #nullable enable
@@ -20,7 +19,7 @@ public class TgExtractTgmDashboard: IDbCrud
     /// <summary>
     /// Id is not insertable. Only Insert fills it in afterwards, from the last insert id.
     /// </summary>
-    [SqlName("id"), SqlField(isPrimaryKey: true, insertable:false)]
+    [SqlName("id", PrimaryKey: true, AutoIncrement: true)]
     public int Id { get; private set; }
 
     [SqlName("dbms_main")]
@@ -90,10 +89,10 @@ public class TgExtractTgmDashboard: IDbCrud
     /// Created and Updated are only ever set by the private constructor, so a newly built or
     /// just-inserted object keeps default values here until it is read back.
     /// </summary>
-    [SqlName("created"), SqlField(insertable:false, updateable:false)]
+    [SqlName("created", ReadOnly: true)]
     public DateTime Created {get; private set; }
 
-    [SqlName("updated"), SqlField(insertable:false, updateable:false)]
+    [SqlName("updated", ReadOnly: true)]
     public DateTime Updated {get; private set; }
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System.Linq;
 using System.Text;
 using System.ComponentModel;
@@ -18,7 +17,7 @@ namespace VelvoVex.Core.DAO.Objects;
 [SqlName("tg_fix_card_log")]
 public class TgFixCardLog: IDbCrud
 {
-    [SqlName("rec_id"), SqlField(isPrimaryKey: true, insertable:false)]
+    [SqlName("rec_id", PrimaryKey: true, AutoIncrement: true)]
     public int RecId { get; private set; }
 
     [SqlName("mem_code")]
@@ -73,7 +72,7 @@ public class TgFixCardLog: IDbCrud
     [SqlName("created")]
     public DateTime Created {get; private set; }
 
-    [SqlName("updated"), SqlField(insertable:false, updateable:false)]
+    [SqlName("updated", ReadOnly: true)]
     public DateTime Updated {get; private set; }
 
 

@@ -1,5 +1,3 @@
-using VelvoVex.Core.Objects;
-using VelvoVex.Core.ObjectsDao;
 using VelvoVex.Data.DataClients.Lib;
 using VelvoVex.Data.DataClients.Interface;
 using System.Linq;

@@ -12,7 +12,7 @@ namespace VelvoVex.Core.DAO.Objects
 	/// One reference row per tg_code, gfp_type and gfp_band. Columns map to properties through the
 	/// SqlName attributes.
 	/// </summary>
-	[SqlName(Name = "tg_gfp", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+	[SqlName("tg_gfp")]
 	public class TgGfp : IDbCrud
     {
         #region Primary Key
@@ -20,28 +20,28 @@ namespace VelvoVex.Core.DAO.Objects
 		/// <summary>
 		/// DD47FD , Tacho-Driver, etc
 		/// </summary>
-		[SqlName(Name = "tg_code", IsReadOnly = true, IsPrimaryKey = true, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("tg_code", PrimaryKey: true, ReadOnly: true)]
 		public string TgCode { get; private set; }
 
 		/// <summary>
 		/// MaxTime, MinBreakAfter, etc
 		/// </summary>
-		[SqlName(Name = "gfp_type", IsReadOnly = true, IsPrimaryKey = true, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("gfp_type", PrimaryKey: true, ReadOnly: true)]
 		public string GfpType { get; private set; }
 
-		[SqlName(Name = "gfp_band", IsReadOnly = true, IsPrimaryKey = true, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("gfp_band", PrimaryKey: true, ReadOnly: true)]
 		public byte GfpBand { get; private set; }
 
 		#endregion
 
-		[SqlName(Name = "internal_code", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("internal_code")]
 		public string InternalCode { get; private set; }
 
 		/// <summary>
 		/// This is the mapped infringe_type column. It holds the enum's Description text, not the
 		/// member name, so ecDh is stored as "ec_dh".
 		/// </summary>
-		[SqlName(Name = "infringe_type", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("infringe_type")]
 		public string _infringeType
 		{
 			get { return InfringeType.GetEnumDescription(); }
@@ -53,26 +53,26 @@ namespace VelvoVex.Core.DAO.Objects
 		/// </summary>
 		public EInfringeType InfringeType { get; private set; } // Note: Enum type
 
-		[SqlName(Name = "points", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("points")]
 		public decimal Points { get; private set; }
 
-		[SqlName(Name = "vosa_descript", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("vosa_descript")]
 		public string VosaDescript { get; private set; }
 
-		[SqlName(Name = "vosa_reg", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("vosa_reg")]
 		public string VosaReg { get; private set; }
 
-		[SqlName(Name = "vosa_nature", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("vosa_nature")]
 		public string VosaNature { get; private set; }
 
-		[SqlName(Name = "created", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("created")]
 		public DateTime Created { get; private set; }
 
 		/// <summary>
 		/// The public constructor never sets this, so a new object holds default(DateTime) here
 		/// until it is read back from the table.
 		/// </summary>
-		[SqlName(Name = "updated", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = true)]
+		[SqlName("updated", ReadOnly: true)]
 		public DateTime Updated { get; private set; }
 
 		#region Basic Overrides

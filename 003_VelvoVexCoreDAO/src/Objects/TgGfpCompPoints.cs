@@ -10,7 +10,7 @@ namespace VelvoVex.Core.DAO.Objects
 	/// <summary>
 	/// Per-company points for a TgGfp key. The key is comp_code plus the three TgGfp key columns.
 	/// </summary>
-	[SqlName(Name = "tg_gfp_comp_points", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+	[SqlName("tg_gfp_comp_points")]
 	public class TgGfpCompPoints : IDbCrud
     {
         #region Primary Key
@@ -18,36 +18,36 @@ namespace VelvoVex.Core.DAO.Objects
 		/// <summary>
 		/// e.g. TRA
 		/// </summary>
-		[SqlName(Name = "comp_code", IsReadOnly = true, IsPrimaryKey = true, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("comp_code", PrimaryKey: true, ReadOnly: true)]
 		public string CompCode { get; private set; } // e.g. TRA
 
 		/// <summary>
 		/// DD47FD , Tacho-Driver, etc
 		/// </summary>
-		[SqlName(Name = "tg_code", IsReadOnly = true, IsPrimaryKey = true, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("tg_code", PrimaryKey: true, ReadOnly: true)]
 		public string TgCode { get; private set; } // DD47FD , Tacho-Driver, etc
 
 		/// <summary>
 		/// MaxTime, MinBreakAfter, etc
 		/// </summary>
-		[SqlName(Name = "gfp_type", IsReadOnly = true, IsPrimaryKey = true, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("gfp_type", PrimaryKey: true, ReadOnly: true)]
 		public string GfpType { get; set; } // MaxTime, MinBreakAfter, etc
 
-		[SqlName(Name = "gfp_band", IsReadOnly = true, IsPrimaryKey = true, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("gfp_band", PrimaryKey: true, ReadOnly: true)]
 		public byte GfpBand { get; set; }
 
 		#endregion
 
-		[SqlName(Name = "points", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("points")]
 		public decimal Points { get; set; }
 
-		[SqlName(Name = "user_mem_code", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("user_mem_code")]
 		public int UserMemCode { get; set; }
 
-		[SqlName(Name = "created", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("created")]
 		public DateTime Created { get; private set; }
 
-		[SqlName(Name = "updated", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = true)]
+		[SqlName("updated", ReadOnly: true)]
 		public DateTime Updated { get; private set; }
 
 		#region Basic Overrides

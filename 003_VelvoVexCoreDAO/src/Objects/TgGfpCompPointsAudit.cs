@@ -11,7 +11,7 @@ namespace VelvoVex.Core.DAO.Objects
 	/// <summary>
 	/// Rows are only read through this class. Insert and Update always throw.
 	/// </summary>
-	[SqlName(Name = "tg_gfp_comp_points_audit", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+	[SqlName("tg_gfp_comp_points_audit")]
 	public class TgGfpCompPointsAudit : IDbCrud
     {
         #region Primary Key
@@ -19,19 +19,19 @@ namespace VelvoVex.Core.DAO.Objects
 		/// <summary>
 		/// id is the only key column.
 		/// </summary>
-		[SqlName(Name = "id", IsReadOnly = true, IsPrimaryKey = true, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("id", PrimaryKey: true, ReadOnly: true)]
 		public int Id { get; private set; }
 
 		#endregion
 
-		[SqlName(Name = "t", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = true)]
+		[SqlName("t", ReadOnly: true)]
 		public DateTime T { get; private set; }
 
 		/// <summary>
 		/// The dml column holds the Description text ("insert", "update" or "delete") parsed into
 		/// Dml.
 		/// </summary>
-		[SqlName(Name = "dml", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("dml")]
 		public string _dml
 		{
 			get { return Dml.GetEnumDescription(); }
@@ -43,22 +43,22 @@ namespace VelvoVex.Core.DAO.Objects
 		/// </summary>
 		public EDml Dml { get; private set; } // Note: Enum type
 
-		[SqlName(Name = "comp_code", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("comp_code")]
 		public string CompCode { get; private set; }
 
-		[SqlName(Name = "tg_code", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("tg_code")]
 		public string TgCode { get; private set; }
 
-		[SqlName(Name = "gfp_type", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("gfp_type")]
 		public string GfpType { get; private set; }
 
-		[SqlName(Name = "gfp_band", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("gfp_band")]
 		public byte GfpBand { get; private set; }
 
-		[SqlName(Name = "points", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("points")]
 		public decimal Points { get; private set; }
 
-		[SqlName(Name = "user_mem_code", IsReadOnly = false, IsPrimaryKey = false, IsExcludeInsert = false, IsSqlDate = false)]
+		[SqlName("user_mem_code")]
 		public int UserMemCode { get; private set; }
 
 		#region Basic Overrides

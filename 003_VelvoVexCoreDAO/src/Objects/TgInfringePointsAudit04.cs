@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace VelvoVex.Core.DAO.Objects
 {
+    using ETgInfringePointsAuditDml = VelvoVex.Core.DAO.Objects.EDml;
     /// <summary>
     /// Read-only row of the points-settings audit table. It has no Insert or Update, and its layout
     /// mirrors TgInfringePointsAudit07 except for the table name.

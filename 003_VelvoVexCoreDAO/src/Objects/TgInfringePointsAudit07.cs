@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace VelvoVex.Core.DAO.Objects
 {
+    using ETgInfringePointsAuditDml = VelvoVex.Core.DAO.Objects.EDml;
     /// <summary>
     /// Read-only row of the points-settings audit table. Its layout matches TgInfringePointsAudit04
     /// and differs only in the table name, so changes to one usually apply to both.

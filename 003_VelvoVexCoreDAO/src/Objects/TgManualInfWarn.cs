@@ -24,14 +24,14 @@ namespace VelvoVex.Core.DAO.Objects
         /// The primary key is the pair code_prefix plus code. The prefix is stored as its
         /// Description text and parsed back on read.
         /// </summary>
-        [SqlName("code_prefix", IsPrimaryKey:true)]
+        [SqlName("code_prefix", PrimaryKey: true)]
         public string _codePrefix { get { return CodePrefix.GetEnumDescription();  } set { CodePrefix = (ECodePrefix) EnumExtension.Parse(typeof(ECodePrefix), value);}}
         public ECodePrefix CodePrefix { get; set; }
 
         /// <summary>
         /// Private setter: set only by the reading constructor or from LastInsertID after Insert.
         /// </summary>
-        [SqlName("code", IsPrimaryKey:true, IsAutoIncrement:true)]
+        [SqlName("code", PrimaryKey: true, AutoIncrement: true)]
         public int Code { get; private set;}
 
         [SqlName("comp_code")]
@@ -74,7 +74,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Not part of the public constructor, so it is set only on objects loaded by SelectList.
         /// </summary>
-        [SqlName("updated", IsUpdateTimestamp:true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         [SqlName("policy_start")]

@@ -34,14 +34,14 @@ namespace VelvoVex.Core.DAO.Objects
         /// Private setter: the value comes only from the reading constructor or from LastInsertID
         /// after Insert.
         /// </summary>
-        [SqlName("audit_id", IsPrimaryKey: true, IsAutoIncrement:true)]
+        [SqlName("audit_id", PrimaryKey: true, AutoIncrement: true)]
         public int AuditId { get; private set; }
 
         /// <summary>
         /// No public constructor sets this, so AuditT holds a real value only on objects loaded by
         /// SelectList.
         /// </summary>
-        [SqlName("audit_t", IsCreationTimestamp:true)]
+        [SqlName("audit_t", CreatedTimeStamp: true)]
         public DateTime AuditT { get; private set; }
 
         /// <summary>

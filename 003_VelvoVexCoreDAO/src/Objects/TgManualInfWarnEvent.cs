@@ -14,7 +14,7 @@ namespace VelvoVex.Core.DAO.Objects
     public class TgManualInfWarnEvent
     {
         #region fields
-        [SqlName("id", IsPrimaryKey: true)]
+        [SqlName("id", PrimaryKey: true)]
         public int Id { get; private set; }
 
         [SqlName("mem_code")]
@@ -48,10 +48,10 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlName("status")]
         public int? Status { get; set; }
 
-        [SqlName("created", IsCreationTimestamp: true)]
+        [SqlName("created", CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
 
-        [SqlName("updated", IsUpdateTimestamp: true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 // ReSharper disable InconsistentNaming
 // ReSharper disable UnusedMember.Global

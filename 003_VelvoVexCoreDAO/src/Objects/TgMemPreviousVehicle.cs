@@ -7,7 +7,6 @@ using VelvoVex.Core.DAO;
 using VelvoVex.Core.DAO.BusinessIntelligence;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using EInsertOption = VelvoVex.Data.DataClients.MySqlConnector.SqlAtt.EInsertOption;
 
 namespace VelvoVex.Core.DAO.Objects
@@ -20,7 +19,7 @@ namespace VelvoVex.Core.DAO.Objects
   public class TgMemPreviousVehicle : IDbCrud
   {
     /// <summary>Primary key</summary>
-    [SqlName("id", isPrimaryKey: true)] public uint Id { get; private set; }
+    [SqlName("id", PrimaryKey: true)] public uint Id { get; private set; }
     [SqlName("mem_code")] public int MemCode { get; private set; }
     [SqlName("card_withdraw_time")] public DateTime CardWithdrawTime { get; private set; }
     [SqlName("comp_code")] public string CompCode { get; private set; }
@@ -30,7 +29,7 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("prov_rrid")] public int ProvRrid { get; private set; }
     [SqlName("prov_id")] public int ProvId { get; private set; }
     /// <summary>Automatic creation time.</summary>
-    [SqlName("created", isCreateTime: true)] public DateTime Created { get; private set; }
+    [SqlName("created", CreatedTimeStamp: true)] public DateTime Created { get; private set; }
 
     #region  *** Basic function ***
     [DebuggerStepThrough]

@@ -1,7 +1,6 @@
 using VelvoVex.Core.DAO.BusinessIntelligence;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -16,7 +15,7 @@ namespace VelvoVex.Core.DAO.Objects
   {
 
     #region *** Public properties Region ***
-    [SqlName("mem_code", isPrimaryKey: true)]
+    [SqlName("mem_code", PrimaryKey: true)]
     public int MemCode { get; private set; }
 
     [SqlName("comp_code")]
@@ -157,11 +156,11 @@ namespace VelvoVex.Core.DAO.Objects
     public Int64? ILastOooDate { get; set; }
 
     /// <summary>Automatic creation time.</summary>
-    [SqlName("created", isCreateTime: true)]
+    [SqlName("created", CreatedTimeStamp: true)]
     public DateTime Created { get; private set; }
 
     /// <summary>Automatic updated time. Set by the database automatically on any updates.</summary>
-    [SqlName("updated", isCreateTime: true)]
+    [SqlName("updated", CreatedTimeStamp: true)]
     public DateTime Updated { get; private set; }
 
 

@@ -1,7 +1,6 @@
 using MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -9,46 +8,46 @@ using System.Diagnostics;
 
 namespace VelvoVex.Core.DAO.Objects
 {
-    [SqlName(NAME: "tg_mem_state_audit", USE_INSERT: false, USE_UPDATE: true, USE_DELETE: false)]
+    [SqlName("tg_mem_state_audit", ReadOnly: true)]
     public class TgMemStateAudit
     {
         #region properties
-        [SqlName(NAME: "id", IS_PK: true, USE_INSERT: true, IS_AUTO_INCREMENT: false, IS_DB_DATETIME: false)]
+        [SqlName("id", PrimaryKey: true)]
         public ulong Id { get; private set; }
 
-        [SqlName(NAME: "t", IS_PK: false, USE_INSERT: true, IS_AUTO_INCREMENT: false, IS_DB_DATETIME: true)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; private set; }
 
         /// <summary>
         /// The column stores the description text (insert, update or delete), not the enum's
         /// numeric value.
         /// </summary>
-        [SqlName(NAME: "dml", IS_PK: false, USE_INSERT: true, IS_AUTO_INCREMENT: false, IS_DB_DATETIME: false)]
+        [SqlName("dml")]
         public string? _dml { get => Dml.GetEnumDescription(); set => Dml = (TgMemStateAudit.EDml)EnumExtension.Parse(typeof(TgMemStateAudit.EDml), value); }
         public EDml Dml { get; private set; }
 
-        [SqlName(NAME: "mem_code", IS_PK: false, USE_INSERT: true, IS_AUTO_INCREMENT: false, IS_DB_DATETIME: false)]
+        [SqlName("mem_code")]
         public int MemCode { get; private set; }
 
-        [SqlName(NAME: "comp_code", IS_PK: false, USE_INSERT: true, IS_AUTO_INCREMENT: false, IS_DB_DATETIME: false)]
+        [SqlName("comp_code")]
         public string? CompCode { get; private set; }
 
-        [SqlName(NAME: "tacho_mode", IS_PK: false, USE_INSERT: true, IS_AUTO_INCREMENT: false, IS_DB_DATETIME: false)]
+        [SqlName("tacho_mode")]
         public string? _tachoMode { get => TachoMode?.GetEnumDescription(); set { if (value == null) TachoMode = null; else TachoMode = (ETachoMode?)EnumExtension.Parse(typeof(ETachoMode), value); } }
         public ETachoMode? TachoMode { get; private set; }
 
-        [SqlName(NAME: "wtd_state", IS_PK: false, USE_INSERT: true, IS_AUTO_INCREMENT: false, IS_DB_DATETIME: false)]
+        [SqlName("wtd_state")]
         public string? _wtdState { get => WtdState?.GetEnumDescription(); set { if (value == null) WtdState = null; else WtdState = (EWtdState?)EnumExtension.Parse(typeof(EWtdState), value); } }
         public EWtdState? WtdState { get; private set; }
 
-        [SqlName(NAME: "on_duty", IS_PK: false, USE_INSERT: true, IS_AUTO_INCREMENT: false, IS_DB_DATETIME: false)]
+        [SqlName("on_duty")]
         public bool OnDuty { get; private set; }
 
-        [SqlName(NAME: "source", IS_PK: false, USE_INSERT: true, IS_AUTO_INCREMENT: false, IS_DB_DATETIME: false)]
+        [SqlName("source")]
         public string? _source { get => Source.GetEnumDescription(); set => Source = (EVTSource)EnumExtension.Parse(typeof(EVTSource), value); }
         public EVTSource Source { get; private set; }
 
-        [SqlName(NAME: "t_last_data", IS_PK: false, USE_INSERT: true, IS_AUTO_INCREMENT: false, IS_DB_DATETIME: false)]
+        [SqlName("t_last_data")]
         public DateTime? TLastData { get; private set; }
         #endregion
 

@@ -4,7 +4,6 @@ using System.Linq;
 using MySqlConnector;
 using System.ComponentModel;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using SqlAtt = VelvoVex.Data.DataClients.MySqlConnector.SqlAtt;
 

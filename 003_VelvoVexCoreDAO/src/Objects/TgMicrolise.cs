@@ -5,7 +5,6 @@ using MySqlConnector;
 using VelvoVex.Core.DAO.BI;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -57,7 +56,7 @@ namespace VelvoVex.Core.DAO.Objects
 				terminalId: terminalId,
 				compCode: compCode,
 				siteNo: siteNo,
-				cardData: imgLocation == EImgLocation.dbms ? image : null,
+				cardData: imgLocation == EImgLocation.dbms04 ? image : null,
 				cardDataSize: image.Length,
 				timeUpload: DateTime.UtcNow,
 				timeRead: readTime,

@@ -14,7 +14,7 @@ namespace VelvoVex.Core.DAO.Objects
 	[SqlName("tg_microlise_event_location")]
 	public class TgMicroliseEventLocation : IDbCrud
 	{
-		[SqlName("id", isPrimaryKey:true, isAutoIncrement:true)]
+		[SqlName("id", PrimaryKey: true, AutoIncrement: true)]
 		public int Id { get; private set;}
 
 		[SqlName("comp_code")]
@@ -44,10 +44,10 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("speed_in_metres_per_second")]
 		public float? SpeedInMetresPerSecond { get; set; }
 
-		[SqlName("created", provideValueOnInsert:true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; private set; }
 
-		[SqlName("updated", provideValueOnInsert:true)]
+		[SqlName("updated", ReadOnly: true)]
 		public DateTime Updated { get; private set; }
 
 		public override string ToString()

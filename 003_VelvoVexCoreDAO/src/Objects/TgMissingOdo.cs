@@ -85,7 +85,7 @@ namespace VelvoVex.Core.DAO.Objects
 			return 0;
 		}
 
-		[SqlName("rec_id", isPrimaryKey:true, isAutoIncrement:true)]
+		[SqlName("rec_id", PrimaryKey: true, AutoIncrement: true)]
 		public int RecId { get; private set;}
 
 		[SqlName("comp_code")]
@@ -139,10 +139,10 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("next_mem_code")]
 		public int? NextMemCode { get; set; }
 
-		[SqlName("created", provideValueOnInsert:true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; set; }
 
-		[SqlName("updated", provideValueOnInsert:true)]
+		[SqlName("updated", ReadOnly: true)]
 		public DateTime Updated { get; set; }
 
 		public string ToString_PrimaryKey()

@@ -11,10 +11,10 @@ namespace VelvoVex.Core.DAO.Objects
 	/// Read-only mapping of tg_missing_odo_audit rows; the class has no insert or update, and
 	/// instances come only from SelectList.
 	/// </summary>
-	[SqlName("tg_missing_odo_audit", canSelect: true)]
+	[SqlName("tg_missing_odo_audit")]
 	public class TgMissingOdoAudit
 	{
-		[SqlName("rec_id", isKey: true)]	public int RecId { get; private set; }
+		[SqlName("rec_id", PrimaryKey: true)]	public int RecId { get; private set; }
 		/// <summary>
 		/// The dml column holds the enum's Description text. The getter writes that text and the
 		/// setter parses it back into Dml, so stored values must match an EDml Description.
@@ -33,7 +33,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("end_t")]	public DateTime EndT { get; private set; }
 		[SqlName("reason")]	public int? Reason { get; private set; }
 		[SqlName("deleted")]	public bool Deleted { get; private set; }
-		[SqlName("created", isDbDefault: true)]	public DateTime Created { get; private set; }
+		[SqlName("created", ReadOnly: true)]	public DateTime Created { get; private set; }
 		
 		#region "overrides"
 		[DebuggerStepThrough]

@@ -10,14 +10,14 @@ namespace VelvoVex.Core.DAO.Objects
 	/// Comment rows, keyed by rec_id. New rows come from the public constructor and get their key
 	/// on Insert.
 	/// </summary>
-	[SqlName("tg_missing_odo_comment", canSelect: true)]
+	[SqlName("tg_missing_odo_comment")]
 	public class TgMissingOdoComment
 	{
-		[SqlName("rec_id", isKey: true)]	public int RecId { get; private set; }
+		[SqlName("rec_id", PrimaryKey: true)]	public int RecId { get; private set; }
 		[SqlName("tg_missing_odo_rec")]	public int TgMissingOdoRec { get; private set; }
 		[SqlName("comment")]	public string Comment { get; set; }
 		[SqlName("admin_mem_code")]	public int AdminMemCode { get; set; }
-		[SqlName("created", isDbDefault: true)]	public DateTime Created { get; private set; }
+		[SqlName("created", ReadOnly: true)]	public DateTime Created { get; private set; }
 		
 		#region "overrides"
 		[DebuggerStepThrough]

@@ -12,18 +12,18 @@ namespace VelvoVex.Core.DAO.Objects
 	/// <summary>
 	/// The key is mem_code plus t, so a member has at most one reason per time value.
 	/// </summary>
-	[SqlName("tg_not_employ_map", canSelect: true)]
+	[SqlName("tg_not_employ_map")]
 	public class TgNotEmployMap : IDbCrud
 	{
-		[SqlName("mem_code", isKey: true)]	public int MemCode { get; private set; }
-		[SqlName("t", isKey: true)]	public DateTime T { get; private set; }
+		[SqlName("mem_code", PrimaryKey: true)]	public int MemCode { get; private set; }
+		[SqlName("t", PrimaryKey: true)]	public DateTime T { get; private set; }
 		/// <summary>
 		/// A NULL reason column maps to a null Reason and back to NULL. Any other text must match
 		/// an EReason Description.
 		/// </summary>
 		[SqlName("reason")] public string _reason { get { if (! Reason.HasValue) return null; return Reason.GetEnumDescription(); } set { if (value == null) { Reason = null; } else Reason = (EReason)EnumExtension.Parse(typeof(EReason), value); } }
 		public EReason? Reason { get; private set; }
-		[SqlName("created", isDbDefault: true)]	public DateTime Created { get; private set; }
+		[SqlName("created", ReadOnly: true)]	public DateTime Created { get; private set; }
 		
 		#region "overrides"
 		[DebuggerStepThrough]

@@ -5,40 +5,39 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {
     // tg_parse_by_member_log
     // ECrudOptions.DbCrud generates all select insert update BulkInsert methods for this class
-    [SqlName("tg_parse_by_member_log", includeAlways: true, generateObjExtensions: false)]
+    [SqlName("tg_parse_by_member_log")]
     public class TgParseByMemberLog : IDbCrud
     {
         // Primary Key
-        [SqlName("id", isPrimaryKey: true, insertAndUpdate: true, includeInSelect: true)]
+        [SqlName("id", PrimaryKey: true)]
         public UInt64 Id { get; private set; }
         #region - Not Null -
-        [SqlName("mem_code", insertAndUpdate: true)]
+        [SqlName("mem_code")]
         public Int32 MemCode { get; private set; }
-        [SqlName("comp_code", insertAndUpdate: true)]
+        [SqlName("comp_code")]
         public string CompCode { get; private set; }
         #endregion
         #region - Nullable -
-        [SqlName("ws_queue_id", insertAndUpdate: true)]
+        [SqlName("ws_queue_id")]
         public UInt64? WsQueueId { get; private set; }
-        [SqlName("tg_img", insertAndUpdate: true)]
+        [SqlName("tg_img")]
         public long? TgImg { get; private set; }
-        [SqlName("t_start", insertAndUpdate: true)]
+        [SqlName("t_start")]
         public DateTime TStart { get; private set; }
-        [SqlName("t_end", insertAndUpdate: true)]
+        [SqlName("t_end")]
         public DateTime? TEnd { get; set; }
-        [SqlName("t_run_seconds", insertAndUpdate: true)]
+        [SqlName("t_run_seconds")]
         public decimal? TRunSeconds { get; set; }
-        [SqlName("t_start_parse_passed", insertAndUpdate: true)]
+        [SqlName("t_start_parse_passed")]
         public DateTime? TStartParsePassed { get; private set; }
-        [SqlName("t_start_parse", insertAndUpdate: true)]
+        [SqlName("t_start_parse")]
         public DateTime? TStartParse { get; set; }
-        [SqlName("parse_type", insertAndUpdate: true)]
+        [SqlName("parse_type")]
         public string _parseType
         {
             // A null ParseType is written as a null parse_type column, and a null column reads
@@ -54,7 +53,7 @@ namespace VelvoVex.Core.DAO.Objects
             wtd
         }
         public EParseType? ParseType { get; private set; }
-        [SqlName("parse_state", insertAndUpdate: true)]
+        [SqlName("parse_state")]
         public string _parseState
         {
             // ParseState is not nullable, so this getter always yields text. The Description
@@ -73,7 +72,7 @@ namespace VelvoVex.Core.DAO.Objects
             fail
         }
         public EParseState ParseState { get; set; }
-        [SqlName("end_act", insertAndUpdate: true)]
+        [SqlName("end_act")]
         public string _endAct
         {
             get { return EndAct == null ? null : ((ETachoMode)EndAct).GetEnumDescription(); }
@@ -81,15 +80,15 @@ namespace VelvoVex.Core.DAO.Objects
         }
 
         public ETachoMode? EndAct { get; set; }
-        [SqlName("end_act_t", insertAndUpdate: true)]
+        [SqlName("end_act_t")]
         public DateTime? EndActT { get; set; }
-        [SqlName("end_on_duty", insertAndUpdate: true)]
+        [SqlName("end_on_duty")]
         public bool? EndOnDuty { get; set; }
-        [SqlName("end_slot", insertAndUpdate: true)]
+        [SqlName("end_slot")]
         public byte? EndSlot { get; set; }
-        [SqlName("end_story_rec_id", insertAndUpdate: true)]
+        [SqlName("end_story_rec_id")]
         public long? EndStoryRecId { get; set; }
-        [SqlName("source", insertAndUpdate: true)]
+        [SqlName("source")]
         public string _source
         {
             get { return Source.GetEnumDescription(); }
@@ -107,11 +106,11 @@ namespace VelvoVex.Core.DAO.Objects
             reparse
         }
         public ESource Source { get; set; }
-        [SqlName("mysql_user", insertAndUpdate: true)]
+        [SqlName("mysql_user")]
         public string MysqlUser { get; private set; }
-        [SqlName("server_name", insertAndUpdate: true)]
+        [SqlName("server_name")]
         public string ServerName { get; private set; }
-        [SqlName("calling_code", insertAndUpdate: true)]
+        [SqlName("calling_code")]
         public string CallingCode { get; private set; }
         #endregion
         #region - Created/Updated -
@@ -119,9 +118,9 @@ namespace VelvoVex.Core.DAO.Objects
         /// Created and Updated are not constructor arguments for new rows and are left to the
         /// column default on insert. They are filled only when a row is read back.
         /// </summary>
-        [SqlName("created", isDefaultForInsert: true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
-        [SqlName("updated", isDefaultForInsert: true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
         #endregion
         public override string ToString()

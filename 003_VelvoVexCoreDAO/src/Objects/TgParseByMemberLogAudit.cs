@@ -8,12 +8,12 @@ using System.Linq;
 namespace VelvoVex.Core.DAO.Objects
 {
     // tg_parse_by_member_log_audit
-    [SqlName("tg_parse_by_member_log_audit", includeAlways: true, generateObjExtensions: false)]
+    [SqlName("tg_parse_by_member_log_audit")]
 
     public class TgParseByMemberLogAudit
     {
         // Primary Key
-        [SqlName("id", isPrimaryKey: true)]
+        [SqlName("id", PrimaryKey: true)]
         public ulong Id { get; private set; }
 
         #region - Not Null -
@@ -39,7 +39,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// The t column is filled by the database default on insert.
         /// </summary>
-        [SqlName("t", isDefaultForInsert: true)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; private set; }
 
         [SqlName("parse_state")]

@@ -10,7 +10,6 @@ using System.Diagnostics.Contracts;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 
 namespace VelvoVex.Core.DAO.Objects

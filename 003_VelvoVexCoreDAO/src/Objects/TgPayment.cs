@@ -11,7 +11,6 @@ using VelvoVex.Data.DataClients.Lib;
 
 using VelvoVex.Core.DAO.Cache;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 
 namespace VelvoVex.Core.DAO.Objects

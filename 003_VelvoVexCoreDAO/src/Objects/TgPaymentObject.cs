@@ -14,7 +14,7 @@ public class TgPaymentObject
     /// <summary>
     /// Payment object ID.
     /// </summary>
-    [SqlName("o_id", isPrimary:true, isAutoIncrement:true)]
+    [SqlName("o_id", PrimaryKey: true, AutoIncrement: true)]
     public long OId { get; private set; }
 
     /// <summary>

@@ -13,7 +13,7 @@ public class TgPlaceDaily
     /// <summary>
     /// Id odberu dat
     /// </summary>
-    [SqlName("rec_id", isPrimary:true, isAutoIncrement:true)]
+    [SqlName("rec_id", PrimaryKey: true, AutoIncrement: true)]
     public long RecId { get; private set; }
 
     /// <summary>

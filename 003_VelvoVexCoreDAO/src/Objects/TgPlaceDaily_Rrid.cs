@@ -12,7 +12,7 @@ public class TgPlaceDaily_Rrid
     /// <summary>
     /// Id odberu dat
     /// </summary>
-    [SqlName("id", isPrimary: true, isAutoIncrement: true)]
+    [SqlName("id", PrimaryKey: true, AutoIncrement: true)]
     public int Id { get; private set; }
 
     /// <summary>

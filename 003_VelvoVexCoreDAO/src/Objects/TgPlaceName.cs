@@ -14,19 +14,19 @@ public class TgPlaceName
     /// <summary>
     /// Cislo male_prace
     /// </summary>
-    [SqlName("mem_code", isPrimary:true)]
+    [SqlName("mem_code", PrimaryKey: true)]
     public int MemCode { get; private set; }
 
     /// <summary>
     /// Datum ke kteremu se udalost vaze
     /// </summary>
-    [SqlName("t", isPrimary:true)]
+    [SqlName("t", PrimaryKey: true)]
     public DateTime T { get; private set; }
 
     /// <summary>
     /// Oznaceni zda se jedna o start nebo konec presunu
     /// </summary>
-    [SqlName("act", isPrimary:true)]
+    [SqlName("act", PrimaryKey: true)]
     public string _act
     {
         // The act column holds the Description text of Act, and act is part of the primary key.

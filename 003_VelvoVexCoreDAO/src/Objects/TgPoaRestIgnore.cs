@@ -18,7 +18,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// Assigned by the database. It is skipped on insert and filled from LastInsertID afterwards,
     /// so it stays 0 until Insert has run.
     /// </summary>
-    [SqlName("id", isPrimaryKey: true, isReadOnly: true, isDefault: false, ignoreInDml: false, ignoreInInsert: true)]
+    [SqlName("id", PrimaryKey: true, ReadOnly: true)]
     public int Id { get; private set; }
     [SqlName("mem_code")]
     public int MemCode { get; private set; }
@@ -32,9 +32,9 @@ namespace VelvoVex.Core.DAO.Objects
     /// Created and Updated are filled by the database. An object that was only inserted keeps
     /// DateTime.MinValue here until it is read back.
     /// </summary>
-    [SqlName("created", isReadOnly: true, ignoreInInsert:true)]
+    [SqlName("created", ReadOnly: true)]
     public DateTime Created { get; private set; }
-    [SqlName("updated", isReadOnly: true, ignoreInInsert:true)]
+    [SqlName("updated", ReadOnly: true)]
     public DateTime Updated { get; private set; }
 
     public override string ToString()

@@ -24,7 +24,7 @@ namespace VelvoVex.Core.DAO.Objects
       [System.ComponentModel.Description("update")] update,
       [System.ComponentModel.Description("delete")] delete,
     }
-    [SqlName("audit_id", isPrimaryKey: true, isReadOnly: true, isDefault: false, ignoreInDml: false, ignoreInInsert: true)]
+    [SqlName("audit_id", PrimaryKey: true, ReadOnly: true)]
     public int AuditId { get; private set; }
     [SqlName("dml")]
     public string _dml { get { return Dml.GetEnumDescription(); } set { Dml = (EDml)EnumExtension.Parse(typeof(EDml), value); } }
@@ -32,7 +32,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// Set by the database when the row is written. This class never writes it.
     /// </summary>
-    [SqlName("t_audit", isReadOnly: true, ignoreInInsert:true)]
+    [SqlName("t_audit", ReadOnly: true)]
     public DateTime TAudit { get; private set; }
     /// <summary>
     /// This is the id of the audited row, not this table's key. AuditId is the key.

@@ -130,7 +130,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// to a returned object show up in later cache hits until the entry expires.
     /// </summary>
     private static readonly Cache _cache = new Cache();
-    [SqlName("id", isPrimaryKey: true, isReadOnly: true, isDefault: false, ignoreInDml: false, ignoreInInsert: true)]
+    [SqlName("id", PrimaryKey: true, ReadOnly: true)]
     public int Id { get; private set; }
     [SqlName("mem_code")]
     public int MemCode { get; set; }
@@ -149,7 +149,7 @@ namespace VelvoVex.Core.DAO.Objects
     public ulong? OrigId { get; set; }
     [SqlName("tg_manual_inf_warn_audit_id")]
     public int? TgManualInfWarnAuditId { get; set; }
-    [SqlName("created", isReadOnly: true, ignoreInInsert:true)]
+    [SqlName("created", ReadOnly: true)]
     public DateTime Created { get; set; }
     [SqlName("deleted")]
     public bool Deleted { get; set; }

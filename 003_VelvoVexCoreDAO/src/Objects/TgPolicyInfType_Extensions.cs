@@ -1,5 +1,4 @@
 using System.Linq;
-using VelvoVex.Core.DAO.Interfaces;
 using VelvoVex.Core.DAO.Objects;
 
 namespace VelvoVex.Core.DAO.Objects

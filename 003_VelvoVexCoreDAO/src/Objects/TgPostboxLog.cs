@@ -17,7 +17,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Set only by the reading constructor or by Insert from the new auto-increment key, so a
         /// record built in code has Id 0 until it is inserted.
         /// </summary>
-        [SqlName("id", isPrimaryKey: true, isAutoIncrement: true)]
+        [SqlName("id", PrimaryKey: true, AutoIncrement: true)]
         public int Id { get; private set; }
         /// <summary>
         /// The public constructor never sets T, so it stays default(DateTime) until the row is read

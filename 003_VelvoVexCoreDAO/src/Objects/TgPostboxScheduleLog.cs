@@ -16,7 +16,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Filled only from a database row or from the key returned by Insert. Stays 0 on a record
         /// built in code and not yet inserted.
         /// </summary>
-        [SqlName("id", isPrimaryKey: true, isAutoIncrement: true)]
+        [SqlName("id", PrimaryKey: true, AutoIncrement: true)]
         public int Id { get; private set; }
         /// <summary>
         /// Not set by the public constructor, so it holds default(DateTime) until the row is

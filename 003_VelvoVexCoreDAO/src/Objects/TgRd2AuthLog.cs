@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using VelvoVex.Data.DataClients.Interface;
 using Newtonsoft.Json;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects
 {

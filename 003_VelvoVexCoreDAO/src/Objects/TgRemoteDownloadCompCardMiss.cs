@@ -12,22 +12,22 @@ namespace VelvoVex.Core.DAO.Objects
     /// One tally of missed card matches per company, vehicle and terminal. Created and Updated are
     /// not set by the public constructor; they are filled only when a row is read back.
     /// </summary>
-    [SqlName("tg_remote_download_comp_card_miss", isIice: false, hasAcl: true, isCore: false, hasLongDataColumns: false)]
+    [SqlName("tg_remote_download_comp_card_miss")]
 	public class TgRemoteDownloadCompCardMiss : IDbCrud
 	{
-		[SqlName("id", isPrimaryKey: true, isAutoIncrement: true, isEncrypted: false, isSecretsOnly: false)]
+		[SqlName("id", PrimaryKey: true, AutoIncrement: true)]
 		public Int32 Id { get; private set; }
-		[SqlName("comp_code", isIice: false, hasAcl: true, isCore: false, hasLongDataColumns: false)]
+		[SqlName("comp_code")]
 		public String CompCode { get; private set; }
-		[SqlName("veh_code", isIice: false, hasAcl: true, isCore: false, hasLongDataColumns: false)]
+		[SqlName("veh_code")]
 		public String VehCode { get; private set; }
-		[SqlName("terminal_id", isIice: false, hasAcl: true, isCore: false, hasLongDataColumns: false)]
+		[SqlName("terminal_id")]
 		public String TerminalId { get; private set; }
-		[SqlName("miss_tally", isIice: false, hasAcl: true, isCore: false, hasLongDataColumns: false)]
+		[SqlName("miss_tally")]
 		public Int32 MissTally { get; set; }
-		[SqlName("created", isIice: false, hasAcl: true, isCore: true, hasLongDataColumns: false)]
+		[SqlName("created")]
 		public DateTime Created { get; private set; }
-		[SqlName("updated", isIice: false, hasAcl: true, isCore: true, hasLongDataColumns: false)]
+		[SqlName("updated")]
 		public DateTime Updated { get; private set; }
 
 		[DebuggerStepThrough]

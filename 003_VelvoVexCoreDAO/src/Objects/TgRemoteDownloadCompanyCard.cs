@@ -10,16 +10,16 @@ namespace VelvoVex.Core.DAO.Objects
     /// Row type for one company card used for remote downloads. Columns map through SqlName, and
     /// only Deleted, SiteNo and Comment can be changed after construction.
     /// </summary>
-    [SqlName("tg_remote_download_company_card", isIice: false, hasAcl: true, isCore: false, hasLongDataColumns: false)]
+    [SqlName("tg_remote_download_company_card")]
     public class TgRemoteDownloadCompanyCard
     {
-        [SqlName("rec_id", isPrimaryKey: true, isAutoIncrement: true, isEncrypted: false, isSecretsOnly: false)]
+        [SqlName("rec_id", PrimaryKey: true, AutoIncrement: true)]
         public int RecId { get; private set; }
-        [SqlName("comp_code", isIice: false, hasAcl: true, isCore: false, hasLongDataColumns: false)]
+        [SqlName("comp_code")]
         public String CompCode { get; private set; }
-        [SqlName("icc_serial_number", isIice: false, hasAcl: true, isCore: false, hasLongDataColumns: false)]
+        [SqlName("icc_serial_number")]
         public String IccSerialNumber { get; private set; }
-        [SqlName("card_no", isIice: false, hasAcl: true, isCore: false, hasLongDataColumns: false)]
+        [SqlName("card_no")]
         public String? CardNo { get; private set; }
         [SqlName("card_comp_name")]
         public String? CardCompName { get; private set; }

@@ -13,7 +13,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// One remote-download event per company and vehicle: authentication or download, with a begin,
     /// success or error trigger.
     /// </summary>
-    [SqlName("tg_remote_download_log", isIice: false, hasAcl: true, isCore: false, hasLongDataColumns: false)]
+    [SqlName("tg_remote_download_log")]
     public class TgRemoteDownloadLog : IDbCrud
     {
         /// <summary>
@@ -46,7 +46,7 @@ namespace VelvoVex.Core.DAO.Objects
             [Description("error")]
             error
         }
-        [SqlName("rec_id", isPrimaryKey: true, isAutoIncrement: true, isEncrypted: false, isSecretsOnly: true)]
+        [SqlName("rec_id", PrimaryKey: true, AutoIncrement: true)]
         public Int32 RecId { get; private set; }
         [SqlName("comp_code")]
         public String CompCode { get; private set; }

@@ -68,35 +68,35 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("rec_id", true, true, false, false, false)]
 		public int RecId { get; private set; }
 
-		[SqlName(name: "comp_code")]
+		[SqlName("comp_code")]
 		public string CompCode { get; private set; }
 
-		[SqlName(name: "veh_code")]
+		[SqlName("veh_code")]
 		public string VehCode { get; private set; }
 
-		[SqlName(name: "veh_rtid")]
+		[SqlName("veh_rtid")]
 		public int VehRtid { get; private set; }
 
-		[SqlName(name: "last_request")]
+		[SqlName("last_request")]
 		public DateTime? LastRequest { get; private set; }
 
-		[SqlName(name: "next_request")]
+		[SqlName("next_request")]
 		public DateTime NextRequest { get; private set; }
 
-		[SqlName(name: "tachosys_response_1")]
+		[SqlName("tachosys_response_1")]
 		public string TachosysResponse1 { get; private set; }
 
-		[SqlName(name: "tachosys_response_2")]
+		[SqlName("tachosys_response_2")]
 		public string TachosysResponse2 { get; private set; }
 
-		[SqlName(name: "tachosys_message")]
+		[SqlName("tachosys_message")]
 		public string TachosysMessage { get; private set; }
 
 		/// <summary>
 		/// Only this string property is mapped to the column; FrequencyType itself carries no
 		/// SqlName. Assigning it hands the text to EnumExtension.Parse.
 		/// </summary>
-		[SqlName(name: "frequency_type")]
+		[SqlName("frequency_type")]
 		public string _frequencyType
 		{
 			get => this.FrequencyType.GetEnumDescription();
@@ -108,16 +108,16 @@ namespace VelvoVex.Core.DAO.Objects
 		/// </summary>
 		public EFrequencyType FrequencyType { get; private set; }
 
-		[SqlName(name: "frequency_interval")]
+		[SqlName("frequency_interval")]
 		public int? FrequencyInterval { get; private set; }
 
-		[SqlName(name: "frequency_week_day")]
+		[SqlName("frequency_week_day")]
 		public int? FrequencyWeekDay { get; private set; }
 
-		[SqlName(name: "frequency_month_day")]
+		[SqlName("frequency_month_day")]
 		public int? FrequencyMonthDay { get; private set; }
 
-		[SqlName(name: "frequency_time_of_day_type")]
+		[SqlName("frequency_time_of_day_type")]
 		public string _frequencyTimeOfDayType
 		{
 			get => this.FrequencyTimeOfDayType.GetEnumDescription();
@@ -125,7 +125,7 @@ namespace VelvoVex.Core.DAO.Objects
 		}
 		public EFrequencyTimeOfDayType FrequencyTimeOfDayType { get; private set; }
 
-		[SqlName(name: "activity_range")]
+		[SqlName("activity_range")]
 		public string _activityRange
 		{
 			get => this.ActivityRange.GetEnumDescription();
@@ -133,46 +133,46 @@ namespace VelvoVex.Core.DAO.Objects
 		}
 		public EActivityRange ActivityRange { get; private set; }
 
-		[SqlName(name: "activity_range_start")]
+		[SqlName("activity_range_start")]
 		public DateTime? ActivityRangeStart { get; private set; }
 
-		[SqlName(name: "activity_range_end")]
+		[SqlName("activity_range_end")]
 		public DateTime? ActivityRangeEnd { get; private set; }
 
-		[SqlName(name: "trep_overview")]
+		[SqlName("trep_overview")]
 		public bool TrepOverview { get; private set; }
 
-		[SqlName(name: "trep_technical")]
+		[SqlName("trep_technical")]
 		public bool TrepTechnical { get; private set; }
 
-		[SqlName(name: "trep_events_faults")]
+		[SqlName("trep_events_faults")]
 		public bool TrepEventsFaults { get; private set; }
 
-		[SqlName(name: "trep_speed")]
+		[SqlName("trep_speed")]
 		public bool TrepSpeed { get; private set; }
 
-		[SqlName(name: "trep_custom_01")]
+		[SqlName("trep_custom_01")]
 		public byte? TrepCustom01 { get; private set; }
 
-		[SqlName(name: "trep_custom_02")]
+		[SqlName("trep_custom_02")]
 		public byte? TrepCustom02 { get; private set; }
 
-		[SqlName(name: "trep_custom_03")]
+		[SqlName("trep_custom_03")]
 		public byte? TrepCustom03 { get; private set; }
 
-		[SqlName(name: "trep_custom_04")]
+		[SqlName("trep_custom_04")]
 		public byte? TrepCustom04 { get; private set; }
 
-		[SqlName(name: "trep_custom_05")]
+		[SqlName("trep_custom_05")]
 		public byte? TrepCustom05 { get; private set; }
 
-		[SqlName(name: "driver_card")]
+		[SqlName("driver_card")]
 		public bool DriverCard { get; private set; }
 
-		[SqlName(name: "deleted")]
+		[SqlName("deleted")]
 		public bool Deleted { get; private set; }
 
-		[SqlName(name: "created")]
+		[SqlName("created")]
 		public DateTime Created { get; private set; }
 
 		/// <summary>
@@ -181,7 +181,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("updated", false, true, false, true, false)]
 		public DateTime Updated { get; private set; }
 
-		[SqlName(name: "tmgw_encrypt")]
+		[SqlName("tmgw_encrypt")]
 		public bool TmgwEncrypt { get; private set; }
 
 		#region "Constructors"

@@ -20,10 +20,10 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("id", true, true, false, false, false)]
 		public int Id { get; private set; }
 
-		[SqlName(name: "comp_code")]
+		[SqlName("comp_code")]
 		public string CompCode { get; set; }
 
-		[SqlName(name: "site_no")]
+		[SqlName("site_no")]
 		public int? SiteNo { get; set; }
 
 		/// <summary>
@@ -33,16 +33,16 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("created", false, true, false, true, false)]
 		public DateTime Created { get; set; }
 
-		[SqlName(name: "reason")]
+		[SqlName("reason")]
 		public string Reason { get; set; }
 
-		[SqlName(name: "system_name")]
+		[SqlName("system_name")]
 		public string SystemName { get; set; }
 
-		[SqlName(name: "system_user")]
+		[SqlName("system_user")]
 		public string SystemUser { get; set; }
 
-		[SqlName(name: "t_start")]
+		[SqlName("t_start")]
 		public DateTime TStart { get; set; }
 
 		#endregion

@@ -18,7 +18,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("id", true, true, false, false, false)]
 		public int Id { get; private set; }
 
-		[SqlName(name: "mem_code")]
+		[SqlName("mem_code")]
 		public int MemCode { get; set; }
 
 		/// <summary>
@@ -28,28 +28,28 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("created", false, true, false, true, false)]
 		public DateTime Created { get; private set; }
 
-		[SqlName(name: "comp_code")]
+		[SqlName("comp_code")]
 		public string CompCode { get; set; }
 
-		[SqlName(name: "reason")]
+		[SqlName("reason")]
 		public string Reason { get; set; }
 
-		[SqlName(name: "system_name")]
+		[SqlName("system_name")]
 		public string SystemName { get; set; }
 
-		[SqlName(name: "system_user")]
+		[SqlName("system_user")]
 		public string SystemUser { get; set; }
 
 		/// <summary>
 		/// 64-bit and read with GetInt64, while the other ids here are 32-bit.
 		/// </summary>
-		[SqlName(name: "queue_id")]
+		[SqlName("queue_id")]
 		public long QueueId { get; set; }
 
-		[SqlName(name: "t_start")]
+		[SqlName("t_start")]
 		public DateTime TStart { get; set; }
 
-		[SqlName(name: "comp_log_id")]
+		[SqlName("comp_log_id")]
 		public int? CompLogId { get; set; }
 		#endregion
 

@@ -5,7 +5,6 @@ using System.Text;
 
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions;
 using VelvoVex.Data.DataClients;
 
 #nullable enable

@@ -5,7 +5,6 @@ using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using SqlAtt = VelvoVex.Data.DataClients.MySqlConnector.SqlAtt;
 using System.Text;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects;
 
@@ -32,10 +31,10 @@ namespace VelvoVex.Core.DAO.Objects;
         /// The key fields have private setters, so a record's identity is fixed once it is
         /// constructed.
         /// </summary>
-        [SqlName("comp_code", isPrimaryKey: true, isGetable: true, isSetable: false, isDbGenerated: false, isVersion: false)]
+        [SqlName("comp_code", PrimaryKey: true)]
         public string CompCode { get; private set; }
 
-        [SqlName("monday", isPrimaryKey: true, isGetable: true, isSetable: false, isDbGenerated: false, isVersion: false)]
+        [SqlName("monday", PrimaryKey: true)]
         public DateTime Monday { get; private set; }
 
         [SqlName("chart")]

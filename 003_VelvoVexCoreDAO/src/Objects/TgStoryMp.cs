@@ -5,7 +5,6 @@ using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using SqlAtt = VelvoVex.Data.DataClients.MySqlConnector.SqlAtt;
 using System.Text;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Core.DAO.Objects;
 
@@ -17,7 +16,7 @@ namespace VelvoVex.Core.DAO.Objects;
     public class TgStoryMp
     {
 
-        [SqlName("rec_id", isPrimaryKey: true, isGetable: true, isSetable: false, isDbGenerated: false, isVersion: false)]
+        [SqlName("rec_id", PrimaryKey: true)]
         public ulong RecId { get; private set; }
 
         [SqlName("comp_code")]
@@ -104,7 +103,7 @@ namespace VelvoVex.Core.DAO.Objects;
         [SqlName("rr_job")]
         public int? RrJob { get; private set; }
 
-        [SqlName("created", isGetable: true, isDbGenerated: true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
 
         public override string ToString()

@@ -1,5 +1,4 @@
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Shared;
 using System;
@@ -10,7 +9,7 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("tg_tacho_state")]
     public partial class TgTachoState
     {
-        [SqlName("veh_rtid", isPrimaryKey: true)]
+        [SqlName("veh_rtid", PrimaryKey: true)]
         public int VehRtid { get; set; }
 
         [SqlName("comp_code")]
@@ -150,10 +149,10 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlName("t_last_card_data")]
         public DateTime? TLastCardData { get; private set; }
 
-        [SqlName("created", isCreated: true)]
+        [SqlName("created", CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
 
-        [SqlName("updated", isUpdated: true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         public override string ToString()

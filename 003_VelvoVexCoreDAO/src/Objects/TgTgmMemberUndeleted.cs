@@ -1,6 +1,5 @@
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 
 namespace VelvoVex.Core.DAO.Objects
@@ -11,7 +10,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// The database assigns Id. It stays 0 until Insert reads it back.
         /// </summary>
-        [SqlName("id", isPrimaryKey: true, isAutoIncrement: true)]
+        [SqlName("id", PrimaryKey: true, AutoIncrement: true)]
         public int Id { get; private set; }
 
         [SqlName("comp_code")]
@@ -41,10 +40,10 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlName("acknowledged_t")]
         public DateTime? AcknowledgedT { get; private set; }
 
-        [SqlName("created", isCreated: true)]
+        [SqlName("created", CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
 
-        [SqlName("updated", isUpdated: true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
 

@@ -9,7 +9,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// The private constructor is the only place that sets the key. Update and Select rely on
         /// it.
         /// </summary>
-        [SqlName("comp_code", isPrimaryKey: true)]
+        [SqlName("comp_code", PrimaryKey: true)]
         public string CompCode { get; private set; }
 
         [SqlName("source_falcon")]

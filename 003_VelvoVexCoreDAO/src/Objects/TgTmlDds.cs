@@ -17,33 +17,33 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// tg_tml_dds.id
         /// </summary>
-        [SqlName("id", insertAuto: true)]
+        [SqlName("id", ReadOnly: true)]
         public long Id { get; private set; }
         /// <summary>
         /// tg_tml_dds.terminal_id
         /// </summary>
-        [SqlName("terminal_id", allowNull: true)]
+        [SqlName("terminal_id")]
         public string TerminalId { get; private set; }
         /// <summary>
         /// tg_tml_dds.comp_code
         /// </summary>
-        [SqlName("comp_code", allowNull: true)]
+        [SqlName("comp_code")]
         public string CompCode { get; private set; }
         /// <summary>
         /// tg_tml_dds.veh_code
         /// </summary>
-        [SqlName("veh_code", allowNull: true)]
+        [SqlName("veh_code")]
         public string VehCode { get; private set; }
         /// <summary>
         /// tg_tml_dds.mem_code
         /// </summary>
-        [SqlName("mem_code", allowNull: true)]
+        [SqlName("mem_code")]
         public int MemCode { get; private set; }
 
         /// <summary>
         /// tg_tml_dds.orig_unit
         /// </summary>
-        [SqlName("orig_unit", allowNull: true)]
+        [SqlName("orig_unit")]
         public string _origUnit { get { return OrigUnit.ToString(); } set { OrigUnit = (EOrigUnit)Enum.Parse(typeof(EOrigUnit), value); } }
         /// <summary>
         /// Stored through the _origUnit text column. Enum.Parse throws when the text is null or not
@@ -53,13 +53,13 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// tg_tml_dds.orig_unit_ver
         /// </summary>
-        [SqlName("orig_unit_ver", allowNull: true)]
+        [SqlName("orig_unit_ver")]
         public string OrigUnitVer { get; private set; }
 
         /// <summary>
         /// tg_tml_dds.orig_tacho
         /// </summary>
-        [SqlName("orig_tacho", allowNull: true)]
+        [SqlName("orig_tacho")]
         public string _origTacho { get { return OrigTacho.ToString(); } set { OrigTacho = (ETachographType)Enum.Parse(typeof(ETachographType), value); } }
         /// <summary>
         /// Stored through _origTacho, with the same Enum.Parse rule as OrigUnit.
@@ -69,21 +69,21 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Server containing the data
         /// </summary>
-        [SqlName("orig_server", allowNull: true)]
+        [SqlName("orig_server")]
         public string OrigServer { get; private set; }
 
-        [SqlName("orig_table_id", allowNull: true)]
+        [SqlName("orig_table_id")]
         public long? OrigTableId { get; set; }
 
         /// <summary>
         /// tg_tml_dds.mw_t
         /// </summary>
-        [SqlName("mw_t", allowNull: true)]
+        [SqlName("mw_t")]
         public DateTime MwT { get; private set; }
         /// <summary>
         /// tg_tml_dds.mw_current_mode
         /// </summary>
-        [SqlName("mw_current_mode", allowNull: true)]
+        [SqlName("mw_current_mode")]
         public string _mwCurrentMode { 
             // Null maps to null both ways. An empty string here goes to Enum.Parse, which throws,
             // whereas the reading constructor treats empty as null.
@@ -106,27 +106,27 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// tg_tml_dds.mw_current_mode_t
         /// </summary>
-        [SqlName("mw_current_mode_t", allowNull: true)]
+        [SqlName("mw_current_mode_t")]
         public uint? MwCurrentModeLen { get; private set; }
         /// <summary>
         /// tg_tml_dds.mw_cont_drive
         /// </summary>
-        [SqlName("mw_cont_drive", allowNull: true)]
+        [SqlName("mw_cont_drive")]
         public uint? MwContDrive { get; private set; }
         /// <summary>
         /// tg_tml_dds.mw_cont_break
         /// </summary>
-        [SqlName("mw_cont_break", allowNull: true)]
+        [SqlName("mw_cont_break")]
         public uint? MwContBreak { get; private set; }
         /// <summary>
         /// tg_tml_dds.mw_two_week_drive
         /// </summary>
-        [SqlName("mw_two_week_drive", allowNull: true)]
+        [SqlName("mw_two_week_drive")]
         public uint? MwTwoWeekDrive { get; private set; }
         /// <summary>
         /// tg_tml_dds.mw_related_state
         /// </summary>
-        [SqlName("mw_related_state", allowNull: true)]
+        [SqlName("mw_related_state")]
         public uint? MwTimeRelatedStateInt { get; private set; }
         /// <summary>
         /// The cast to byte keeps only the low 8 bits, so a stored 0x103 reads as 3. Rows loaded
@@ -142,7 +142,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// tg_tml_dds.created
         /// </summary>
-        [SqlName("created", insertRO: true, insertCurrentTimestamp:true)]
+        [SqlName("created", ReadOnly: true, CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
         /// <summary>
         /// tg_tml_dds.do_not_process
@@ -152,38 +152,38 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// tg_tml_dds.odo
         /// </summary>
-        [SqlName("odo", allowNull: true)]
+        [SqlName("odo")]
         public decimal? Odo { get; private set; }
 
         /// <summary>
         /// tg_tml_dds.mw_daily_drive
         /// </summary>
-        [SqlName("mw_daily_drive", allowNull: true)]
+        [SqlName("mw_daily_drive")]
         public uint? MwDailyDrive { get; set; }
         /// <summary>
         /// tg_tml_dds.mw_weekly_drive
         /// </summary>
-        [SqlName("mw_weekly_drive", allowNull: true)]
+        [SqlName("mw_weekly_drive")]
         public uint? MwWeeklyDrive { get; set; }
         /// <summary>
         /// tg_tml_dds.mw_time_until_daily_rest
         /// </summary>
-        [SqlName("mw_time_until_daily_rest", allowNull: true)]
+        [SqlName("mw_time_until_daily_rest")]
         public uint? MwTimeUntilDailyRest { get; private set; }
         /// <summary>
         /// tg_tml_dds.mw_time_until_weekly_rest
         /// </summary>
-        [SqlName("mw_time_until_weekly_rest", allowNull: true)]
+        [SqlName("mw_time_until_weekly_rest")]
         public uint? MwTimeUntilWeeklyRest { get; private set; }
         /// <summary>
         /// tg_tml_dds.mw_minimum_daily_rest
         /// </summary>
-        [SqlName("mw_minimum_daily_rest", allowNull: true)]
+        [SqlName("mw_minimum_daily_rest")]
         public uint? MwMinimumDailyRest { get; private set; }
         /// <summary>
         /// tg_tml_dds.mw_minimum_weekly_rest
         /// </summary>
-        [SqlName("mw_minimum_weekly_rest", allowNull: true)]
+        [SqlName("mw_minimum_weekly_rest")]
         public uint? MwMinimumWeeklyRest { get; private set; }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// tg_tml_dds_start_period.created
         /// </summary>
-        [SqlName("created", insertRO: true, insertCurrentTimestamp: true)]
+        [SqlName("created", ReadOnly: true, CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
 
         public TgTmlDdsStartPeriod(int memCode, DateTime t, EDdsDrivePeriodStartedBy periodStartedBy, DateTime? created = null)

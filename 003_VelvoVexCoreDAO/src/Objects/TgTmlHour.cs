@@ -10,7 +10,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// Create a line of tachomaster mode for each hour of the day from 00:00 to 24:00 for each member.   
     /// </summary>
-    [SqlName("tg_tml_hour", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+    [SqlName("tg_tml_hour")]
     public class TgTmlHour
     {
        
@@ -29,55 +29,55 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Record identifier.
         /// </summary>
-        [SqlName("id", isView: true, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("id")]
         public Int64 Id { get; private set; }
 
         /// <summary>
         /// Company code identifying which company owns the mode information.
         /// </summary>
-        [SqlName("comp_code", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("comp_code")]
         public string CompCode { get; private set; }
 
         /// <summary>
         /// Member (driver) code.  Identifies the driver for whom this mode information applies.
         /// </summary>
-        [SqlName("mem_code", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mem_code")]
         public int MemCode { get; private set; }
 
         /// <summary>
         /// Time of hour rounded down to exactly that hour HH:00:00.000.   Mode Time.
         /// </summary>
-        [SqlName("t_hour", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("t_hour")]
         public DateTime THour { get; private set; }
 
         /// <summary>
         /// Mode string that represents the tachomaster mode for this hour.
         /// </summary>
-        [SqlName("mode_tml", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mode_tml")]
         public string ModeTml { get; private set; }
 
         /// <summary>
         /// Mode string thar represents the tacho mode for this hour.
         /// </summary>
-        [SqlName("mode_tacho", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mode_tacho")]
         public string ModeTacho { get; private set; }
 
         /// <summary>
         /// Number of minutes where the tachomaster mode equals the tacho mode for the hour.
         /// </summary>
-        [SqlName("hit_count", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("hit_count")]
         public int? HitCount { get; private set; }
 
         /// <summary>
         /// Number of minutes where the tachomaster mode does not matched tacho mode for the hour.
         /// </summary>
-        [SqlName("miss_count", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("miss_count")]
         public int? MissCount { get; private set; }
 
        /// <summary>
        /// Has this item been summarised yet?
        /// </summary>
-        [SqlName("summarised", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("summarised")]
         public bool Summarised { get; set; }
 
         /// <summary>

@@ -7,38 +7,38 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// Stores extra information about a member.
     /// </summary>
-    [SqlName("tg_tml_mem", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+    [SqlName("tg_tml_mem")]
     public class TgTmlMem
     {
         /// <summary>
         /// member code.
         /// </summary>
-        [SqlName("mem_code", isView: true, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mem_code")]
         public Int32 MemCode { get; private set; }
 
         /// <summary>
         /// Company code.
         /// </summary>
-        [SqlName("comp_code", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("comp_code")]
         public string CompCode { get; private set; }
 
         /// <summary>
         /// First TimelineMode processed for member.
         /// </summary>
-        [SqlName("mode_first_t", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mode_first_t")]
         public DateTime? ModeFirstT { get; set; }
 
         /// <summary>
         /// Last tacho mode processed for member.
         /// </summary>
-        [SqlName("mode_tail_t", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mode_tail_t")]
         public DateTime? ModeTailT { get; set; }
 
         /// <summary>
         /// Mode type for tacho mode switch.
         /// Can be null for causing a null in teh smysql database.
         /// </summary>
-        [SqlName("mode_tail_type", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mode_tail_type")]
         public string _modeTailType 
         {
             // A null ModeTailType is written as a null column.
@@ -66,13 +66,13 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Last tacho mode processed for member
         /// </summary>
-        [SqlName("mode_tail_t_legal", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mode_tail_t_legal")]
         public DateTime? ModeTailTLegal { get; set; }
 
         /// <summary>
         /// Stores how hte dh metrics where collected for this member.
         /// </summary>
-        [SqlName("dh_metrics_from", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("dh_metrics_from")]
         public string _dhMetricsFrom
         {
             // DhMetricsFrom is not nullable, so a null column cannot be loaded. Enum.Parse throws

@@ -11,37 +11,37 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// Represents mode information that was submitted to the tml_mode_queue.
     /// </summary>
-    [SqlName("tg_tml_mode_queue", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+    [SqlName("tg_tml_mode_queue")]
     public class TgTmlModeQueue
     {
         /// <summary>
         /// Record identifier.
         /// </summary>
-        [SqlName("id", isView: true, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("id")]
         public Int64 Id { get; private set; }
 
         /// <summary>
         /// First 16 characters of hardware serial number of VDO unit unloading.
         /// </summary>
-        [SqlName("terminal_id", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("terminal_id")]
         public string TerminalId { get; private set; }
 
         /// <summary>
         /// Company code.  Can be null.  In which case we will attempt to fetch from vehicle record.
         /// </summary>
-        [SqlName("comp_code", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("comp_code")]
         public string CompCode { get; private set; }
 
         /// <summary>
         /// Vehicle registration.  May be null in which case we attempt to fetch from vehicle record.
         /// </summary>
-        [SqlName("veh_code", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("veh_code")]
         public string VehCode { get; private set; }
 
         /// <summary>
         /// Unit producing tacho data.
         /// </summary>
-        [SqlName("orig_unit", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("orig_unit")]
         public string _origUnit
         {
             // Stored as the enum description and parsed back with EnumExtension.Parse. Each
@@ -57,43 +57,43 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Version of system.
         /// </summary>
-        [SqlName("orig_unit_ver", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("orig_unit_ver")]
         public string OrigUnitVer { get; private set; }
 
         /// <summary>
         /// Originating server.
         /// </summary>
-        [SqlName("orig_server", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("orig_server")]
         public string OrigServer { get; private set; }
 
         /// <summary>
         /// Id of record in original_table.
         /// </summary>
-        [SqlName("orig_table_id", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("orig_table_id")]
         public Int64? OrigTableId { get; private set; }
 
         /// <summary>
         /// Repeat mode.  Not a switch.  drop back to previous mode.
         /// </summary>
-        [SqlName("repeat_mode", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("repeat_mode")]
         public bool RepeatMode { get; private set; }
 
         /// <summary>
         /// Time.
         /// </summary>
-        [SqlName("t", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("t")]
         public DateTime T { get; private set; }
 
         /// <summary>
         /// Card in slot 1.
         /// </summary>
-        [SqlName("card_1", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("card_1")]
         public string Card1 { get; private set; }
 
         /// <summary>
         /// Smysql representation of enum constant
         /// </summary>
-        [SqlName("mode_1", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mode_1")]
         public string _mode1
         {
             get
@@ -119,7 +119,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Member code of driver in slot 1.
         /// </summary>
-        [SqlName("mem_code_1", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mem_code_1")]
         public Int32? MemCode1 { get; private set; }
 
         /// <summary>
@@ -130,13 +130,13 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Card in slot 2.
         /// </summary>
-        [SqlName("card_2", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("card_2")]
         public string Card2 { get; private set; }
 
         /// <summary>
         /// Smysql representation of enum constant
         /// </summary>
-        [SqlName("mode_2", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mode_2")]
         public string _mode2
         {
             get
@@ -165,20 +165,20 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Member code of driver in slot 2.
         /// </summary>
-        [SqlName("mem_code_2", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("mem_code_2")]
         public Int32? MemCode2 { get; private set; }
 
         /// <summary>
         /// Odo of vehicle at event obtained from interrogation record.
         /// Unit is miles.
         /// </summary>
-        [SqlName("odo", isView: false, isTable: true, isNewTable: false, isNewView: false, isPredicted: false)]
+        [SqlName("odo")]
         public decimal? Odo { get; set; }
 
         /// <summary>
         /// Date time that this mode entry was created.
         /// </summary>
-        [SqlName("created", isView: false, isTable: true, isNewTable: false, isNewView: true, isPredicted: false)]
+        [SqlName("created")]
         public DateTime Created { get; private set; }
 
         /// <summary>

@@ -5,7 +5,7 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 using SqlAtt = VelvoVex.Data.DataClients.MySqlConnector.SqlAtt;
 namespace VelvoVex.Core.DAO.Objects
 {
-	[SqlName("tg_tml_quality_summary_veh", false, true, insertExplicit:false)]
+	[SqlName("tg_tml_quality_summary_veh", ReadOnly: true)]
 	public class TgTmlQualitySummaryVeh
 	{
 		[SqlName("comp_code", true, true)]

@@ -48,7 +48,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Serial ID of record
         /// </summary>
-        [SqlName("id", isPrimaryKey: true, isUserValue: true, requiresQuote: false, isDefaultTimestamp: false, isOnUpdateTimestamp: false)]
+        [SqlName("id", PrimaryKey: true)]
         public long Id
         {
             get;
@@ -58,7 +58,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// The timestamp relates to
         /// </summary>
-        [SqlName("t", isPrimaryKey: false, isUserValue: true, requiresQuote: false, isDefaultTimestamp: false, isOnUpdateTimestamp: false)]
+        [SqlName("t")]
         public DateTime T
         {
             get; set;
@@ -190,7 +190,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Flagged as a default timestamp. The public constructors leave Created at
         /// DateTime.MinValue, and only rows read back carry the stored value.
         /// </summary>
-        [SqlName("created", isPrimaryKey: false, isUserValue: true, requiresQuote: false, isDefaultTimestamp: true, isOnUpdateTimestamp: false)]
+        [SqlName("created", CreatedTimeStamp: true)]
         public DateTime Created
         {
             get; set;

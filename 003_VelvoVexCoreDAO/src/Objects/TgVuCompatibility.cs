@@ -24,7 +24,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Stays 0 on objects built with the public constructor until Insert stores the generated
         /// key.
         /// </summary>
-        [SqlName("rec_id", isAutoIncrement: true, isOptional: true)]
+        [SqlName("rec_id", AutoIncrement: true)]
         public Int32 RecId { get; private set; }
 
         [SqlName("tacho")]
@@ -66,13 +66,13 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Automatically stores DateTime.Now at insert
         /// </summary>
-        [SqlName("created", withValue: true)]
+        [SqlName("created")]
         public DateTime Created { get; private set; }
 
         /// <summary>
         /// Automatically stores DateTime.Now at UPDATE
         /// </summary>
-        [SqlName("updated", withValue: true)]
+        [SqlName("updated")]
         public DateTime Updated { get; private set; }
 
 

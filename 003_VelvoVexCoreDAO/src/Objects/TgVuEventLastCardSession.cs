@@ -10,7 +10,7 @@ using VelvoVex.Data.DataClients.MySqlConnector;     // for "SqlAtt", "SqlName" a
 
 namespace VelvoVex.Core.DAO.Objects
 {
-    [SqlName("tg_vu_event_last_card_session", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: false, isTimeInsert: false)]
+    [SqlName("tg_vu_event_last_card_session")]
     public class TgVuEventLastCardSession : IDbCrud
     {
         #region Private constants:
@@ -36,35 +36,35 @@ namespace VelvoVex.Core.DAO.Objects
         #endregion // Enums
 
         #region Public Properties
-        [SqlName("id", isPrimaryKey: true, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: false, isTimeInsert: true)]
+        [SqlName("id", PrimaryKey: true)]
         public UInt32 Id { get; private set; }
 
-        [SqlName("comp_code", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: false, isTimeInsert: false)]
+        [SqlName("comp_code")]
         public String CompCode { get; set; }
 
-        [SqlName("veh_rtid", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: false, isTimeInsert: false)]
+        [SqlName("veh_rtid")]
         public Int32 VehRtid { get; set; }
 
-        [SqlName("veh_code", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: false, isTimeInsert: false)]
+        [SqlName("veh_code")]
         public String VehCode { get; set; }
 
-        [SqlName("begin_time", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: false, isTimeInsert: false)]
+        [SqlName("begin_time")]
         public DateTime BeginTime { get; set; }
 
-        [SqlName("end_time", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: false, isTimeInsert: false)]
+        [SqlName("end_time")]
         public DateTime EndTime { get; set; }
 
-        [SqlName("drv_beg_mem_code", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: false, isTimeInsert: false)]
+        [SqlName("drv_beg_mem_code")]
         public Int32? DrvBegMemCode { get; set; }
 
-        [SqlName("drv_beg_card_no_short", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: false, isTimeInsert: false)]
+        [SqlName("drv_beg_card_no_short")]
         public String DrvBegCardNoShort { get; set; }
 
-        [SqlName("tg_card_img", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: false, isTimeInsert: false)]
+        [SqlName("tg_card_img")]
         public UInt64? TgCardImg { get; set; }
 
 
-        [SqlName("error_state", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: false, isTimeInsert: false)]
+        [SqlName("error_state")]
         public String _errorState 
         { 
             get
@@ -78,10 +78,10 @@ namespace VelvoVex.Core.DAO.Objects
         }
         public EErrorState? ErrorState { get; set; }
 
-        [SqlName("created", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: true, isTimeInsert: false)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; set; }
 
-        [SqlName("updated", isPrimaryKey: false, isUpdatable: true, isAutoIncrement: false, isTimeUpdate: true, isTimeInsert: false)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; set; }
 
         #endregion // Public Properties.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 
 namespace VelvoVex.Core.DAO.Objects

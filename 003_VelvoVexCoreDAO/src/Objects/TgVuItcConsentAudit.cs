@@ -28,13 +28,13 @@ namespace VelvoVex.Core.DAO.Objects {
         /* All getters are public but setters are private.
          * Use constructors and methods to set the values.
          */
-        [SqlName("audit_id", isPrimaryKey: true)]
+        [SqlName("audit_id", PrimaryKey: true)]
         public uint AuditId { get; private set; }
         /// <summary>
         /// T is marked read-only for SqlAtt, so it is never written back. Its value only comes from
         /// a SELECT.
         /// </summary>
-        [SqlName("t", isReadOnly: true)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; private set; }
         /// <summary>
         /// This string property is the mapped column, and Dml is its typed view. Setting it parses

@@ -50,7 +50,7 @@ namespace VelvoVex.Core.DAO.Objects {
         public DateTime? DriverPrevVehT { get; private set; }
         [SqlName("manual_input_flag")]
         public uint ManualInputFlag { get; private set; }
-        [SqlName("created", isReadOnly: true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
 
         /* start enumerated column values */

@@ -15,7 +15,7 @@ namespace VelvoVex.Core.DAO.Objects {
         /* All getters are public but setters are private.
          * Use constructors and methods to set the values.
          */
-        [SqlName("rec_id", isPrimaryKey: true)]
+        [SqlName("rec_id", PrimaryKey: true)]
         public int RecId { get; private set; }
         [SqlName("comp_code")]
         public string CompCode { get; private set; }
@@ -27,7 +27,7 @@ namespace VelvoVex.Core.DAO.Objects {
         /// Read-only for SqlAtt. The public constructor leaves it at default(DateTime), and only a
         /// SELECT fills it, as with Updated.
         /// </summary>
-        [SqlName("created", isReadOnly: true)]
+        [SqlName("created", ReadOnly: true)]
         public DateTime Created { get; private set; }
         [SqlName("lock_in_time")]
         public DateTime LockInTime { get; private set; }
@@ -54,7 +54,7 @@ namespace VelvoVex.Core.DAO.Objects {
         /// </summary>
         [SqlName("tg_card_img")]
         public long? TgCardImg { get; set; }
-        [SqlName("updated", isReadOnly: true)]
+        [SqlName("updated", ReadOnly: true)]
         public DateTime Updated { get; private set; }
 
         public override string ToString() {

@@ -50,7 +50,7 @@ namespace VelvoVex.Core.DAO.Objects {
 		/// Column 'id', is the primary key of the Table: 'tg_vu_remote_upload_part_version_upload_sum'
 		/// Score = 'valid';
 		/// </summary>
-		[SqlName("id", isPrimaryKey:true, hasValue:true)]
+		[SqlName("id", PrimaryKey: true)]
 		public int Id { get; private set; }
 		
 		/// <summary>
@@ -131,7 +131,7 @@ namespace VelvoVex.Core.DAO.Objects {
 		/// Column 'created', has default val
 		/// Score = 'valid';
 		/// </summary>
-		[SqlName("created", hasDefault:true)]
+		[SqlName("created", ReadOnly: true)]
 		public System.DateTime Created { get; set; }
 		
 		/// <summary>

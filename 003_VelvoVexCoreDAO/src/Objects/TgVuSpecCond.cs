@@ -21,7 +21,7 @@ namespace VelvoVex.Core.DAO.Objects {
 		/// Column 'id', is the primary key of the Table: 'tg_vu_spec_cond'
 		/// Score = 'valid';
 		/// </summary>
-		[SqlName("id", isPrimaryKey:true, hasValue:true)]
+		[SqlName("id", PrimaryKey: true)]
 		public int Id { get; private set; }
 		
 		/// <summary>
@@ -70,7 +70,7 @@ namespace VelvoVex.Core.DAO.Objects {
 		/// Column 'created', has default val
 		/// Score = 'valid';
 		/// </summary>
-		[SqlName("created", hasDefault:true)]
+		[SqlName("created", ReadOnly: true)]
 		public System.DateTime Created { get; private set; }
 		
 		

@@ -1,8 +1,6 @@
 using System.Text;
-using VelvoVex.Core.DbCommon.DbObjectCommon;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;

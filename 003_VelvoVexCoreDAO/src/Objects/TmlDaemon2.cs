@@ -80,7 +80,7 @@ namespace VelvoVex.Core.DAO.Objects
         {
             // Nothing is read back after the insert, so Created and Updated on this object stay at
             // their default values until the row is selected again.
-            var q = SqlAtt.GetInsertQuery(this, includePrimaryKeyIfNotAutoIncrement: true);
+            var q = SqlAtt.GetInsertQuery(this, includePrimaryKey: true);
             sql.ExecNon(q);
             return q;
         }

@@ -115,7 +115,7 @@ namespace VelvoVex.Core.DAO.Objects
         {
             // Nothing is read back after the insert, so select the row again to see the database
             // timestamps.
-            var q = SqlAtt.GetInsertQuery(this, includePrimaryKeyIfNotAutoIncrement: true);
+            var q = SqlAtt.GetInsertQuery(this, includePrimaryKey: true);
             sql.ExecNon(q);
             return q;
         }

@@ -14,7 +14,7 @@ namespace VelvoVex.Core.DAO.Objects
     [SqlName("transics_download_log")]
     public class TransicsDownloadLog : IDbCrud
     {
-        [SqlName("id", isPrimaryKey: true)]
+        [SqlName("id", PrimaryKey: true)]
         public int Id { get; private set; }
 
         [SqlName("transics_comp_id")]
@@ -26,7 +26,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Trigger: t - auto insert current date
         /// </summary>
-        [SqlName("t", isTriggerInsert: true)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; set; }
 
         [SqlName("file_name")]

@@ -10,8 +10,6 @@ namespace VelvoVex.Core.DAO.Objects
 	using System.Data;
 	using System.Diagnostics;
 	using System.Xml.Serialization;
-	using VelvoVex.Foundation.Extensions.SystemExtensions;
-	using VelvoVex.Foundation.BaseException.RTException;
 	using VelvoVex.Data.DataClients.Interface;
 	using VelvoVex.Data.DataClients.Lib; // Available to all modules.
 	using VelvoVex.Data.DataClients.MySqlConnector;

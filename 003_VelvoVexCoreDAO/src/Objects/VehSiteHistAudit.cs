@@ -21,7 +21,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
 		/// The &apos;audit_id&apos; field of this record.
 		/// </summary>
-        [SqlName("audit_id", primaryKey: true, dbMember: true, foreignKey: false, autoInc: true)]
+        [SqlName("audit_id", PrimaryKey: true, AutoIncrement: true)]
         public Int32 AuditId { get; private set; }
 
         /* Begin Enum 'audit_dml' ------------------------------------------------------------- */
@@ -29,7 +29,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// The &apos;audit_dml&apos; field of this record which is of type enum&lt;&quot;insert&quot;,&quot;update&quot;,&quot;delete&quot;&gt;.
         /// </summary>
-        [SqlName("audit_dml", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("audit_dml")]
         public string _auditDml { get { return AuditDml.GetEnumDescription(); } set { AuditDml = (EAuditDml)EnumExtension.Parse(typeof(EAuditDml), value); } }
         
         /// <summary>
@@ -60,37 +60,37 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
 		/// The &apos;id&apos; field of this record.
 		/// </summary>
-        [SqlName("id", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("id")]
         public Int32 Id { get; set; }
         
         /// <summary>
 		/// The &apos;comp_code&apos; field of this record.
 		/// </summary>
-        [SqlName("comp_code", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("comp_code")]
         public String CompCode { get; set; }
         
         /// <summary>
 		/// The &apos;veh_code&apos; field of this record.
 		/// </summary>
-        [SqlName("veh_code", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("veh_code")]
         public String VehCode { get; set; }
         
         /// <summary>
 		/// The &apos;t&apos; field of this record.
 		/// </summary>
-        [SqlName("t", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("t")]
         public DateTime T { get; set; }
         
         /// <summary>
 		/// The &apos;veh_rtid&apos; field of this record.
 		/// </summary>
-        [SqlName("veh_rtid", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("veh_rtid")]
         public Int32 VehRtid { get; set; }
         
         /// <summary>
 		/// The &apos;site_no&apos; field of this record.
 		/// </summary>
-        [SqlName("site_no", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("site_no")]
         public Int32 SiteNo { get; set; }
 
         /* Begin Enum 'provenance' ------------------------------------------------------------- */
@@ -98,7 +98,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// The &apos;provenance&apos; field of this record which is of type enum&lt;&quot;api&quot;,&quot;device&quot;,&quot;mobile&quot;&gt;.
         /// </summary>
-        [SqlName("provenance", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("provenance")]
         public string _provenance { get { return Provenance.GetEnumDescription(); } set { Provenance = (VehSiteHist.EProvenance)EnumExtension.Parse(typeof(VehSiteHist.EProvenance), value); } }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
 		/// The &apos;mysql_user&apos; field of this record.
 		/// </summary>
-        [SqlName("mysql_user", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("mysql_user")]
         public String MysqlUser { get; set; }
         
         

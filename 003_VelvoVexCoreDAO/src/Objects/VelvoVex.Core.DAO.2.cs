@@ -14,12 +14,12 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 [SqlName("member_metrics_sum")]
 public class MemberMetricsSum
 {
-    [SqlName("mem_code", Primary = true)]
+    [SqlName("mem_code", PrimaryKey: true)]
     public int MemCode { get; set; }
     [SqlName("comp_code")]
     public string CompCode { get; set; }
 
-    [SqlName("period", Primary = true)]
+    [SqlName("period", PrimaryKey: true)]
     public string _period
     {
         get => Period.GetEnumDescription();
@@ -28,7 +28,7 @@ public class MemberMetricsSum
 
     public EPeriod Period { get; set; }
 
-    [SqlName("t", Primary = true)]
+    [SqlName("t", PrimaryKey: true)]
     public DateTime T { get; set; }
     [SqlName("duty_count")]
     public int DutyCount { get; set; }
@@ -87,9 +87,9 @@ public class MemberMetricsSum
     /// DateTime.MinValue, and they get values only through the private constructor when rows are
     /// loaded.
     /// </summary>
-    [SqlName("created", NotMyAtt = true, ReadOnly = true)]
+    [SqlName("created", ReadOnly: true)]
     public DateTime Created { get; set; }
-    [SqlName("updated", NotMyAtt = true, ReadOnly = true)]
+    [SqlName("updated", ReadOnly: true)]
     public DateTime Updated { get; set; }
 
     /// <summary>
@@ -263,7 +263,7 @@ public class MemberMetricsSum
 [SqlName("member_metrics_wp")]
 public class MemberMetricsWp
 {
-    [SqlName("id", Primary = true)]
+    [SqlName("id", PrimaryKey: true)]
     public int Id { get; private set; }
     [SqlName("mem_code")]
     public int MemCode { get; private set; }
@@ -271,9 +271,9 @@ public class MemberMetricsWp
     public DateTime T { get; set; }
     [SqlName("meta_data")]
     public string MetaData { get; set; }
-    [SqlName("created", NotMyAtt = true, ReadOnly = true)]
+    [SqlName("created", ReadOnly: true)]
     public DateTime Created { get; private set; }
-    [SqlName("updated", NotMyAtt = true, ReadOnly = true)]
+    [SqlName("updated", ReadOnly: true)]
     public DateTime Updated { get; private set; }
 
     [DebuggerStepThrough]

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using MySqlConnector;
 
@@ -12,11 +11,11 @@ namespace VelvoVex.Core.DAO.Objects {
     [SqlName("er_i_count_mem_day")]
 	public class ErICountMemDay : IKPICounters, IComparable<ErICountMemDay>
 	{
-		[SqlName("mem_code", isPk: true)]
+		[SqlName("mem_code", PrimaryKey: true)]
 		public int MemCode {get; private set;}
-		[SqlName("t_day", isPk: true)]
+		[SqlName("t_day", PrimaryKey: true)]
 		public DateTime TDay {get; private set;}
-		[SqlName("site_no", isPk: true)]
+		[SqlName("site_no", PrimaryKey: true)]
 		public int SiteNo {get; private set;}
 		[SqlName("comp_code")]
 		public string CompCode {get; private set;}
@@ -44,7 +43,7 @@ namespace VelvoVex.Core.DAO.Objects {
 		/// Only rows loaded by SelectList carry this; objects built with the public constructor
 		/// keep DateTime.MinValue.
 		/// </summary>
-		[SqlName("created", isUndefined: true)]
+		[SqlName("created")]
 		public DateTime Created {get; private set;}
 
 		public int? OpId { get { return null; } }

@@ -33,7 +33,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Left out of inserts, so the public constructor leaves Updated at default(DateTime) until
         /// the row is read back.
         /// </summary>
-        [SqlName("updated", includeOnInsert: false, isUpdatedCol: true)] public DateTime Updated { get; private set; }
+        [SqlName("updated", ReadOnly: true)] public DateTime Updated { get; private set; }
 
         public override string ToString() { return $"[ImAutoPurgeTable RecId='{RecId}' DbHost='{DbHost}' DbName='{DbName}' TableName='{TableName}' TimeField='{TimeField}' DaysMax='{DaysMax}' DaysActual='{DaysActual}' IsLive='{IsLive}' ThreeYearLock='{ThreeYearLock}' Created='{Created.MyDt()}' ]"; }
         public string ToString_PrimaryKey() { return $"[PK RecId='{RecId}' ]"; }

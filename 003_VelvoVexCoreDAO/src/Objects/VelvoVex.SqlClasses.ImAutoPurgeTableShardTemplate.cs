@@ -15,7 +15,7 @@ namespace VelvoVex.Core.DAO.Objects
        /// The key is fixed after construction. Only DaysMax and ThreeYearLock can be changed before
        /// Update.
        /// </summary>
-       [SqlName("table_name", isPrimaryKey: true)] public string TableName { get; private set; }
+       [SqlName("table_name", PrimaryKey: true)] public string TableName { get; private set; }
        [SqlName("time_field")] public string TimeField { get; private set; }
        [SqlName("days_max")] public decimal DaysMax { get; set; }
        [SqlName("three_year_lock")] public bool ThreeYearLock { get; set; }
@@ -23,8 +23,8 @@ namespace VelvoVex.Core.DAO.Objects
        /// Neither timestamp is included on insert. Objects from the public constructor hold
        /// default(DateTime) here until the row is read back.
        /// </summary>
-       [SqlName("created", includeOnInsert: false, isCreatedCol: true)] public DateTime Created { get; private set; }
-       [SqlName("updated", includeOnInsert: false, isUpdatedCol: true)] public DateTime Updated { get; private set; }
+       [SqlName("created", ReadOnly: true, CreatedTimeStamp: true)] public DateTime Created { get; private set; }
+       [SqlName("updated", ReadOnly: true)] public DateTime Updated { get; private set; }
        
        public override string ToString() { return $"[ImAutoPurgeTableShardTemplate TableName='{TableName}' TimeField='{TimeField}' DaysMax='{DaysMax}' ThreeYearLock='{ThreeYearLock}' ]"; }
 

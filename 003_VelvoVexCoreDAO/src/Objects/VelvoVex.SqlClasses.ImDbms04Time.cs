@@ -19,7 +19,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// </summary>
         private static readonly Cache _cache = new Cache();
         /// <summary>Timestamp is 6 digits</summary>
-        [SqlName("k", isPrimaryKey: true, includeOnSelect: true)] public int K { get; private set; }
+        [SqlName("k", PrimaryKey: true)] public int K { get; private set; }
         [SqlName("t")] public DateTime T { get; set; }
         [SqlName("i")] public ulong I { get; set; }
 

@@ -19,33 +19,33 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Although 'id' is not marked autoInc, Insert still overwrites Id with LastInsertID.
         /// </summary>
-        [SqlName("id", primaryKey: true, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("id", PrimaryKey: true)]
         public int Id { get; private set; }
 
-        [SqlName("comp_code", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("comp_code")]
         public string CompCode { get; private set; }
 
-        [SqlName("site", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("site")]
         public int Site { get; private set; }
 
-        [SqlName("veh_code", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("veh_code")]
         public string VehCode { get; private set; }
 
-        [SqlName("veh_rtid", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("veh_rtid")]
         public int VehRtid { get; private set; }
 
-        [SqlName("mem_code", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("mem_code")]
         public int? MemCode { get; set; }
 
-        [SqlName("t_start", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("t_start")]
         public DateTime TStart { get; private set; }
 
-        [SqlName("t_end", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("t_end")]
         public DateTime? TEnd { get; private set; }
 
         /* Begin Enum 'prov' ------------------------------------------------------------- */
 
-        [SqlName("prov", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("prov")]
         public string _prov { get { return Prov.GetEnumDescription(); } set { Prov = (EProv)EnumExtension.Parse(typeof(EProv), value); } }
 
         /// <summary>
@@ -67,42 +67,42 @@ namespace VelvoVex.Core.DAO.Objects
         public EProv Prov { get; private set; }
 
         /* End Enum 'prov' ------------------------------------------------------------- */
-        [SqlName("prov_video_id", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("prov_video_id")]
         public int ProvVideoId { get; private set; }
 
-        [SqlName("prov_account_id", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("prov_account_id")]
         public int ProvAccountId { get; private set; }
 
-        [SqlName("camera_id", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("camera_id")]
         public string CameraId { get; private set; }
 
-        [SqlName("available_to_view", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("available_to_view")]
         public bool AvailableToView { get; private set; }
 
-        [SqlName("video_url", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("video_url")]
         public string VideoUrl { get; private set; }
 
-        [SqlName("alarm_type", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("alarm_type")]
         public string AlarmType { get; private set; }
 
-        [SqlName("gps_t", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("gps_t")]
         public DateTime? GpsT { get; private set; }
 
-        [SqlName("gps_lat", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("gps_lat")]
         public decimal? GpsLat { get; private set; }
 
-        [SqlName("gps_lon", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("gps_lon")]
         public decimal? GpsLon { get; private set; }
 
-        [SqlName("gps_speed_km", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("gps_speed_km")]
         public int? GpsSpeedKm { get; private set; }
 
-        [SqlName("gps_course", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("gps_course")]
         public int? GpsCourse { get; private set; }
 
         /* Begin Enum 'ack_state' ------------------------------------------------------------- */
 
-        [SqlName("ack_state", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("ack_state")]
         public string _ackState { get { return AckState.GetEnumDescription(); } set { AckState = (EAckState)EnumExtension.Parse(typeof(EAckState), value); } }
 
         public enum EAckState
@@ -116,15 +116,15 @@ namespace VelvoVex.Core.DAO.Objects
         public EAckState AckState { get; set; }
 
         /* End Enum 'ack_state' ------------------------------------------------------------- */
-        [SqlName("ack_t_handled", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("ack_t_handled")]
         public DateTime? AckTHandled { get; set; }
 
-        [SqlName("ack_user", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("ack_user")]
         public int? AckUser { get; set; }
 
         /* Begin Enum 'ack_result' ------------------------------------------------------------- */
 
-        [SqlName("ack_result", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("ack_result")]
         public string _ackResult { get { if (!AckResult.HasValue) return null; return AckResult.Value.GetEnumDescription(); } set { if (string.IsNullOrEmpty(value)) AckResult = null; else AckResult = (EAckResult)EnumExtension.Parse(typeof(EAckResult), value); } }
 
         /// <summary>
@@ -147,10 +147,10 @@ namespace VelvoVex.Core.DAO.Objects
         public EAckResult? AckResult { get; set; }
 
         /* End Enum 'ack_result' ------------------------------------------------------------- */
-        [SqlName("ack_comment", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("ack_comment")]
         public string AckComment { get; set; }
 
-        [SqlName("media_cache_id", primaryKey: false, dbMember: true, foreignKey: false, autoInc: false)]
+        [SqlName("media_cache_id")]
         public int? MediaCacheId { get; set; }
 
         /// <summary>

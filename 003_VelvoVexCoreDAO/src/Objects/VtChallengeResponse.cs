@@ -32,7 +32,7 @@ public class VtChallengeResponse : IDbCrud
 /// 
 /// Java: int. MariaDB: int. PHP(4): integer. Postgre: int4. C#: int.
 /// </summary>
-[SqlName("id", isPk:true, isMandatory:true, isReadOnly:false, isDateCreated:false, isAutoincrement:true)]
+[SqlName("id", PrimaryKey: true, Nullable: false, AutoIncrement: true)]
 public int Id { get; private set; }
 
 /// <summary>
@@ -40,7 +40,7 @@ public int Id { get; private set; }
 /// 
 /// Java: int. MariaDB: int. PHP(4): integer. Postgre: int4. C#: int.
 /// </summary>
-[SqlName("vt_challenge", isPk:false, isMandatory:true, isReadOnly:false, isDateCreated:false, isAutoincrement:false)]
+[SqlName("vt_challenge", Nullable: false)]
 public int VtChallenge { get; set; }
 
 /// <summary>
@@ -48,7 +48,7 @@ public int VtChallenge { get; set; }
 /// 
 /// Java: String. MariaDB: text. PHP(4): text. Postgre: unknown type. C#: string.
 /// </summary>
-[SqlName("vt_response", isPk:false, isMandatory:true, isReadOnly:false, isDateCreated:false, isAutoincrement:false)]
+[SqlName("vt_response", Nullable: false)]
 public string VtResponse { get; set; }
 
 /// <summary>
@@ -56,7 +56,7 @@ public string VtResponse { get; set; }
 /// 
 /// Java: String. MariaDB: varchar. PHP(4): string. Postgre: unknown type. C#: string.
 /// </summary>
-[SqlName("comp_code", isPk:false, isMandatory:true, isReadOnly:false, isDateCreated:false, isAutoincrement:false)]
+[SqlName("comp_code", Nullable: false)]
 public string CompCode { get; set; }
 
 /// <summary>
@@ -64,7 +64,7 @@ public string CompCode { get; set; }
 /// 
 /// Java: String. MariaDB: varchar. PHP(4): string. Postgre: unknown type. C#: string.
 /// </summary>
-[SqlName("uuid", isPk:false, isMandatory:true, isReadOnly:false, isDateCreated:false, isAutoincrement:false)]
+[SqlName("uuid", Nullable: false)]
 public string Uuid { get; set; }
 
 /// <summary>
@@ -72,7 +72,7 @@ public string Uuid { get; set; }
 /// 
 /// Java: String. MariaDB: varchar. PHP(4): string. Postgre: unknown type. C#: string.
 /// </summary>
-[SqlName("cmdb_user", isPk:false, isMandatory:true, isReadOnly:false, isDateCreated:false, isAutoincrement:false)]
+[SqlName("cmdb_user", Nullable: false)]
 public string CmdbUser { get; set; }
 
 /// <summary>
@@ -80,7 +80,7 @@ public string CmdbUser { get; set; }
 /// 
 /// Java: Timestamp. MariaDB: datetime. PHP(4): datetime. Postgre: timestamp. C#: DateTime.
 /// </summary>
-[SqlName("expiry_t", isPk:false, isMandatory:true, isReadOnly:false, isDateCreated:false, isAutoincrement:false)]
+[SqlName("expiry_t", Nullable: false)]
 public DateTime ExpiryT { get; set; }
 
 /// <summary>
@@ -88,7 +88,7 @@ public DateTime ExpiryT { get; set; }
 /// 
 /// Java: boolean. MariaDB: tinyint. PHP(4): boolean. Postgre: bool. C#: bool.
 /// </summary>
-[SqlName("is_logged_in", isPk:false, isMandatory:true, isReadOnly:false, isDateCreated:false, isAutoincrement:false)]
+[SqlName("is_logged_in", Nullable: false)]
 public bool IsLoggedIn { get; set; }
 
 /// <summary>
@@ -96,7 +96,7 @@ public bool IsLoggedIn { get; set; }
 /// 
 /// Java: int. MariaDB: double. PHP(4): double. Postgre: int4. C#: int.
 /// </summary>
-[SqlName("case_no", isPk:false, isMandatory:true, isReadOnly:false, isDateCreated:false, isAutoincrement:false)]
+[SqlName("case_no", Nullable: false)]
 public int CaseNo { get; set; }
 
 /// <summary>
@@ -104,7 +104,7 @@ public int CaseNo { get; set; }
 /// 
 /// Java: Timestamp. MariaDB: datetime. PHP(4): datetime. Postgre: timestamp. C#: DateTime.
 /// </summary>
-[SqlName("created", isPk:false, isMandatory:true, isReadOnly:false, isDateCreated:true, isAutoincrement:false)]
+[SqlName("created", Nullable: false, CreatedTimeStamp: true)]
 public DateTime Created { get; set; }
 
         

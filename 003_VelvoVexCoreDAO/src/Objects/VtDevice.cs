@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
-using VelvoVex.Foundation.BaseException.RTException;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital;

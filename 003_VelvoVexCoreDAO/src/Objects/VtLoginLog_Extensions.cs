@@ -1,7 +1,5 @@
 using System;
 
-using VelvoVex.Foundation.Extensions.SystemExtensions;
-using VelvoVex.Foundation.BaseException.RTException;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital;

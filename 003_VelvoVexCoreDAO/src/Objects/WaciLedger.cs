@@ -3,8 +3,6 @@ using VelvoVex.Core.DAO.BI;
 using VelvoVex.Data.DataClients;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.BaseException.RTException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

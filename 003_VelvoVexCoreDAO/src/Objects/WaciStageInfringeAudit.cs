@@ -10,21 +10,21 @@ namespace VelvoVex.Core.DAO.Objects
     /// Maps one row of waci_stage_infringe_audit. Properties tagged SqlName are the columns that
     /// SqlAtt turns into insert and update statements.
     /// </summary>
-    [SqlName("waci_stage_infringe_audit", hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+    [SqlName("waci_stage_infringe_audit")]
     public class WaciStageInfringeAudit
     {
 
-        [SqlName("id", isPrimaryKey: true, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("id", PrimaryKey: true)]
         public int     Id { get; private set; }
 
-        [SqlName("t", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: true, hasLogUpdateDateTimes: false)]
+        [SqlName("t")]
         public DateTime     T { get; private set; }
 
         /// <summary>
         /// This is the text form of Dml for the dml column. The getter writes the enum's
         /// Description, and the setter parses stored text back into EDml.
         /// </summary>
-        [SqlName("dml", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("dml")]
         public string _dml
         {
             get
@@ -50,23 +50,23 @@ namespace VelvoVex.Core.DAO.Objects
         }
 
 
-        [SqlName("stage_id", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("stage_id")]
         public int     StageId { get; private set; }
 
-        [SqlName("code", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("code")]
         public string     Code { get; private set; }
 
-        [SqlName("points", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("points")]
         public decimal     Points { get; private set; }
 
-        [SqlName("in_use", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("in_use")]
         public bool     InUse { get; private set; }
 
         /// <summary>
         /// Source is nullable. A null column gives a null Source, and a null Source writes null, so
         /// the enum parser is never handed null.
         /// </summary>
-        [SqlName("source", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("source")]
         public string _source {
             get
             {
@@ -92,7 +92,7 @@ namespace VelvoVex.Core.DAO.Objects
         }
 
 
-        [SqlName("mysql_user", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("mysql_user")]
         public string     MysqlUser { get; private set; }
 
         [System.Diagnostics.DebuggerStepThrough]

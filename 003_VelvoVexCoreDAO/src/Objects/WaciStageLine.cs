@@ -8,32 +8,32 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// One row per line of a stage. GetLines returns every line stored for a stage_id.
     /// </summary>
-    [SqlName("waci_stage_line", hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+    [SqlName("waci_stage_line")]
     public class WaciStageLine
     {
 
-        [SqlName("stage_id", isPrimaryKey: true, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("stage_id", PrimaryKey: true)]
         public int     StageId { get; private set; }
 
-        [SqlName("line", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("line")]
         public decimal     Line { get; private set; }
 
-        [SqlName("points_to_next", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("points_to_next")]
         public decimal?     PointsToNext { get; private set; }
 
-        [SqlName("free_points", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("free_points")]
         public decimal     FreePoints { get; private set; }
 
-        [SqlName("clean_months_to_prev", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("clean_months_to_prev")]
         public int?     CleanMonthsToPrev { get; private set; }
 
-        [SqlName("proc", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("proc")]
         public int?     Proc { get; private set; }
 
-        [SqlName("line_down", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("line_down")]
         public decimal?     LineDown { get; private set; }
 
-        [SqlName("line_up", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("line_up")]
         public decimal?     LineUp { get; private set; }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// This is the text form of CleanPolicy for the clean_policy column. The getter writes the
         /// Description, and the setter parses stored text.
         /// </summary>
-        [SqlName("clean_policy", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("clean_policy")]
         public string _cleanPolicy
         {
 		    get

@@ -10,21 +10,21 @@ namespace VelvoVex.Core.DAO.Objects
     /// Maps waci_stage_line_audit. The only constructor is private, so instances come from
     /// SelectList, and the class has no insert or update.
     /// </summary>
-    [SqlName("waci_stage_line_audit", hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+    [SqlName("waci_stage_line_audit")]
     public class WaciStageLineAudit
     {
 
-        [SqlName("id", isPrimaryKey: true, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("id", PrimaryKey: true)]
         public int     Id { get; private set; }
 
-        [SqlName("t", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: true, hasLogUpdateDateTimes: false)]
+        [SqlName("t")]
         public DateTime     T { get; private set; }
 
         /// <summary>
         /// Here dml is nullable. A null column leaves Dml null and the getter writes null instead
         /// of parsing.
         /// </summary>
-        [SqlName("dml", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("dml")]
         public string _dml
         {
             get
@@ -49,25 +49,25 @@ namespace VelvoVex.Core.DAO.Objects
         }
 
 
-        [SqlName("stage_id", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("stage_id")]
         public int     StageId { get; private set; }
 
-        [SqlName("line", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("line")]
         public decimal     Line { get; private set; }
 
-        [SqlName("points_to_next", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("points_to_next")]
         public decimal?     PointsToNext { get; private set; }
 
-        [SqlName("free_points", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("free_points")]
         public decimal     FreePoints { get; private set; }
 
-        [SqlName("clean_months_to_prev", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("clean_months_to_prev")]
         public int?     CleanMonthsToPrev { get; private set; }
 
         /// <summary>
         /// clean_policy has no null check, so the setter always parses the stored text.
         /// </summary>
-        [SqlName("clean_policy", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("clean_policy")]
         public string _cleanPolicy
         {
 		    get
@@ -81,13 +81,13 @@ namespace VelvoVex.Core.DAO.Objects
         }
         public   ECleanPolicy CleanPolicy { get; private set; }
 
-        [SqlName("proc", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("proc")]
         public int?     Proc { get; private set; }
 
-        [SqlName("line_down", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("line_down")]
         public decimal?     LineDown { get; private set; }
 
-        [SqlName("line_up", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("line_up")]
         public decimal?     LineUp { get; private set; }
 
         /// <summary>

@@ -7,44 +7,44 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// One row per startup run. This class only inserts; nothing here reads the rows back.
     /// </summary>
-    [SqlName("waci_startup_call", hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+    [SqlName("waci_startup_call")]
     public class WaciStartupCall
     {
 
-        [SqlName("id", isPrimaryKey: true, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("id", PrimaryKey: true)]
         public int     Id { get; private set; }
 
-        [SqlName("mem_code", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("mem_code")]
         public int     MemCode { get; private set; }
 
-        [SqlName("comp_code", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("comp_code")]
         public string     CompCode { get; private set; }
 
-        [SqlName("server", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("server")]
         public string     Server { get; private set; }
 
-        [SqlName("cmd_line", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("cmd_line")]
         public string     CmdLine { get; private set; }
 
-        [SqlName("t_reparse", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("t_reparse")]
         public DateTime?     TReparse { get; private set; }
 
-        [SqlName("t_mem_create", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("t_mem_create")]
         public DateTime     TMemCreate { get; private set; }
 
-        [SqlName("t_ledger_un_from", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("t_ledger_un_from")]
         public DateTime?     TLedgerUnFrom { get; private set; }
 
-        [SqlName("t_ledger_pro_to", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("t_ledger_pro_to")]
         public DateTime?     TLedgerProTo { get; private set; }
 
-        [SqlName("t_inf_un_from", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("t_inf_un_from")]
         public DateTime?     TInfUnFrom { get; private set; }
 
-        [SqlName("t_min_cutoff", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("t_min_cutoff")]
         public DateTime     TMinCutoff { get; private set; }
 
-        [SqlName("t_start", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("t_start")]
         public DateTime     TStart { get; private set; }
 
 

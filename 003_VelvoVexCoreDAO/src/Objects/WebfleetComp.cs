@@ -7,57 +7,57 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// Maps webfleet_comp. Each row holds one company's account settings and run counters.
     /// </summary>
-    [SqlName("webfleet_comp", hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+    [SqlName("webfleet_comp")]
     public class WebfleetComp
     {
 
-        [SqlName("rec_id", isPrimaryKey: true, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("rec_id", PrimaryKey: true)]
         public   int     RecId { get; private set; }
 
-        [SqlName("comp_code", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("comp_code")]
         public   string     CompCode { get; private set; }
 
-        [SqlName("is_live", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("is_live")]
         public   bool     IsLive { get; private set; }
 
-        [SqlName("wf_account", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("wf_account")]
         public   string     WfAccount { get; private set; }
 
-        [SqlName("wf_user", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("wf_user")]
         public   string     WfUser { get; private set; }
 
-        [SqlName("wf_pass", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("wf_pass")]
         public   string     WfPass { get; private set; }
 
-        [SqlName("wf_api_key", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("wf_api_key")]
         public   string     WfApiKey { get; private set; }
 
-        [SqlName("get_lat_lon", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("get_lat_lon")]
         public   bool     GetLatLon { get; private set; }
 
-        [SqlName("get_wtd", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("get_wtd")]
         public   bool     GetWtd { get; private set; }
 
         /// <summary>
         /// LastRun and the counters have public setters so a run can change them before Update
         /// writes the row.
         /// </summary>
-        [SqlName("last_run", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("last_run")]
         public DateTime     LastRun { get; set; }
 
-        [SqlName("last_wtd_count", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("last_wtd_count")]
         public int     LastWtdCount { get; set; }
 
-        [SqlName("last_term_count", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("last_term_count")]
         public int     LastTermCount { get; set; }
 
-        [SqlName("total_runs", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: false, hasLogUpdateDateTimes: false)]
+        [SqlName("total_runs")]
         public int     TotalRuns { get; set; }
 
         /// <summary>
         /// Updated is read from the table. The public constructor leaves it at DateTime's default.
         /// </summary>
-        [SqlName("updated", isPrimaryKey: false, hasLogNote: true, hasLogInsertDateTimes: false, hasLogDateTime: true, hasLogUpdateDateTimes: false)]
+        [SqlName("updated")]
         public DateTime     Updated { get; private set; }
 
         [System.Diagnostics.DebuggerStepThrough]

@@ -11,7 +11,7 @@ namespace VelvoVex.Core.DAO.Objects {
 	/// </summary>
 	[SqlName("wf_import_log")]
 	public class WfImportLog {
-		[SqlName("rec_id", bPrimaryKey: true)]
+		[SqlName("rec_id", PrimaryKey: true)]
 		public Int32 RecId { get; private set; }
 	
 		[SqlName("comp_code")]
@@ -39,7 +39,7 @@ namespace VelvoVex.Core.DAO.Objects {
 		/// Nothing in this class writes Created after construction, so an object that has only been
 		/// inserted keeps the default DateTime until the row is read back through SelectList.
 		/// </summary>
-		[SqlName("created", bReadOnly: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; private set; }
 	
 		public override String ToString() {

@@ -11,7 +11,7 @@ namespace VelvoVex.Core.DAO.Objects {
 	/// </summary>
 	[SqlName("wf_import_log_tracks")]
 	public class WfImportLogTracks {
-		[SqlName("rec_id", bPrimaryKey: true)]
+		[SqlName("rec_id", PrimaryKey: true)]
 		public Int32 RecId { get; private set; }
 	
 		[SqlName("comp_code")]
@@ -33,7 +33,7 @@ namespace VelvoVex.Core.DAO.Objects {
 		/// Created keeps the default DateTime on a freshly inserted object, because Insert sets
 		/// only RecId.
 		/// </summary>
-		[SqlName("created", bReadOnly: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; private set; }
 	
 		public override String ToString() {

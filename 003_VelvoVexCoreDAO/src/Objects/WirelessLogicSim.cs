@@ -15,7 +15,7 @@ namespace VelvoVex.Core.DAO.Objects {
 		/// The caller supplies iccid. Insert never reads a generated id, so the key must be set
 		/// before inserting.
 		/// </summary>
-		[SqlName("iccid", bPrimaryKey: true)]
+		[SqlName("iccid", PrimaryKey: true)]
 		public String Iccid { get; private set; }
 	
 		[SqlName("msisdn")]
@@ -45,10 +45,10 @@ namespace VelvoVex.Core.DAO.Objects {
 		[SqlName("sum_usage", false, false, false, false, false)]
 		public Int32 SumUsage { get; set; }
 	
-		[SqlName("created", bReadOnly: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; private set; }
 	
-		[SqlName("updated", bReadOnly: true)]
+		[SqlName("updated", ReadOnly: true)]
 		public DateTime Updated { get; private set; }
 	
 		public override String ToString() {

@@ -52,10 +52,10 @@ namespace VelvoVex.Core.DAO.Objects {
 		[SqlName("access_write")]
 		public Boolean AccessWrite { get; private set; }
 	
-		[SqlName("created", bReadOnly: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; private set; }
 	
-		[SqlName("updated", bReadOnly: true)]
+		[SqlName("updated", ReadOnly: true)]
 		public DateTime Updated { get; private set; }
 	
 		public override String ToString() {

@@ -10,16 +10,16 @@ namespace VelvoVex.Core.DAO.Objects {
 	/// </summary>
 	[SqlName("ws_backoff")]
 	public class WsBackoff {
-		[SqlName("comp_code", bPrimaryKey: true)]
+		[SqlName("comp_code", PrimaryKey: true)]
 		public String CompCode { get; private set; }
 	
-		[SqlName("server_name", bPrimaryKey: true)]
+		[SqlName("server_name", PrimaryKey: true)]
 		public String ServerName { get; set; }
 	
 		/// <summary>
 		/// Select compares t_hour for equality, so a lookup must pass exactly the stored value.
 		/// </summary>
-		[SqlName("t_hour", bPrimaryKey: true)]
+		[SqlName("t_hour", PrimaryKey: true)]
 		public DateTime THour { get; private set; }
 	
 		[SqlName("delay_rate")]
@@ -28,7 +28,7 @@ namespace VelvoVex.Core.DAO.Objects {
 		[SqlName("tally")]
 		public Int32 Tally { get; set; }
 	
-		[SqlName("created", bReadOnly: true)]
+		[SqlName("created", ReadOnly: true)]
 		public DateTime Created { get; private set; }
 	
 		public override String ToString() {

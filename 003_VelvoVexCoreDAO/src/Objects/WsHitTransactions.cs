@@ -10,14 +10,14 @@ namespace VelvoVex.Core.DAO.Objects {
 	/// </summary>
 	[SqlName("ws_hit_transactions")]
 	public class WsHitTransactions {
-		[SqlName("id", bPrimaryKey: true)]
+		[SqlName("id", PrimaryKey: true)]
 		public Int32 Id { get; private set; }
 	
 		/// <summary>
 		/// t is never written by this class. A new object holds the default DateTime until the row
 		/// is read back.
 		/// </summary>
-		[SqlName("t", bReadOnly: true)]
+		[SqlName("t", ReadOnly: true)]
 		public DateTime T { get; private set; }
 	
 		[SqlName("comp_code")]

@@ -14,7 +14,7 @@ namespace VelvoVex.Core.DAO.Objects
 	public class WsSession2
 	{
 		#region Properties
-		[SqlName("sid", cPrimaryKey:true)]
+		[SqlName("sid", PrimaryKey: true)]
 		public ulong Sid { get; private set; }
 
 		[SqlName("hash")]
@@ -69,7 +69,7 @@ namespace VelvoVex.Core.DAO.Objects
 		/// The public constructor does not take this value, so a new instance holds
 		/// default(DateTime) here. Only rows read by SelectList carry the stored value.
 		/// </summary>
-		[SqlName("last_accessed", cIsNotUpdated:true)]
+		[SqlName("last_accessed", ReadOnly: true)]
 		public DateTime LastAccessed { get; private set; }
 
 		[SqlName("on_stop")]

@@ -15,7 +15,7 @@ namespace VelvoVex.Core.DAO.Objects
 	public class WsSessionIpAddress : IDbCrud
 	{
 		#region Properties
-		[SqlName("id", cPrimaryKey:true)]
+		[SqlName("id", PrimaryKey: true)]
 		public long Id { get; private set; }
 
 		[SqlName("t")]

@@ -13,7 +13,7 @@ namespace VelvoVex.Core.DAO.Objects;
 public class WsSidLifespan
 {
     #region Properties
-    [SqlName("sid", cPrimaryKey:true)]
+    [SqlName("sid", PrimaryKey: true)]
     public ulong Sid { get; private set; }
 
     [SqlName("login_code")]
@@ -26,7 +26,7 @@ public class WsSidLifespan
     /// The public constructor leaves Created at default(DateTime). Only rows from SelectList carry
     /// the stored value.
     /// </summary>
-    [SqlName("created", cIsNotUpdated:true)]
+    [SqlName("created", ReadOnly: true)]
     public DateTime Created { get; private set; }
 
     #endregion

@@ -18,7 +18,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("id", true, true, false, false, true)]
 		public int Id { get; private set; }
 
-		[SqlName("t", cIsNotUpdated:true)]
+		[SqlName("t", ReadOnly: true)]
 		public DateTime T { get; private set; }
 
 		[SqlName("login_code")]

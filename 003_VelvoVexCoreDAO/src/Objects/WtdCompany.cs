@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System.Diagnostics;
-using static VelvoVex.Core.DAO.RtDaoFunc;
 
 namespace VelvoVex.Core.DAO.Objects
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using VelvoVex.Data.DataClients.MySqlConnector;
 
 using System.Diagnostics;
-using static VelvoVex.Core.DAO.RtDaoFunc;
 using System.Linq;
 using System.Text;
 

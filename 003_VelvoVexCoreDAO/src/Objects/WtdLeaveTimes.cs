@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using MySqlConnector;
 
 namespace VelvoVex.Core.DAO.Objects 
@@ -20,7 +19,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Id stays 0 on a record built with the public constructor until Insert stores the
         /// generated key in it.
         /// </summary>
-        [SqlName("id", isPrimaryKey: true, includeInInsert: true)]
+        [SqlName("id", PrimaryKey: true)]
         public uint Id { get; private set; }
         [SqlName("mem_code")]
         public int MemCode { get; set; }
@@ -40,7 +39,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// last_update is left out of inserts, so the LastUpdate value on a new record is never
         /// written.
         /// </summary>
-        [SqlName("last_update", includeInInsert:false)]
+        [SqlName("last_update", ReadOnly: true)]
         public DateTime LastUpdate { get; set; }
         /// <summary>
         /// The column holds the Description text of Method, not its number. A null column and a

@@ -1,7 +1,6 @@
 using MySqlConnector;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -9,6 +8,7 @@ using System.Linq;
 
 
 namespace VelvoVex.Core.DAO.Objects;
+using EWtdAct = VelvoVex.Core.DAO.Objects.WtdNewTimesAudit.EAct;
 
 /// <summary>
 /// Unlike WtdLeaveTimes, this type has no cache and no bulk insert.
@@ -16,7 +16,7 @@ namespace VelvoVex.Core.DAO.Objects;
 [SqlName("wtd_new_times")]
 public class WtdNewTimes
 {
-    [SqlName("rec_id", isPrimaryKey: true)]
+    [SqlName("rec_id", PrimaryKey: true)]
     public int RecId { get; private set; }
     [SqlName("mem_code")]
     public uint MemCode { get; set; }
@@ -36,7 +36,7 @@ public class WtdNewTimes
     public String Method { get; private set; }
     [SqlName("place_name")]
     public string PlaceName { get; private set; }
-    [SqlName("last_update", includeInInsert:false)]
+    [SqlName("last_update", ReadOnly: true)]
     public DateTime LastUpdate { get; private set; }
     [SqlName("added_by_external")]
     public bool AddedByExternal { get; private set; }

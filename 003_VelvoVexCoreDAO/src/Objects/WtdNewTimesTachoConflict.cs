@@ -10,6 +10,7 @@ using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Data.DataClients.Lib;
 namespace VelvoVex.Core.DAO.Objects
 {
+using EWtdAct = VelvoVex.Core.DAO.Objects.WtdNewTimesAudit.EAct;
     [SqlName("wtd_new_times_tacho_conflict", false, true, false, false, false)]
     public class WtdNewTimesTachoConflict : IDbCrud
     {

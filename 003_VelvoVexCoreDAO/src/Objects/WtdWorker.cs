@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
-using VelvoVex.Foundation.BaseException.RTException;
 
 
 namespace VelvoVex.Core.DAO.Objects

@@ -19,11 +19,11 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// PK bei Autoincrement wird wert der neuen Row per insert_id gefüllt
         /// </summary>
-        [SqlName("id", Primary=true)]
+        [SqlName("id", PrimaryKey: true)]
         public Int32 Id { get; private set; }
         [SqlName("mem_code")]
         public Int32 MemCode { get; private set; }
-        [SqlName("t", TimestampParDefault = true)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; private set; }
         /// <summary>
         /// ddl kind: intial, insert, update, delete

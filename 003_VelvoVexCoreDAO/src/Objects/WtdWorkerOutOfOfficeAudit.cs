@@ -15,7 +15,7 @@ namespace VelvoVex.Core.DAO.Objects
 	public class WtdWorkerOutOfOfficeAudit
 	{
         #region Fields
-        [SqlName("id", Primary=true)]
+        [SqlName("id", PrimaryKey: true)]
         public Int32 Id { get; private set; }
         [SqlName("dml")]
         public string _dml
@@ -30,7 +30,7 @@ namespace VelvoVex.Core.DAO.Objects
         public string CompCode { get; private set; }
         [SqlName("mem_code")]
         public Int32 MemCode { get; private set; }
-        [SqlName("t", TimestampParDefault = true)]
+        [SqlName("t", ReadOnly: true)]
         public DateTime T { get; private set; }
         [SqlName("out_of_office")]
         public Boolean OutOfOffice { get; private set; }

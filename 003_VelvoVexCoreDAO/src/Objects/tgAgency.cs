@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using VelvoVex.Data.DataClients.MySqlConnector;
 using srt = global::VelvoVex.Data.DataClients.MySqlConnector;
 namespace VelvoVex.Core.DAO.Objects
 {
@@ -10,65 +11,65 @@ namespace VelvoVex.Core.DAO.Objects
     /// Maps the tg_agency table. The SqlName attributes on the class and its properties drive the
     /// queries that SqlAtt builds for Update, Insert and BulkInsert.
     /// </summary>
-    [srt.SqlName("tg_agency", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+    [srt.SqlName("tg_agency")]
     public class TgAgency : IDbCrud
     {
         /// <summary>
         /// Stays 0 on a record built with the public constructor until Insert fills it from
         /// LastInsertID. SelectList fills it from the rec_id column.
         /// </summary>
-        [srt.SqlName("rec_id", isSchema: true, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: true)]
+        [srt.SqlName("rec_id", PrimaryKey: true)]
         public int RecId { get; private set; }
 
-        [srt.SqlName("comp_code", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("comp_code")]
         public string CompCode { get; private set; }
 
-        [srt.SqlName("agency", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("agency")]
         public string Agency { get; private set; }
 
-        [srt.SqlName("contact_name", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("contact_name")]
         public string ContactName { get; private set; }
 
-        [srt.SqlName("address_1", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("address_1")]
         public string Address1 { get; private set; }
 
-        [srt.SqlName("address_2", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("address_2")]
         public string Address2 { get; private set; }
 
-        [srt.SqlName("address_3", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("address_3")]
         public string Address3 { get; private set; }
 
-        [srt.SqlName("town", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("town")]
         public string Town { get; private set; }
 
-        [srt.SqlName("county", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("county")]
         public string County { get; private set; }
 
-        [srt.SqlName("post_code", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("post_code")]
         public string PostCode { get; private set; }
 
-        [srt.SqlName("country", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("country")]
         public string Country { get; private set; }
 
-        [srt.SqlName("phone_1", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("phone_1")]
         public string Phone1 { get; private set; }
 
-        [srt.SqlName("fax", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("fax")]
         public string Fax { get; private set; }
 
-        [srt.SqlName("email", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("email")]
         public string Email { get; private set; }
 
-        [srt.SqlName("deleted", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("deleted")]
         public sbyte Deleted { get; private set; }
 
-        [srt.SqlName("agency_comp_code", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("agency_comp_code")]
         public string AgencyCompCode { get; private set; }
 
-        [srt.SqlName("last_update", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: true, isPKManual: false)]
+        [srt.SqlName("last_update", ReadOnly: true)]
         public DateTime LastUpdate { get; private set; }
 
-        [srt.SqlName("created", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("created")]
         public DateTime Created { get; private set; }
 
         [DebuggerStepThrough]

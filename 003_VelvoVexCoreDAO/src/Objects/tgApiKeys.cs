@@ -11,7 +11,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// Maps tg_api_keys. Lookups by id or api_key can go through the static cache, whose entries
     /// expire after MaxCacheAge.
     /// </summary>
-    [srt.SqlName("tg_api_keys", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+    [srt.SqlName("tg_api_keys")]
     public class TgApiKeys : IDbCrud
     {
         /// <summary>
@@ -20,29 +20,29 @@ namespace VelvoVex.Core.DAO.Objects
         /// </summary>
         private const string SelectFieldList = "SELECT `tg_api_keys`.`id`, `tg_api_keys`.`api_key`, `tg_api_keys`.`is_external`, `tg_api_keys`.`comp_code`, `tg_api_keys`.`application`, `tg_api_keys`.`created` FROM `tg_api_keys`";
 
-        [srt.SqlName("id", isSchema: true, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: true)]
+        [srt.SqlName("id", PrimaryKey: true)]
         public int Id { get; private set; }
 
         /// <summary>
         /// Setters are public. A record returned from the cache is the same instance other callers
         /// receive, so changing a property changes what they see until the entry expires.
         /// </summary>
-        [srt.SqlName("api_key", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("api_key")]
         public string ApiKey { get; set; }
 
-        [srt.SqlName("is_external", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("is_external")]
         public bool IsExternal { get; set; }
 
-        [srt.SqlName("comp_code", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("comp_code")]
         public string CompCode { get; set; }
 
-        [srt.SqlName("application", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("application")]
         public string Application { get; set; }
 
         /// <summary>
         /// This column carries the isLastUpdate flag. The public constructor never sets it.
         /// </summary>
-        [srt.SqlName("created", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: true, isPKManual: false)]
+        [srt.SqlName("created", ReadOnly: true)]
         public DateTime Created { get; set; }
 
         [DebuggerStepThrough]

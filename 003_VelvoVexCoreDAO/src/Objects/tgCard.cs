@@ -9,19 +9,19 @@ namespace VelvoVex.Core.DAO.Objects
     /// <summary>
     /// Maps tg_card. Unlike the other record classes, it has no cache and no BulkInsert.
     /// </summary>
-    [srt.SqlName("tg_card", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+    [srt.SqlName("tg_card")]
     public class TgCard
     {
         /// <summary>
         /// Select looks rows up by this column.
         /// </summary>
-        [srt.SqlName("card_no", isSchema: true, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("card_no")]
         public string CardNo { get; private set; }
 
         /// <summary>
 	    /// Is use by sql field reader only
 	    /// </summary>
-        [srt.SqlName("ctype", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("ctype")]
         public string _ctype
         {
             get {
@@ -42,22 +42,22 @@ namespace VelvoVex.Core.DAO.Objects
 	    /// </summary>
         public ECtype Ctype { get; private set; }
 
-        [srt.SqlName("created", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("created")]
         public DateTime Created { get; private set; }
 
-        [srt.SqlName("last_update", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: true, isPKManual: false)]
+        [srt.SqlName("last_update", ReadOnly: true)]
         public DateTime LastUpdate { get; private set; }
 
         /// <summary>
         /// Flagged as the auto-increment column. Insert reads it back from LastInsertID.
         /// </summary>
-        [srt.SqlName("d_id", isSchema: false, isPlural: true, isPKAuto: true, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("d_id", PrimaryKey: true, AutoIncrement: true)]
         public uint DId { get; private set; }
 
-        [srt.SqlName("db_host", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("db_host")]
         public string DbHost { get; private set; }
 
-        [srt.SqlName("db_name", isSchema: false, isPlural: true, isPKAuto: false, isLastUpdate: false, isPKManual: false)]
+        [srt.SqlName("db_name")]
         public string DbName { get; private set; }
 
         [DebuggerStepThrough]

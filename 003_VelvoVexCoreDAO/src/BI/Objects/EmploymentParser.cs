@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VelvoVex.Core.DAO.Cache;
-using VelvoVex.Core.DAO.Lib;
 using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.Lib;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using VelvoVex.Foundation.BaseException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
+using _ = VelvoVex.Core.DAO.Objects.SQL_COLUMN;
 
 namespace VelvoVex.Core.DAO.BI.Objects
     {
@@ -307,7 +306,7 @@ namespace VelvoVex.Core.DAO.BI.Objects
                         // comes from GetStartDate_Orig, which is 28 days before its start.
                         if (parsedItems.Count == 0)
                             {
-                            var eItem = new EmploymentParsed (MemCode, _member.SiteNo, _member.CompCode, startDatePresented, startDate_orig, finishDateParsed, finishFurloughed, parsedId: 0);
+                            var eItem = new EmploymentParsed (MemCode, _member.SiteNo, _member.CompCode, startDatePresented, startDate_orig, finishDateParsed, finishFurloughed, flags: 0);
                             eItem.SetEFlags (curParsingIntent);
                             parsedItems.Add (eItem);
                             return;
@@ -321,7 +320,7 @@ namespace VelvoVex.Core.DAO.BI.Objects
                             if (employment.StartDate != null && employment.StartDate > lastPeriodParsed.FinishDate.Value)
                                 {
                                 // new employmnet record
-                                var eItem = new EmploymentParsed (MemCode, _member.SiteNo, _member.CompCode, employment.StartDate.Value, startDate_orig, finishDateParsed, finishFurloughed, parsedId: 0);
+                                var eItem = new EmploymentParsed (MemCode, _member.SiteNo, _member.CompCode, employment.StartDate.Value, startDate_orig, finishDateParsed, finishFurloughed, flags: 0);
                                 eItem.SetEFlags (curParsingIntent);
                                 parsedItems.Add (eItem);
                                 return;
@@ -350,7 +349,7 @@ namespace VelvoVex.Core.DAO.BI.Objects
                                         }
                                     }
 
-                                var eItem = new EmploymentParsed (MemCode, _member.SiteNo, _member.CompCode, employment.StartDate.Value, startDate_orig, finishDateParsed, finishFurloughed, parsedId: 0);
+                                var eItem = new EmploymentParsed (MemCode, _member.SiteNo, _member.CompCode, employment.StartDate.Value, startDate_orig, finishDateParsed, finishFurloughed, flags: 0);
                                 eItem.SetEFlags (curParsingIntent);
                                 parsedItems.Add (eItem);
                                 return;

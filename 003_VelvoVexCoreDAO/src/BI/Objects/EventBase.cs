@@ -51,6 +51,18 @@ namespace VelvoVex.Core.DAO.BI.Objects
 			evt.Insert(sql);
 		}
 
+		/// <summary>
+		/// Reads the events row with this id back into an event; null where there is none.
+		/// </summary>
+		public virtual IEvent Get(ISql sql, int id)
+		{
+			Events evt = Events.Select(sql, id);
+			if (evt == null)
+				return null;
+			return new EventBase(evt.CompCode, evt.MemCode ?? 0, evt.Site ?? 0, evt.EventCode ?? 0, evt.ExtraDetail, evt.EventText,
+				Enum.Parse<EService>(evt.Service), Enum.Parse<EStyle>(evt.Style), evt.T, evt.Url);
+		}
+
 		public virtual void Store()
 		{
 			using (ISql sqlMain = SqlConnections.OpenMain())

@@ -1,0 +1,2 @@
+// Log.LogDelegate is written unqualified throughout the data-access code.
+global using VelvoVex.Foundation.Logging;
