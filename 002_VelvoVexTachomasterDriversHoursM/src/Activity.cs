@@ -110,7 +110,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
                     // restValid only, so restInvalid does not survive a round trip.
                     return EDrive.rest;
                 case EActivity.outOfScope:
-                    return EDrive.unknown;
+                    return EDrive.outOfScope;
                 default:
                     throw (new Exception("Unhandled Enumerator: " + this.activity.ToString()));
             }
@@ -155,7 +155,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
                     return EActivity.other;
                 case EDrive.rest:
                     return EActivity.restValid;
-                case EDrive.unknown:
+                case EDrive.outOfScope:
                     return EActivity.outOfScope;
                 default:
                     throw (new Exception(String.Format("Unhandled event '{0}'", drive)));

@@ -14,7 +14,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
         /// 30 minutes.
         /// </summary>
         public const int CONST_MIN_PERIOD_BREAK_2 = (2 * CONST_MIN_PERIOD_BREAK_1);
-        public const int CONST_MAX_DRIVER_PERIOD = CONST_MIN_PERIOD_BREAK_1 * 9 + 45; // 4:30
+        public const int CONST_MAX_DRIVER_PERIOD = CONST_MIN_PERIOD_BREAK_1 * 15 + 45; // 4:30
         public const int CONST_MIN_VALID_BREAK_PERIOD = CONST_MAX_DRIVER_PERIOD / 6;
 
         // day drive

@@ -61,13 +61,13 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
         /// XmlArrayItem gives the element type of the untyped ArrayList. An item of any other type
         /// makes Serialize throw.
         /// </summary>
-        [XmlArrayItem(typeof(VelvoVex.Tachomaster.DriversHours.Base.Activity))]
+        [XmlArrayItem(typeof(VelvoVex.Tachomaster.DriversHours.Main07.Activity))]
         public ArrayList Activity_ActivitesUsed = new ArrayList();
         /// <summary>
         /// A private field is never written or read by XmlSerializer, whatever its attribute. It is
         /// always an empty list after ReadFile or ReadString.
         /// </summary>
-        [XmlArrayItem(typeof(VelvoVex.Tachomaster.DriversHours.Base.Activity))]
+        [XmlArrayItem(typeof(VelvoVex.Tachomaster.DriversHours.Main07.Activity))]
         private ArrayList Activity_ActivitesSpare = new ArrayList();
         #endregion
 
@@ -174,9 +174,9 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
 
         [XmlArrayItem(typeof(UInt64))]
         public ArrayList ShortRest;
-        [XmlArrayItem(typeof(VelvoVex.Tachomaster.DriversHours.Base.TWeekMark))]
+        [XmlArrayItem(typeof(VelvoVex.Tachomaster.DriversHours.Main07.TWeekMark))]
         public ArrayList WeekMark;
-        [XmlArrayItem(typeof(VelvoVex.Tachomaster.DriversHours.Base.TWeeklyRest))]
+        [XmlArrayItem(typeof(VelvoVex.Tachomaster.DriversHours.Main07.TWeeklyRest))]
         public ArrayList CandidateWeeklyRest;
 
         /// <summary>

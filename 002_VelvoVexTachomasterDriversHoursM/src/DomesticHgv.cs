@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using VelvoVex.Foundation.Diagnostics;
 using VelvoVex.Tachomaster.DriversHours.Base;
-using VelvoVex.Tachomaster.TachoUtilities.TachoDigital.VelvoVex.Tachomaster.TachoUtilities.TachoDigital;
 
 namespace VelvoVex.Tachomaster.DriversHours.Main07
 {
@@ -43,7 +41,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             {
                 int iOverage = iDuty - Const.cDomesticDriveLimit.iValue;
 
-                DateTime dt = _main.CurrentTimeDt.AddMinutes(iOverage);
+                DateTime dt = _main.CurrentTimeDt.AddMinutes(thisActLength - iOverage);
                 _main.Infringe.DomesticDriveHgv_Infringe(dt, iDuty, dutyStart);
             }
             #endregion
@@ -89,7 +87,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
 
             #region Metrics from start of duty
             // metrics after start of duty
-            foreach (VelvoVex.Tachomaster.DriversHours.Base.Activity entry in _main.activities)
+            foreach (VelvoVex.Tachomaster.DriversHours.Main07.Activity entry in _main.activities)
             {
                 // The window starts 1440 minutes (24h) before now, e.g. now 10000 gives 8560. An
                 // entry is skipped only if both its start and its duty change time (when present)
@@ -122,7 +120,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             bool bFoundStartDuty = false;
             int iDutyInAct = 0;
 
-            foreach (VelvoVex.Tachomaster.DriversHours.Base.Activity entry in _main.activities)
+            foreach (VelvoVex.Tachomaster.DriversHours.Main07.Activity entry in _main.activities)
             {
                 if ((entry.dutyEvent == EDutyEvent.start) && !bFoundStartDuty)
                 {
@@ -175,7 +173,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             iDrive = 0;
             iDuty = 0;
 
-            foreach (VelvoVex.Tachomaster.DriversHours.Base.Activity entry in _main.activities)
+            foreach (VelvoVex.Tachomaster.DriversHours.Main07.Activity entry in _main.activities)
             {
                 if (entry.iStartTimeOrig >= iStartTimeOrig_StartDuty)
                 {

@@ -2,10 +2,7 @@ using System;
 using System.Diagnostics;
 using VelvoVex.Core.DAO;
 using VelvoVex.Tachomaster.DriversHours.Base;
-using VelvoVex.Tachomaster.TachoUtilities.TachoDigital.VelvoVex.Tachomaster.TachoUtilities.TachoDigital;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Shared;
-using VelvoVex.Foundation.Diagnostics;
-using VelvoVex.Foundation.Extensions;
 
 namespace VelvoVex.Tachomaster.DriversHours.Main07
 {

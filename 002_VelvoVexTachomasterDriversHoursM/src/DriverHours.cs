@@ -434,7 +434,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
         public override void Activity(EDrive drive, int iMinutes, ECrew crew, long activityExternal,
                                       ERuleType eRuleType, bool ferryFlag, string compCode,
                                       int memCode, EDutyEvent dutyEvent , CardSlotNumberCode slot,
-                                      ETachoMode tachoMode, bool restConvertedFromPOA)
+                                      ETachoMode tachoMode, bool restConvertedFromPOA = false)
         {           
             // Out-of-scope time is logged as Other work so the activity list stays continuous. The
             // epochs and period are not fed, so no driving or rest limits accrue.

@@ -1,12 +1,10 @@
 using VelvoVex.Tachomaster.DriversHours.Base;
 using VelvoVex.Tachomaster.DriversHours.Base.Relaxation;
-using VelvoVex.Tachomaster.DriversHours.Base.Important.Settings;
 using VelvoVex.Tachomaster.TachoUtilities.TachoDigital;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using VelvoVex.Core.DAO;
-using VelvoVex.Tachomaster.DriversHours.Base.Important;
 
 namespace VelvoVex.Tachomaster.DriversHours.Main07
 {
@@ -588,7 +586,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             }
 
             var filteredrlx = new List<RelaxationMetricValue>();
-            RelaxationMetricValue[] rel = _main.GetRelaxedReg(ERelaxationMetric.WeekPresence, dt);
+            RelaxationMetricValue[] rel = _main.GetRelaxedReg(ERelaxationMetric.DayDriveLimit, dt);
             if (rel.Count() != 0)
             {
                 // Here x.Val is compared with iDrive unscaled, unlike in the week and fortnight

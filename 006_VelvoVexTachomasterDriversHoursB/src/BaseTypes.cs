@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using VelvoVex.Core.DAO;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Foundation.BaseException;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 using VelvoVex.Tachomaster.DriversHours.Base.Relaxation;
 using VelvoVex.Tachomaster.DriversHours.Base.src;
 using VelvoVex.Tachomaster.DriversHours.Base.src.gfp;
@@ -85,7 +84,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
     /// </summary>
     public abstract class DriverHoursBase
     {
-        public abstract void Activity(EDrive drive, int iMinutes, ECrew crew, long activityExternal, ERuleType eRuleType, bool ferryFlag, String compCode, int memCode, EDutyEvent dutyEvent, CardSlotNumberCode slot, ETachoMode tachoMode, bool restConvertedFromPOA);
+        public abstract void Activity(EDrive drive, int iMinutes, ECrew crew, long activityExternal, ERuleType eRuleType, bool ferryFlag, String compCode, int memCode, EDutyEvent dutyEvent, CardSlotNumberCode slot, ETachoMode tachoMode, bool restConvertedFromPOA = false);
        
         /// <summary>
         /// Convenience overload that passes defaults to the full form: empty company code, memCode
@@ -316,7 +315,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
     /// <summary>
     /// Wraps a list of alarm messages. Enumeration and Get both expose the live list, not a copy.
     /// </summary>
-    public class MessageList : IEnumerable
+    public class MessageList : IEnumerable<Message>
     {
 
         List<Message> messageItems = new List<Message>();
@@ -326,7 +325,12 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
             return messageItems;
         }
 
-        public IEnumerator GetEnumerator()
+        public IEnumerator<Message> GetEnumerator()
+        {
+            return messageItems.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
         {
             return messageItems.GetEnumerator();
         }

@@ -1,5 +1,4 @@
 using System;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Tachomaster.DriversHours.Base.src
 {
@@ -17,7 +16,10 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.src
             weeklyRest, 
             unknown, 
             infringePeriod, 
-            tml
+            tml,
+            // Names ep1_period and Ep2_Day end periods by.
+            BreakAfter4_5HourDrive = normalRest, BreakOnly = splitRest, rNewDayStart = dailyRest,
+            Forced = unknown, All45ContigMinsInLast270 = infringePeriod, Active45Break = infringePeriod
         }; 
 
         //required

@@ -54,5 +54,15 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
 		AlPDNotInWork							= 0x08000003,
 
 		AlFerryTrainModeBlocked					= 0x08000004,
+
+		// Names the rule engine (002 Infringments) raises the alarms under.
+		ContDriveExceededInPeriodEx = AlDailyDriveLimitExpired, NotSufficientRestInPeriod = AlCompulsoryPeriodRestDue, DaysRestTooShort = AlNoDayRest,
+		AccumulatedFortnightContDrive = AlFortnightlyDrivePeriodExpired, IntervalBetweenWeeksTooLong = AlWeeklyDriveDaysExpired,
+		ShortWeekRestNoCompensation = AlWeekRestCompensationNotTaken, WeekRestTooLate = AlWeeklyRestNotTaken,
+		ContDriveExceededInPeriod = AlPeriodDriveLimitExpired, AccumulatedWeekContDrive = AlWeeklyDriveLimitExpired,
+		ContDriveExceededInPeriod_Domestic = AlDomesticDriveLimitExpired, ContDutyExceededInPeriod_Domestic = AlDomesticDriveDutyExpired,
+		DomesticPsvNoFortnightRest = AlDomesticPsvNoFortnightRest, DomesticPsvContDriveFourHours = AlDomesticPsvPeriodDriveExpired,
+		DomesticPsvContDriveOneDayOld = AlDomesticPsvDayDriveExpired, DomesticPsvNoDayRest = AlDomesticPsvNoDayRest,
+		DomesticPsvContDutyOneDayOld = AlDomesticPsvDayDutyExpired, TimeLimitBreak = AlRestInterruptTooLong,
 	}
 }

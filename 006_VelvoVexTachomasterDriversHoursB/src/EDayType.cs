@@ -7,6 +7,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
 	{
 		normal,
 		extended,
-		overlimit
+		overlimit,
+		NORMAL = normal, EXTENDED = extended, EXCEEDED = overlimit
 	}
 }

@@ -7,6 +7,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
 	{
 		none,
 		startWork,
-		endWork
+		endWork,
+		notSet = none, NoRestDay = none, start = startWork
 	}
 }

@@ -7,6 +7,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
 	{
 		unused,
 		dayRest,
-		weekRest
+		weekRest,
+		toBeQualified = weekRest
 	}
 }

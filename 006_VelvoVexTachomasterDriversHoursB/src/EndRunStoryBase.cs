@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 using VelvoVex.Core.DAO;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Tachomaster.DriversHours.Base
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using VelvoVex.Core.DAO;
 using VelvoVex.Core.DAO.Objects;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Tachomaster.DriversHours.Base.src.FerryTrain
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Core.DAO;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Tachomaster.DriversHours.Base.src.FerryTrain
 {

@@ -118,5 +118,10 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.Relaxation
 		IntLength,
 		AltBreak1,
 		CountLongDrivingDays,
+
+		// Names the rules (002) look relaxations up by.
+		DayRest = LongDailyRest, DailyRestRequirement = LongDailyRest, DriveFourHours = PeriodDrive, MaximumDrivingTimeWithoutBreak = PeriodDrive,
+		PeriodRest = AltBreak1, DomesticGbDriveTime = DDayDriveLimit, DomesticGbDutyTime = DDutyLimit, WeekPresence = WeekRestSepartion,
+		WeekContDrive = WeekDrive, FortnightContDrive = FortnightDrive, FullWeeklyRest = CountLongDrivingDays, DailyInterruptionsCount = IntCount,
 	}
 }

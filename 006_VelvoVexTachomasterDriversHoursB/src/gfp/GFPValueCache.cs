@@ -4,7 +4,6 @@ using System.Linq;
 using VelvoVex.Foundation.BaseException;
 using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Data.DataClients.Interface;
-using VelvoVex.Foundation.Extensions.SystemExtensions;
 
 namespace VelvoVex.Tachomaster.DriversHours.Base.src.gfp
 {
@@ -34,7 +33,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.src.gfp
             {
                 // If the table yields no rows, the list stays empty and every call selects again.
                 if (_gfpValues.Count() == 0)
-                    _gfpValues.AddRange(TgGfpValue.SelectList(sqlMain, "TRUE ORDER BY gfp_band, t_from", autoDisposeSqlConn: false));
+                    _gfpValues.AddRange(TgGfpValue.SelectList(sqlMain, "TRUE ORDER BY gfp_band, t_from", addResultToCache: false));
 
                 // Rows are loaded ordered by band then t_from, so LastOrDefault gives the newest
                 // value that began strictly before the infringement. A value starting exactly at
