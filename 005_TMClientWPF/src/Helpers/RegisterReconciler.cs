@@ -90,7 +90,7 @@ public static class RegisterReconciler
     }
 
     private static bool IsInOffice(SignInStatus status)
-        => status == SignInStatus.SignedIn || status == SignInStatus.OnBreakInOffice;
+        => status == SignInStatus.WorkingInOffice || status == SignInStatus.OnBreakInOffice;
 
     // A copy carrying the local status and the local event's minute as its last change.
     private static KioskRegisterEmployee WithLocal(KioskRegisterEmployee entry, RegisterOutboxEvent local)

@@ -107,7 +107,7 @@ public static class TachographUtilities
 		return text;
 	}
 
-	public static string? FormatVersion(Version? version)
+	public static string? FormatVersion(this Version? version)
 	{
 		if (version != null)
 		{

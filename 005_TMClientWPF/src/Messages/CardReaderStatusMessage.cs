@@ -31,7 +31,7 @@ namespace TMClientWPF.Messages
         /// <summary>
         /// Only this constructor sets Message; everywhere else it is null.
         /// </summary>
-        public CardReaderStatusMessage(CardReaderStatus status, string message, double readProgress)
+        public CardReaderStatusMessage(CardReaderStatus status, string message, double readProgress = 0)
         {
             Status = status;
             Message = message;

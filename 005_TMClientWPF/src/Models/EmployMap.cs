@@ -12,7 +12,7 @@ public class EmployMap : SortedList<DateTime, EmployMapDay>
     /// Read from company settings when the map is constructed; addMissingDays gives gap days this
     /// status.
     /// </summary>
-    protected bool defaultEmployedStatus = Settings.CompanySettings.DefaultEmploymentMap == WtdCompany.EDefaultEmployMap.Employed;
+    protected bool defaultEmployedStatus = Settings.CompanySettings.DefaultEmploymentMap == WtdCompany.EDefaultEmployMap.all;
     /// <summary>
     /// Server map days on or before this date load even when loadServerDefaults is false.
     /// </summary>

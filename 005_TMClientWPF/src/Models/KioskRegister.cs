@@ -13,7 +13,7 @@ namespace TMClientWPF.Models
         string StatusText,
         DateTime? SinceUtc,
         RegisterRowPresence Presence,
-        int? MemCode)
+        int? MemCode = null)
     {
         /// <summary>
         /// Empty rather than null until a caller sets it, so bindings always get a string.

@@ -17,7 +17,6 @@ using System.Windows.Controls;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
-using VelvoVex.Core.SmartCard.PcScSharp.SCardModule;
 using TMClientWPF.Helpers;
 using TMClientWPF.Messages;
 using TMClientWPF.Models;
@@ -32,6 +31,8 @@ using Tachosys.Files;
 
 namespace TMClientWPF.Service
 {
+    using TachoFile = TMClientWPF.Models.TachoFile;
+
     public class DigiVuReaderService : IDigiVuReaderService, IService
     {
         const string tachosysUrl = "https://dcweb.tachosys.com/upgrades/service.asmx";
@@ -414,11 +415,11 @@ namespace TMClientWPF.Service
                         GetTextFromFileStatus(item.Status),
                         item.Type, 
                         item.Overview,
-                        canViewActivity: item.DaysOfActivity > 0 ,
-                        eventsFaults: item.EventsFaults,
+                        activity: item.DaysOfActivity > 0 ,
+                        eventsandfaults: item.EventsFaults,
                         speed: item.speed,
                         technical: item.Technical,
-                        vDOAdditional: item.VDOAdditional,
+                        vdo: item.VDOAdditional,
                         false
                     ));
 

@@ -3,12 +3,13 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.IO;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using PCSC;
 using VelvoVex.Core.DAO;
-using VelvoVex.Core.DAO.Objects.WtdCompany;
+using static VelvoVex.Core.DAO.Objects.WtdCompany;
 using VelvoVex.Core.SmartCard.Pcscsharp;
 using VelvoVex.Tachomaster.DriversHours.Base;
 using VelvoVex.Tachomaster.DriversHours.Base.src;
@@ -1618,7 +1619,7 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
             .Where(static c => c.EntryTime is not null);
         foreach (var condition in dated)
         {
-            flags.Add(ToTimeReal(condition.EntryTime), condition.Type);
+            flags.Add(ToTimeReal(condition.EntryTime), (SpecificConditionType)condition.Type);
         }
     }
 
@@ -1760,11 +1761,11 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
     {
         return rule switch
         {
-            EDefaultVehRule.AllRules => null,
-            EDefaultVehRule.UKRules => DriversHoursRuleSet.UK_Domestic,
-            EDefaultVehRule.GBIrelandRules => DriversHoursRuleSet.EC,
-            EDefaultVehRule.EURules => DriversHoursRuleSet.EC,
-            EDefaultVehRule.PSVUKRules => DriversHoursRuleSet.UK_Domestic_PSV,
+            EDefaultVehRule.none => null,
+            EDefaultVehRule.ukDomestic => DriversHoursRuleSet.UK_Domestic,
+            EDefaultVehRule.ecHgv => DriversHoursRuleSet.EC,
+            EDefaultVehRule.ecPsv => DriversHoursRuleSet.EC,
+            EDefaultVehRule.ukDomesticPsv => DriversHoursRuleSet.UK_Domestic_PSV,
             _ => null
         };
     }
@@ -2094,14 +2095,14 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
             ruleSet, shortDailyRestsThisWeek, weeklyRestDue, now);
 
         return new QuickAnalysis(
-            FinalActivity: finalActivityTime,
-            DrivingRemaining: drivingRemaining,
-            ProjectedDrivingRemaining: projectedDrivingRemaining,
-            ExtensionRemaining: extensionRemaining,
-            ExtensionAvailable: extensionAvailable,
-            ShortDailyRestsThisWeek: shortDailyRestsThisWeek,
-            RestRemainingRequired: restRemainingRequired,
-            WeeklyRestDue: weeklyRestDue
+            lastActivityTime: finalActivityTime,
+            driveAvailableToday: drivingRemaining,
+            driveAvailableTomorrow: projectedDrivingRemaining,
+            driveAvailableFortnight: extensionRemaining,
+            driven910HoursThisWeek: extensionAvailable,
+            shortDailyRestsThisWeek: shortDailyRestsThisWeek,
+            restRemainingRequired: restRemainingRequired,
+            weeklyRestDue: weeklyRestDue
         );
     }
 

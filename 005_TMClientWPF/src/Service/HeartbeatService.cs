@@ -10,7 +10,6 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Threading;
 using System.Threading.Tasks;
-using TMClientWPF.Windows;
 using System.Reflection;
 using System.Diagnostics;
 using System.Windows;

@@ -4,7 +4,6 @@ using System.Text.Json;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
 using System.Windows;
-using TMClientWPF.Extensions;
 using TMClientWPF.Helpers;
 using TMClientWPF.Messages;
 using TMClientWPF.Models;

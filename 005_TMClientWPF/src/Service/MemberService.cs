@@ -1,4 +1,3 @@
-using VelvoVex.Core.Objects.WTD;
 using TMClientWPF.Models;
 using TMClientWPF.Models.Dto;
 using TMClientWPF.Settings;

@@ -1,4 +1,4 @@
-using VelvoVex.Core.DAO.Objects.Membership;
+using static VelvoVex.Core.DAO.Objects.Membership;
 using TMClientWPF.Settings;
 
 namespace TMClientWPF.Service
@@ -23,7 +23,7 @@ namespace TMClientWPF.Service
         /// </summary>
         public bool CheckMembership()
         {
-            if (CompanySettings.MembershipState == EMembershipStatus.DEMO && CompanySettings.DemoExpiry > DateTime.Today)
+            if (CompanySettings.MembershipState == EMembershipStatus.demo && CompanySettings.DemoExpiry > DateTime.Today)
             {
                 MembershipMsg = "Your trial membership will end on " + CompanySettings.DemoExpiry.MyDate();
                 return true;

@@ -13,7 +13,6 @@ using Tachosys.digiDevice.Files;
 using Tachosys.Files;
 using TMClientWPF.Messages;
 using TMClientWPF.Models;
-using TMClientWPF.Models.Objects;
 using TMClientWPF.Service;
 
 namespace TMClientWPF.Service

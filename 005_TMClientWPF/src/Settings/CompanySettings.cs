@@ -1,6 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
-using VelvoVex.Core.DAO.Objects.Membership;
-using VelvoVex.Core.DAO.Objects.WtdCompany;
+using static VelvoVex.Core.DAO.Objects.Membership;
+using static VelvoVex.Core.DAO.Objects.WtdCompany;
 using TMClientWPF.Messages;
 using TMClientWPF.Models.Dto;
 

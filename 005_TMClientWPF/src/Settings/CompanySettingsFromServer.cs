@@ -1,5 +1,5 @@
-using VelvoVex.Core.DAO.Objects.Membership;
-using VelvoVex.Core.DAO.Objects.WtdCompany;
+using static VelvoVex.Core.DAO.Objects.Membership;
+using static VelvoVex.Core.DAO.Objects.WtdCompany;
 using TMClientWPF.Models.Dto;
 
 namespace TMClientWPF.Settings;

@@ -1,4 +1,5 @@
 using TMClientWPF.Models.Dto;
+using TMClientWPF.Service;
 
 namespace TMClientWPF.Settings;
 

@@ -3,6 +3,8 @@ using System.Collections.ObjectModel;
 using TMClientWPF.Helpers;
 using TMClientWPF.Models;
 using TMClientWPF.Service;
+using System.Windows.Media;
+using TMClientWPF.Resources.Controls;
 
 namespace TMClientWPF.ViewModels;
 
@@ -49,6 +51,31 @@ public class ActivityViewModel : ObservableObject
     /// </summary>
     public static ActivityViewModel Create(double hours, ActivityType activityType, int totalMinutes)
         => new() { Hours = hours, Type = activityType, Minutes = (int)Math.Round(hours / 100.0 * totalMinutes) };
+
+    /// <summary>The segment's share of the day, in percent (the chart's name for <see cref="Hours"/>).</summary>
+    public double Length => Hours;
+
+    public ActivityType Activity => Type;
+
+    public Color Colour => Type switch
+    {
+        ActivityType.Driving => ActivityColours.Drive,
+        ActivityType.Work => ActivityColours.Work,
+        ActivityType.Availability => ActivityColours.Availability,
+        ActivityType.Rest => ActivityColours.Rest,
+        _ => Colors.Gray
+    };
+
+    public string Tooltip => string.IsNullOrEmpty(Time) ? Name : $"{Name} {Time}";
+
+    /// <summary>Bar height on the distribution chart: driving tallest, rest lowest.</summary>
+    public HorizontalDistributionChart.DistributionItemHeight Height => Type switch
+    {
+        ActivityType.Driving => HorizontalDistributionChart.DistributionItemHeight.Full,
+        ActivityType.Work => HorizontalDistributionChart.DistributionItemHeight.ThreeQuarter,
+        ActivityType.Availability => HorizontalDistributionChart.DistributionItemHeight.Half,
+        _ => HorizontalDistributionChart.DistributionItemHeight.Quarter
+    };
 }
 
 /// <summary>
@@ -69,6 +96,12 @@ public class TmActivityChartItemViewModel : ObservableObject
     public TmActivityChartCollectionViewModel TmActivityCollection { get; set; }
     public string Date { get; set; }
     public double DateWidth { get; set; }
+
+    // The day as the results page reads it.
+    public string DayLabelText => Date;
+    public List<ActivityViewModel> Data => TmActivityCollection.Items.ToList();
+    public int DayMinutes => TmActivityCollection.DayMinutes;
+    public Func<double, string> ClockAt => TmActivityCollection.TooltipClock;
 }
 
 /// <summary>

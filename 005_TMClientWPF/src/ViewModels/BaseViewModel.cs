@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using DataAccessLibrary;
 using TMClientWPF.Messages;
 using TMClientWPF.Service;
 using TMClientWPF.ViewModels.ViewModelResources;

@@ -26,8 +26,8 @@ public partial class CalendarPickerButtonViewModel : ObservableObject
         bool isVisible,
         Dictionary<CalendarPickerButtonState, CalendarPickerButtonState> stateToggleMapping,
         Dictionary<CalendarPickerButtonState, string> stateTooltipMapping,
-        CalendarPickerButtonState state,
-        string toolTip)
+        CalendarPickerButtonState state = default,
+        string toolTip = null)
     {
         Text = text;
         State = state;

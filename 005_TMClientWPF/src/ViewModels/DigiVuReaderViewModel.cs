@@ -8,7 +8,6 @@ using TMClientWPF.Helpers;
 using TMClientWPF.Messages;
 using TMClientWPF.Service;
 using TMClientWPF.ViewModels.ViewModelResources;
-using static TMClientWPF.Service.EquipmentService;
 
 namespace TMClientWPF.ViewModels
 {
@@ -421,8 +420,7 @@ namespace TMClientWPF.ViewModels
                 ? $"Uploaded {recTotal} file{(recTotal == 1 ? string.Empty : "s")}."
                 : "There were no new files to upload.";
 
-            // The alert is not awaited, so the list reloads while it is still showing.
-            _ = _alertService.DisplayAlert(string.Empty, Info, "OK");
+            _alertService.DisplayAlert(string.Empty, Info, "OK");
 
             // Reloading from the service picks up the upload state the service now records.
             LoadTachoFiles();
@@ -456,7 +454,7 @@ namespace TMClientWPF.ViewModels
                 Info = $"No files were deleted";
             }
 
-            _ = _alertService.DisplayAlert(string.Empty, Info, "OK");
+            _alertService.DisplayAlert(string.Empty, Info, "OK");
 
             LoadTachoFiles();
         }
@@ -481,7 +479,7 @@ namespace TMClientWPF.ViewModels
 
             Info = $"Deleted {recTotal} file{(recTotal == 1 ? string.Empty : "s")}.";
 
-           _ = _alertService.DisplayAlert(string.Empty, Info, "OK");
+           _alertService.DisplayAlert(string.Empty, Info, "OK");
 
             // One refresh after the loop stands in for the per-file refreshes that were held back.
             RefreshTiles();
@@ -554,7 +552,7 @@ namespace TMClientWPF.ViewModels
 
             Info = $"Uploaded {recTotal} file{(recTotal == 1 ? string.Empty : "s")}.";
 
-            _ = _alertService.DisplayAlert(string.Empty, Info, "OK");
+            _alertService.DisplayAlert(string.Empty, Info, "OK");
 
             RefreshTiles();
             ApplyFilter();
@@ -581,7 +579,7 @@ namespace TMClientWPF.ViewModels
             // The tile is refreshed before the alert so it already reflects the outcome.
             RefreshTiles();
 
-            _ = _alertService.DisplayAlert(string.Empty, Info, "OK");
+            _alertService.DisplayAlert(string.Empty, Info, "OK");
         }
 
         [RelayCommand]

@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using System.Windows.Controls;
-using TMClientWPF.Services;
 using TMClientWPF.Views;
 
 namespace TMClientWPF.ViewModels

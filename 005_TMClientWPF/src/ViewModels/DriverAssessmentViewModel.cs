@@ -4,13 +4,11 @@ using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using VelvoVex.Core.SmartCard.Pcscsharp;
-using VelvoVex.Tachomaster.DriversHours.Main07.Classes;
 using System.Diagnostics.CodeAnalysis;
 using System.Net.Http;
 using System.Windows;
 using Tachosys.System;
 using TMClientWPF.Models;
-using TMClientWPF.Services;
 
 namespace TMClientWPF.ViewModels
 {

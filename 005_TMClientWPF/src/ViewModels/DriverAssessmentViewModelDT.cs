@@ -1,11 +1,8 @@
-using VelvoVex.Tachomaster.DriversHours.Main07.Classes;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Threading;
 using Tachosys.System;
-using TachoUtilities.Tacho;
-using TachoUtilities.Tacho.Base;
 
 namespace TMClientWPF.ViewModels
 {

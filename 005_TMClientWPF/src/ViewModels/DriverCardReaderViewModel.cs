@@ -1191,7 +1191,7 @@ namespace TMClientWPF.ViewModels
       // The DIP test runs only on the first pass, with no results yet and the map confirmed with
       // OK. Reopening the map from the results, or closing it any other way, never runs the test
       // again.
-      if (HasResults || message.State != EmploymentMapFinishedMessage.CloseAction.OKPressed)
+      if (HasResults || message.State != EmploymentMapFinishedState.Saved)
         return;
 
       // A card image is held but no card is in the slot, as after a file read or a removed card.

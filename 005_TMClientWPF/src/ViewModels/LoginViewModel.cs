@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using TMClientWPF.Helpers;
 using TMClientWPF.Messages;
-using TMClientWPF.Properties;
 using TMClientWPF.Service;
 
 namespace TMClientWPF.ViewModels

@@ -9,7 +9,7 @@ using TMClientWPF.Helpers;
 using TMClientWPF.Messages;
 using TMClientWPF.Models;
 using TMClientWPF.Service;
-using static TMClientWPF.ViewModels.ViewModelResources;
+using TMClientWPF.ViewModels.ViewModelResources;
 
 public partial class SettingsViewModel : BaseViewModel
 {

@@ -3,7 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using System;
 using TMClientWPF.Service;
-using static TMClientWPF.ViewModels.ViewModelResources;
+using TMClientWPF.ViewModels.ViewModelResources;
 
 namespace TMClientWPF.ViewModels;
 public partial class TachoFilesViewModel : ObservableObject

@@ -57,10 +57,10 @@ public static class CardDutyDeriver
             Begin = place.IsBegin,
             Source = place.Type switch
             {
-                CardPlaceEntryType.ManualEntry => MarkSource.ManualEntry,
-                CardPlaceEntryType.GenerateAndManualEntry => MarkSource.ManualEntry,
-                CardPlaceEntryType.GenerateByVehicleUnit => MarkSource.AssumedByVu,
-                CardPlaceEntryType.ManualEntryAndGenerateByVehicleUnit => MarkSource.AssumedByVu,
+                CardPlaceEntryType.BeginManualEntry => MarkSource.ManualEntry,
+                CardPlaceEntryType.EndManualEntry => MarkSource.ManualEntry,
+                CardPlaceEntryType.BeginAssumedByVu => MarkSource.AssumedByVu,
+                CardPlaceEntryType.EndAssumedByVu => MarkSource.AssumedByVu,
                 _ => MarkSource.Card,
             },
         };

@@ -60,7 +60,7 @@ public static class WorkingTimeInfringementText
         return kind is { } k ? new WorkingTimeInfringement(k, infringement.OccurredAtUtc, TitleOf(k), infringement, evaluationZone) : null;
     }
 
-    public static string Detail(WorkingTimeInfringement infringement, IDisplayTimeService displayTime)
+    public static string Detail(this WorkingTimeInfringement infringement, IDisplayTimeService displayTime)
     {
         ArgumentNullException.ThrowIfNull(infringement);
         ArgumentNullException.ThrowIfNull(displayTime);

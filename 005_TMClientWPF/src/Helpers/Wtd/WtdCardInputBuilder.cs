@@ -37,7 +37,7 @@ public static class WtdCardInputBuilder
             }
         }
         // Only places with a known entry type are kept.
-        var places = (generation.Places ?? []).Where(p => Enum.IsDefined(p.EntryType)).Select(p => new CardPlaceEntry(AsUtc(p.EntryTime), p.EntryType)).ToList();
+        var places = (generation.Places ?? []).Where(p => Enum.IsDefined(p.EntryType)).Select(p => new CardPlaceEntry(AsUtc(p.EntryTime), (CardPlaceEntryType)p.EntryType)).ToList();
         // A vehicle use without a first use is left out.
         var vehicles = (generation.VehiclesUsed ?? []).Where(v => v.FirstUse.HasValue).Select(v => new CardVehicleUse(AsUtc(v.FirstUse!.Value), v.LastUse is { } last ? AsUtc(last) : null, v.Registration.Number)).ToList();
         return new CardTimeline(timeline, places, vehicles);

@@ -1,5 +1,5 @@
 using Microsoft.Extensions.Logging;
-using VelvoVex.Core.DAO.Objects.WtdCompany;
+using static VelvoVex.Core.DAO.Objects.WtdCompany;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -134,12 +134,12 @@ namespace TMClientWPF.Models.Card
                 DateTime minDate = latestDrivingDate.AddDays(-28);
 
                 // Company default: credit the most recent recorded driving day.
-                if (CompanySettings.DefaultEmploymentMap == EDefaultEmployMap.LastCardRecordDateDepartureDepot)
+                if (CompanySettings.DefaultEmploymentMap == EDefaultEmployMap.lastDay)
                     addTachoData(latestDrivingDate, true, true, false, false, false);
 
                 // Only this setting makes place and activity days take the defaults flag. Vehicle
                 // days always pass true.
-                bool defaultsApply = CompanySettings.DefaultEmploymentMap == EDefaultEmployMap.AllRecordedCardDaysTachoDefault;
+                bool defaultsApply = CompanySettings.DefaultEmploymentMap == EDefaultEmployMap.all;
 
                 // Add each day on which the driver entered a place within the window.
                 foreach (CardPlaceRecord place in gen1.Places)
@@ -163,7 +163,7 @@ namespace TMClientWPF.Models.Card
 
                 // Credit vehicle-use days, validating each against the company vehicle list
                 // so unknown vehicles don't create phantom days.
-                if (CompanySettings.DefaultEmploymentMap != EDefaultEmployMap.LastCardRecordDateDepartureDepot)
+                if (CompanySettings.DefaultEmploymentMap != EDefaultEmployMap.lastDay)
                 {
                     // Under LastCardRecordDateDepartureDepot, no vehicle days are added at all.
                     foreach (CardVehicleRecord vehicle in gen1.VehiclesUsed)

@@ -1,5 +1,7 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
+using PCSC;
+using VelvoVex.Core.SmartCard.Pcscsharp.Model;
 
 namespace TMClientWPF.Models.Card
 {

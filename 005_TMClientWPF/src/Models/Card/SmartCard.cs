@@ -1,8 +1,5 @@
 using PCSC;
-using PCSC.Iso7816;
-using VelvoVex.Core.Card.Model;
 using VelvoVex.Core.SmartCard.Pcscsharp;
-using VelvoVex.Tachomaster.Comms.Files.SmartCard;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,3 +1,5 @@
+using VelvoVex.Core.SmartCard.Pcscsharp.Model;
+
 namespace TMClientWPF.Models.Card
 {
     /// <summary>

@@ -21,11 +21,11 @@ public enum CardPlaceEntryType
 {
     BeginCardInsertion,
     EndCardInsertion,
-    Ignored,
     BeginManualEntry,
     EndManualEntry,
     BeginAssumedByVu,
-    EndAssumedByVu
+    EndAssumedByVu,
+    Ignored
 }
 
 public sealed record CardPlaceEntry(DateTime TimeUtc, CardPlaceEntryType Type)

@@ -10,7 +10,12 @@ public enum WorkingTimeInfringementKind
     ShortBreak,
     WeeklyRest,
     AdditionalWeeklyRest,
-    OutOfScope
+    OutOfScope,
+    SixHourRule,
+    NotEnoughBreak,
+    NotEnoughRestBetweenShifts,
+    NightWork,
+    WeeklyHours
 }
 
 public sealed record WorkingTimeInfringement(

@@ -183,14 +183,14 @@ namespace TMClientWPF.ViewModels.Kiosk
             WeakReferenceMessenger.Default.Register<RegisterOutboxChangedMessage>(
                 this,
                 static (recipient, _) =>
-                    _ = ((KioskRegisterAttemptsViewModel)recipient).RefreshAsync()
+                    ((KioskRegisterAttemptsViewModel)recipient).RefreshAsync()
             );
 
             // A display timezone change refreshes the log rather than waiting for a visit.
             WeakReferenceMessenger.Default.Register<DisplayTimeZoneChangedMessage>(
                 this,
                 static (recipient, _) =>
-                    _ = ((KioskRegisterAttemptsViewModel)recipient).RefreshAsync()
+                    ((KioskRegisterAttemptsViewModel)recipient).RefreshAsync()
             );
         }
 

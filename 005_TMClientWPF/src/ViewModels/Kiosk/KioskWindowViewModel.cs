@@ -7,7 +7,7 @@ using Serilog;
 using TMClientWPF.Helpers;
 using TMClientWPF.Messages;
 using TMClientWPF.Service;
-using VersionInfo = TMClientWPF.Helpers.VersionInfo;
+using VersionInfo = TMClientWPF.VersionInfo;
 
 namespace TMClientWPF.ViewModels.Kiosk;
 

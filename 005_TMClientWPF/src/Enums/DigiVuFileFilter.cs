@@ -1,0 +1,3 @@
+namespace TMClientWPF.Enums;
+
+public enum DigiVuFileFilter { New, Uploaded, All }

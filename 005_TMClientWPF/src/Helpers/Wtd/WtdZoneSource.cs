@@ -1,0 +1,3 @@
+namespace TMClientWPF.Helpers.Wtd;
+
+public enum WtdZoneSource { Company, Pc }

@@ -1,0 +1,20 @@
+namespace TMClientWPF.Models;
+
+public enum DriversHoursRuleSet { AETR, EC, UK_Domestic, UK_Domestic_PSV }
+
+public enum MapServerStates { OnServer, NotOnServer }
+
+/// <summary>Where an employee is shown on the site register.</summary>
+public enum RegisterRowPresence { OnSite, Away, OffSite }
+
+/// <summary>How the PIN of an outbox row was, or is to be, checked.</summary>
+public enum RegisterPinGate { Online, Local, Unverified, Match }
+
+public enum RegisterOutboxStatus { Pending, Acked, Failed }
+
+public enum ActivityLogKind { Card, CardRead, DipTest, Upload, VuDownload }
+
+/// <summary>Employment types as the server names them.</summary>
+public enum EmploymentTypes { permanent, casual, agency }
+
+public enum EmploymentState { NoActivities, ActivitiesOnThisDay, AlreadyEmployed, AlreadyNotEmployed, EmployedVehicleMatch, NewlySelected, OutOfScope }

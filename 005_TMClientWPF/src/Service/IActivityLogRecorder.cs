@@ -1,0 +1,6 @@
+namespace TMClientWPF.Service;
+
+public interface IActivityLogRecorder : IService
+{
+    void Start();
+}

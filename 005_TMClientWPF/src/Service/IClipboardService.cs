@@ -1,0 +1,6 @@
+namespace TMClientWPF.Service;
+
+public interface IClipboardService : IService
+{
+    bool SetText(string text);
+}

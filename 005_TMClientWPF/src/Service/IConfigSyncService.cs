@@ -1,0 +1,6 @@
+namespace TMClientWPF.Service;
+
+public interface IConfigSyncService : IService
+{
+    void Initialize();
+}

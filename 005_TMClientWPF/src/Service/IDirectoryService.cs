@@ -1,0 +1,12 @@
+namespace TMClientWPF.Service;
+
+public interface IDirectoryService : IService
+{
+    string GetDigiVuFirmwareUpgradesDirectory();
+    string GetDatabaseDirectory();
+    string GetDatabaseFilePath();
+    string GetWebCacheDirectory();
+    string GetLogDirectory();
+    string GetAppDirectory();
+    string GetLogoCacheDirectory();
+}

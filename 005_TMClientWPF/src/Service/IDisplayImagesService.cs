@@ -1,0 +1,16 @@
+using TMClientWPF.Service;
+using TMClientWPF.ViewModels;
+
+namespace TMClientWPF.Service;
+
+public interface IDisplayImagesService : IService
+{
+    List<CardImageViewModel> GetAllImages();
+    int GetImageCount();
+    int UploadAllToTGM();
+    bool UploadToTgm(int id);
+    bool UploadToTgm(CardImageViewModel img);
+    FileSaveResult SaveToFile(int id);
+    FileSaveResult SaveToFile(string fileReference, byte[] fileData);
+    Task<bool> DeleteImage(int imgId, bool notifyUser);
+}

@@ -1,0 +1,7 @@
+namespace TMClientWPF.Service;
+
+public interface ILoginService : IService
+{
+    Task Login();
+    Task<bool> IsAuthenticated();
+}

@@ -1,0 +1,7 @@
+namespace TMClientWPF.Service;
+
+public interface IMembershipService : IService
+{
+    string MembershipMsg { get; }
+    bool CheckMembership();
+}

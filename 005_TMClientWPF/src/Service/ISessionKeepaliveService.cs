@@ -1,0 +1,6 @@
+namespace TMClientWPF.Service;
+
+public interface ISessionKeepaliveService : IService
+{
+    void EnableForStandardMode();
+}

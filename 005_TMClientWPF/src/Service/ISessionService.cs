@@ -1,0 +1,10 @@
+namespace TMClientWPF.Service;
+
+public interface ISessionService : IService
+{
+    void RemoveAll();
+    void SetSession(string sessionKey, string hash);
+    bool CheckSession();
+    string GetSessionKey();
+    string GetSessionHash();
+}

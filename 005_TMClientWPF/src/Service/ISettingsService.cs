@@ -1,0 +1,5 @@
+namespace TMClientWPF.Service;
+
+public interface ISettingsService : IService
+{
+}

@@ -1,0 +1,3 @@
+namespace TMClientWPF.ViewModels.Kiosk;
+
+public enum RegisterAttemptTone { Sent, Pending, Muted, Warning, Error }
