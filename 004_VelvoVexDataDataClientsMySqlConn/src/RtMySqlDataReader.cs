@@ -43,7 +43,13 @@ public class RtMySqlDataReader(MySqlDataReader reader) : IRtMySqlDataReader
     public decimal GetDecimal(int i) => _r.GetDecimal(i);
     public DateTime GetDateTime(int i) => _r.GetDateTime(i);
     public byte[] GetBlob(int i) => (byte[])_r.GetValue(i);
-    public IRtMySqlDateTime GetMySqlDateTime(int i) => new RtMySqlDateTime(_r.GetMySqlDateTime(i));
+    /// <summary>
+    /// A date read as text (callers CAST it AS CHAR, which keeps a zero date) is taken from its
+    /// "yyyy-MM-dd HH:mm:ss" numbers, as the driver does for a date column.
+    /// </summary>
+    public IRtMySqlDateTime GetMySqlDateTime(int i) => new RtMySqlDateTime(_r.GetValue(i) is string s
+        && s.Split('-', ' ', ':', '.').Select(int.Parse).Concat(new int[6]).ToArray() is var p
+        ? new MySqlDateTime(p[0], p[1], p[2], p[3], p[4], p[5], 0) : _r.GetMySqlDateTime(i));
 
     public string GetStringN(int i) => _r.IsDBNull(i) ? null : _r.GetString(i);
     public bool? GetBooleanN(int i) => _r.IsDBNull(i) ? null : _r.GetBoolean(i);

@@ -1,0 +1,96 @@
+using VelvoVex.Core.DAO.Objects;
+using VelvoVex.Data.DataClients.MySqlConnector;
+using static VelvoVex.Core.DAO.Objects.SamsaraDownloadLog;
+
+namespace VelvoVex.Core.DAO.Tests;
+
+public class TableClassTests : IClassFixture<TestDb>
+{
+    readonly TestDb _db;
+    public TableClassTests(TestDb db)
+    {
+        _db = db;
+        _db.Create("samsara_download_log", "company");
+    }
+
+    static readonly DateTime T0 = new(2024, 3, 4, 5, 6, 7);
+
+    [Fact]
+    public void GeneratedClassStoresAndLoadsRows()
+    {
+        using var sql = _db.Open();
+        var a = new SamsaraDownloadLog(1, 10, "TC1", "dl-a", T0, EDownloadType.vu);
+        var b = new SamsaraDownloadLog(2, 20, "TC2", "dl-b", T0, EDownloadType.driver);
+        a.Insert(sql);
+        Assert.Equal((int)sql.LastInsertID, a.Id);
+        Assert.StartsWith("INSERT IGNORE INTO", b.Insert(sql, SqlAtt.EInsertOption.InsertIgnore));
+        Assert.Equal(a.Id + 1, b.Id);
+        Assert.Equal("vu", sql.ExecScString("SELECT download_type FROM samsara_download_log WHERE id = " + a.Id));
+
+        SamsaraDownloadLog r = SamsaraDownloadLog.Select(sql, a.Id);
+        Assert.Equal((1, 10, "TC1", "dl-a", T0, EDownloadType.vu), (r.SamsaraCompId, r.SamsaraCompLogId, r.CompCode, r.DownloadId, r.DownloadT, r.DownloadType));
+        Assert.Null(SamsaraDownloadLog.Select(sql, 999));
+
+        r.DownloadType = EDownloadType.driver;
+        r.DownloadId = "dl-a2";
+        r.Update(sql);
+        r = SamsaraDownloadLog.Select(sql, a.Id);
+        Assert.Equal(("dl-a2", EDownloadType.driver), (r.DownloadId, r.DownloadType));
+
+        Assert.Equal(new[] { a.Id, b.Id }, SamsaraDownloadLog.SelectList(sql, "download_type = 'driver'").Select(x => x.Id).Order());
+        _db.Exec("INSERT INTO company (comp_code, name) VALUES ('TC2', 'Two')");
+        Assert.Equal(b.Id, SamsaraDownloadLog.SelectList_WithJoin(sql, "company ON company.comp_code = samsara_download_log.comp_code", "company.name = 'Two'").Single().Id);
+    }
+
+    [Fact]
+    public void BulkInsertSplitsAtThePacketSize()
+    {
+        using var sql = _db.Open();
+        string id = new string('x', 250);
+        var rows = Enumerable.Range(0, 4000).Select(i => new SamsaraDownloadLog(i, i, "BULK", id, T0, EDownloadType.vu)).ToList();
+        int before = Inserts(sql);
+        SamsaraDownloadLog.BulkInsert(sql, rows);
+        Assert.Equal(2, Inserts(sql) - before);
+        Assert.Equal(4000, sql.ExecScInt("SELECT COUNT(*) FROM samsara_download_log WHERE comp_code = 'BULK'"));
+        SamsaraDownloadLog.BulkInsert(sql, new List<SamsaraDownloadLog>());
+        Assert.Equal(2, Inserts(sql) - before);
+
+        static int Inserts(Sql s) => s.ExecScInt("SELECT VARIABLE_VALUE FROM information_schema.SESSION_STATUS WHERE VARIABLE_NAME = 'COM_INSERT'");
+    }
+
+    [Fact]
+    public void TableCacheServesSecondSelectUntilFlushAll()
+    {
+        using var sql = _db.Open();
+        var a = new SamsaraDownloadLog(3, 30, "TC3", "cached", T0, EDownloadType.vu);
+        a.Insert(sql);
+        Assert.Equal("cached", SamsaraDownloadLog.Select(sql, a.Id, true).DownloadId);
+        IAutoCache cache = AutoCache.Items.Single(c => c.CacheTableName == "samsara_download_log");
+        Assert.Contains(cache.Items, x => x.CacheKey == "PK_" + a.Id);
+
+        sql.ExecNon("UPDATE samsara_download_log SET download_id = 'changed' WHERE id = " + a.Id);
+        Assert.Equal("cached", SamsaraDownloadLog.Select(sql, a.Id, true).DownloadId);
+        Assert.Equal("changed", SamsaraDownloadLog.Select(sql, a.Id).DownloadId);
+
+        AutoCache.FlushAll();
+        Assert.Equal(0, cache.Count());
+        Assert.Equal("changed", SamsaraDownloadLog.Select(sql, a.Id, true).DownloadId);
+
+        SamsaraDownloadLog.SelectList(sql, "id = " + a.Id, addResultToCache: true);
+        sql.ExecNon("UPDATE samsara_download_log SET download_id = 'again' WHERE id = " + a.Id);
+        Assert.Equal("changed", SamsaraDownloadLog.Select(sql, a.Id, true).DownloadId);
+    }
+
+    [Fact]
+    public void RepoSingletonRunsTheInjectedSelects()
+    {
+        _db.Create("rk_profile");
+        _db.Exec("INSERT INTO rk_profile (id, comp_code, descript) VALUES (1, 'RP1', 'one'), (2, 'RP1', 'two'), (3, 'RP2', 'other')");
+        using var sql = _db.Open();
+        Assert.Equal(new[] { "one", "two" }, RkProfile.SelectList(sql, "comp_code = 'RP1' ORDER BY id", addResultToCache: true).Select(x => x.Descript));
+        sql.ExecNon("UPDATE rk_profile SET descript = 'changed' WHERE id = 2");
+        Assert.Equal("two", RkProfile.Select(sql, 2, useCache: true).Descript);
+        Assert.Equal("changed", RkProfile.Select(sql, 2).Descript);
+        Assert.Null(RkProfile.Select(sql, 9));
+    }
+}
