@@ -166,6 +166,7 @@ namespace TMClientWPF.Service
             else
             {
                 DigiVuReaderAttached = true;
+                Device = device;
                 deviceIdentity = device.Identity;
                 DeviceSerialNumber = deviceIdentity.SerialNumber.ToString();             
 
@@ -316,7 +317,7 @@ namespace TMClientWPF.Service
         public List<TachoFile> LoadTachoFiles()
         {
             List<TachoFile> fileList = new List<TachoFile>();
-
+            tachosysTool?.ReloadDigiDeviceDetails();
           
 
             // Only Card and Vu entries become TachoFiles. Other directory entry types are left out
@@ -1120,6 +1121,7 @@ namespace TMClientWPF.Service
 
 
             WeakReferenceMessenger.Default.Send(new DigiVuReaderStatusMessage(DigiVuReadStatus.DigiVuNotInserted, "No device detected", DeviceSerialNumber, DeviceType));
+            WeakReferenceMessenger.Default.Send(new DigiVuRemovedMessage());
         }
 
         public bool ShutdownDigiAuthenticate()

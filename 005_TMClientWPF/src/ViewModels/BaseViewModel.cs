@@ -81,6 +81,7 @@ public partial class BaseViewModel : ObservableObject
         WeakReferenceMessenger.Default.Register<ReaderRemovedMessage>(this, ReaderRemoved);
         WeakReferenceMessenger.Default.Register<DigiVuAttachedMessage>(this, DigiVuAttached);
         WeakReferenceMessenger.Default.Register<DigiVuRemovedMessage>(this, DigiVuRemoved);
+        WeakReferenceMessenger.Default.Register<DigiVuFirmwareUpgradingMessage>(this, DigiVuFirmwareUpgrading);
         WeakReferenceMessenger.Default.Register<GenericAlertMessage>(this, GenericAlert);
         WeakReferenceMessenger.Default.Register<RemoveAlertMessage>(this, HandleRemoveAlertMessage);
     }

@@ -197,6 +197,7 @@ namespace TMClientWPF.ViewModels
                         DeviceType = _digiVuReaderService.DeviceType;
                         DeviceSerialNo = _digiVuReaderService.DeviceSerialNumber;
                         DeviceFrameworkVersion = _digiVuReaderService.DeviceVersion;
+                        ShowUpgrade = _digiVuReaderService.ShowUpgradeButton = _digiVuReaderService.IsFirmwareUpgradeAvailable(_digiVuReaderService.Device).Result;
                         break;
 
                     case DigiVuReadStatus.DigiVuNotInserted:
@@ -481,9 +482,8 @@ namespace TMClientWPF.ViewModels
 
            _alertService.DisplayAlert(string.Empty, Info, "OK");
 
-            // One refresh after the loop stands in for the per-file refreshes that were held back.
-            RefreshTiles();
-            ApplyFilter();
+            // One reload after the loop stands in for the per-file refreshes that were held back.
+            LoadTachoFiles();
         }
 
         private async Task<int> DeleteChosenFiles(bool deleteAll = false)
