@@ -3,6 +3,7 @@ using TMClientWPF.Service;
 
 namespace TMClientWPF.Tests;
 
+[Collection("Messenger")]
 public class KeepaliveTests
 {
     private sealed class Clock(DateTimeOffset now) : TimeProvider

@@ -2,7 +2,8 @@ namespace TMClientWPF.Models;
 
 public enum DriversHoursRuleSet { AETR, EC, UK_Domestic, UK_Domestic_PSV }
 
-public enum MapServerStates { OnServer, NotOnServer }
+/// <summary>A map day's state on the server: 1 employed, 0 not employed; negative when the server has no entry.</summary>
+public enum MapServerStates { NotOnServer = -1, NotEmployed = 0, Employed = 1 }
 
 /// <summary>Where an employee is shown on the site register.</summary>
 public enum RegisterRowPresence { OnSite, Away, OffSite }

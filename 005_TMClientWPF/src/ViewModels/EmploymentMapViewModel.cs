@@ -559,6 +559,7 @@ public partial class EmploymentMapViewModel : BaseViewModel
         
         // Update the employment map, the card dir and save to server
         _employmentMapService.UpdateEmploymentMap(_cardEmployMap, newStates);
+        _employmentMapService.SaveToLocalDb(_cardEmployMap);
         _employmentMapService.SaveToServer(_cardEmployMap, _cardEmployMap.MemCode, SelectedAgency?.Id, SelectedContract?.Id, SelectedSite?.Id);
 
 

@@ -528,9 +528,11 @@ namespace TMClientWPF.ViewModels
       RefreshGreeting(_pendingUploadService?.GetTotalCount() ?? 0);
     }
 
-    /// <summary>Refreshes the Support panel when the company settings change.</summary>
+    /// <summary>Refreshes the Support panel and the membership notice when the company settings change.</summary>
     private void OnCompanySettingsUpdated(object recipient, CompanySettingsUpdatedMessage message)
     {
+      ShowMembershipStatus = _membershipService.CheckMembership();
+      MembershipStatusMsg = _membershipService.MembershipMsg;
       RefreshSupportDetails();
       DisplayFileCount();
     }

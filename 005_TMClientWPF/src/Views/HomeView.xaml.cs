@@ -10,10 +10,9 @@ namespace TMClientWPF.Views
     public partial class HomeView : AdaptivePageView
     {
         /// <summary>
-        /// Uses the keyless base constructor, so the view model gets no OnNavigatedTo or
-        /// OnDisappearing calls.
+        /// Uses the keyed base constructor, so the view model refreshes on every visit.
         /// </summary>
-        public HomeView(HomeViewModel viewModel) : base(viewModel)
+        public HomeView(HomeViewModel viewModel) : base(viewModel, "home")
         {
             InitializeComponent();
         }

@@ -1,0 +1,82 @@
+using System.Net;
+using TMClientWPF.Models;
+using TMClientWPF.Service;
+
+namespace TMClientWPF.Tests;
+
+public class EmploymentMapJobTests
+{
+    private sealed class Clock(DateTimeOffset now) : TimeProvider
+    {
+        public override DateTimeOffset GetUtcNow() => now;
+    }
+
+    private static byte[] U(long value, int bytes)
+    {
+        var b = new byte[bytes];
+        for (int i = bytes - 1; i >= 0; i--, value >>= 8) b[i] = (byte)value;
+        return b;
+    }
+
+    private static byte[] Ef(int fid, params byte[][] payload)
+    {
+        var p = payload.SelectMany(x => x).ToArray();
+        return [.. U(fid, 2), 0, .. U(p.Length, 2), .. p];
+    }
+
+    /// <summary>A Gen1 driver card image holding driving on the given days (EF 0501 and 0504 only).</summary>
+    private static byte[] CardWithActivityOn(params DateTime[] days)
+    {
+        var records = new List<byte>();
+        int previous = 0, newest = 0;
+        foreach (var day in days)
+        {
+            newest = records.Count;
+            // Previous and own record length, date, presence counter, distance, one change: driving from 06:00.
+            records.AddRange([.. U(previous, 2), .. U(14, 2), .. U(new DateTimeOffset(day).ToUnixTimeSeconds(), 4), 0, 1, 0, 50, .. U((3 << 11) | 360, 2)]);
+            previous = 14;
+        }
+        return [.. Ef(0x0501, [1, 0x00, 0x01, 12, 24], U(13776, 2), U(84, 2), [112]),
+                .. Ef(0x0504, U(0, 2), U(newest, 2), records.ToArray(), new byte[30])];
+    }
+
+    [Fact]
+    public async Task Card_days_are_merged_with_the_servers_map_and_saved_to_server_and_locally()
+    {
+        var client = new Client(r => r.RequestUri!.AbsolutePath switch
+        {
+            "/Member/GetMemberEmploymentType" => FakeApi.Json(HttpStatusCode.OK, "{\"memCode\":7,\"employmentType\":\"agency\",\"agencyDefault\":3}"),
+            "/member/SelectMemberEmploymentMap" => FakeApi.Json(HttpStatusCode.OK,
+                "{\"memCode\":7,\"dtFrom\":\"2026-03-02T00:00:00\",\"dtTo\":\"2026-03-05T00:00:00\",\"map\":\"0v10\"}"),
+            _ => new HttpResponseMessage(HttpStatusCode.OK),
+        });
+        var service = new EmploymentMapService(client.Logger, client.TachomasterApi, client.Rest, client.Database,
+            new CardImageDecoder(client.Logger), new Clock(new DateTimeOffset(2026, 3, 10, 12, 0, 0, TimeSpan.Zero)));
+        var image = new TgCardImg { Id = 1, CardOrRegNo = "DB12345678901234", FileData = CardWithActivityOn(new DateTime(2026, 3, 2, 0, 0, 0, DateTimeKind.Utc), new DateTime(2026, 3, 5, 0, 0, 0, DateTimeKind.Utc)) };
+
+        var map = service.CreateDriversEmploymentMap(image, "Ann Smith", new DateTime(1980, 1, 2))!;
+
+        Assert.Equal(EmploymentTypes.agency, service.LastReadEmploymentType);
+        Assert.Equal("/member/SelectMemberEmploymentMap?memCode=7&dtFrom=2026-03-02&dtTo=2026-03-05",
+            client.Api.Requests.Last().Request.RequestUri!.PathAndQuery);
+        // The server's map decides the days it knows: 2nd not employed, 3rd a vehicle match, 4th employed, 5th not.
+        Assert.Equal([false, false, true, false], map.Values.Select(d => d.Employed));
+        Assert.True(map.Values[1].VehicleMatch);
+
+        // The operator marks the 5th as worked and saves.
+        Assert.True(service.UpdateEmploymentMap(map, new SortedList<DateTime, EmploymentState> { [new DateTime(2026, 3, 5)] = EmploymentState.NewlySelected }));
+        service.SaveToLocalDb(map);
+        service.SaveToServer(map, map.MemCode, 3, null, 2);
+
+        var saved = client.Api.Requests.Single(r => r.Request.RequestUri!.AbsolutePath == "/Member/InsertEmploymentMap").Body;
+        Assert.Contains("\"memCode\":\"7\"", saved);
+        Assert.Contains("\"map\":\"0v11\"", saved);
+        Assert.Equal("{\"memCode\":7,\"agency\":3,\"contract\":null,\"site\":2}",
+            client.Api.Requests.Single(r => r.Request.RequestUri!.AbsolutePath == "/Member/SetEmploymentMapInfo").Body);
+        var database = client.Database.Database;
+        for (int i = 0; i < 100 && database.GetAll<TgCardEmployMap>().Count() < 4; i++) await Task.Delay(20);
+        var rows = database.GetAll<TgCardEmployMap>().OrderBy(r => r.MapDay).ToList();
+        Assert.Equal([MapServerStates.NotEmployed, MapServerStates.NotEmployed, MapServerStates.Employed, MapServerStates.NotEmployed], rows.Select(r => r.ServerStates));
+        Assert.True(rows.All(r => r.MemCode == 7) && rows[3].Employed && rows[0].TachoData);
+    }
+}
