@@ -8,7 +8,7 @@ public enum MapServerStates { OnServer, NotOnServer }
 public enum RegisterRowPresence { OnSite, Away, OffSite }
 
 /// <summary>How the PIN of an outbox row was, or is to be, checked.</summary>
-public enum RegisterPinGate { Online, Local, Unverified, Match }
+public enum RegisterPinGate { Online, Local, Unverified }
 
 public enum RegisterOutboxStatus { Pending, Acked, Failed }
 

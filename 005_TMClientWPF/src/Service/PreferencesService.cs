@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
+using System.Text.Json;
 
 namespace TMClientWPF.Service;
 
@@ -13,19 +15,43 @@ public class PreferencesService : IPreferencesService
     private readonly ILoggingService _logger;
     private readonly IConfigurationService _configurationService;
     /// <summary>
-    /// Values are kept only in this dictionary, and nothing in this class saves them.
+    /// Values are kept in this dictionary. Only those named in _persistedPreferences are also saved,
+    /// and only when a directory service is given.
     /// </summary>
     private readonly Dictionary<string, string> _preferences;
     /// <summary>
     /// Values set under these names are masked in the log. The match is case-sensitive.
     /// </summary>
     private readonly string[] _protectedPreferences = ["UserName"];
+    /// <summary>
+    /// Values set under these names are written to preferences.json in the app folder and read back
+    /// on construction, so the kiosk's offline start finds the last company, member and site after a
+    /// restart.
+    /// </summary>
+    private readonly string[] _persistedPreferences = ["CompCode", "LoggedInMemCode", "KioskLastSiteNo"];
+    private readonly string? _persistedPath;
 
-    public PreferencesService(ILoggingService logger, IConfigurationService configurationService)
+    public PreferencesService(ILoggingService logger, IConfigurationService configurationService, IDirectoryService? directoryService = null)
     {
         _logger = logger;
         _configurationService = configurationService;
         _preferences = new Dictionary<string, string>();
+        if (directoryService == null) return;
+
+        _persistedPath = Path.Combine(directoryService.GetAppDirectory(), "preferences.json");
+        try
+        {
+            if (File.Exists(_persistedPath))
+            {
+                var saved = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(_persistedPath)) ?? [];
+                foreach (var pair in saved.Where(p => _persistedPreferences.Contains(p.Key)))
+                    _preferences[pair.Key] = pair.Value;
+            }
+        }
+        catch (Exception ex)
+        {
+            _logger.Log(Microsoft.Extensions.Logging.LogLevel.Warning, $"Could not read the saved preferences. {ex.Message}");
+        }
     }
 
     /// <summary>
@@ -47,6 +73,25 @@ public class PreferencesService : IPreferencesService
         else
         {
             _preferences.Add(preferenceName, preferenceValue);
+        }
+
+        if (_persistedPath != null && _persistedPreferences.Contains(preferenceName))
+            Save();
+    }
+
+    private void Save()
+    {
+        try
+        {
+            lock (_persistedPreferences)
+            {
+                var saved = _preferences.Where(p => _persistedPreferences.Contains(p.Key)).ToDictionary(p => p.Key, p => p.Value);
+                File.WriteAllText(_persistedPath!, JsonSerializer.Serialize(saved));
+            }
+        }
+        catch (Exception ex)
+        {
+            _logger.Log(Microsoft.Extensions.Logging.LogLevel.Warning, $"Could not save the preferences. {ex.Message}");
         }
     }
 

@@ -213,7 +213,7 @@ public class RegisterOutboxFlusher : IRegisterOutboxFlusher
             case RegisterSendVerdict.Rejected:
                 // A WRONG_PIN for an event that had matched the offline cache means the cache
                 // disagrees with the server, so the cache has gone stale and is dropped.
-                var stale = result.Code == WrongPinCode && row.PinGateValue == RegisterPinGate.Match;
+                var stale = result.Code == WrongPinCode && row.PinGateValue == RegisterPinGate.Local;
                 // The rejection code is stored as given unless the cache was found stale.
                 await _store.MarkFailedAsync(row, stale ? StalePinCacheCode : result.Code!, result.Reason).ConfigureAwait(false);
                 if (stale)
