@@ -15,6 +15,7 @@ public class EarnedRecognitionTests : IClassFixture<TestDb>
     public void PeriodsAreFourIsoWeeksAndLongYearPeriod13HasFive()
     {
         Assert.True(RTIsoWeek.IsLongYear(2026));
+        Assert.True(RTIsoWeek.IsLongYear(2381));
         Assert.Equal(new DateTime(2025, 12, 29), RTIsoWeek.GetFirstISOWeekOfYear(2026));
 
         ErPeriod p1 = ErPeriod.GetErPeriod(2026, 1);
