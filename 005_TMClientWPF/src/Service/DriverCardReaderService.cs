@@ -1994,7 +1994,7 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
             var msgList = data.DriverHours.GetAlarms().Get();
             foreach (var message in msgList)
             {
-                data.Infringements.Add(new DipTestInfringement(message.T, message.Gfp.ToString(), message.ExtraDetails, message.Code.ToString()));
+                data.Infringements.Add(new DipTestInfringement(message.T, message.Gfp?.ToString(), message.ExtraDetails, message.Code.ToString()));
             }
         }
     }

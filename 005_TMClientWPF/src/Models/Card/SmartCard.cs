@@ -328,7 +328,7 @@ namespace TMClientWPF.Models.Card
         protected bool writeData(SCardReader r, int page, int start, byte[] indata)
         {
             // UPDATE BINARY writes at offset page x 256 + start.
-            byte[] comm = new byte[] { 0x00, 0xD6, (byte)page, (byte)start };
+            byte[] comm = new byte[] { 0x00, 0xD6, (byte)page, (byte)start, (byte)indata.Length };
             var v = comm.ToList();
             v.AddRange(indata);
 
@@ -779,7 +779,7 @@ namespace TMClientWPF.Models.Card
 
             // The response is the signature followed by the status word, so 90 00 is expected at
             // index signatureLength.
-            if (System.BitConverter.ToString(new byte[] { t[signatureLength], t[signatureLength + 1] }) == "90-00")
+            if (t.Length >= signatureLength + 2 && System.BitConverter.ToString(new byte[] { t[signatureLength], t[signatureLength + 1] }) == "90-00")
             {
                 Array.Copy(t, signature, signatureLength);
                 return true;
@@ -806,11 +806,10 @@ namespace TMClientWPF.Models.Card
                 fileType = sig ? FileTypeG1Sig : FileTypeG1Data;
 
             fileHeader[2] = fileType;
-            // blocks is the number of full 256-byte pages before the last one, and left is the
-            // byte count of that last page (1 to 256). Example: 600 gives blocks 2 and left 88.
-            // 512 gives blocks 1 and left 256, which the byte cast stores as 0.
-            int blocks = ((length + pageSize - 1) / pageSize) - 1;
-            int left = length - (blocks * pageSize);
+            // The length is stored big-endian: blocks is the number of full 256-byte pages and
+            // left the bytes after them. Example: 600 gives blocks 2 and left 88, 512 gives 2 and 0.
+            int blocks = length / pageSize;
+            int left = length % pageSize;
             fileHeader[3] = (byte)blocks;
             fileHeader[4] = (byte)left;
 

@@ -44,14 +44,18 @@ namespace TMClientWPF.Models.DipTest
         /// <summary>Get the Tacho Summary drive from this driver's activity.</summary>
         public EDrive GetDrive()
         {
-            // Only driving and work are told apart. Availability, rest, NoActivity and any other
-            // value all become Other.
+            // Rest, and time with no recorded activity (card withdrawn), is rest. Availability and
+            // any other value become Other.
             switch (Activity)
             {
                 case ActivityTypeCode.DailyDriving:
                     return EDrive.Driving;
                 case ActivityTypeCode.Work:
                     return EDrive.Working;
+                case ActivityTypeCode.Rest:
+                case ActivityTypeCode.NoActivity:
+                case ActivityTypeCode.Other:
+                    return EDrive.Rest;
                 default:
                     return EDrive.Other;
             }
