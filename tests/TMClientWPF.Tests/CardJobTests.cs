@@ -18,12 +18,14 @@ internal static class Cards
     private static byte[] Signed(bool gen2, int fid, params byte[][] payload) =>
         Cat(Ef(fid, gen2 ? 2 : 0, payload), Ef(fid, gen2 ? 3 : 1, Zero(gen2 ? 64 : 128)));
 
-    /// <summary>Rest, then driving in blocks with 45-minute breaks: 7 hours on a clean day, 11 on a long one.</summary>
+    /// <summary>Two days ago rest, then driving in blocks with 45-minute breaks: 7 hours on a clean day, 11 on a long one.</summary>
     private static byte[] Activity(bool longDay)
     {
         var day = Day(0, Today.AddDays(-2), 1, 500, Act(0, 0), Act(3, 360), Act(0, 600), Act(3, 645),
             longDay ? Cat(Act(0, 885), Act(3, 930), Act(0, 1110)) : Act(0, 825));
-        return Cat(U(0, 2), U(0, 2), day, Zero(13776 - day.Length));
+        // Today: an hour's driving from midnight.
+        var today = Day(day.Length, Today, 2, 80, Act(3, 0), Act(0, 60));
+        return Cat(U(0, 2), U(day.Length, 2), day, today, Zero(13776 - day.Length - today.Length));
     }
 
     /// <summary>The application's files in the order the client reads them; Gen2 also downloads EF Card_Download.</summary>
@@ -205,7 +207,7 @@ public class CardJobTests
         // Eleven hours of driving, an hour over the extended daily limit; breaks and rest are not counted as work.
         Assert.Equal(longDay ? ["drive=660"] : [], result.Infringements[DriversHoursRuleSet.EC].Select(i => i.Description.Split('&')[0]));
         Assert.Equal(!longDay, result.Infringements.Values.All(i => i.Count == 0));
-        Assert.Equal(TimeSpan.FromHours(9), result.Analysis[DriversHoursRuleSet.EC].DriveAvailableToday);
+        Assert.Equal(TimeSpan.FromHours(8), result.Analysis[DriversHoursRuleSet.EC].DriveAvailableToday);
         Assert.Equal((1, "JOHN"), (result.Assessment.Prohibited, result.DriverDetails.Name.Split(", ")[1].Trim()));
         Assert.True(result.WorkingTime.Available);
     }
@@ -256,7 +258,7 @@ public class CardJobTests
         var result = inbox.WaitFor<DipTestCompleteMessage>().Result;
         Assert.True(SpinWait.SpinUntil(() => kiosk.ShowResult, 5000));
         Assert.Equal(("SMITH, JOHN ", "DTEST00000000101", 1), (kiosk.DriverName, kiosk.CardNumber, result.Assessment.Prohibited));
-        Assert.Single(kiosk.ChartDays);
+        Assert.Equal(2, kiosk.ChartDays.Count);
         Assert.True(kiosk.HasInfringements);
     }
 
