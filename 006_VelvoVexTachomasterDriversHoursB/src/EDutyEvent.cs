@@ -8,6 +8,6 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
 		none,
 		startWork,
 		endWork,
-		notSet = none, NoRestDay = none, start = startWork
+		notSet = none, start = startWork, NoRestDay = startWork
 	}
 }

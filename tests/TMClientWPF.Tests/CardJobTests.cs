@@ -142,7 +142,8 @@ public class CardJobTests
         using var inbox = new Inbox();
         Insert(client, Cards.Image(gen2));
         var alerts = new Alerts(true);
-        var reader = Reader(client, alerts);
+        // Disposed at the end, so its reader monitor does not read the next test's card.
+        using var reader = Reader(client, alerts);
         reader.EnableProhibitedUploadPrompt();
         new ActivityLogRecorder(activityLog, reader).Start();
 
@@ -204,8 +205,9 @@ public class CardJobTests
 
         var result = inbox.WaitFor<DipTestCompleteMessage>().Result;
         Assert.Equal(Enum.GetValues<DriversHoursRuleSet>(), result.Infringements.Keys.Order());
-        // Eleven hours of driving, an hour over the extended daily limit; breaks and rest are not counted as work.
-        Assert.Equal(longDay ? ["drive=660"] : [], result.Infringements[DriversHoursRuleSet.EC].Select(i => i.Description.Split('&')[0]));
+        // Eleven hours of driving, an hour over the EC extended and the UK domestic daily limits; breaks and rest are not work.
+        foreach (var ruleSet in new[] { DriversHoursRuleSet.EC, DriversHoursRuleSet.UK_Domestic })
+            Assert.Equal(longDay ? ["drive=660"] : [], result.Infringements[ruleSet].Select(i => i.Description.Split('&')[0]));
         Assert.Equal(!longDay, result.Infringements.Values.All(i => i.Count == 0));
         Assert.Equal(TimeSpan.FromHours(8), result.Analysis[DriversHoursRuleSet.EC].DriveAvailableToday);
         Assert.Equal((1, "JOHN"), (result.Assessment.Prohibited, result.DriverDetails.Name.Split(", ")[1].Trim()));
@@ -250,7 +252,8 @@ public class CardJobTests
         File.Delete(path);
         var displayTime = new DisplayTimeService(client.Configuration, TimeProvider.System,
             Microsoft.Extensions.Logging.Abstractions.NullLogger<DisplayTimeService>.Instance);
-        var kiosk = new ViewModels.Kiosk.KioskDriverCardViewModel(Reader(client, new Alerts(true)), displayTime);
+        using var reader = Reader(client, new Alerts(true));
+        var kiosk = new ViewModels.Kiosk.KioskDriverCardViewModel(reader, displayTime);
 
         // The reader's monitor sees the card go in.
         File.WriteAllBytes(path, Cards.Image(gen2: false, longDay: true));
@@ -260,6 +263,7 @@ public class CardJobTests
         Assert.Equal(("SMITH, JOHN ", "DTEST00000000101", 1), (kiosk.DriverName, kiosk.CardNumber, result.Assessment.Prohibited));
         Assert.Equal(2, kiosk.ChartDays.Count);
         Assert.True(kiosk.HasInfringements);
+        WeakReferenceMessenger.Default.UnregisterAll(kiosk);
     }
 
     private static long U32(byte[] b) => (long)b[0] << 24 | (long)b[1] << 16 | (long)b[2] << 8 | b[3];
