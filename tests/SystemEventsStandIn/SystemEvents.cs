@@ -2,9 +2,9 @@
 // Windows: lets the client's tests build services that subscribe to them. No event is ever raised.
 namespace Microsoft.Win32;
 
-public enum SessionSwitchReason { ConsoleConnect = 1, ConsoleDisconnect, RemoteConnect, RemoteDisconnect, SessionLogon, SessionLogoff, SessionLock, SessionUnlock, SessionRemoteControl }
+public enum SessionSwitchReason { ConsoleConnect = 1, ConsoleDisconnect, RemoteConnect, RemoteDisconnect, SessionLock = 7, SessionUnlock }
 
-public enum PowerModes { Resume = 1, StatusChange, Suspend }
+public enum PowerModes { Resume = 1, Suspend = 3 }
 
 public class SessionSwitchEventArgs(SessionSwitchReason reason) : EventArgs
 {

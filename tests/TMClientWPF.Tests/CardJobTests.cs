@@ -10,7 +10,7 @@ using static TachoFile.Tests.ImageBuilder;
 
 namespace TMClientWPF.Tests;
 
-/// <summary>Driver cards as the stand-in reader holds them: a download image, every file with its signature block.</summary>
+/// <summary>Driver cards as the stand-in reader holds them: a download image, files with their signature blocks.</summary>
 internal static class Cards
 {
     private static readonly DateTime Today = DateTime.UtcNow.Date;
