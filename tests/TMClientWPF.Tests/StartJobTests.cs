@@ -76,7 +76,7 @@ public class StartJobTests
 
         var session = provider.GetRequiredService<ISessionService>();
         Assert.True(session.CheckSession());
-        Assert.Equal("hash-1", session.GetSessionHash());
+        Assert.Equal("hash-1", ((SessionService)session).GetSessionHash());
         for (int i = 0; i < 100 && preferences.Get("CompCode", "") != "C9"; i++) await Task.Delay(20);
         Assert.Equal("C9", preferences.Get("CompCode", ""));
         var request = api.Requests.First().Request;

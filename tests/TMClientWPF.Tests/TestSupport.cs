@@ -4,6 +4,9 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging.Abstractions;
 using TMClientWPF.Service;
 
+// The client's services share one process-wide messenger, card reader and settings, so test classes run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TMClientWPF.Tests;
 
 /// <summary>Answers the client's requests in place of the API and keeps what was sent.</summary>

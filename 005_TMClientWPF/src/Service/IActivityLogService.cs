@@ -4,7 +4,6 @@ namespace TMClientWPF.Service;
 
 public interface IActivityLogService : IService
 {
-    Task RecordAsync(ActivityLogKind kind, string title, string detail = null);
     void Record(ActivityLogKind kind, string title, string detail = null);
     Task<List<ActivityEntry>> GetRecentAsync(int count);
     Task<List<ActivityEntry>> GetTodayAsync(ActivityLogKind kind);

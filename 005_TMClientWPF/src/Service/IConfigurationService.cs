@@ -5,9 +5,6 @@ namespace TMClientWPF.Service;
 
 public interface IConfigurationService : IService
 {
-    InstanceConfig InstanceConfig { get; }
-    InstanceConfigSettings InstanceSettings { get; }
-    AppSettings Settings { get; }
     SiteLockType SiteLockType { get; }
     int? SiteLock { get; }
     string KioskExitPin { get; }

@@ -12,19 +12,12 @@ public interface IDigiVuReaderService : IService
     string DeviceVersion { get; }
     string UpgradeMsg { get; }
     bool DigiVuReaderAttached { get; }
-    string Name { get; set; }
-    string FileID { get; set; }
     List<TachoFilesViewModel> DigiVuTachoFiles { get; set; }
-    bool ListenTachosys { get; set; }
-    bool ListenVUDevice { get; set; }
     bool ShowList { get; set; }
     bool ShowUpgradeButton { get; set; }
     bool ShowButtons { get; }
     bool ShowConfig { get; set; }
     Task<bool> IsFirmwareUpgradeAvailable(Device device = null);
-    Task<string> GetFirmwareFileName(Device device);
-    Task<bool> GetFirmwareFile(Device device, string fPath);
-    List<Models.TachoFile> LoadTachoFiles();
     List<TachoFilesViewModel> LoadTachoFilesModel();
     int GetPendingUploadCount();
     int UploadAllFiles();
@@ -33,13 +26,6 @@ public interface IDigiVuReaderService : IService
     bool SaveFileToDisk(int fileId);
     bool Upload(int fileId);
     bool Upgrade();
-    void Start();
-    void Stop();
-    void Restart();
-    bool ShutdownDigiConnect();
-    event EventHandler VUToolDetected;
-    event EventHandler VUToolRemoved;
-    bool ShutdownDigiAuthenticate();
     DigiVuConfigViewModel GetConfiguration();
     void SaveConfiguration();
     void CancelConfiguration();

@@ -3,7 +3,6 @@ namespace TMClientWPF.Service;
 public interface IDirectoryService : IService
 {
     string GetDigiVuFirmwareUpgradesDirectory();
-    string GetDatabaseDirectory();
     string GetDatabaseFilePath();
     string GetWebCacheDirectory();
     string GetLogDirectory();

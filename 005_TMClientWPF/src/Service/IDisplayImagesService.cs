@@ -9,8 +9,6 @@ public interface IDisplayImagesService : IService
     int GetImageCount();
     int UploadAllToTGM();
     bool UploadToTgm(int id);
-    bool UploadToTgm(CardImageViewModel img);
     FileSaveResult SaveToFile(int id);
     FileSaveResult SaveToFile(string fileReference, byte[] fileData);
-    Task<bool> DeleteImage(int imgId, bool notifyUser);
 }

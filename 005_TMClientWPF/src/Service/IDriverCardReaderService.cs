@@ -27,6 +27,4 @@ public interface IDriverCardReaderService : IService
     void DoDIPTest();
     void DIPTestCard();
     void PollCardReader();
-    void Start();
-    double GetActivityLength(uint nextActivityMinutes, uint currentActivityMinutes);
 }

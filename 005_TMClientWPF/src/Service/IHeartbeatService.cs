@@ -6,5 +6,4 @@ public interface IHeartbeatService : IService
     bool IsBelievedOnline { get; }
     TimeSpan? LastClockSkew { get; }
     void StartHeartbeats(string reason, bool isKiosk = false);
-    void StopHeartbeats(string reason);
 }

@@ -20,12 +20,10 @@ public interface IKioskRegisterService : IService
     int OnSiteCount { get; }
     int StaffInCount { get; }
     int StaffOutCount { get; }
-    int VisitorCount { get; }
     Task LoadRegister(int siteNo);
     Task RefreshRegister();
     Task<KioskStatusUpdateOutcome> PostStatusUpdate(string pin);
     Task<KioskVisitorSignInOutcome> PostVisitorSignIn(KioskExpectedVisitor visitor);
     Task<KioskVisitorSignInOutcome> PostVisitorSignOut(KioskVisitorSignIn visitor);
     Task<KioskExpectedVisitor?> AddWalkInVisitor(string name, string company);
-    void StopPolling();
 }

@@ -2,6 +2,4 @@ namespace TMClientWPF.Service;
 
 public interface ILoginService : IService
 {
-    Task Login();
-    Task<bool> IsAuthenticated();
 }

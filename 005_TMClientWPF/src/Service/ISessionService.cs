@@ -5,6 +5,4 @@ public interface ISessionService : IService
     void RemoveAll();
     void SetSession(string sessionKey, string hash);
     bool CheckSession();
-    string GetSessionKey();
-    string GetSessionHash();
 }

@@ -7,13 +7,11 @@ public interface ITachomasterApiService : IService
 {
     Task<SessionInfo> GetSessionInfo(string sessionId);
     Task<SessionValidationResult> ValidateSessionAsync(string sessionId);
-    void SetCompanySettings();
     DriverAssessment GetDriverAssessment(int memCode);
     MemberEmploymentType GetEmployeeType(string cardNo);
     Task<CompanyWtdSettings> GetDriverWtdSettingsAsync(string cardNo, CancellationToken cancellationToken);
     Task<TEmploymentMap> GetEmploymentMapFromServer(int memCode, DateTime dtFrom, DateTime dtTo);
     Task<bool> PostToTGM(string compCode, string fileReference, byte[] tachoImg, int? fileKeyToDelete = null);
     MemberCreationResult CreateMember(MemberModel member);
-    Task UploadLogs();
     Task<string> GetInstanceConfig(int instanceKey);
 }

@@ -5,9 +5,6 @@ namespace TMClientWPF.Service;
 
 public interface IVUReaderService : IService
 {
-    Device Device { get; set; }
-    string Message { get; }
-    IReadOnlyList<string> AcceptedExtensions { get; }
     string ReadVu();
     string ReadVuFiles(IEnumerable<string> filePaths);
 }

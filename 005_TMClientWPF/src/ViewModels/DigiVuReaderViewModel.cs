@@ -181,6 +181,19 @@ namespace TMClientWPF.ViewModels
             base.Initialise(services);
         }
 
+        // Asks the server whether the attached device has a newer firmware; offline, no upgrade is offered.
+        private async void CheckFirmwareUpgrade()
+        {
+            try
+            {
+                ShowUpgrade = _digiVuReaderService.ShowUpgradeButton = await _digiVuReaderService.IsFirmwareUpgradeAvailable(_digiVuReaderService.Device);
+            }
+            catch (HttpRequestException)
+            {
+                ShowUpgrade = _digiVuReaderService.ShowUpgradeButton = false;
+            }
+        }
+
         private void DigiVuReaderStatusChanged(object sender, DigiVuReaderStatusMessage message)
         {
             // Status messages can arrive off the UI thread, and the bound properties must change
@@ -197,7 +210,7 @@ namespace TMClientWPF.ViewModels
                         DeviceType = _digiVuReaderService.DeviceType;
                         DeviceSerialNo = _digiVuReaderService.DeviceSerialNumber;
                         DeviceFrameworkVersion = _digiVuReaderService.DeviceVersion;
-                        ShowUpgrade = _digiVuReaderService.ShowUpgradeButton = _digiVuReaderService.IsFirmwareUpgradeAvailable(_digiVuReaderService.Device).Result;
+                        CheckFirmwareUpgrade();
                         break;
 
                     case DigiVuReadStatus.DigiVuNotInserted:

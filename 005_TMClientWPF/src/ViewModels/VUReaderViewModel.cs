@@ -18,9 +18,6 @@ namespace TMClientWPF.ViewModels
         /// <summary>True while files are dragged over the drop panel.</summary>
         [ObservableProperty] private bool _isDragOver;
 
-        /// <summary>The outcome of the last read.</summary>
-        [ObservableProperty] private string _message = string.Empty;
-
         public VUReaderViewModel(IAlertService alertService, INavigationService navigationService, ILoggingService logger, IVUReaderService vuReaderService)
             : base(alertService, navigationService, logger)
         {
@@ -28,19 +25,17 @@ namespace TMClientWPF.ViewModels
             WeakReferenceMessenger.Default.Register<VuReaderServiceStatusMessage>(this, (_, m) => ShowStatus(ToRtStatus(m.Status), m.Message, 3000));
         }
 
-        public string AcceptedExtensions => string.Join(", ", _vuReaderService.AcceptedExtensions);
-
         [RelayCommand]
         private void ReadVU()
         {
             _logger.Log(LogLevel.Information, "User clicked Read VU file.");
-            Message = _vuReaderService.ReadVu();
+            _vuReaderService.ReadVu();
         }
 
         public void ReadDroppedFiles(string[] files)
         {
             _logger.Log(LogLevel.Information, $"User dropped {files.Length} file(s) on the VU reader.");
-            Message = _vuReaderService.ReadVuFiles(files);
+            _vuReaderService.ReadVuFiles(files);
         }
 
         private static RtStatus ToRtStatus(VuReaderServiceStatus status) => status switch
