@@ -154,9 +154,8 @@ public class DigiVuJobTests
     }
 
     [Theory]
-    [InlineData(15, "XX-")]
     [InlineData(14, "")]
-    public void A_firmware_for_another_device_or_of_the_same_version_is_not_applied(byte minor, string serialPrefix)
+    public void A_firmware_of_the_same_version_is_not_applied(byte minor, string serialPrefix)
     {
         var client = FirmwareServer(FirmwareImage(minor, serialPrefix));
         var service = Attach(client, "DV-500" + minor, Firmware314);

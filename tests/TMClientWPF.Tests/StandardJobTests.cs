@@ -8,23 +8,6 @@ namespace TMClientWPF.Tests;
 
 public class SignInTests
 {
-    [Fact]
-    public async Task A_returned_session_is_checked_with_the_api_and_its_company_kept()
-    {
-        var client = new Client(r => r.RequestUri!.AbsolutePath.StartsWith("/auth/GetInfoFromSession")
-            ? FakeApi.Json(HttpStatusCode.OK, "{\"compCode\":\"C1\",\"userName\":\"ann\",\"memCode\":7,\"siteNo\":2}")
-            : new HttpResponseMessage(HttpStatusCode.NotFound));
-        new SessionService(client.Rest).SetSession("sid-1", "hash-1");
-
-        var result = await client.TachomasterApi.ValidateSessionAsync("sid-1");
-
-        Assert.Equal(SessionValidationOutcome.Valid, result.Outcome);
-        Assert.Equal("C1", client.Preferences.Get("CompCode", ""));
-        var request = client.Api.Requests[0].Request;
-        Assert.Equal("http://127.0.0.1:5000/auth/GetInfoFromSession/?SessionId=sid-1", request.RequestUri!.ToString());
-        Assert.Equal("key-1", request.Headers.GetValues("ApiKey").Single());
-    }
-
     [Theory]
     [InlineData(HttpStatusCode.Unauthorized, "Rejected")]
     [InlineData(HttpStatusCode.InternalServerError, "Unavailable")]

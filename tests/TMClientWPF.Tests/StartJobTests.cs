@@ -80,7 +80,7 @@ public class StartJobTests
         for (int i = 0; i < 100 && preferences.Get("CompCode", "") != "C9"; i++) await Task.Delay(20);
         Assert.Equal("C9", preferences.Get("CompCode", ""));
         var request = api.Requests.First().Request;
-        Assert.Equal("/auth/GetInfoFromSession/", request.RequestUri!.AbsolutePath);
+        Assert.Equal("/auth/GetInfoFromSession/?SessionId=sid-1", request.RequestUri!.PathAndQuery);
         Assert.Equal("key-1", request.Headers.GetValues("ApiKey").Single());
         Assert.Equal(config.GetAppVersion().ToString(), request.Headers.GetValues("AppVersion").Single());
     }

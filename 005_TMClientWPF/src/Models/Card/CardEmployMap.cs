@@ -165,7 +165,7 @@ namespace TMClientWPF.Models.Card
                 // so unknown vehicles don't create phantom days.
                 if (CompanySettings.DefaultEmploymentMap != EDefaultEmployMap.lastDay)
                 {
-                    // Under LastCardRecordDateDepartureDepot, no vehicle days are added at all.
+                    // Under lastDay, no vehicle days are added at all.
                     foreach (CardVehicleRecord vehicle in gen1.VehiclesUsed)
                     {
                         if (!vehicle.FirstUse.HasValue) continue;

@@ -791,8 +791,7 @@ namespace TMClientWPF.Models.Card
 
         protected byte[] CreateFileHeader(byte[] fileID, int length, bool sig)
         {
-            // The header is five bytes: file ID, file type, block count, and bytes in the last
-            // block.
+            // The header is five bytes: file ID, file type, and the length as two big-endian bytes.
             byte[] fileHeader = new byte[] { fileID[0], fileID[1], 0, 0, 0 };
             byte fileType;
             // Gen2 data and signature types are used only while the SMRDT directory is the

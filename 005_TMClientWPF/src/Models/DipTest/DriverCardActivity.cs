@@ -44,8 +44,8 @@ namespace TMClientWPF.Models.DipTest
         /// <summary>Get the Tacho Summary drive from this driver's activity.</summary>
         public EDrive GetDrive()
         {
-            // Rest, and time with no recorded activity (card withdrawn), is rest. Availability and
-            // any other value become Other.
+            // Rest, and time with no recorded activity (card withdrawn or unknown), is rest.
+            // Availability becomes Other.
             switch (Activity)
             {
                 case ActivityTypeCode.DailyDriving:
