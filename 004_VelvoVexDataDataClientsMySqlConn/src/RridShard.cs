@@ -31,7 +31,9 @@ public class RridShard
             if (_cache.TryGetValue(rrid, out RridShard cached))
                 return cached;
 
-            using IRtMySqlDataReader r = sqlMain.Exec("SELECT db_host, db_name FROM tg_card_issue WHERE rrid = " + sqlMain.Esc(rrid) + " AND shard_state = 'setup_using'");
+            using IRtMySqlCommand cmd = sqlMain.GetCommand("SELECT db_host, db_name FROM tg_card_issue WHERE rrid = @rrid AND shard_state = 'setup_using'");
+            cmd.Parameters.AddWithValue("@rrid", rrid);
+            using IRtMySqlDataReader r = sqlMain.Exec(cmd);
             if (!r.Read() || r.IsDBNull(0) || r.IsDBNull(1))
                 return null;
 

@@ -25,7 +25,11 @@ SamsaraDownloadLog loaded = SamsaraDownloadLog.Select(sql, row.Id);
 Console.WriteLine($"Loaded:  {loaded}");
 
 SamsaraDownloadLog.Select(sql, row.Id, useCache: true);   // the first cached read fills the cache
-sql.ExecNon("UPDATE samsara_download_log SET download_id = 'changed' WHERE id = " + row.Id);
+using (var update = sql.GetCommand("UPDATE samsara_download_log SET download_id = 'changed' WHERE id = @id"))
+{
+    update.Parameters.AddWithValue("@id", row.Id);
+    update.ExecuteNonQuery();
+}
 Console.WriteLine($"Cached:  {SamsaraDownloadLog.Select(sql, row.Id, useCache: true).DownloadId} (table now holds '{SamsaraDownloadLog.Select(sql, row.Id).DownloadId}')");
 AutoCache.FlushAll();
 Console.WriteLine($"Flushed: {SamsaraDownloadLog.Select(sql, row.Id, useCache: true).DownloadId}");

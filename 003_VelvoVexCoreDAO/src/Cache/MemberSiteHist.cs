@@ -270,7 +270,7 @@ namespace VelvoVex.Core.DAO.Cache
         }
         public static void Write(ISql sqlPar, string compCode, int memCode, DateTime t, int site, ELogic logic, ESource source) {
             // Only entries with both a logic and a source are written.
-            if(logic == ELogic.do_not_write) { //"none" applies when at 0-5 und site is not detemined.
+            if(logic == ELogic.do_not_write) { //"do_not_write" applies when at 0-5 und site is not detemined.
                 //Don't store this in the site logger.
                 return;
             }

@@ -535,7 +535,7 @@ public class BuildEmploymentMap_Default
             string vals = string.Join(",", drItems.Select(x => SqlBase.escDate(x.T)).ToArray());
             foreach (DayRecord dr in drItems)
             {
-                // Every false branch in BuildDay sets a reason, so misc is only a fallback.
+                // Every false branch in BuildDay sets a reason, so unknown is only a fallback.
                 tgNotEmplItems.Add(new TgNotEmployMap(_memCode, dr.T, dr.NotReason ?? TgNotEmployMap.EReason.unknown));
             }
 

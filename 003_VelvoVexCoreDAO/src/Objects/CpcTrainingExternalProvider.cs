@@ -12,7 +12,7 @@ namespace VelvoVex.Core.DAO.Objects
     public class CpcTrainingExternalProvider : IDbCrud
     {
         /// <summary>Primary Key in database of auto inc type</summary>
-        [SqlName("id", PrimaryKey: true, Nullable: false, CreatedTimeStamp: true)]
+        [SqlName("id", PrimaryKey: true, AutoIncrement: true)]
         public uint Id { get; private set; }
 
         /// <summary>Property for database column 'comp_code'. </summary>

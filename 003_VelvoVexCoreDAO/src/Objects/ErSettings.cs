@@ -38,7 +38,7 @@ namespace VelvoVex.Core.DAO.Objects
         {
             _htOperatorSettings = new Dictionary<int, ErOperatorSettings>();
             _htOpId2Site = new Dictionary<int, List<SiteOpId>>();
-            _operatorSettingsItems = ErOperatorSettings.SelectList(sqlMain, "comp_code = " + sqlMain.Esc(compSettings.CompCode));
+            _operatorSettingsItems = ErOperatorSettings.SelectList(sqlMain).Where(o => o.CompCode == compSettings.CompCode).ToList();
             foreach (ErOperatorSettings opSettings in _operatorSettingsItems)
                 OperatorSiteMatching(sqlMain, compSettings, opSettings);
             OperatorDefault = GetOperatorSettings(compSettings.DefaultOpId);

@@ -18,7 +18,9 @@ namespace VelvoVex.Core.DAO.Objects
         public static FlGeofence Select(ISql sql, int recId)
         {
             var item = new FlGeofence();
-            using (IRtMySqlDataReader r = sql.Exec("SELECT rec_id FROM fl_geofence WHERE rec_id = " + sql.Esc(recId)))
+            using IRtMySqlCommand cmd = sql.GetCommand("SELECT rec_id FROM fl_geofence WHERE rec_id = @recId");
+            cmd.Parameters.AddWithValue("@recId", recId);
+            using (IRtMySqlDataReader r = sql.Exec(cmd))
                 return SqlAtt.PopulateSingle(item, r) ? item : null;
         }
     }

@@ -65,10 +65,10 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("last_vu_download_count")]
 		public int LastVuDownloadCount { get; set; }
 
-		[SqlName("created", Nullable: false)]
+		[SqlName("created", Nullable: false, ReadOnly: true)]
 		public DateTime Created { get; set; }
 
-		[SqlName("updated", Nullable: false)]
+		[SqlName("updated", Nullable: false, ReadOnly: true)]
 		public DateTime Updated { get; set; }
 		#endregion //Properties
 
@@ -620,7 +620,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[SqlName("comp_code")]
 		public string CompCode { get; set; }
 
-		[SqlName("t", Nullable: false)]
+		[SqlName("t", Nullable: false, ReadOnly: true)]
 		public DateTime T { get; set; }
 
 		[SqlName("in_error")]

@@ -443,9 +443,7 @@ namespace VelvoVex.Core.DAO.Objects
 		/// </summary>
 		public static TachosysDevice Select(ISql sql, string compCode, string registration)
 		{
-			var items = SelectList(sql, "comp_code = " + sql.Esc(compCode) + " AND registration = " + sql.Esc(registration));
-			if (items.Count == 0) { return null; }
-			return items[0];
+			return SelectList(sql).FirstOrDefault(d => d.CompCode == compCode && d.Registration == registration);
 		}
 
 		/// <summary>

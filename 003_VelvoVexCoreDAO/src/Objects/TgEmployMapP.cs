@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
@@ -10,7 +9,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// it and TgEmployMap.GetMap reads it back.
     /// </summary>
     [SqlName("tg_employ_map_p")]
-    public class TgEmployMapP : IDbCrud
+    public class TgEmployMapP
     {
         [SqlName("mem_code", PrimaryKey: true)]
         public int MemCode { get; private set; }
@@ -39,27 +38,6 @@ namespace VelvoVex.Core.DAO.Objects
         public override string ToString()
         {
             return $"[TgEmployMapP MemCode='{MemCode}' T='{T.MyDt()}' IsSet='{IsSet}' Source='{Source}' Logic='{Logic}' ]";
-        }
-
-        public string ToString_PrimaryKey()
-        {
-            return $"MemCode='{MemCode}' T='{T.MyDt()}'";
-        }
-
-        [DebuggerStepThrough]
-        public string Update(ISql sql)
-        {
-            string query = SqlAtt.GetUpdateQuery(this);
-            sql.ExecNon(query);
-            return query;
-        }
-
-        [DebuggerStepThrough]
-        public string Insert(ISql sql)
-        {
-            string query = SqlAtt.GetInsertQuery(this);
-            sql.ExecNon(query);
-            return query;
         }
 
         public static void BulkInsert(ISql sql, IEnumerable<TgEmployMapP> items, bool includePrimaryKey = true, SqlAtt.EInsertOption insertOption = default(SqlAtt.EInsertOption))

@@ -96,7 +96,7 @@ namespace VelvoVex.Core.DAO.Objects
             tgMicrolise.Insert(sqlMain);
 
             // Only dbms05 writes the bytes to the blob store here. For every location other than
-            // dbms, card_data in the main row is null, but card_data_size still holds the full
+            // dbms04, card_data in the main row is null, but card_data_size still holds the full
             // length.
             if (imgLocation == EImgLocation.dbms05)
             {

@@ -9,7 +9,7 @@ namespace VelvoVex.Core.DAO.Objects
     /// rec_id.
     /// </summary>
     [SqlName("tg_microlise_05")]
-    public class TgMicrolise05 : IDbCrud
+    public class TgMicrolise05
     {
         [SqlName("rec_id", PrimaryKey: true)]
         public ulong RecId { get; private set; }
@@ -35,22 +35,9 @@ namespace VelvoVex.Core.DAO.Objects
             CardDataSize = cardDataSize;
         }
 
-        public string ToString_PrimaryKey()
-        {
-            return $"[PK RecId='{RecId}' ]";
-        }
-
         public override string ToString()
         {
             return $"[TgMicrolise05 RecId='{RecId}' TerminalId='{TerminalId}' CompCode='{CompCode}' CardDataSize='{CardDataSize}' ]";
-        }
-
-        [DebuggerStepThrough]
-        public string Update(ISql sql)
-        {
-            string query = SqlAtt.GetUpdateQuery(this);
-            sql.ExecNon(query);
-            return query;
         }
 
         [DebuggerStepThrough]

@@ -52,7 +52,6 @@ public enum SCardState
 [Flags]
 public enum SCRState
 {
-    Unaware = 0,
     Unknown = 0x0004,
     Empty = 0x0010,
     Present = 0x0020,
