@@ -5,5 +5,5 @@ public static class Constants
     /// <summary>
     /// One mebibyte: the size the bulk inserts batch their statements to.
     /// </summary>
-    public const int _1MB = 1024 * 1024;
+    public const int _1MB = VelvoVex.Data.DataClients.MySqlConnector.SqlAtt.maxPacketSize;
 }

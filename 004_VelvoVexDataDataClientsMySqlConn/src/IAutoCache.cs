@@ -18,7 +18,4 @@ public interface IAutoCache
 public interface ICacheRec
 {
     string CacheKey { get; }
-    DateTime Created { get; }
-    TimeSpan Age { get; }
-    object ItemAsObject { get; }
 }

@@ -6,20 +6,11 @@ namespace VelvoVex.Data.DataClients.MySqlConnector;
 /// The host and database that hold one card holder's (RRID's) data, as set up in tg_card_issue on
 /// the main server. Found shards are kept for the life of the process; a miss is not kept.
 /// </summary>
-public class RridShard
+public class RridShard : Shard
 {
-    public int Rrid { get; private set; }
-    public string DbHost { get; private set; }
-    public string DbName { get; private set; }
-
     private static readonly Dictionary<int, RridShard> _cache = new();
 
-    private RridShard(int rrid, string dbHost, string dbName)
-    {
-        Rrid = rrid;
-        DbHost = dbHost;
-        DbName = dbName;
-    }
+    private RridShard(string dbHost, string dbName) : base(dbHost, dbName) { }
 
     /// <summary>
     /// Returns null when the RRID has no shard that is set up and in use.
@@ -37,12 +28,9 @@ public class RridShard
             if (!r.Read() || r.IsDBNull(0) || r.IsDBNull(1))
                 return null;
 
-            RridShard rs = new(rrid, r.GetString(0), r.GetString(1));
+            RridShard rs = new(r.GetString(0), r.GetString(1));
             _cache.Add(rrid, rs);
             return rs;
         }
     }
-
-    public override string ToString()
-        => $"[RridShard rrid='{Rrid}' dbHost='{DbHost}' dbName='{DbName}']";
 }

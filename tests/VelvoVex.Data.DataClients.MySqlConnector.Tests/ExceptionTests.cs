@@ -76,14 +76,9 @@ public class ExceptionTests : IClassFixture<TestDb>
     public void QueryRunnerRunsAndRethrowsWhatItCannotRetry()
     {
         QueryRunner.RunQuery(TestDb.Host, _db.Name, "INSERT INTO small VALUES (1)");
-        Assert.Equal(1, QueryRunnerCount());
+        using (ISql sql = _db.Open())
+            Assert.Equal(1, sql.ExecScInt("SELECT COUNT(*) FROM small WHERE v = 1"));
         Assert.Throws<MySqlOutOfRangeValueException>(() => QueryRunner.RunQuery(TestDb.Host, _db.Name, OutOfRange));
-    }
-
-    private int QueryRunnerCount()
-    {
-        using ISql sql = _db.Open();
-        return sql.ExecScInt("SELECT COUNT(*) FROM small WHERE v = 1");
     }
 
     [Fact]

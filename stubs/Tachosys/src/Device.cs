@@ -155,24 +155,15 @@ public class Device
     private static FileEntry Describe(string file, byte[] data)
     {
         var entry = new FileEntry { File = file, Name = Path.GetFileNameWithoutExtension(file), Length = data.Length };
-        TachoImage image;
-        try
-        {
-            image = TachoImage.Parse(data);
-        }
-        catch (Exception)
-        {
-            // Empty or unreadable: kept as a file of no known kind.
-            return entry;
-        }
-        if (image is DriverCardImage card && card.Identification != null)
+        TachoImage? image = Tachosys.Files.TachographFile.Recognise(data);
+        if (image is DriverCardImage card)
         {
             entry.Type = Types.DriverCard;
             entry.Name = $"{card.Identification.HolderFirstNames} {card.Identification.HolderSurname}".Trim();
             entry.Identification = card.Identification.CardNumber;
             entry.DaysOfActivity = card.Primary?.DriverActivity?.DailyRecords.Count ?? 0;
         }
-        else if (image is VehicleUnitImage vu && image.Raw.Treps.Count > 0)
+        else if (image is VehicleUnitImage vu)
         {
             entry.Type = Types.VehicleUnit;
             entry.Name = vu.Overview?.Registration?.Number ?? entry.Name;
@@ -181,11 +172,12 @@ public class Device
             // One slot per record kind 1 to 5 (overview, activities, events and faults, speed,
             // technical data), holding the record code found for it.
             foreach (var trep in image.Raw.Treps)
-                if ((trep.TrepId & 0x0F) is >= 1 and <= 5)
-                    entry.TREPs[(trep.TrepId & 0x0F) - 1] = trep.TrepId;
+                if ((trep.TrepId & 0x0F) is >= 1 and <= 5 and var part)
+                    entry.TREPs[part - 1] = trep.TrepId;
         }
         else
         {
+            // Empty, unreadable or of no known kind.
             return entry;
         }
         entry.Blocks = image.Raw.CardEfs.Count + image.Raw.Treps.Count;
@@ -205,9 +197,9 @@ public class DeviceIdentity
     public string DeviceType { get; }
 }
 
-public readonly record struct FirmwareVersion(int Major, int Minor, int Edition) : IComparable<FirmwareVersion>
+public readonly record struct FirmwareVersion(int Major, int Minor, int Edition)
 {
-    public int CompareTo(FirmwareVersion other) =>
+    private int CompareTo(FirmwareVersion other) =>
         (Major, Minor, Edition).CompareTo((other.Major, other.Minor, other.Edition));
 
     public static bool operator >(FirmwareVersion a, FirmwareVersion b) => a.CompareTo(b) > 0;

@@ -9,17 +9,29 @@ public class TachographFile
 {
     public TachographFile(byte[] data)
     {
+        // Not a tachograph file: it has neither part and no file name of its own.
+        TachoImage? image = Recognise(data);
+        if (image is DriverCardImage card)
+            DriverCard = new DriverCardData(card.Identification.CardNumber);
+        else if (image is VehicleUnitImage vu)
+            VehicleUnit = new VehicleUnitData(vu.Overview?.Vin ?? "", vu.Overview?.Registration?.Number);
+    }
+
+    /// <summary>
+    /// The data as a card download with its identification or a VU download with TREPs; null for
+    /// anything else, unreadable data included.
+    /// </summary>
+    internal static TachoImage? Recognise(byte[] data)
+    {
         try
         {
             TachoImage image = TachoImage.Parse(data);
-            if (image is DriverCardImage card && card.Identification != null)
-                DriverCard = new DriverCardData(card.Identification.CardNumber);
-            else if (image is VehicleUnitImage vu && image.Raw.Treps.Count > 0)
-                VehicleUnit = new VehicleUnitData(vu.Overview?.Vin ?? "", vu.Overview?.Registration?.Number);
+            return image is DriverCardImage { Identification: not null } || image is VehicleUnitImage && image.Raw.Treps.Count > 0
+                ? image : null;
         }
         catch (Exception)
         {
-            // Not a tachograph file: it has neither part and no file name of its own.
+            return null;
         }
     }
 
