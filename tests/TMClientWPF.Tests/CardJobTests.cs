@@ -1,3 +1,4 @@
+using System.Buffers.Binary;
 using System.Collections.Concurrent;
 using System.Net;
 using CommunityToolkit.Mvvm.Messaging;
@@ -89,19 +90,17 @@ internal sealed class Inbox : IDisposable
     public void Dispose() => WeakReferenceMessenger.Default.UnregisterAll(this);
 }
 
-internal sealed class Alerts(bool answer) : IAlertService
+internal sealed class Alerts : IAlertService
 {
     public List<string> Asked { get; } = new();
     public void DisplayAlert(string title, string message, string acceptText = "OK") { }
     public Task<bool> DisplayConfirmation(string title, string message, string accept = "Yes", string cancel = "No")
     {
         Asked.Add(title);
-        return Task.FromResult(answer);
+        return Task.FromResult(true);
     }
 }
 
-/// <summary>The card, card-file and DIP-test jobs share the messenger and the stand-in reader, so they run one at a time.</summary>
-[Collection("Driver card")]
 public class CardJobTests
 {
     /// <summary>The API: an employee with the given assessment, uploads answered with <paramref name="upload"/>.</summary>
@@ -137,11 +136,10 @@ public class CardJobTests
     public void A_driver_card_is_read_stamped_and_uploaded_or_kept(bool gen2, HttpStatusCode upload, int prohibited)
     {
         var client = Api(upload, prohibited);
-        var activityLog = new ActivityLogService(client.Logger, client.Database, client.Preferences,
-            new DisplayTimeService(client.Configuration, TimeProvider.System, Microsoft.Extensions.Logging.Abstractions.NullLogger<DisplayTimeService>.Instance));
+        var activityLog = new ActivityLogService(client.Logger, client.Database, client.Preferences, client.NewDisplayTime());
         using var inbox = new Inbox();
         Insert(client, Cards.Image(gen2));
-        var alerts = new Alerts(true);
+        var alerts = new Alerts();
         // Disposed at the end, so its reader monitor does not read the next test's card.
         using var reader = Reader(client, alerts);
         reader.EnableProhibitedUploadPrompt();
@@ -167,7 +165,7 @@ public class CardJobTests
         Logic.SendData(card, [0x00, 0xA4, 0x04, 0x0C, 6, 0xFF, 0x54, 0x41, 0x43, 0x48, 0x4F]);
         Logic.SendData(card, [0x00, 0xA4, 0x02, 0x0C, 2, 0x05, 0x0E]);
         var stamp = Logic.SendData(card, [0x00, 0xB0, 0, 0, 4]).Value;
-        Assert.InRange(DateTimeOffset.FromUnixTimeSeconds(U32(stamp)), DateTimeOffset.UtcNow.AddMinutes(-5), DateTimeOffset.UtcNow);
+        Assert.InRange(DateTimeOffset.FromUnixTimeSeconds(BinaryPrimitives.ReadUInt32BigEndian(stamp)), DateTimeOffset.UtcNow.AddMinutes(-5), DateTimeOffset.UtcNow);
         Assert.True(SpinWait.SpinUntil(() => client.Database.Database.GetAll<ActivityEntry>().Any(e => e.Title == "Read card — JOHN SMITH"), 5000));
     }
 
@@ -176,7 +174,7 @@ public class CardJobTests
     {
         var client = Api(HttpStatusCode.InternalServerError);
         using var inbox = new Inbox();
-        var reader = Reader(client, new Alerts(true));
+        var reader = Reader(client, new Alerts());
         var buffer = Cards.Image(gen2: true);
 
         Assert.NotNull(reader.ImportCardFile(buffer, "C_card.ddd"));
@@ -198,7 +196,7 @@ public class CardJobTests
     {
         var client = Api(HttpStatusCode.Accepted, prohibited: 1);
         using var inbox = new Inbox();
-        var reader = Reader(client, new Alerts(true));
+        var reader = Reader(client, new Alerts());
         reader.ImportCardFile(Cards.Image(gen2: false, longDay), "C_card.ddd");
 
         reader.DIPTestCard();
@@ -219,8 +217,7 @@ public class CardJobTests
     {
         var client = Api(HttpStatusCode.InternalServerError);
         using var inbox = new Inbox();
-        var activityLog = new ActivityLogService(client.Logger, client.Database, client.Preferences,
-            new DisplayTimeService(client.Configuration, TimeProvider.System, Microsoft.Extensions.Logging.Abstractions.NullLogger<DisplayTimeService>.Instance));
+        var activityLog = new ActivityLogService(client.Logger, client.Database, client.Preferences, client.NewDisplayTime());
         var now = Utc(2026, 3, 4, 9, 15);
         var identification = Cat(Name("TEST MAKER"), Name("1 TEST STREET"), Ia5("PART-1", 16), Serial(4711), Ia5("0101", 4),
             Time(Utc(2024, 6, 1)), Time(Utc(2024, 7, 1)), Ia5("e1 84", 8));
@@ -250,9 +247,8 @@ public class CardJobTests
         using var inbox = new Inbox();
         var path = Insert(client, []);
         File.Delete(path);
-        var displayTime = new DisplayTimeService(client.Configuration, TimeProvider.System,
-            Microsoft.Extensions.Logging.Abstractions.NullLogger<DisplayTimeService>.Instance);
-        using var reader = Reader(client, new Alerts(true));
+        var displayTime = client.NewDisplayTime();
+        using var reader = Reader(client, new Alerts());
         var kiosk = new ViewModels.Kiosk.KioskDriverCardViewModel(reader, displayTime);
 
         // The reader's monitor sees the card go in.
@@ -265,6 +261,4 @@ public class CardJobTests
         Assert.True(kiosk.HasInfringements);
         WeakReferenceMessenger.Default.UnregisterAll(kiosk);
     }
-
-    private static long U32(byte[] b) => (long)b[0] << 24 | (long)b[1] << 16 | (long)b[2] << 8 | b[3];
 }

@@ -153,12 +153,11 @@ public class DigiVuJobTests
         Assert.False(File.Exists(Path.Combine(Folder(client, "DV-4001"), "digivu-3.x.fw")));
     }
 
-    [Theory]
-    [InlineData(14, "")]
-    public void A_firmware_of_the_same_version_is_not_applied(byte minor, string serialPrefix)
+    [Fact]
+    public void A_firmware_of_the_same_version_is_not_applied()
     {
-        var client = FirmwareServer(FirmwareImage(minor, serialPrefix));
-        var service = Attach(client, "DV-500" + minor, Firmware314);
+        var client = FirmwareServer(FirmwareImage(14, ""));
+        var service = Attach(client, "DV-50014", Firmware314);
 
         Assert.False(service.Upgrade());
 

@@ -1,29 +1,13 @@
 using System.Net;
 using TMClientWPF.Models;
 using TMClientWPF.Service;
+using static TachoFile.Tests.ImageBuilder;
+using static TMClientWPF.Tests.TestSupport;
 
 namespace TMClientWPF.Tests;
 
 public class EmploymentMapJobTests
 {
-    private sealed class Clock(DateTimeOffset now) : TimeProvider
-    {
-        public override DateTimeOffset GetUtcNow() => now;
-    }
-
-    private static byte[] U(long value, int bytes)
-    {
-        var b = new byte[bytes];
-        for (int i = bytes - 1; i >= 0; i--, value >>= 8) b[i] = (byte)value;
-        return b;
-    }
-
-    private static byte[] Ef(int fid, params byte[][] payload)
-    {
-        var p = payload.SelectMany(x => x).ToArray();
-        return [.. U(fid, 2), 0, .. U(p.Length, 2), .. p];
-    }
-
     /// <summary>A Gen1 driver card image holding driving on the given days (EF 0501 and 0504 only).</summary>
     private static byte[] CardWithActivityOn(params DateTime[] days)
     {
@@ -32,12 +16,12 @@ public class EmploymentMapJobTests
         foreach (var day in days)
         {
             newest = records.Count;
-            // Previous and own record length, date, presence counter, distance, one change: driving from 06:00.
-            records.AddRange([.. U(previous, 2), .. U(14, 2), .. U(new DateTimeOffset(day).ToUnixTimeSeconds(), 4), 0, 1, 0, 50, .. U((3 << 11) | 360, 2)]);
+            // Presence counter 1, 50 km, one change: driving from 06:00.
+            records.AddRange(Day(previous, day, 1, 50, Act(3, 360)));
             previous = 14;
         }
-        return [.. Ef(0x0501, [1, 0x00, 0x01, 12, 24], U(13776, 2), U(84, 2), [112]),
-                .. Ef(0x0504, U(0, 2), U(newest, 2), records.ToArray(), new byte[30])];
+        return [.. Ef(0x0501, 0, ApplicationIdentification(gen2: false)),
+                .. Ef(0x0504, 0, U(0, 2), U(newest, 2), records.ToArray(), Zero(30))];
     }
 
     [Fact]
@@ -74,7 +58,7 @@ public class EmploymentMapJobTests
         Assert.Equal("{\"memCode\":7,\"agency\":3,\"contract\":null,\"site\":2}",
             client.Api.Requests.Single(r => r.Request.RequestUri!.AbsolutePath == "/Member/SetEmploymentMapInfo").Body);
         var database = client.Database.Database;
-        for (int i = 0; i < 100 && database.GetAll<TgCardEmployMap>().Count() < 4; i++) await Task.Delay(20);
+        await Until(() => database.GetAll<TgCardEmployMap>().Count() >= 4);
         var rows = database.GetAll<TgCardEmployMap>().OrderBy(r => r.MapDay).ToList();
         Assert.Equal([MapServerStates.NotEmployed, MapServerStates.NotEmployed, MapServerStates.Employed, MapServerStates.NotEmployed], rows.Select(r => r.ServerStates));
         Assert.True(rows.All(r => r.MemCode == 7) && rows[3].Employed && rows[0].TachoData);

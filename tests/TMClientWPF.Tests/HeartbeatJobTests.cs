@@ -4,17 +4,12 @@ using Microsoft.Extensions.DependencyInjection;
 using TMClientWPF.Messages;
 using TMClientWPF.Models;
 using TMClientWPF.Service;
+using static TMClientWPF.Tests.TestSupport;
 
 namespace TMClientWPF.Tests;
 
-[Collection("Messenger")]
 public class HeartbeatJobTests
 {
-    private static async Task Until(Func<bool> done)
-    {
-        for (int i = 0; i < 200 && !done(); i++) await Task.Delay(20);
-    }
-
     [Fact]
     public async Task A_heartbeat_reply_drives_online_state_update_notice_logs_config_and_clean_down()
     {
@@ -23,7 +18,7 @@ public class HeartbeatJobTests
             : new HttpResponseMessage(HttpStatusCode.OK));
         var directories = new TempDirectories();
         File.WriteAllText(Path.Combine(directories.GetLogDirectory(), $"Log{DateTime.Today:yyyyMMdd}.txt"), "today");
-        using var provider = StartJobTests.BuildAsApp(api, directories);
+        using var provider = BuildAsApp(api, directories);
         provider.GetRequiredService<IPreferencesService>().Startup();
         provider.GetRequiredService<IConfigSyncService>().Initialize();
         var config = provider.GetRequiredService<IConfigurationService>();

@@ -10,13 +10,12 @@ using static VelvoVex.Core.DAO.Objects.Membership;
 
 namespace TMClientWPF.Tests;
 
-[Collection("Messenger")]
 public class HomeDashboardJobTests
 {
     [Fact]
     public async Task The_dashboard_counts_waiting_files_and_shows_recent_activity()
     {
-        using var provider = StartJobTests.BuildAsApp(new FakeApi(_ => new HttpResponseMessage(HttpStatusCode.NotFound)), new TempDirectories());
+        using var provider = TestSupport.BuildAsApp(new FakeApi(_ => new HttpResponseMessage(HttpStatusCode.NotFound)), new TempDirectories());
         var preferences = provider.GetRequiredService<IPreferencesService>();
         preferences.Startup();
         preferences.Set("CompCode", "C1");

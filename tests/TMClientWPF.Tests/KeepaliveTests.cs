@@ -3,15 +3,8 @@ using TMClientWPF.Service;
 
 namespace TMClientWPF.Tests;
 
-[Collection("Messenger")]
 public class KeepaliveTests
 {
-    private sealed class Clock(DateTimeOffset now) : TimeProvider
-    {
-        public DateTimeOffset Now { get; set; } = now;
-        public override DateTimeOffset GetUtcNow() => Now;
-    }
-
     private sealed class Activity : IUserActivityMonitor
     {
         public DateTimeOffset LastActivityUtc { get; set; }

@@ -1,23 +1,19 @@
 using System.Net;
 using CommunityToolkit.Mvvm.Messaging;
-using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.Logging.Abstractions;
 using TMClientWPF.Messages;
 using TMClientWPF.Models;
 using TMClientWPF.Models.Dto;
 using TMClientWPF.Service;
 using TMClientWPF.Settings;
 using TMClientWPF.ViewModels.Kiosk;
+using static TMClientWPF.Tests.TestSupport;
 
 namespace TMClientWPF.Tests;
 
 /// <summary>
 /// The kiosk's jobs (--kiosk), through its own services and view models joined as App joins them,
-/// over a fake API and a temporary folder. They use the shared messenger and CompanySettings, so
-/// they run alone.
+/// over a fake API and a temporary folder.
 /// </summary>
-[CollectionDefinition(nameof(KioskJobTests), DisableParallelization = true)]
-[Collection(nameof(KioskJobTests))]
 public class KioskJobTests
 {
     private const string Register = """
@@ -46,18 +42,12 @@ public class KioskJobTests
         CompanySettings.Sites = sites.ToList();
     }
 
-    private static async Task Until(Func<bool> done)
-    {
-        for (var i = 0; i < 200 && !done(); i++) await Task.Delay(25);
-        Assert.True(done());
-    }
-
     /// <summary>Every kiosk screen change sent while it lives.</summary>
     private sealed class Screens : IDisposable
     {
         public List<(KioskScreen Target, string Source)> Shown { get; } = [];
         public Screens() => WeakReferenceMessenger.Default.Register<KioskNavigationMessage>(this, (_, m) => { lock (Shown) Shown.Add((m.Target, m.Source)); });
-        public Task WaitFor(KioskScreen target, string source) => Until(() => { lock (Shown) return Shown.Contains((target, source)); });
+        public async Task WaitFor(KioskScreen target, string source) => Assert.True(await Until(() => { lock (Shown) return Shown.Contains((target, source)); }));
         public void Dispose() => WeakReferenceMessenger.Default.UnregisterAll(this);
     }
 
@@ -93,20 +83,11 @@ public class KioskJobTests
         public Task<int> DeleteSettledForOtherCompaniesAsync(string compCode) => store.DeleteSettledForOtherCompaniesAsync(compCode);
     }
 
-    /// <summary>The kiosk's services, built as App.ConfigureServices builds them, with the preferences kept in the app folder.</summary>
-    private sealed class Kiosk : IDisposable
+    /// <summary>The kiosk's services over the client's, built as App.ConfigureServices builds them.</summary>
+    private sealed class Kiosk : Client, IDisposable
     {
         private readonly List<object> _recipients = [];
-        public FakeApi Api { get; }
-        public TempDirectories Directories { get; }
-        public IConfiguration Settings { get; }
-        public ILoggingService Logger { get; } = new LoggingService(NullLogger<LoggingService>.Instance);
-        public ConfigurationService Configuration { get; }
-        public PreferencesService Preferences { get; }
-        public RestService Rest { get; }
         public SessionService Session { get; }
-        public DatabaseService Database { get; }
-        public TachomasterApiService TachomasterApi { get; }
         public OutboxWithoutDpapi Outbox { get; }
         public KioskRegisterSnapshotStore Snapshots { get; }
         public RegisterOutboxFlusher Flusher { get; }
@@ -116,18 +97,9 @@ public class KioskJobTests
         public KioskVisitorService Visitors { get; }
         public DisplayTimeService DisplayTime { get; }
 
-        public Kiosk(Func<HttpRequestMessage, HttpResponseMessage> answer, TempDirectories? directories = null)
+        public Kiosk(Func<HttpRequestMessage, HttpResponseMessage> answer, TempDirectories? directories = null) : base(answer, directories)
         {
-            Api = new FakeApi(answer);
-            Directories = directories ?? new TempDirectories();
-            Settings = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["ApiSettings:ApiUrl"] = "http://127.0.0.1:5000/" }).Build();
-            Configuration = new ConfigurationService(Settings, Directories);
-            Preferences = new PreferencesService(Logger, Configuration, Directories);
-            Preferences.Startup();
-            Rest = new RestService(new HttpClient(Api), Preferences);
             Session = new SessionService(Rest);
-            Database = new DatabaseService(Preferences, Directories, Configuration);
-            TachomasterApi = new TachomasterApiService(Rest, Logger, Preferences, Database, Directories, Configuration);
             var time = TimeProvider.System;
             Outbox = new OutboxWithoutDpapi(new RegisterOutboxStore(Database, time), this);
             Snapshots = new KioskRegisterSnapshotStore(Database);
@@ -139,7 +111,7 @@ public class KioskJobTests
             OutboxService = new RegisterOutboxService(Outbox, Flusher, sender, pins, Heartbeat, Snapshots, Logger, time);
             Register = new KioskRegisterService(Rest, Preferences, Logger, OutboxService, Outbox, Snapshots);
             Visitors = new KioskVisitorService(Database);
-            DisplayTime = Add(new DisplayTimeService(Configuration, time, NullLogger<DisplayTimeService>.Instance));
+            DisplayTime = Add(NewDisplayTime());
         }
 
         /// <summary>A view model or service that the messenger reaches; unregistered when the test ends.</summary>
@@ -324,7 +296,7 @@ public class KioskJobTests
         var register = kiosk.Add(new KioskSiteRegisterViewModel(kiosk.Register, kiosk.Visitors, kiosk.Logger, kiosk.DisplayTime));
 
         WeakReferenceMessenger.Default.Send(new KioskNavigationMessage(KioskScreen.Register, "test"));
-        await Until(() => register.TotalRows == 13);
+        Assert.True(await Until(() => register.TotalRows == 13));
 
         Assert.Equal(RegisterStatusFilter.OnSite, register.ActiveFilter);
         Assert.Equal(12, register.PagedRows.Count);
@@ -444,7 +416,7 @@ public class KioskJobTests
             new BrandingService(kiosk.Configuration, kiosk.Directories, new HttpClient(kiosk.Api), kiosk.Logger), new AccentService(kiosk.Configuration, kiosk.Logger), kiosk.Logger));
 
         kiosk.Beat(true, fetchConfig: true);
-        await Until(() => kiosk.Configuration.KioskExitPin == "8642");
+        Assert.True(await Until(() => kiosk.Configuration.KioskExitPin == "8642"));
         Assert.Equal("?instanceKey=31", kiosk.Api.Requests.Single().Request.RequestUri!.Query);
 
         UseCompany(new Site { SiteNo = 4, Name = "Depot" });

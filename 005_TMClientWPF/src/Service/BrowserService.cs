@@ -2,9 +2,6 @@ using System.Diagnostics;
 
 namespace TMClientWPF.Service;
 
-/// <summary>The browser runtime the sign-in window uses: a null path takes the installed WebView2 runtime.</summary>
-public sealed record BrowserInfo(string? ExecutablePath, string UserDataPath);
-
 /// <summary>Opens links in the default browser and names the embedded browser's runtime and data folder.</summary>
 public class BrowserService : IBrowserService
 {

@@ -1,5 +1,4 @@
 using System.Net.Http.Json;
-using System.Text.Json;
 using TMClientWPF.Helpers;
 using TMClientWPF.Models.Dto;
 using TMClientWPF.Settings;
@@ -13,8 +12,6 @@ namespace TMClientWPF.Service;
 /// </summary>
 public class KioskRegisterHistoryService : IKioskRegisterHistoryService
 {
-    private static readonly JsonSerializerOptions JsonOptions = new(JsonSerializerDefaults.Web);
-
     private readonly IRestService _restService;
     private readonly IKioskRegisterService _kioskRegisterService;
 
@@ -36,6 +33,6 @@ public class KioskRegisterHistoryService : IKioskRegisterHistoryService
         {
             throw new HttpRequestException(await ProblemDetailsReader.DescribeFailureAsync(response, endpoint).ConfigureAwait(false));
         }
-        return await response.Content.ReadFromJsonAsync<List<KioskHistoryEvent>>(JsonOptions).ConfigureAwait(false) ?? [];
+        return await response.Content.ReadFromJsonAsync<List<KioskHistoryEvent>>().ConfigureAwait(false) ?? [];
     }
 }

@@ -40,9 +40,7 @@ public class WorkingTimeCheckService : IWorkingTimeCheckService
         {
             using var timeout = new CancellationTokenSource(SettingsTimeout);
             // Null settings (no card number, or the lookup failed) count in the PC's zone.
-            var settings = string.IsNullOrWhiteSpace(cardNumber)
-                ? null
-                : _tachomasterApiService.GetDriverWtdSettingsAsync(cardNumber, timeout.Token).GetAwaiter().GetResult();
+            var settings = _tachomasterApiService.GetDriverWtdSettingsAsync(cardNumber, timeout.Token).GetAwaiter().GetResult();
             var zone = WtdCalculationZone.Resolve(settings, TimeZoneInfo.Local);
             foreach (var rejected in zone.Rejected)
             {

@@ -14,8 +14,8 @@ namespace TMClientWPF.ViewModels
     /// </summary>
     public partial class DisplayImagesViewModel : BaseViewModel
     {
-        private readonly IDisplayImagesService _displayImagesService;
-        private readonly IPendingUploadService _pendingUploadService;
+        private IDisplayImagesService _displayImagesService;
+        private IPendingUploadService _pendingUploadService;
 
         public ObservableCollection<CardImageViewModel> Images { get; } = new();
 
@@ -23,10 +23,15 @@ namespace TMClientWPF.ViewModels
 
         public DisplayImagesViewModel(IAlertService alertService, INavigationService navigationService, ILoggingService logger,
             IDisplayImagesService displayImagesService, IPendingUploadService pendingUploadService)
-            : base(alertService, navigationService, logger)
+            : base(alertService, navigationService, logger, displayImagesService, pendingUploadService)
         {
-            _displayImagesService = displayImagesService;
-            _pendingUploadService = pendingUploadService;
+        }
+
+        protected override void Initialise(IService[] services)
+        {
+            _displayImagesService = services.Get<IDisplayImagesService>();
+            _pendingUploadService = services.Get<IPendingUploadService>();
+            base.Initialise(services);
         }
 
         public override void OnNavigatedTo(string path) => Refresh();

@@ -13,16 +13,21 @@ namespace TMClientWPF.ViewModels
     /// </summary>
     public partial class VUReaderViewModel : BaseViewModel
     {
-        private readonly IVUReaderService _vuReaderService;
+        private IVUReaderService _vuReaderService;
 
         /// <summary>True while files are dragged over the drop panel.</summary>
         [ObservableProperty] private bool _isDragOver;
 
         public VUReaderViewModel(IAlertService alertService, INavigationService navigationService, ILoggingService logger, IVUReaderService vuReaderService)
-            : base(alertService, navigationService, logger)
+            : base(alertService, navigationService, logger, vuReaderService)
         {
-            _vuReaderService = vuReaderService;
+        }
+
+        protected override void Initialise(IService[] services)
+        {
+            _vuReaderService = services.Get<IVUReaderService>();
             WeakReferenceMessenger.Default.Register<VuReaderServiceStatusMessage>(this, (_, m) => ShowStatus(ToRtStatus(m.Status), m.Message, 3000));
+            base.Initialise(services);
         }
 
         [RelayCommand]

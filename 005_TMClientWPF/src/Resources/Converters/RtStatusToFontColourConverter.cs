@@ -5,12 +5,12 @@ using TMClientWPF.ViewModels.ViewModelResources;
 
 namespace TMClientWPF.Resources.Converters;
 
-/// <summary>The colour shown for a status: a Color when one is asked for, else a brush of it.</summary>
+/// <summary>The colour shown for a status.</summary>
 public class RtStatusToFontColourConverter : IValueConverter
 {
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        Color colour = value is RtStatus status ? status switch
+        return value is RtStatus status ? status switch
         {
             RtStatus.Info => Color.FromRgb(96, 148, 237),
             RtStatus.Success => Color.FromRgb(35, 176, 62),
@@ -19,7 +19,6 @@ public class RtStatusToFontColourConverter : IValueConverter
             RtStatus.Critical => Color.FromRgb(150, 20, 30),
             _ => Colors.Gray,
         } : Colors.Gray;
-        return targetType == typeof(Color) ? colour : new SolidColorBrush(colour);
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => Binding.DoNothing;

@@ -165,7 +165,7 @@ namespace TMClientWPF.ViewModels.Kiosk
         /// ResolveActions. Null reads as "Unknown" but gets the same Start Work action. Any value
         /// not listed here shows blank.
         /// </summary>
-        private static string FormatStatus(SignInStatus? status) => status switch
+        internal static string FormatStatus(SignInStatus? status) => status switch
         {
             SignInStatus.WorkingInOffice => "Working in office",
             SignInStatus.WorkingOutOfOffice => "Working out of office",
