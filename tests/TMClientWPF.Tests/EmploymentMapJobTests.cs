@@ -1,5 +1,6 @@
 using System.Net;
 using TMClientWPF.Models;
+using TMClientWPF.Models.Card;
 using TMClientWPF.Service;
 using static TachoFile.Tests.ImageBuilder;
 using static TMClientWPF.Tests.TestSupport;
@@ -24,8 +25,11 @@ public class EmploymentMapJobTests
                 .. Ef(0x0504, 0, U(0, 2), U(newest, 2), records.ToArray(), Zero(30))];
     }
 
-    [Fact]
-    public async Task Card_days_are_merged_with_the_servers_map_and_saved_to_server_and_locally()
+    /// <summary>
+    /// The client's employment-map service over an API that knows member 7 and its map of 2-5 March 2026,
+    /// and the map it makes of a card driven on the 2nd and the 5th.
+    /// </summary>
+    private static (Client Client, EmploymentMapService Service, CardEmployMap Map) ReadCard()
     {
         var client = new Client(r => r.RequestUri!.AbsolutePath switch
         {
@@ -37,8 +41,13 @@ public class EmploymentMapJobTests
         var service = new EmploymentMapService(client.Logger, client.TachomasterApi, client.Rest, client.Database,
             new CardImageDecoder(client.Logger), new Clock(new DateTimeOffset(2026, 3, 10, 12, 0, 0, TimeSpan.Zero)));
         var image = new TgCardImg { Id = 1, CardOrRegNo = "DB12345678901234", FileData = CardWithActivityOn(new DateTime(2026, 3, 2, 0, 0, 0, DateTimeKind.Utc), new DateTime(2026, 3, 5, 0, 0, 0, DateTimeKind.Utc)) };
+        return (client, service, service.CreateDriversEmploymentMap(image, "Ann Smith", new DateTime(1980, 1, 2))!);
+    }
 
-        var map = service.CreateDriversEmploymentMap(image, "Ann Smith", new DateTime(1980, 1, 2))!;
+    [Fact]
+    public async Task Card_days_are_merged_with_the_servers_map_and_saved_to_server_and_locally()
+    {
+        var (client, service, map) = ReadCard();
 
         Assert.Equal(EmploymentTypes.agency, service.LastReadEmploymentType);
         Assert.Equal("/member/SelectMemberEmploymentMap?memCode=7&dtFrom=2026-03-02&dtTo=2026-03-05",
@@ -62,5 +71,21 @@ public class EmploymentMapJobTests
         var rows = database.GetAll<TgCardEmployMap>().OrderBy(r => r.MapDay).ToList();
         Assert.Equal([MapServerStates.NotEmployed, MapServerStates.NotEmployed, MapServerStates.Employed, MapServerStates.NotEmployed], rows.Select(r => r.ServerStates));
         Assert.True(rows.All(r => r.MemCode == 7) && rows[3].Employed && rows[0].TachoData);
+    }
+
+    [Fact]
+    public async Task Saving_a_cards_map_again_replaces_the_days_saved_before()
+    {
+        var (client, service, map) = ReadCard();
+        var database = client.Database.Database;
+        service.SaveToLocalDb(map);
+        Assert.True(await Until(() => database.GetAll<TgCardEmployMap>().Count() == 4));
+
+        // The operator marks the 5th as worked and saves again.
+        service.UpdateEmploymentMap(map, new SortedList<DateTime, EmploymentState> { [new DateTime(2026, 3, 5)] = EmploymentState.NewlySelected });
+        service.SaveToLocalDb(map);
+
+        Assert.True(await Until(() => database.GetAll<TgCardEmployMap>().Any(r => r.MapDay.Day == 5 && r.Employed)));
+        Assert.Equal([false, false, true, true], database.GetAll<TgCardEmployMap>().OrderBy(r => r.MapDay).Select(r => r.Employed));
     }
 }

@@ -34,6 +34,9 @@ public class DatabaseContext
 
     public async Task<bool> AddItemAsync<T>(T item) => await _connection.InsertAsync(item).ConfigureAwait(false) > 0;
 
+    /// <summary>Adds the row, in place of any row it shares a unique index or primary key with.</summary>
+    public async Task<bool> AddOrReplaceItemAsync<T>(T item) => await _connection.InsertOrReplaceAsync(item).ConfigureAwait(false) > 0;
+
     public async Task<bool> UpdateItemAsync<T>(T item) => await _connection.UpdateAsync(item).ConfigureAwait(false) > 0;
 
     public async Task<bool> DeleteItemAsync<T>(T item) => await _connection.DeleteAsync(item).ConfigureAwait(false) > 0;

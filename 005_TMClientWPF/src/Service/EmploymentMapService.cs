@@ -183,7 +183,8 @@ namespace TMClientWPF.Service
 
         /// <summary>
         /// Callers cannot await this method. Nothing is written until a member has been found
-        /// (_memCode &gt; 0), and then one row is added per day.
+        /// (_memCode &gt; 0), and then one row is written per day, in place of the member's row for
+        /// that day.
         /// </summary>
         public async void SaveToLocalDb(CardEmployMap cardEmployMap)
         {
@@ -202,7 +203,7 @@ namespace TMClientWPF.Service
                     };
 
                     var dumbList = await _databaseService.Database.GetAllAsync<TgCardEmployMap>();
-                    await _databaseService.Database.AddItemAsync(cardEmployMap1);
+                    await _databaseService.Database.AddOrReplaceItemAsync(cardEmployMap1);
                 }
             }
         }

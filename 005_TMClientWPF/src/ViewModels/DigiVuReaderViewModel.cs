@@ -181,7 +181,8 @@ namespace TMClientWPF.ViewModels
             base.Initialise(services);
         }
 
-        // Asks the server whether the attached device has a newer firmware; offline, no upgrade is offered.
+        // Asks the server whether the attached device has a newer firmware, then draws the tiles
+        // again; offline, no upgrade is offered.
         private async void CheckFirmwareUpgrade()
         {
             try
@@ -192,6 +193,7 @@ namespace TMClientWPF.ViewModels
             {
                 ShowUpgrade = _digiVuReaderService.ShowUpgradeButton = false;
             }
+            RefreshTiles();
         }
 
         private void DigiVuReaderStatusChanged(object sender, DigiVuReaderStatusMessage message)

@@ -4,6 +4,7 @@
 // every second from one second after first use, and the events come on that timer's thread.
 // Written from the client's calls only.
 using System.Collections;
+using System.Text.Json;
 
 namespace Tachosys.digiDevice;
 
@@ -31,8 +32,9 @@ public class DeviceCollection : IEnumerable<Device>
 
     internal DeviceCollection()
     {
-        // A folder that goes while it is read counts as detached at the next check.
-        timer = new Timer(_ => { try { Poll(); } catch (IOException) { } }, null, 1000, 1000);
+        // A folder that goes while it is read counts as detached at the next check; a digivu.json
+        // caught half-written is read again at the next check.
+        timer = new Timer(_ => { try { Poll(); } catch (IOException) { } catch (JsonException) { } }, null, 1000, 1000);
     }
 
     public event EventHandler<DeviceConnectionEventArgs>? DeviceConnected;
