@@ -126,11 +126,11 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
 
             #region Between Day End
             
-            // On the first non-rest after a qualifying rest, the day is closed and this call
-            // returns before adding this activity's minutes.
+            // On the first non-rest after a qualifying rest, the day is closed and this activity
+            // opens the next one, so its minutes count there.
             if(DoEndRest(mode))
             {
-                return;
+                StartDay();
             }
             
 
@@ -162,19 +162,19 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
                     break;
             }
 
-            CheckDayLength(mode);
-            CheckPeriodLength(mode);
+            CheckDayLength(mode, minutes);
+            CheckPeriodLength(mode, minutes);
         }
 
-        private void CheckPeriodLength(EDrive drive)
+        private void CheckPeriodLength(EDrive drive, int minutes)
         {
             if (iPeriodDrive > Const.cDomesticPsvPeriodLongDrive.iValue)
             {
                 int timeOver = iPeriodDrive - Const.cDomesticPsvPeriodLongDrive.iValue;
-                // Dated when the limit was passed, e.g. 20 minutes over gives now minus 20
-                // minutes. The period then restarts, so another infringement needs a full limit of
-                // fresh driving.
-                main.Infringe.DomesticDrivePsv_PeriodInfringe(main.CurrentTimeDt.AddMinutes(-timeOver), iPeriodDrive, iPeriodRest, main.activityExternal);
+                // Dated when the limit was passed, e.g. 20 minutes over gives this activity's end
+                // minus 20 minutes. The period then restarts, so another infringement needs a full
+                // limit of fresh driving.
+                main.Infringe.DomesticDrivePsv_PeriodInfringe(main.CurrentTimeDt.AddMinutes(minutes - timeOver), iPeriodDrive, iPeriodRest, main.activityExternal);
 
                 StartPeriod();  // restart period
             }
@@ -278,27 +278,26 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             return false;   // Activity length not long enough - or unqualified short rest
         }
 
-        private void CheckDayLength(EDrive drive)
+        private void CheckDayLength(EDrive drive, int minutes)
         {
             if (drive == EDrive.eRest)  // Only driving\working can generate the alarm
             {
                 return;
             }
 
-            // Each alarm is created once per day and raised only by FireOutstandingAlarms. The
-            // drive alarm is back-dated by the overage.
+            // Each alarm is created once per day and raised only by FireOutstandingAlarms. Both
+            // are dated when the limit was passed: this activity's end less the overage.
             if (iDrive > Const.cDomesticPsvDayDrive.iValue && alarmDrive == null)
             {
                 int timeOver = iDrive - Const.cDomesticPsvDayDrive.iValue;
-                DateTime dt = main.CurrentTimeDt.AddMinutes(-timeOver);
+                DateTime dt = main.CurrentTimeDt.AddMinutes(minutes - timeOver);
                 alarmDrive = new PsvAlarm(dt);
             }
 
             if (iDuty > Const.cDomesticPsvDayDuty.iValue && alarmDuty == null)
             {
-                // The duty alarm is dated start of day plus the duty limit, not back-dated by the
-                // overage.
-                DateTime dt = dtStartOfDay.AddMinutes(Const.cDomesticPsvDayDuty.iValue);
+                int timeOver = iDuty - Const.cDomesticPsvDayDuty.iValue;
+                DateTime dt = main.CurrentTimeDt.AddMinutes(minutes - timeOver);
                 alarmDuty = new PsvAlarm(dt);
             }
 

@@ -416,7 +416,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
                 //  Raise an error flag if not already raised.
                 if (iDriveLast != 0)    //  Legacy upgrades create drive == iDriveLast == 0
                 {
-                    main.Infringe.WeekRest_Infringe(dtWeekNowBegin, dtWeekThenBegin, iShortRestCount, iLongRestCount);
+                    main.Infringe.WeekRest_Infringe(dtWeekNowBegin, dtWeekThenBegin, iLongRestCount, iShortRestCount);
                     main.alWeekRestTests.Add(new WeekRestTest(dtWeekThenBegin));
                 }
 

@@ -9,8 +9,12 @@ namespace VelvoVex.Core.DAO
         duel,
         unknown,
         // Names the rule engines (002) and the client use for the same values.
-        SINGLE = single, Single = single, Alone = single,
-        CREW = duel, CoDrive = duel, Crew = duel,
+        SINGLE = single,
+        Single = single,
+        Alone = single,
+        CREW = duel,
+        CoDrive = duel,
+        Crew = duel,
         NoCrew = unknown
     }
 }

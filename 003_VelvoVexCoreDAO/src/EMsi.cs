@@ -16,8 +16,19 @@ namespace VelvoVex.Core.DAO
         [Description("c2_work_limit")]
         c2WorkLimit = 2,
         // Names 006 and 002 use for the same values.
-        [Description("none")] None = none, [Description("none")] NONE = none,
-        [Description("c1_day_limit")] Severe = c1DayLimit, [Description("c1_day_limit")] MSI = c1DayLimit, [Description("c1_day_limit")] MostSerious = c1DayLimit, [Description("c1_day_limit")] StartRoadCheck = c1DayLimit,
-        [Description("c2_work_limit")] Minor = c2WorkLimit
+        [Description("none")]
+        None = none,
+        [Description("none")]
+        NONE = none,
+        [Description("c1_day_limit")]
+        Severe = c1DayLimit,
+        [Description("c1_day_limit")]
+        MSI = c1DayLimit,
+        [Description("c1_day_limit")]
+        MostSerious = c1DayLimit,
+        [Description("c1_day_limit")]
+        StartRoadCheck = c1DayLimit,
+        [Description("c2_work_limit")]
+        Minor = c2WorkLimit
     }
 }

@@ -18,8 +18,12 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.src
             infringePeriod, 
             tml,
             // Names ep1_period and Ep2_Day end periods by.
-            BreakAfter4_5HourDrive = normalRest, BreakOnly = splitRest, rNewDayStart = dailyRest,
-            Forced = unknown, All45ContigMinsInLast270 = infringePeriod, Active45Break = infringePeriod
+            BreakAfter4_5HourDrive = normalRest,
+            BreakOnly = splitRest,
+            rNewDayStart = dailyRest,
+            Forced = unknown,
+            All45ContigMinsInLast270 = infringePeriod,
+            Active45Break = infringePeriod
         }; 
 
         //required

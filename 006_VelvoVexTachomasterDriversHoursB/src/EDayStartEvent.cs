@@ -19,8 +19,13 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
 		byWeekRestEnd,
 
 		// Names Ep2_Day uses: the 1st, 2nd, 3rd and any further reduced (short) rest of the week.
-		rLong = byLongNightRest, sShortRest = byShortNightRest, rSecondShortRest = byShortNightRest_1,
-		rThirdShortRest = byShortNightRest_2, rJunkShortRest = byShortNightRest_3,
-		rShortWithLongCredit = bySplitRest, rMultiMan = byCrewRest, rAfterWeekly = byWeekRestEnd,
+		rLong = byLongNightRest,
+		sShortRest = byShortNightRest,
+		rSecondShortRest = byShortNightRest_1,
+		rThirdShortRest = byShortNightRest_2,
+		rJunkShortRest = byShortNightRest_3,
+		rShortWithLongCredit = bySplitRest,
+		rMultiMan = byCrewRest,
+		rAfterWeekly = byWeekRestEnd,
 	}
 }

@@ -8,6 +8,8 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
 		normal,
 		extended,
 		overlimit,
-		NORMAL = normal, EXTENDED = extended, EXCEEDED = overlimit
+		NORMAL = normal,
+		EXTENDED = extended,
+		EXCEEDED = overlimit
 	}
 }

@@ -8,6 +8,8 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
 		none,
 		startWork,
 		endWork,
-		notSet = none, start = startWork, NoRestDay = startWork
+		notSet = none,
+		start = startWork,
+		NoRestDay = startWork
 	}
 }

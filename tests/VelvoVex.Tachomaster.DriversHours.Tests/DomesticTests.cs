@@ -29,6 +29,7 @@ public class DomesticTests
         var run = new Run(ERuleType.UkPsv).Days(1, "D540");
         var m = Assert.Single(run.Alarms);
         Assert.Equal(EAlarm.AlDomesticPsvPeriodDriveExpired, m.Code);
+        Assert.Equal(Run.At(0, 14, 30), m.T);
         Assert.Equal("540", m.GetExtraDetails("drive"));
 
         // Day driving over ten hours is raised when the day ends.
@@ -36,9 +37,24 @@ public class DomesticTests
         Assert.Empty(run.Alarms);
         m = Assert.Single(run.End().Alarms);
         Assert.Equal(EAlarm.AlDomesticPsvDayDriveExpired, m.Code);
+        Assert.Equal(Run.At(0, 17, 30), m.T);
         Assert.Equal("660", m.GetExtraDetails("drive"));
 
         Assert.Empty(new Run(ERuleType.UkPsv).Days(5, "W30 D300 R45 D240 W60").End().Alarms);
+    }
+
+    [Fact]
+    public void UkPsv_FirstActivityAfterADailyRest_CountsInTheNewDay()
+    {
+        // After a 54-hour rest, 5 h + 5 h 30 of driving passes ten hours at 16:30.
+        var m = Assert.Single(new Run(ERuleType.UkPsv).Act(EDrive.Rest, 54 * 60).Days(1, "D300 R30 D330").End().Alarms);
+        Assert.Equal(EAlarm.AlDomesticPsvDayDriveExpired, m.Code);
+        Assert.Equal(Run.At(2, 16, 30), m.T);
+
+        // A 17-hour spreadover passes sixteen hours at 22:00.
+        m = Assert.Single(new Run(ERuleType.UkPsv).Act(EDrive.Rest, 54 * 60).Days(1, "D240 R45 D240 R420 D75").End().Alarms);
+        Assert.Equal(EAlarm.AlDomesticPsvDayDutyExpired, m.Code);
+        Assert.Equal(Run.At(2, 22), m.T);
     }
 
     [Fact]

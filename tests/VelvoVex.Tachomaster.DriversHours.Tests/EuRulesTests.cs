@@ -80,6 +80,19 @@ public class EuRulesTests
     }
 
     [Fact]
+    public void TwoWeeksWithOneRegularWeeklyRest_ReportItAsRegular()
+    {
+        // Weeks 2 and 3, checked as week 5 starts, hold one weekly rest: 54 hours from Friday
+        // 10:30.
+        var run = new Run(ERuleType.Eec).Act(EDrive.Rest, 54 * 60).Days(9, LegalDay)
+            .Act(EDrive.Drive, 270).Act(EDrive.Rest, 54 * 60).Days(16, LegalDay);
+        var m = Assert.Single(run.Of(EAlarm.WeekRestTooLate));
+        Assert.Equal(Run.At(21, 0), m.T);
+        Assert.Equal("1", m.GetExtraDetails("regular"));
+        Assert.Equal("0", m.GetExtraDetails("reduced"));
+    }
+
+    [Fact]
     public void WeeklyAndFortnightlyDriving_Limits()
     {
         var run = new Run(ERuleType.Eec).Days(7, "D270 R45 D270");

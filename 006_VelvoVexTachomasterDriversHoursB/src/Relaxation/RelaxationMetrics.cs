@@ -59,7 +59,8 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.Relaxation
 		}
 
 		/// <summary>
-		/// Boolean metrics come out as 1 for true and 0 for false or null, never null.
+		/// Boolean metrics come out as 1 for true and 0 for false or null, never null; PeriodRest
+		/// alone gives null where AltBreak1 is not true.
 		/// </summary>
 		public int? GetMetric(ERelaxationMetric metric)
 		{
@@ -92,6 +93,8 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.Relaxation
 					return AltBreak1 == true ? 1 : 0;
 				case ERelaxationMetric.CountLongDrivingDays:
 					return CountLongDrivingDays;
+				case ERelaxationMetric.PeriodRest:
+					return AltBreak1 == true ? 1 : null;
 			}
 			// Reached for an enum value with no case here, so every new ERelaxationMetric member
 			// needs a case.
@@ -118,10 +121,21 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.Relaxation
 		IntLength,
 		AltBreak1,
 		CountLongDrivingDays,
+		// AltBreak1 read as 1 where it holds and null elsewhere: the period-rest check (002) cites
+		// every relaxation whose value is not null.
+		PeriodRest,
 
 		// Names the rules (002) look relaxations up by.
-		DayRest = LongDailyRest, DailyRestRequirement = LongDailyRest, DriveFourHours = PeriodDrive, MaximumDrivingTimeWithoutBreak = PeriodDrive,
-		PeriodRest = AltBreak1, DomesticGbDriveTime = DDayDriveLimit, DomesticGbDutyTime = DDutyLimit, WeekPresence = WeekRestSepartion,
-		WeekContDrive = WeekDrive, FortnightContDrive = FortnightDrive, FullWeeklyRest = CountLongDrivingDays, DailyInterruptionsCount = IntCount,
+		DayRest = LongDailyRest,
+		DailyRestRequirement = LongDailyRest,
+		DriveFourHours = PeriodDrive,
+		MaximumDrivingTimeWithoutBreak = PeriodDrive,
+		DomesticGbDriveTime = DDayDriveLimit,
+		DomesticGbDutyTime = DDutyLimit,
+		WeekPresence = WeekRestSepartion,
+		WeekContDrive = WeekDrive,
+		FortnightContDrive = FortnightDrive,
+		FullWeeklyRest = CountLongDrivingDays,
+		DailyInterruptionsCount = IntCount,
 	}
 }
