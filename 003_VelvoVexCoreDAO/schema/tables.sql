@@ -1,6 +1,6 @@
 -- Tables that VelvoVex.Core.DAO's own SQL reads or writes and that no table class describes in
--- a form SqlAtt.GetCreateTableQuery can make (columns the class lacks, an auto-increment column
--- outside the key, an enum-typed column). The other tables are made from their class, then an
+-- a form SqlAtt.GetCreateTableQuery can make (columns the class lacks, column defaults the code
+-- relies on, an enum-typed column). The other tables are made from their class, then an
 -- ALTER TABLE at the end, where there is one, adds the columns the class lacks.
 -- Plainest working form: only the columns the code names.
 
@@ -31,8 +31,6 @@ CREATE TABLE rd_state (comp_code VARCHAR(16) NOT NULL, veh_code VARCHAR(16) NOT 
 CREATE TABLE wtd_worker (mem_code INT NOT NULL PRIMARY KEY, employee_type VARCHAR(16) NOT NULL DEFAULT 'permanent', agency_default INT NULL, member_state INT NULL, furloghed_at_employment_finish BOOLEAN NOT NULL DEFAULT FALSE);
 
 CREATE TABLE tg_payment (o_id BIGINT NOT NULL, week_monday DATE NOT NULL, PRIMARY KEY (o_id, week_monday));
-
-CREATE TABLE er_i_tg_missing_odo_sum_site (id INT NOT NULL AUTO_INCREMENT UNIQUE, comp_code VARCHAR(16) NOT NULL, site_no INT NOT NULL, p_start DATE NOT NULL, tally INT NOT NULL, sum_odo INT NOT NULL, sum_minutes INT NOT NULL, summarised_er_i_period_site BOOLEAN NOT NULL DEFAULT FALSE, created TIMESTAMP NOT NULL DEFAULT CURRENT_TIMESTAMP, PRIMARY KEY (comp_code, site_no, p_start));
 
 -- Columns that the code's own SQL names beside those of the table class.
 ALTER TABLE tg_vehicle ADD hidden BOOLEAN NOT NULL DEFAULT FALSE, ADD deleted BOOLEAN NOT NULL DEFAULT FALSE;

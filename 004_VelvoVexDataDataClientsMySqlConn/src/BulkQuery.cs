@@ -369,6 +369,7 @@ public class BulkQuery
             {
                _query.Append(')');
             }
+            _query.Append(" " + _footer);
             _sql.ExecNon(_query.ToString());
 
             // The grown capacity is kept so the capacity test continues from the current size for

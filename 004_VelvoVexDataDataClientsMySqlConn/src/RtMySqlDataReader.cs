@@ -45,11 +45,22 @@ public class RtMySqlDataReader(MySqlDataReader reader) : IRtMySqlDataReader
     public byte[] GetBlob(int i) => (byte[])_r.GetValue(i);
     /// <summary>
     /// A date read as text (callers CAST it AS CHAR, which keeps a zero date) is taken from its
-    /// "yyyy-MM-dd HH:mm:ss" numbers, as the driver does for a date column.
+    /// "yyyy-MM-dd HH:mm:ss" numbers, as the driver does for a date column. The driver refuses a
+    /// zero date of a date column, which is read as no valid date.
     /// </summary>
-    public IRtMySqlDateTime GetMySqlDateTime(int i) => new RtMySqlDateTime(_r.GetValue(i) is string s
-        && s.Split('-', ' ', ':', '.').Select(int.Parse).Concat(new int[6]).ToArray() is var p
-        ? new MySqlDateTime(p[0], p[1], p[2], p[3], p[4], p[5], 0) : _r.GetMySqlDateTime(i));
+    public IRtMySqlDateTime GetMySqlDateTime(int i)
+    {
+        try
+        {
+            return new RtMySqlDateTime(_r.GetValue(i) is string s
+                && s.Split('-', ' ', ':', '.').Select(int.Parse).Concat(new int[6]).ToArray() is var p
+                ? new MySqlDateTime(p[0], p[1], p[2], p[3], p[4], p[5], 0) : _r.GetMySqlDateTime(i));
+        }
+        catch (InvalidCastException) when (_r.GetFieldType(i) == typeof(DateTime))
+        {
+            return new RtMySqlDateTime(new MySqlDateTime());
+        }
+    }
 
     public string GetStringN(int i) => _r.IsDBNull(i) ? null : _r.GetString(i);
     public bool? GetBooleanN(int i) => _r.IsDBNull(i) ? null : _r.GetBoolean(i);

@@ -301,7 +301,9 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 			foreach (SqlField kv in nvs) {
 				if (x) { x = false; }
 				else { sb.Append(", "); }
-				sb.AppendFormat("{0} {1}{2}", kv.SqlName_ForQuery, Type2SqlType(kv.Type), kv.AutoIncrement ? " AUTO_INCREMENT" : "");
+				// MariaDB takes an auto-increment column only as the first column of a key: one that does
+				// not lead the primary key is a unique key of its own.
+				sb.AppendFormat("{0} {1}{2}", kv.SqlName_ForQuery, Type2SqlType(kv.Type), !kv.AutoIncrement ? "" : kv == Array.Find(nvs, f => f.PrimaryKey) ? " AUTO_INCREMENT" : " AUTO_INCREMENT UNIQUE");
 			}
 
 			x = true;
@@ -455,14 +457,55 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 			InsertIgnore,
 			Replace,
 			// Other names the table classes give the same three options.
-			None = Insert, Normal = Insert, Default = Insert, insert = Insert, normal = Insert, INSERT = Insert, Standard = Insert,
-			Regular = Insert, OptNone = Insert, Nothing = Insert, ERROR_IF_EXISTS = Insert, Error = Insert, NONE = Insert, NORMAL = Insert,
-			REGULAR = Insert, none = Insert, plain = Insert, Plain = Insert, regular = Insert, standard = Insert, kNone = Insert,
-			Basic = Insert, Append = Insert, EInsertOption_NORMAL = Insert, InsertInto = Insert, insertInto = Insert, InsertStandard = Insert,
-			New = Insert, NoIgnore = Insert, NoRepl = Insert, NormalInsert = Insert, OptionNone = Insert, TableDefault = Insert, byInsert = Insert, Set = Insert,
-			Ignore = InsertIgnore, ignore = InsertIgnore, IGNORE = InsertIgnore, IgnoreDuplicates = InsertIgnore, eIgnoreOnUniqueKey = InsertIgnore,
-			insertOrIgnore = InsertIgnore, InsertIfNew = InsertIgnore, DoNothing = InsertIgnore,
-			replace = Replace, Overwite = Replace, OrUpdate = Replace, OnDuplicateKeyUpdate = Replace, update = Replace, SuRIUD = Replace
+			None = Insert,
+			Normal = Insert,
+			Default = Insert,
+			insert = Insert,
+			normal = Insert,
+			INSERT = Insert,
+			Standard = Insert,
+			Regular = Insert,
+			OptNone = Insert,
+			Nothing = Insert,
+			ERROR_IF_EXISTS = Insert,
+			Error = Insert,
+			NONE = Insert,
+			NORMAL = Insert,
+			REGULAR = Insert,
+			none = Insert,
+			plain = Insert,
+			Plain = Insert,
+			regular = Insert,
+			standard = Insert,
+			kNone = Insert,
+			Basic = Insert,
+			Append = Insert,
+			EInsertOption_NORMAL = Insert,
+			InsertInto = Insert,
+			insertInto = Insert,
+			InsertStandard = Insert,
+			New = Insert,
+			NoIgnore = Insert,
+			NoRepl = Insert,
+			NormalInsert = Insert,
+			OptionNone = Insert,
+			TableDefault = Insert,
+			byInsert = Insert,
+			Set = Insert,
+			Ignore = InsertIgnore,
+			ignore = InsertIgnore,
+			IGNORE = InsertIgnore,
+			IgnoreDuplicates = InsertIgnore,
+			eIgnoreOnUniqueKey = InsertIgnore,
+			insertOrIgnore = InsertIgnore,
+			InsertIfNew = InsertIgnore,
+			DoNothing = InsertIgnore,
+			replace = Replace,
+			Overwite = Replace,
+			OrUpdate = Replace,
+			OnDuplicateKeyUpdate = Replace,
+			update = Replace,
+			SuRIUD = Replace
 		}
 
 		/// <summary>

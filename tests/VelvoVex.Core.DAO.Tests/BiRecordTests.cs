@@ -128,10 +128,10 @@ public class BiRecordTests : IClassFixture<TestDb>
             tokenBody: SendRtMail.ETextToken.CORRUPT_DRIVERS_CARD_MESSAGE,
             vars: SendRtMail.GetVars(new SendRtMail.VarNameValue(SendRtMail.EVarName.mem_code, 6), new SendRtMail.VarNameValue(SendRtMail.EVarName.image, "a b")),
             useTransactions: true);
-        uint textId = (uint)sql.ExecScLong("SELECT text_id FROM rt_mail_text WHERE text_content = 'The card is corrupt'");
-        Assert.Equal("mem_code=6&image=a%20b", sql.ExecScString("SELECT vars FROM rt_mail_text WHERE text_id = " + textId));
-        Assert.Equal("CORRUPT_DRIVERS_CARD_MESSAGE", sql.ExecScString("SELECT token FROM rt_mail_text WHERE text_id = " + textId));
-        Assert.Equal("TOC|6|inbox|FROMC|5|tachomaster|new", sql.ExecScString("SELECT CONCAT_WS('|', to_comp, to_mem, folder, from_comp, from_mem, service, state) FROM rt_mail WHERE text_id = " + textId));
+        Assert.Equal("mem_code=6&image=a%20b", sql.ExecScString("SELECT vars FROM rt_mail_text WHERE text_content = 'The card is corrupt'"));
+        Assert.Equal("CORRUPT_DRIVERS_CARD_MESSAGE", sql.ExecScString("SELECT token FROM rt_mail_text WHERE text_content = 'The card is corrupt'"));
+        Assert.Equal("TOC|6|inbox|FROMC|5|tachomaster|new", sql.ExecScString("SELECT CONCAT_WS('|', to_comp, to_mem, folder, from_comp, from_mem, service, state) FROM rt_mail " +
+            "WHERE text_id = (SELECT text_id FROM rt_mail_text WHERE text_content = 'The card is corrupt')"));
 
         sql.ExecNon("DROP TABLE rt_mail");
         SendRtMail.Send(sql, "FROMC", "TOC", "Lost", RtMail.EService.tachomaster, "Office", "never stored", useTransactions: true);

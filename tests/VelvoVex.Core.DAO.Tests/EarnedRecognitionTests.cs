@@ -27,6 +27,7 @@ public class EarnedRecognitionTests : IClassFixture<TestDb>
         Assert.Equal((new DateTime(2026, 11, 30), new DateTime(2027, 1, 3), new DateTime(2027, 2, 1)), (p13.PStart, p13.PEnd_Date, p13.DvsaSubmission));
         Assert.Equal("p13y2026", p13.DvsaSubject);
         Assert.Equal(4, ErPeriod.GetErPeriod(2025, 13).WeekCount);
+        Assert.Equal(new DateTime(2000, 12, 31), ErPeriod.GetErPeriod(2000, 13).PEnd_Date);
 
         // 2 Jan 2027 lies in ISO week 53 of 2026.
         Assert.Equal(new PeriodNoYear(13, 2026), new PeriodNoYear(new DateTime(2027, 1, 2)));
@@ -71,8 +72,8 @@ public class EarnedRecognitionTests : IClassFixture<TestDb>
     {
         _db.Create("er_company_settings", "er_operator_settings", "er_site_lnk", "site", "er_i_tg_missing_odo",
             "er_i_tg_missing_odo_sum_site", "er_i_tg_missing_odo_sum_operator", "er_i_tg_missing_odo_sum_comp");
-        _db.Exec($"INSERT INTO er_company_settings (comp_code, default_op_id, null_site_behaviour) VALUES ('MO1', 21, '{nullSite}')",
-            "INSERT INTO er_operator_settings (op_id_rt, comp_code, live) VALUES (21, 'MO1', 1)",
+        _db.ExecWith("INSERT INTO er_company_settings (comp_code, default_op_id, null_site_behaviour) VALUES ('MO1', 21, @0)", nullSite);
+        _db.Exec("INSERT INTO er_operator_settings (op_id_rt, comp_code, live) VALUES (21, 'MO1', 1)",
             "INSERT INTO er_site_lnk (comp_code_site, site_no, comp_code_op_id, op_id) VALUES ('MO1', 1, 'MO1', 21)",
             "INSERT INTO site (comp_code, site_no) VALUES ('MO1', 1), ('MO1', 2)");
     }
@@ -92,9 +93,9 @@ public class EarnedRecognitionTests : IClassFixture<TestDb>
     public void MissingOdoSummariesRebuildSiteOperatorAndCompanyTotals()
     {
         ErCompany("use_default");
-        string p = P.ToString("yyyy-MM-dd");
-        _db.Exec("INSERT INTO er_i_tg_missing_odo (rec_id, p_start, comp_code, veh_code, veh_site, diff_odo, begin_t, end_t) VALUES " +
-            $"(1, '{p}', 'MO1', 'V1', 1, 10, '{p} 08:00', '{p} 08:30'), (2, '{p}', 'MO1', 'V2', 1, 5, '{p} 09:00', '{p} 09:15'), (3, '{p}', 'MO1', 'V3', 2, 7, '{p} 10:00', '{p} 11:00')");
+        _db.ExecWith("INSERT INTO er_i_tg_missing_odo (rec_id, p_start, comp_code, veh_code, veh_site, diff_odo, begin_t, end_t) VALUES " +
+            "(1, @0, 'MO1', 'V1', 1, 10, @1, @2), (2, @0, 'MO1', 'V2', 1, 5, @3, @4), (3, @0, 'MO1', 'V3', 2, 7, @5, @6)",
+            P, P.AddHours(8), P.AddHours(8.5), P.AddHours(9), P.AddHours(9.25), P.AddHours(10), P.AddHours(11));
         using var sql = _db.Open();
         var summary = new Summary();
         foreach (int site in new[] { 1, 2, 3 })

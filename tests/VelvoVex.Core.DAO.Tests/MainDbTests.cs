@@ -72,18 +72,18 @@ public class MainDbTests : IClassFixture<TestDb>
     public void ChargeDriverTakesOneWeeklyPaymentForAnEmployedErDriver()
     {
         DateTime day = DateTime.UtcNow.Date.AddDays(-1), monday = day.GetPrevMonday();
-        string d = day.ToString("yyyy-MM-dd"), m = monday.ToString("yyyy-MM-dd");
+        string m = monday.ToString("yyyy-MM-dd");
         _fixed.Main.Create("company", "membership", "member", "site", "tg_vehicle", "tg_payment_object", "tg_payment", "tg_child_payment");
-        _fixed.Main.Exec($"INSERT INTO company (comp_code, service_country, db_host, db_name) VALUES ('PY1', 'GBR', '{TestDb.Host}', '{_par.Name}')",
-            "INSERT INTO membership (comp_code, service_code, membership_status, invoice_by, demo_expiry) VALUES ('PY1', 'ER', 'live', 'company', '2020-01-01')",
+        _fixed.Main.ExecWith("INSERT INTO company (comp_code, service_country, db_host, db_name) VALUES ('PY1', 'GBR', @0, @1)", TestDb.Host, _par.Name);
+        _fixed.Main.Exec("INSERT INTO membership (comp_code, service_code, membership_status, invoice_by, demo_expiry) VALUES ('PY1', 'ER', 'live', 'company', '2020-01-01')",
             "INSERT INTO member (mem_code, comp_code, site_no) VALUES (501, 'PY1', 2), (502, 'PY1', 2)",
             "INSERT INTO site (comp_code, site_no, tg_account_code) VALUES ('PY1', 2, 'ACC')",
             "INSERT INTO tg_vehicle (comp_code, veh_code, veh_rule) VALUES ('PY1', 'ERV1', 'eu'), ('PY1', 'NOER', 'none')",
-            "INSERT INTO tg_payment_object (o_id, o_type, mem_code, comp_code) VALUES (71, 'member', 501, 'PY1')",
-            $"INSERT INTO tg_payment (o_id, week_monday) VALUES (71, '{m}')");
+            "INSERT INTO tg_payment_object (o_id, o_type, mem_code, comp_code) VALUES (71, 'member', 501, 'PY1')");
+        _fixed.Main.ExecWith("INSERT INTO tg_payment (o_id, week_monday) VALUES (71, @0)", monday);
         _par.Create("tg_employ_map_p", "tg_vu_log");
-        _par.Exec($"INSERT INTO tg_employ_map_p (mem_code, t, is_set) VALUES (501, '{d}', 1), (502, '{d}', 1)",
-            $"INSERT INTO tg_vu_log (comp_code, veh_code, mem_code, t) VALUES ('PY1', 'ERV1', 501, '{d} 10:00:00'), ('PY1', 'NOER', 502, '{d} 10:00:00')");
+        _par.ExecWith("INSERT INTO tg_employ_map_p (mem_code, t, is_set) VALUES (501, @0, 1), (502, @0, 1)", day);
+        _par.ExecWith("INSERT INTO tg_vu_log (comp_code, veh_code, mem_code, t) VALUES ('PY1', 'ERV1', 501, @0), ('PY1', 'NOER', 502, @0)", day.AddHours(10));
 
         var pay = new Payment("PY1", Payment.EPaymentOutOfScope.ValidOutOfScope, DateTime.MinValue);
         Assert.False(pay.Demo);

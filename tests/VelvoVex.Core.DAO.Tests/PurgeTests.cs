@@ -14,7 +14,7 @@ public class PurgeTests : IClassFixture<TestDb>
         _db.GrantArchive();
         _db.Create("im_auto_purge_table", "im_auto_purge_entity_purge_log", "db_shard", "tg_not_employ_map", "tg_employ_map_p",
             "tg_employ_map_audit", "tg_employ_map_force", "tg_data_map");
-        _db.Exec(Shard.Rows(_db.Name));
+        Shard.Rows(_db);
     }
 
     [Fact]
@@ -35,8 +35,8 @@ public class PurgeTests : IClassFixture<TestDb>
     [Fact]
     public void CompleteDeletionRemovesOldRowsAndLogsIt()
     {
-        _db.Exec(Shard.Purge(TestDb.Host, _db.Name, "tg_not_employ_map", 30),
-            "INSERT INTO tg_not_employ_map (mem_code, t) VALUES (7, UTC_DATE() - INTERVAL 40 DAY), (7, UTC_DATE() - INTERVAL 5 DAY), (8, UTC_DATE() - INTERVAL 40 DAY), (8, UTC_DATE() - INTERVAL 50 DAY)");
+        Shard.Purge(_db, TestDb.Host, _db.Name, "tg_not_employ_map", 30);
+        _db.Exec("INSERT INTO tg_not_employ_map (mem_code, t) VALUES (7, UTC_DATE() - INTERVAL 40 DAY), (7, UTC_DATE() - INTERVAL 5 DAY), (8, UTC_DATE() - INTERVAL 40 DAY), (8, UTC_DATE() - INTERVAL 50 DAY)");
         using var sql = _db.Open();
         using var arch = Purge.OpenArchiveSql(sql);
 
@@ -57,8 +57,8 @@ public class PurgeTests : IClassFixture<TestDb>
     [Fact]
     public void EmploymentMapPurgeClearsEachMapTableOfTheMember()
     {
-        _db.Exec(Shard.Purge("dbms-04", "Web_Members", "tg_data_map", 30),
-            "INSERT INTO tg_employ_map_p (mem_code, t) VALUES (9, UTC_DATE() - INTERVAL 60 DAY), (9, UTC_DATE() - INTERVAL 2 DAY), (10, UTC_DATE() - INTERVAL 60 DAY)",
+        Shard.Purge(_db, "dbms-04", "Web_Members", "tg_data_map", 30);
+        _db.Exec("INSERT INTO tg_employ_map_p (mem_code, t) VALUES (9, UTC_DATE() - INTERVAL 60 DAY), (9, UTC_DATE() - INTERVAL 2 DAY), (10, UTC_DATE() - INTERVAL 60 DAY)",
             "INSERT INTO tg_employ_map_audit (mem_code, t_employ, t) VALUES (9, UTC_DATE() - INTERVAL 60 DAY, UTC_TIMESTAMP() - INTERVAL 60 DAY), (9, UTC_DATE(), UTC_TIMESTAMP())",
             "INSERT INTO tg_employ_map_force (mem_code, t) VALUES (9, UTC_DATE() - INTERVAL 60 DAY)",
             "INSERT INTO tg_not_employ_map (mem_code, t) VALUES (9, UTC_DATE() - INTERVAL 60 DAY)",
@@ -84,15 +84,15 @@ static class Shard
 {
     public const string Host = "cust-shard", Db = "cust_db";
 
-    public static string[] Rows(string testDb) => new[]
+    public static void Rows(TestDb testDb)
     {
-        $"INSERT INTO db_shard (db_host, db_name, use_cust_shard) VALUES ('{Host}', '{Db}', 1)",
-        Purge(Host, Db, "tg_employ_map_p", 40),
-        Purge(Host, Db, "tg_employ_map_audit", 40, "t"),
-        Purge(Host, Db, "tg_employ_map_force", 40),
-        Purge(Host, Db, "tg_not_employ_map", 40),
-    };
+        testDb.ExecWith("INSERT INTO db_shard (db_host, db_name, use_cust_shard) VALUES (@0, @1, 1)", Host, Db);
+        Purge(testDb, Host, Db, "tg_employ_map_p", 40);
+        Purge(testDb, Host, Db, "tg_employ_map_audit", 40, "t");
+        Purge(testDb, Host, Db, "tg_employ_map_force", 40);
+        Purge(testDb, Host, Db, "tg_not_employ_map", 40);
+    }
 
-    public static string Purge(string host, string db, string table, decimal days, string timeField = "t") =>
-        $"INSERT INTO im_auto_purge_table (db_host, db_name, table_name, time_field, days_max) VALUES ('{host}', '{db}', '{table}', '{timeField}', {days})";
+    public static void Purge(TestDb testDb, string host, string db, string table, decimal days, string timeField = "t") =>
+        testDb.ExecWith("INSERT INTO im_auto_purge_table (db_host, db_name, table_name, time_field, days_max) VALUES (@0, @1, @2, @3, @4)", host, db, table, timeField, days);
 }

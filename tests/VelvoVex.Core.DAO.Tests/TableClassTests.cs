@@ -1,3 +1,6 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using VelvoVex.Core.DAO.BusinessIntelligence;
 using VelvoVex.Core.DAO.Objects;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using static VelvoVex.Core.DAO.Objects.SamsaraDownloadLog;
@@ -25,7 +28,7 @@ public class TableClassTests : IClassFixture<TestDb>
         Assert.Equal((int)sql.LastInsertID, a.Id);
         Assert.StartsWith("INSERT IGNORE INTO", b.Insert(sql, SqlAtt.EInsertOption.InsertIgnore));
         Assert.Equal(a.Id + 1, b.Id);
-        Assert.Equal("vu", sql.ExecScString("SELECT download_type FROM samsara_download_log WHERE id = " + a.Id));
+        Assert.Equal("vu", sql.ExecScString("SELECT download_type FROM samsara_download_log WHERE download_id = 'dl-a'"));
 
         SamsaraDownloadLog r = SamsaraDownloadLog.Select(sql, a.Id);
         Assert.Equal((1, 10, "TC1", "dl-a", T0, EDownloadType.vu), (r.SamsaraCompId, r.SamsaraCompLogId, r.CompCode, r.DownloadId, r.DownloadT, r.DownloadType));
@@ -68,7 +71,7 @@ public class TableClassTests : IClassFixture<TestDb>
         IAutoCache cache = AutoCache.Items.Single(c => c.CacheTableName == "samsara_download_log");
         Assert.Contains(cache.Items, x => x.CacheKey == "PK_" + a.Id);
 
-        sql.ExecNon("UPDATE samsara_download_log SET download_id = 'changed' WHERE id = " + a.Id);
+        sql.ExecNon("UPDATE samsara_download_log SET download_id = 'changed' WHERE download_id = 'cached'");
         Assert.Equal("cached", SamsaraDownloadLog.Select(sql, a.Id, true).DownloadId);
         Assert.Equal("changed", SamsaraDownloadLog.Select(sql, a.Id).DownloadId);
 
@@ -76,8 +79,8 @@ public class TableClassTests : IClassFixture<TestDb>
         Assert.Equal(0, cache.Count());
         Assert.Equal("changed", SamsaraDownloadLog.Select(sql, a.Id, true).DownloadId);
 
-        SamsaraDownloadLog.SelectList(sql, "id = " + a.Id, addResultToCache: true);
-        sql.ExecNon("UPDATE samsara_download_log SET download_id = 'again' WHERE id = " + a.Id);
+        SamsaraDownloadLog.SelectList(sql, "download_id = 'changed'", addResultToCache: true);
+        sql.ExecNon("UPDATE samsara_download_log SET download_id = 'again' WHERE download_id = 'changed'");
         Assert.Equal("changed", SamsaraDownloadLog.Select(sql, a.Id, true).DownloadId);
     }
 
@@ -92,5 +95,28 @@ public class TableClassTests : IClassFixture<TestDb>
         Assert.Equal("two", RkProfile.Select(sql, 2, useCache: true).Descript);
         Assert.Equal("changed", RkProfile.Select(sql, 2).Descript);
         Assert.Null(RkProfile.Select(sql, 9));
+    }
+
+    /// <summary>
+    /// In a database of its own. A blank object of a class whose enum has no members can't give
+    /// its text (README); InnoDB's strict mode is off, as tg_vehicle_audit's many VARCHAR(255)
+    /// columns pass its row size.
+    /// </summary>
+    [Fact]
+    public void EveryTableClassWithAnAutoIncrementColumnGivesItsTable()
+    {
+        using var db = new TestDb();
+        using var sql = db.Open();
+        sql.ExecNon("SET SESSION innodb_strict_mode = OFF");
+        foreach (Type t in typeof(DbSetup).Assembly.GetTypes().Where(t => t.IsDefined(typeof(SqlNameAttribute), false)
+            && t.GetProperties().Any(p => p.GetCustomAttribute<SqlNameAttribute>()?.AutoIncrement == true)))
+        {
+            object o = RuntimeHelpers.GetUninitializedObject(t);
+            string create;
+            try { create = SqlAtt.GetCreateTableQuery(o); }
+            catch (TargetInvocationException) { continue; }
+            sql.ExecNon(SqlAtt.GetDropTableQuery(o));
+            sql.ExecNon(create);
+        }
     }
 }

@@ -77,7 +77,7 @@ public class TestDb : IDisposable
             // a blank object (an enum column: its first member), or '' where the property takes it.
             foreach (PropertyInfo p in o.GetType().GetProperties().Where(p => p.PropertyType == typeof(string)))
                 if (p.GetCustomAttribute<SqlNameAttribute>() is SqlNameAttribute a && Default(o, p) is string d)
-                    sql.ExecNon($"ALTER TABLE `{t}` ALTER COLUMN `{a.SqlName}` SET DEFAULT {sql.Esc(d)}");
+                    sql.ExecNon($"ALTER TABLE `{t}` ALTER COLUMN `{a.SqlName}` SET DEFAULT @0", d);
         }
     }
 
@@ -86,6 +86,13 @@ public class TestDb : IDisposable
         using var sql = Open();
         foreach (string s in statements)
             sql.ExecNon(s);
+    }
+
+    /// <summary>Runs one statement whose @0, @1, … take the values as parameters.</summary>
+    public void ExecWith(string statement, params object[] values)
+    {
+        using var sql = Open();
+        sql.ExecNon(statement, values);
     }
 
     /// <summary>
@@ -105,7 +112,7 @@ public class TestDb : IDisposable
     {
         using var sql = Admin();
         sql.ExecNon("DROP DATABASE IF EXISTS " + Name);
-        sql.ExecNon("DELETE FROM mysql.db WHERE User = 'archive' AND Db = " + sql.Esc(Name));
+        sql.ExecNon("DELETE FROM mysql.db WHERE User = 'archive' AND Db = @0", Name);
         sql.ExecNon("FLUSH PRIVILEGES");
     }
 
@@ -178,3 +185,15 @@ public sealed class MainDb : IDisposable
 
 [CollectionDefinition("Web_Members")]
 public class MainCollection : ICollectionFixture<MainDb> { }
+
+public static class SqlParameters
+{
+    /// <summary>Runs a statement whose @0, @1, … take the values as parameters.</summary>
+    public static int ExecNon(this ISql sql, string statement, params object[] values)
+    {
+        using IRtMySqlCommand cmd = sql.GetCommand(statement);
+        for (int i = 0; i < values.Length; i++)
+            cmd.Parameters.AddWithValue("@" + i, values[i]);
+        return cmd.ExecuteNonQuery();
+    }
+}

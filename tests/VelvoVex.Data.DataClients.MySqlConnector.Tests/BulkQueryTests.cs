@@ -40,6 +40,17 @@ public class BulkQueryTests : IClassFixture<TestDb>
     }
 
     [Fact]
+    public void InsertEndsWithItsFooter()
+    {
+        using ISql sql = _db.Open();
+        sql.ExecNon("CREATE TABLE bqf (k INT PRIMARY KEY, v INT)");
+        var bq = new BulkQuery(BulkQueryType.ExecuteNonQuery, BulkQueryWhereClauseType.ListOfValueSets, sql, "INSERT INTO bqf (k, v) VALUES", "ON DUPLICATE KEY UPDATE v = VALUES(v)", false);
+        bq.Add("1, 10", true);
+        bq.Add("1, 20", true);
+        Assert.Equal(20, sql.ExecScInt("SELECT v FROM bqf"));
+    }
+
+    [Fact]
     public void ReaderQueryCollectsAnInListAndIsNeverSplit()
     {
         using ISql sql = _db.Open();

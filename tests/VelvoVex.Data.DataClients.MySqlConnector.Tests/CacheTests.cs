@@ -47,7 +47,7 @@ public class CacheTests : IClassFixture<TestDb>
         using ISql sql = _db.Open();
         string key = "k_" + _db.Name;
         sql.ExecNon("CREATE TABLE registry (key_name VARCHAR(64) PRIMARY KEY, value VARCHAR(255))");
-        sql.ExecNon("INSERT INTO registry VALUES (" + sql.Esc(key) + ", 'one')");
+        sql.ExecNon("INSERT INTO registry VALUES (@0, 'one')", key);
         Assert.Equal("one", SqlRegistryCache.getValue(sql, key));
         sql.ExecNon("UPDATE registry SET value = 'two'");
         Assert.Equal("one", SqlRegistryCache.getValue(sql, key));

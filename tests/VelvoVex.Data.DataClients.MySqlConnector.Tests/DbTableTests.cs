@@ -1,3 +1,5 @@
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp;
 using VelvoVex.Data.DataClients.MySqlConnector.BuildStandardDatabaseClass;
 
 namespace VelvoVex.Data.DataClients.MySqlConnector.Tests;
@@ -29,5 +31,14 @@ public class DbTableTests
         Assert.Contains("string cacheKey = string.Format(\"UK0_{0}_{1}\", compCode, note);", t.ClassOut);
         Assert.Contains("public string CacheTableName => \"tg_demo_log\";", t.ClassOut);
         Assert.DoesNotContain("owner", t.ClassOut);
+    }
+
+    [Fact]
+    public void GeneratedClassCompilesAgainstTheLibrary()
+    {
+        var t = new DbTable(Schema, false, false, "My.Ns");
+        var references = ((string)AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES")).Split(Path.PathSeparator).Select(p => MetadataReference.CreateFromFile(p));
+        var compilation = CSharpCompilation.Create("Generated", new[] { CSharpSyntaxTree.ParseText(t.ClassOut) }, references, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+        Assert.Equal("", string.Join("\n", compilation.GetDiagnostics().Where(d => d.Severity == DiagnosticSeverity.Error)));
     }
 }

@@ -92,7 +92,7 @@ public class ExceptionTests : IClassFixture<TestDb>
         int runs = 0;
         ProcessRunner.RunInTransaction(() =>
         {
-            sql.ExecNon("INSERT INTO pr VALUES (" + ++runs + ")");
+            sql.ExecNon("INSERT INTO pr VALUES (@0)", ++runs);
             if (runs == 1) throw Caught(MySqlDeadlockException.IdentifyingText);
         }, sqls, log, "pr", 3, 0);
         Assert.Equal(2, runs);

@@ -17,9 +17,9 @@ public class ShardTests : IClassFixture<TestDb>
         sql.ExecNon("CREATE TABLE IF NOT EXISTS member (mem_code INT PRIMARY KEY, comp_code VARCHAR(10))");
         sql.ExecNon("CREATE TABLE IF NOT EXISTS tg_card_issue (rrid INT PRIMARY KEY, shard_state VARCHAR(20), db_host VARCHAR(64), db_name VARCHAR(64))");
         sql.ExecNon("REPLACE INTO tg_valid_db VALUES ('h2', 'par_b', 's2', NULL, TRUE), ('h1', 'par_a', 's1', 's1b', TRUE), ('h1', 'old', 's0', '', FALSE)");
-        sql.ExecNon("REPLACE INTO company VALUES (" + sql.Esc(_comp) + ", 'h1', 'par_a'), ('LONE', 'h9', 'par_z')");
-        sql.ExecNon("REPLACE INTO member VALUES (5, " + sql.Esc(_comp) + "), (6, NULL)");
-        sql.ExecNon("REPLACE INTO tg_card_issue VALUES (41, 'setup_using', " + sql.Esc(TestDb.Host) + ", " + sql.Esc(db.Name) + "), (42, 'not_setup', NULL, NULL)");
+        sql.ExecNon("REPLACE INTO company VALUES (@0, 'h1', 'par_a'), ('LONE', 'h9', 'par_z')", _comp);
+        sql.ExecNon("REPLACE INTO member VALUES (5, @0), (6, NULL)", _comp);
+        sql.ExecNon("REPLACE INTO tg_card_issue VALUES (41, 'setup_using', @0, @1), (42, 'not_setup', NULL, NULL)", TestDb.Host, db.Name);
     }
 
     [Fact]
@@ -37,10 +37,10 @@ public class ShardTests : IClassFixture<TestDb>
         Assert.Equal(new[] { _comp }, one.GetCompanyList(sql));
 
         Assert.Equal("h1", Shard.GetDBHost(sql, _comp));
-        sql.ExecNon("UPDATE company SET db_host = 'h7' WHERE comp_code = " + sql.Esc(_comp));
+        sql.ExecNon("UPDATE company SET db_host = 'h7' WHERE comp_code = @0", _comp);
         Assert.Equal("h1", Shard.GetDBHost(sql, _comp));
         Assert.Equal("", Shard.GetDBHost(sql, ""));
-        sql.ExecNon("UPDATE company SET db_host = 'h1' WHERE comp_code = " + sql.Esc(_comp));
+        sql.ExecNon("UPDATE company SET db_host = 'h1' WHERE comp_code = @0", _comp);
     }
 
     [Fact]

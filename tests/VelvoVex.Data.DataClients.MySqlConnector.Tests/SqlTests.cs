@@ -20,7 +20,7 @@ public class SqlTests : IClassFixture<TestDb>
         long id = sql.LastInsertID;
         Assert.Equal(1, id);
 
-        using (IRtMySqlDataReader r = sql.Exec("SELECT s, t, n, b, d, data FROM q WHERE id = " + id))
+        using (IRtMySqlDataReader r = sql.Exec("SELECT s, t, n, b, d, data FROM q WHERE id = 1"))
         {
             Assert.True(r.Read());
             Assert.Equal(s, r.GetString(0));
@@ -40,6 +40,19 @@ public class SqlTests : IClassFixture<TestDb>
         Assert.True(sql.ExecScBool("SELECT b FROM q"));
         Assert.Equal(12.5m, sql.ExecScDecimal("SELECT d FROM q"));
         Assert.Equal("UTC", sql.ExecScString("SELECT @@session.time_zone"));
+    }
+
+    [Fact]
+    public void ZeroDateReadsBackAsNotValid()
+    {
+        using ISql sql = _db.Open();
+        sql.ExecNon("CREATE TABLE zd (d DATE NOT NULL)");
+        sql.ExecNon("INSERT INTO zd VALUES ('0000-00-00'), ('2024-02-29')");
+        using IRtMySqlDataReader r = sql.Exec("SELECT d FROM zd ORDER BY d");
+        Assert.True(r.Read());
+        Assert.False(r.GetMySqlDateTime(0).IsValidDateTime);
+        Assert.True(r.Read());
+        Assert.Equal(new DateTime(2024, 2, 29), r.GetMySqlDateTime(0).GetDateTime());
     }
 
     [Fact]
@@ -86,7 +99,7 @@ public class SqlTests : IClassFixture<TestDb>
         {
             admin.ExecNon("CREATE DATABASE IF NOT EXISTS Web_Members");
             admin.ExecNon("CREATE TABLE company (comp_code VARCHAR(10) PRIMARY KEY, db_host VARCHAR(64), db_name VARCHAR(64))");
-            admin.ExecNon("INSERT INTO company VALUES ('C1', " + admin.Esc(TestDb.Host) + ", " + admin.Esc(_db.Name) + ")");
+            admin.ExecNon("INSERT INTO company VALUES ('C1', @0, @1)", TestDb.Host, _db.Name);
         }
         SqlConnections.HostDbms04 = TestDb.Host;
         SqlConnections.MySqlUser = TestDb.User;

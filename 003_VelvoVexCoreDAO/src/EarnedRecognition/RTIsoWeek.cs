@@ -14,7 +14,7 @@ namespace VelvoVex.Core.DAO.EarnedRecognition
         public static readonly HashSet<int> LongYears =
             new()
             {
-                2000, 2004, 2009, 2015,
+                2004, 2009, 2015,
                 2020, 2026, 2032, 2037,
                 2043, 2048, 2054, 2060,
                 2065, 2071, 2076, 2082,

@@ -78,7 +78,7 @@ namespace VelvoVex.Core.DAO.Objects
 
         public string Insert(ISql sql)
         {
-            // primaryKeyIsAuto is false here, unlike FlAssetTrackerBattery.Insert.
+            // The primary key is included here, unlike FlAssetTrackerBattery.Insert.
             string query = SqlAtt.GetInsertQuery(this, includePrimaryKey: true);
             sql.ExecNon(query);
             // Id is overwritten with LastInsertID after the insert runs.

@@ -144,7 +144,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // SetWtdWorkerFields, and cardNoShort by SetCardNo. With no wtd_worker row,
                 // EmployeeType ends null, not permanent.
                 mem = new Member(memCode, compCode: rdr.GetString(0), cardNoShort: null, siteNo: rdr.GetInt32(1), cName: rdr.GetString(2), sName: rdr.GetString(3),
-                maxDriverData: maxDriverData, creationDate: rdr.GetDateTime(5), deleted: rdr.GetBoolean(6), startDate: rdr.GetDateTimeN(7), finishDate: rdr.GetDateTimeN(8),
+                maxDriverData: maxDriverData, creationDate: rdr.GetMySqlDateTime(5) is { IsValidDateTime: true } cd ? cd.GetDateTime() : DateTime.MinValue, deleted: rdr.GetBoolean(6), startDate: rdr.GetDateTimeN(7), finishDate: rdr.GetDateTimeN(8),
 
                 agencyCode: null, employeeType: EEmployeeType.permanent,
 
@@ -230,7 +230,7 @@ namespace VelvoVex.Core.DAO.Objects
 
 
                 mem = new Member(memCode, compCode: rdr.GetString(0), cardNoShort: cardNoShort, siteNo: rdr.GetInt32(1), cName: rdr.GetString(2), sName: rdr.GetString(3),
-                maxDriverData: maxDriverData, creationDate: rdr.GetDateTime(5), deleted: rdr.GetBoolean(6), startDate: rdr.GetDateTimeN(7), finishDate: rdr.GetDateTimeN(8),
+                maxDriverData: maxDriverData, creationDate: rdr.GetMySqlDateTime(5) is { IsValidDateTime: true } cd ? cd.GetDateTime() : DateTime.MinValue, deleted: rdr.GetBoolean(6), startDate: rdr.GetDateTimeN(7), finishDate: rdr.GetDateTimeN(8),
                 agencyCode: null, employeeType: EEmployeeType.permanent,
                 startDatePresentation: rdr.GetDateTimeN(9), tgCustomerContract: rdr.GetInt32N(10), memberState: null,
                 dob: rdr.GetDateTimeN(11)); ;
@@ -259,7 +259,7 @@ namespace VelvoVex.Core.DAO.Objects
                     // mem_code and card_no are also selected.
                     DateTime? maxDriverData = rdr.GetMySqlDateTime(6) is { IsValidDateTime: true } mdd ? mdd.GetDateTime() : null;
                     var mem = new Member(memCode: rdr.GetInt32(0), compCode: rdr.GetString(1), cardNoShort: rdr.IsDBNull(5) ? null : rdr.GetString(5), siteNo: rdr.GetInt32(2), cName: rdr.GetString(3), sName: rdr.GetString(4),
-                    maxDriverData: maxDriverData, creationDate: rdr.GetDateTime(7), deleted: rdr.GetBoolean(8), startDate: rdr.GetDateTimeN(9), finishDate: rdr.GetDateTimeN(10),
+                    maxDriverData: maxDriverData, creationDate: rdr.GetMySqlDateTime(7) is { IsValidDateTime: true } cd ? cd.GetDateTime() : DateTime.MinValue, deleted: rdr.GetBoolean(8), startDate: rdr.GetDateTimeN(9), finishDate: rdr.GetDateTimeN(10),
                     agencyCode: null, employeeType: EEmployeeType.permanent,
 
                     startDatePresentation: rdr.GetDateTimeN(11), tgCustomerContract: rdr.GetInt32N(12), memberState: null,
@@ -295,7 +295,7 @@ namespace VelvoVex.Core.DAO.Objects
                     DateTime? maxDriverData = rdr.GetMySqlDateTime(6) is { IsValidDateTime: true } mdd ? mdd.GetDateTime() : null;
 
                     var mem = new Member(memCode: rdr.GetInt32(0), compCode: rdr.GetString(1), cardNoShort: rdr.IsDBNull(5) ? null : rdr.GetString(5), siteNo: rdr.GetInt32(2), cName: rdr.GetString(3), sName: rdr.GetString(4),
-                    maxDriverData: maxDriverData, creationDate: rdr.GetDateTime(7), deleted: rdr.GetBoolean(8), startDate: rdr.GetDateTimeN(9), finishDate: rdr.GetDateTimeN(10),
+                    maxDriverData: maxDriverData, creationDate: rdr.GetMySqlDateTime(7) is { IsValidDateTime: true } cd ? cd.GetDateTime() : DateTime.MinValue, deleted: rdr.GetBoolean(8), startDate: rdr.GetDateTimeN(9), finishDate: rdr.GetDateTimeN(10),
                     agencyCode: null, employeeType: EEmployeeType.permanent,
                     startDatePresentation: rdr.GetDateTimeN(11), tgCustomerContract: rdr.GetInt32N(12), memberState: null, dob: rdr.GetDateTimeN(13)); ;
                     list.Add(mem);

@@ -140,7 +140,7 @@ namespace VelvoVex.Core.DAO.Objects
 
             // Must come right after ExecNon on the same ISql, so LastInsertID refers to the row
             // just inserted.
-            this.Id = (int)sql.LastInsertID; // Can throw InvalidCastException.
+            this.Id = (int)sql.LastInsertID;
 
             return q;
         }

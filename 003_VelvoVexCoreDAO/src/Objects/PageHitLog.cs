@@ -80,7 +80,7 @@ namespace VelvoVex.Core.DAO.Objects
             string q = SqlAtt.GetInsertQuery(this, includePrimaryKey: false, SqlAtt.EInsertOption.REGULAR);
             sql.ExecNon(q); // This throws an exception if there was an SQL error.
 
-            this.Id = (int)sql.LastInsertID; // Can throw InvalidCastException.
+            this.Id = (int)sql.LastInsertID;
 
             return q;
         }

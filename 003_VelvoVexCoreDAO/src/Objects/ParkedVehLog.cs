@@ -199,7 +199,7 @@ namespace VelvoVex.Core.DAO.Objects
             sql.ExecNon(q); // This throws an exception if there was an SQL error.
 
             // Read straight after the insert on the same ISql so the id belongs to this row.
-            this.Id = (int)sql.LastInsertID; // Can throw InvalidCastException.
+            this.Id = (int)sql.LastInsertID;
 
             return q;
         }

@@ -416,7 +416,7 @@ namespace VelvoVex.Core.DAO.Objects
         }
 
         /// <summary>
-        /// incPk is always true here, so the caller-supplied SerialNumber is written as the key.
+        /// includePrimaryKey is always true here, so the caller-supplied SerialNumber is written as the key.
         /// insertOption is passed through to the insert query builder.
         /// </summary>
         public string Insert(ISql sql, SqlAtt.EInsertOption insertOption)

@@ -66,8 +66,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector.BuildStandardDatabaseClass {
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
-using MySql.Data.MySqlClient;
-using VelvoVex.Core.Models.System;
+using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System.Text;
 using System.Linq;
@@ -316,7 +315,7 @@ DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") +
                 _tableOut.AppendLine("[DebuggerStepThrough]");
 
                 _tableOut.Append(
-@"public string Update(Sql sql) {
+@"public string Update(ISql sql) {
 throw new Exception(""Cannot UPDATE, this table is read-only."");
 }
 
@@ -331,7 +330,7 @@ throw new Exception(""Cannot UPDATE, this table is read-only."");
                 _tableOut.AppendLine("[DebuggerStepThrough]");
 
                 _tableOut.Append(
-@"public string Insert(Sql sql) {");
+@"public string Insert(ISql sql) {");
 
                 _tableOut.Append(
 @"throw new Exception(""Cannot INSERT, this table is read-only."");
@@ -349,9 +348,9 @@ throw new Exception(""Cannot UPDATE, this table is read-only."");
                 _tableOut.AppendLine("[DebuggerStepThrough]");
 
                 _tableOut.Append(
-@"public string Update(Sql sql) {
+@"public string Update(ISql sql) {
 string query = SqlAtt.GetUpdateQuery(this);
-sql.execNon(query);
+sql.ExecNon(query);
 return query;
 }
 
@@ -367,7 +366,7 @@ return query;
                 _tableOut.AppendLine("[DebuggerStepThrough]");
 
                 _tableOut.Append(
-@"public string Insert(Sql sql) {");
+@"public string Insert(ISql sql) {");
 
                 _tableOut.Append(
 @"return Insert(sql, SqlAtt.EInsertOption.Insert);
@@ -384,7 +383,7 @@ return query;
                 _tableOut.AppendLine("[DebuggerStepThrough]");
 
                 _tableOut.Append(
-@"public string Insert(Sql sql, SqlAtt.EInsertOption insertOption) {");
+@"public string Insert(ISql sql, SqlAtt.EInsertOption insertOption) {");
 
 
 
@@ -392,17 +391,17 @@ return query;
                 // assigns it.
                 _tableOut.AppendFormat(
 @"
-string query = SqlAtt.GetInsertQuery(this, IncludePrimaryKey: {0}, InsertOption: insertOption);
-sql.execNon(query);
+string query = SqlAtt.GetInsertQuery(this, includePrimaryKey: {0}, insertOption: insertOption);
+sql.ExecNon(query);
 ", (_autoIncrement?"false":"true"));
 
 
-                // Only the first auto-increment column receives sql.lastInsertID, cast to its
+                // Only the first auto-increment column receives sql.LastInsertID, cast to its
                 // property type.
                 foreach (DbColumn item in _fieldItems) {
                     if (item.autoIncrement) {
                         _tableOut.AppendFormat(
-@"{0} = ({1})sql.lastInsertID;
+@"{0} = ({1})sql.LastInsertID;
 ", item.nameProperty, item.type);
                         break;
                     }
@@ -569,7 +568,7 @@ string.Join("\", ",
 
 
                 _tableOut.AppendFormat(
-        "public static {0} Select(Sql sql, {1}, bool useCache = false) {{\r\n", ClassName, PrimaryKeyMethodParameters()
+        "public static {0} Select(ISql sql, {1}, bool useCache = false) {{\r\n", ClassName, PrimaryKeyMethodParameters()
         );
 
 
@@ -619,7 +618,7 @@ string.Join("\", ",
                     .ToArray()));
 
                 _tableOut.AppendLine(
-@"using (MySqlDataReader r = sql.exec(query)) {");
+@"using (IRtMySqlDataReader r = sql.Exec(query)) {");
 
                 _tableOut.AppendLine(
 @"if (r.Read())
@@ -651,7 +650,7 @@ else
 
 
                     _tableOut.AppendFormat(
-                        "public static {0} Select(Sql sql, {1}, bool useCache = false) {{\r\n", ClassName, UniqueKeyMethodParameters(items)
+                        "public static {0} Select(ISql sql, {1}, bool useCache = false) {{\r\n", ClassName, UniqueKeyMethodParameters(items)
                     );
 
                     _tableOut.AppendLine("if (useCache) {");
@@ -690,7 +689,7 @@ else
                             x.nameSql, x.nameVariable)).ToArray()));
 
                     _tableOut.AppendLine(
-@"using (MySqlDataReader r = sql.exec(query)) {");
+@"using (IRtMySqlDataReader r = sql.Exec(query)) {");
 
                     _tableOut.AppendLine(
 @"if (r.Read())
@@ -720,7 +719,7 @@ else
             _tableOut.AppendLine("[DebuggerStepThrough]");
 
             _tableOut.AppendFormat(
-    @"public static List<{0}> SelectList(Sql sql, string where = null, bool addResultToCache = false) {{
+    @"public static List<{0}> SelectList(ISql sql, string where = null, bool addResultToCache = false) {{
 ", Common.CamelCaseUp(_tableName));
 
             _tableOut.AppendFormat(
@@ -748,7 +747,7 @@ query += "" WHERE "" + where;
             _tableOut.AppendLine("[DebuggerStepThrough]");
 
             _tableOut.AppendFormat(
-    @"public static List<{0}> SelectList_WithJoin(Sql sql, string join, string where = null, bool addResultToCache = false) {{
+    @"public static List<{0}> SelectList_WithJoin(ISql sql, string join, string where = null, bool addResultToCache = false) {{
 ", Common.CamelCaseUp(_tableName));
 
             // The join text goes straight after FROM and before any WHERE.
@@ -773,7 +772,7 @@ query += "" WHERE "" + where;
 
 
             _tableOut.AppendFormat(
-                @"private static List<{0}> SelectList_Int(Sql sql, string query, bool addResultToCache) {{
+                @"private static List<{0}> SelectList_Int(ISql sql, string query, bool addResultToCache) {{
 ",
                 Common.CamelCaseUp(_tableName)
                 );
@@ -787,7 +786,7 @@ query += "" WHERE "" + where;
 
 
             _tableOut.AppendFormat(
-@"using (MySqlDataReader r = sql.exec(query)) {{
+@"using (IRtMySqlDataReader r = sql.Exec(query)) {{
 while (r.Read()) {{
 ", _tableName);
 
@@ -820,7 +819,7 @@ return lOut;
 }");
 
             _tableOut.AppendFormat(
-                @"private static {0} PopRec(MySqlDataReader r) {{
+                @"private static {0} PopRec(IRtMySqlDataReader r) {{
 ",
                 Common.CamelCaseUp(_tableName)
                 );
@@ -884,7 +883,7 @@ return lOut;
             // includePrimaryKey defaults to false when the table has an auto-increment column,
             // leaving the key to the database. Generated keys are not read back into the items.
             _tableOut.AppendFormat(
-@"public static void BulkInsert(Sql sql, IEnumerable<{0}> items, bool includePrimaryKey = {1}, SqlAtt.EInsertOption insertOption = SqlAtt.EInsertOption.Insert) {{
+@"public static void BulkInsert(ISql sql, IEnumerable<{0}> items, bool includePrimaryKey = {1}, SqlAtt.EInsertOption insertOption = SqlAtt.EInsertOption.Insert) {{
 ",
 Common.CamelCaseUp(_tableName),
 _autoIncrement?"false":"true"
@@ -916,7 +915,7 @@ return;
             // buffer is empty, and every later row is preceded by ", ".
             _tableOut.Append(
 @"if (sb.Length == 0) {
-sb.Append(SqlAtt.GetInsertHeader(item, IncludePrimaryKey: includePrimaryKey, InsertOption: insertOption));
+sb.Append(SqlAtt.GetInsertHeader(item, includePrimaryKey: includePrimaryKey, insertOption: insertOption));
 } else {
 sb.Append("", "");
 }
@@ -935,7 +934,7 @@ sb.Append("", "");
             // batch can exceed the limit by one row.
             _tableOut.Append(
 @"if (sb.Length > 1024 * 1023) {
-sql.execNon(sb);
+sql.ExecNon(sb);
 sb.Length = 0;
 }
 ");
@@ -951,7 +950,7 @@ sb.Length = 0;
             // Sends the last partial batch.
             _tableOut.Append(
 @"if (sb.Length > 0)
-sql.execNon(sb);
+sql.ExecNon(sb);
 ");
 
             _tableOut.Append("\r\n");
