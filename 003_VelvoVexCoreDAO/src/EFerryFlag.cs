@@ -9,6 +9,9 @@ namespace VelvoVex.Core.DAO
 		flagged = 1,
         current = 2,
         // Names the ferry/train parser (006) uses for the same values.
-        Idle = none, Flag = flagged, Interruption = current, both = current
+        Idle = none,
+        Flag = flagged,
+        Interruption = current,
+        both = current
     }
 }

@@ -140,8 +140,15 @@ public enum ERuleType : byte
     aetr = 1 << 2,
     uk_domestic_psv = 1 << 3,
     // Names 002 and the client use for the same values.
-    None = none, UkDomesticGb = uk_domestic, UK_Only = uk_domestic, Eec = ec, DIV = ec, Europe_Only_Driver = ec,
-    AETR_Only = aetr, UkPsv = uk_domestic_psv, UK_PSV_Only = uk_domestic_psv,
+    None = none,
+    UkDomesticGb = uk_domestic,
+    UK_Only = uk_domestic,
+    Eec = ec,
+    DIV = ec,
+    Europe_Only_Driver = ec,
+    AETR_Only = aetr,
+    UkPsv = uk_domestic_psv,
+    UK_PSV_Only = uk_domestic_psv,
 }
 
 public enum EScope
@@ -150,7 +157,9 @@ public enum EScope
     out_scope,
     /// <summary>UK domestic HGV: driving counts toward neither the EU week nor fortnight (002 Ep3_Week).</summary>
     HgvDomestic,
-    immediate = normal, OutOfScope = out_scope, OUT_OF_SCOPE = out_scope,
+    immediate = normal,
+    OutOfScope = out_scope,
+    OUT_OF_SCOPE = out_scope,
 }
 
 /// <summary>

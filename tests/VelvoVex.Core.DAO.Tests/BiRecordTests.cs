@@ -161,7 +161,7 @@ public class BiRecordTests : IClassFixture<TestDb>
         }
     }
 
-    /// <summary>A one-message SMTP receiver: answers each command and returns all it was sent.</summary>
+    /// <summary>A one-message SMTP receiver: answers each command and returns all it was sent up to the message's end.</summary>
     static async Task<string> Receive(TcpListener listener)
     {
         using TcpClient client = await listener.AcceptTcpClientAsync();
@@ -177,17 +177,16 @@ public class BiRecordTests : IClassFixture<TestDb>
             all.AppendLine(line);
             if (data)
             {
-                if (line == ".") { data = false; await writer.WriteLineAsync("250 queued"); }
+                if (line == ".") { await writer.WriteLineAsync("250 queued"); break; }
                 continue;
             }
             string cmd = line.ToUpperInvariant();
             if (cmd.StartsWith("DATA")) { data = true; await writer.WriteLineAsync("354 go on"); }
-            else if (cmd.StartsWith("QUIT")) { await writer.WriteLineAsync("221 bye"); break; }
             else await writer.WriteLineAsync("250 ok");
         }
         return all.ToString();
 
-        // The client may close the connection without QUIT once its message is accepted.
+        // The client may close the connection early.
         static async Task<string> ReadLine(StreamReader r)
         {
             try { return await r.ReadLineAsync(); }
