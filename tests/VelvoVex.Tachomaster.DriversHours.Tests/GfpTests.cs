@@ -26,18 +26,10 @@ public sealed class GfpTests : IDisposable
             _sql.ExecNon(create);
         _sql.ExecNon(SqlAtt.GetCreateTableQuery(new TgGfpValue(1, Run.Monday, 0m)));
         var code = (ulong)EAlarm.AlPeriodDriveLimitExpired;
-        Exec("INSERT INTO tg_gfp VALUES (@p0, @p1, @p2, @p3)", code, "D", 1, 5);
-        Exec("INSERT INTO tg_gfp_comp_points VALUES (@p0, @p1, @p2, @p3, @p4)", "C2", code, "D", 1, 8);
-        Exec("INSERT INTO tg_gfp_value VALUES (@p0, @p1, @p2), (@p0, @p3, @p4), (@p0, @p5, @p6)",
+        _sql.ExecNon("INSERT INTO tg_gfp VALUES (@0, @1, @2, @3)", code, "D", 1, 5);
+        _sql.ExecNon("INSERT INTO tg_gfp_comp_points VALUES (@0, @1, @2, @3, @4)", "C2", code, "D", 1, 8);
+        _sql.ExecNon("INSERT INTO tg_gfp_value VALUES (@0, @1, @2), (@0, @3, @4), (@0, @5, @6)",
             1, new DateTime(2024, 1, 1), 100, Run.At(0, 10, 30), 150, new DateTime(2025, 1, 1), 200);
-
-        void Exec(string query, params object[] values)
-        {
-            using var cmd = _sql.GetCommand(query);
-            for (int i = 0; i < values.Length; i++)
-                cmd.Parameters.AddWithValue("@p" + i, values[i]);
-            cmd.ExecuteNonQuery();
-        }
     }
 
     public void Dispose()

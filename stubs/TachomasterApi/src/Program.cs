@@ -14,7 +14,7 @@ using Microsoft.AspNetCore.Mvc;
 
 var app = WebApplication.CreateBuilder(args).Build();
 var root = app.Environment.ContentRootPath;
-var web = new JsonSerializerOptions(JsonSerializerDefaults.Web);
+var web = new JsonSerializerOptions(JsonSerializerDefaults.Web) { ReadCommentHandling = JsonCommentHandling.Skip };
 var data = JsonSerializer.Deserialize<Data>(File.ReadAllText(Path.Combine(root, "data.json")), web)!;
 var company = data.Company;
 var companyCode = (string)company["CompCode"]!;
@@ -51,7 +51,8 @@ IEnumerable<Member> Members() => data.Members.Concat(state.NewMembers).Select(m 
     ? m with { AgencyDefault = p.Agency, CustomerContract = p.Contract, Site = p.Site ?? m.Site } : m);
 IEnumerable<Visitor> Visitors() => data.Visitors.Concat(state.WalkIns);
 // The client sends the first 14 characters of a card number.
-Member? ByCard(string cardNo) => Members().FirstOrDefault(m => cardNo != "" && m.CardNo.StartsWith(cardNo.Length > 14 ? cardNo[..14] : cardNo, StringComparison.Ordinal));
+static string Short(string cardNo) => cardNo.Length > 14 ? cardNo[..14] : cardNo;
+Member? ByCard(string cardNo) => Members().FirstOrDefault(m => cardNo != "" && Short(m.CardNo) == Short(cardNo));
 bool Newer(Device d) => data.Firmware is { } f && (f.Major, f.Minor, f.Edition).CompareTo((d.FirmwareMajor, d.FirmwareMinor, d.FirmwareEdition)) > 0;
 
 Employee Row(Member m)
@@ -193,8 +194,8 @@ app.MapPost("/register/UpdateWTDStatus", (StatusUpdate update) =>
 {
     var member = update.CompCode == companyCode ? Members().FirstOrDefault(m => m.MemCode == update.MemCode) : null;
     if (member == null) return Problem(404, "No such member in this company.", "EMPLOYEE_NOT_FOUND");
-    if (string.IsNullOrEmpty(member.Pin)) return Problem(403, "The member has no PIN.", "PIN_NOT_PROVISIONED");
-    if (update.Pin != member.Pin) return Problem(403, "The PIN is wrong.", "WRONG_PIN");
+    // A member with no PIN has none that can be right.
+    if (string.IsNullOrEmpty(member.Pin) || update.Pin != member.Pin) return Problem(403, "The PIN is wrong.", "WRONG_PIN");
     if (!Sites().Contains(update.SiteNo)) return Problem(400, "No such site.");
     var at = update.OccurredAt.ToUniversalTime();
     state.Changes.Add(new Change(member.MemCode, update.SiteNo, update.SignInStatus, at.AddTicks(-(at.Ticks % TimeSpan.TicksPerMinute))));
