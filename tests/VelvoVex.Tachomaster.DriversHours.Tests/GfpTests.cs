@@ -6,22 +6,17 @@ using VelvoVex.Tachomaster.DriversHours.Base;
 namespace VelvoVex.Tachomaster.DriversHours.Tests;
 
 /// <summary>
-/// GFP points and value of an alarm, looked up on MariaDB (TM_DB_HOST, TM_DB_USER, TM_DB_PASS) in
-/// a database of this class's own. The value cache is process-wide, so all lookups stay here.
+/// GFP points and value of an alarm, looked up on MariaDB in a database of this class's own
+/// (TestDb). The value cache is process-wide, so all lookups stay here.
 /// </summary>
 public sealed class GfpTests : IDisposable
 {
-    static readonly string Host = Environment.GetEnvironmentVariable("TM_DB_HOST") ?? "127.0.0.1";
-    static readonly string User = Environment.GetEnvironmentVariable("TM_DB_USER") ?? "tmtest";
-    static readonly string Pass = Environment.GetEnvironmentVariable("TM_DB_PASS") ?? "tmtest";
-    readonly string _db = "tm_dh_" + Guid.NewGuid().ToString("N").Substring(0, 12);
+    readonly TestDb _db = new();
     readonly Sql _sql;
 
     public GfpTests()
     {
-        using (var admin = new Sql(Host, "mysql", "latin1", User, Pass))
-            admin.ExecNon("CREATE DATABASE " + _db);
-        _sql = new Sql(Host, _db, "latin1", User, Pass);
+        _sql = _db.Open();
         foreach (var create in File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "gfp.sql")).Split(';').Where(q => q.Contains("CREATE")))
             _sql.ExecNon(create);
         _sql.ExecNon(SqlAtt.GetCreateTableQuery(new TgGfpValue(1, Run.Monday, 0m)));
@@ -35,8 +30,7 @@ public sealed class GfpTests : IDisposable
     public void Dispose()
     {
         _sql.Dispose();
-        using var admin = new Sql(Host, "mysql", "latin1", User, Pass);
-        admin.ExecNon("DROP DATABASE IF EXISTS " + _db);
+        _db.Dispose();
     }
 
     [Fact]

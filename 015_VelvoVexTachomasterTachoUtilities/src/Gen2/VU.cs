@@ -36,17 +36,8 @@ namespace VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Gen2
     /// <summary>
     /// A second-generation VU download read by TachoFile.
     /// </summary>
-    public class VU : VuDownload<VuTrep>
+    public class VU : VuDownload<VU, VuTrep>
     {
-        /// <summary>
-        /// Reads the download from the reader's position to the end; null when it is not a VU
-        /// download. The whole image is always read, whatever readAll says.
-        /// </summary>
-        public static VU Read(ImageFlags flags, PackedAlignedReader reader, bool readAll)
-        {
-            return Read<VU>(reader);
-        }
-
         internal override VuTrep NewTrep(byte trepId) => new() { TrepId = trepId };
 
         internal override VuTrep NewOverview(byte trepId, VuOverview overview)

@@ -8,7 +8,7 @@ namespace VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Shared
     /// A VU download read by TachoFile: what Gen1.VU and Gen2.VU share. Each generation makes
     /// TREPs of its own types.
     /// </summary>
-    public abstract class VuDownload<TTrep>
+    public abstract class VuDownload<TVu, TTrep> where TVu : VuDownload<TVu, TTrep>, new()
     {
         /// <summary>
         /// One entry per TREP in file order. The overview and technical-data TREPs are a
@@ -28,9 +28,9 @@ namespace VelvoVex.Tachomaster.TachoUtilities.TachoDigital.Shared
 
         /// <summary>
         /// Reads the download from the reader's position to the end; null when it is not a VU
-        /// download. The whole image is always read.
+        /// download. The whole image is always read, whatever readAll says.
         /// </summary>
-        internal static TVu Read<TVu>(PackedAlignedReader reader) where TVu : VuDownload<TTrep>, new()
+        public static TVu Read(ImageFlags flags, PackedAlignedReader reader, bool readAll)
         {
             if (TachoImage.Parse(reader.ReadBytes(int.MaxValue)) is not VehicleUnitImage image)
             {

@@ -19,7 +19,6 @@ public enum SCardError : uint
 [Flags]
 public enum SCardProtocol
 {
-    Unset = 0,
     T0 = 1,
     T1 = 2,
     Any = T0 | T1,
