@@ -44,6 +44,8 @@ IResult? Refused(HttpRequest request)
     if (sessionId == "") return Problem(401, "Not signed in.");
     return state.Sessions.GetValueOrDefault(sessionId) == request.Headers["Hash"].ToString() ? null : Problem(403, "The session is not known.");
 }
+// The calls that carry the session are mapped on signedIn.
+var signedIn = app.MapGroup("").AddEndpointFilter(async (context, next) => Refused(context.HttpContext.Request) ?? await next(context));
 
 IEnumerable<int> Sites() => company["Sites"]!.AsArray().Select(s => (int)s!["SiteNo"]!);
 // The employment details the client last set stand over the member's own.
@@ -53,6 +55,7 @@ IEnumerable<Visitor> Visitors() => data.Visitors.Concat(state.WalkIns);
 // The client sends the first 14 characters of a card number.
 static string Short(string cardNo) => cardNo.Length > 14 ? cardNo[..14] : cardNo;
 Member? ByCard(string cardNo) => Members().FirstOrDefault(m => cardNo != "" && Short(m.CardNo) == Short(cardNo));
+Member? ByCode(int memCode) => Members().FirstOrDefault(m => m.MemCode == memCode);
 bool Newer(Device d) => data.Firmware is { } f && (f.Major, f.Minor, f.Edition).CompareTo((d.FirmwareMajor, d.FirmwareMinor, d.FirmwareEdition)) > 0;
 
 Employee Row(Member m)
@@ -93,58 +96,52 @@ app.MapGet("/auth/GetInfoFromSession", (string? sessionId) => sessionId != null 
 app.MapGet("/company/GetCompanySettings", (HttpRequest request) =>
     (request.Headers.ContainsKey("SessionId") ? Refused(request) : null) ?? Results.Json(company));
 
-app.MapGet("/Member/GetMemberEmploymentType", (HttpRequest request, string cardNo) => Refused(request) ?? (ByCard(cardNo) is { } m
+signedIn.MapGet("/Member/GetMemberEmploymentType", (string cardNo) => ByCard(cardNo) is { } m
     ? Results.Json(new { m.MemCode, m.EmploymentType, m.CustomerContract, m.AgencyDefault, m.Site })
-    : Problem(404, "No member has this card.")));
-app.MapGet("/Member/GetDriverAssessment", (HttpRequest request, int memCode) =>
+    : Problem(404, "No member has this card."));
+signedIn.MapGet("/Member/GetDriverAssessment", (int memCode) =>
 {
-    if (Refused(request) is { } refused) return refused;
-    if (Members().FirstOrDefault(m => m.MemCode == memCode) is not { Assessment: { } assessment } m) return Problem(404, "The member has no assessment.");
+    if (ByCode(memCode) is not { Assessment: { } assessment } m) return Problem(404, "The member has no assessment.");
     var answer = (JsonObject)assessment.DeepClone();
     (answer["MemCode"], answer["Name"], answer["SiteNumber"]) = (m.MemCode, m.Name, m.Site);
     return Results.Json(answer);
 });
-app.MapGet("/Member/GetDriverWtdSettings", (HttpRequest request, string cardNo) => Refused(request) ?? (ByCard(cardNo) is { } m
+signedIn.MapGet("/Member/GetDriverWtdSettings", (string cardNo) => ByCard(cardNo) is { } m
     ? Results.Json(new { TimeZone = m.TimeZone ?? (string?)company["Wtd"]?["TimeZone"] })
-    : Problem(404, "No member has this card.")));
+    : Problem(404, "No member has this card."));
 // A day no map has been sent for is not employed ('0').
-app.MapGet("/member/SelectMemberEmploymentMap", (HttpRequest request, int memCode, DateTime dtFrom, DateTime dtTo) => Refused(request) ??
-    (Members().Any(m => m.MemCode == memCode)
-        ? Results.Json(new { MemCode = memCode, DtFrom = dtFrom, DtTo = dtTo, Map = string.Concat(Enumerable.Range(0, Math.Max(0, (dtTo - dtFrom).Days + 1))
-            .Select(i => state.Maps.GetValueOrDefault(memCode)?.GetValueOrDefault(dtFrom.AddDays(i).ToString("yyyy-MM-dd")) ?? "0")) })
-        : Problem(404, "No such member.")));
-app.MapPost("/Member/InsertEmploymentMap", (HttpRequest request, EmploymentMap map) =>
+signedIn.MapGet("/member/SelectMemberEmploymentMap", (int memCode, DateTime dtFrom, DateTime dtTo) => ByCode(memCode) != null
+    ? Results.Json(new { MemCode = memCode, DtFrom = dtFrom, DtTo = dtTo, Map = string.Concat(Enumerable.Range(0, Math.Max(0, (dtTo - dtFrom).Days + 1))
+        .Select(i => state.Maps.GetValueOrDefault(memCode)?.GetValueOrDefault(dtFrom.AddDays(i).ToString("yyyy-MM-dd")) ?? "0")) })
+    : Problem(404, "No such member."));
+signedIn.MapPost("/Member/InsertEmploymentMap", (EmploymentMap map) =>
 {
-    if (Refused(request) is { } refused) return refused;
-    if (!Members().Any(m => m.MemCode == map.MemCode)) return Problem(404, "No such member.");
+    if (ByCode(map.MemCode) == null) return Problem(404, "No such member.");
     var days = state.Maps.TryGetValue(map.MemCode, out var known) ? known : state.Maps[map.MemCode] = new();
     for (var i = 0; i < map.Map.Length; i++) days[map.DtFrom.Date.AddDays(i).ToString("yyyy-MM-dd")] = map.Map[i].ToString();
     Save();
     return Results.Ok();
 });
-app.MapPost("/Member/SetEmploymentMapInfo", (HttpRequest request, Placement placement) =>
+signedIn.MapPost("/Member/SetEmploymentMapInfo", (Placement placement) =>
 {
-    if (Refused(request) is { } refused) return refused;
-    if (!Members().Any(m => m.MemCode == placement.MemCode)) return Problem(404, "No such member.");
+    if (ByCode(placement.MemCode) == null) return Problem(404, "No such member.");
     state.Placements[placement.MemCode] = placement;
     Save();
     return Results.Ok();
 });
 
-app.MapPost("/PostBox/PostImageFromTMClient", (HttpRequest request, Upload upload) =>
+signedIn.MapPost("/PostBox/PostImageFromTMClient", (Upload upload) =>
 {
-    if (Refused(request) is { } refused) return refused;
     if (upload.Comp_code != companyCode || string.IsNullOrWhiteSpace(upload.FileReference) || upload.BufFileImage == null)
         return Problem(400, "The company, file reference and image are required.");
     File.WriteAllBytes(Path.Combine(uploads, Path.GetFileName(upload.FileReference)), upload.BufFileImage);
     return Results.Accepted();
 });
-app.MapGet("/Vehicle/CheckIfVehicleExists", (HttpRequest request, string vehCode, DateTime dtCheck) => Refused(request) ?? Results.Json(data.Vehicles.Any(v =>
+signedIn.MapGet("/Vehicle/CheckIfVehicleExists", (string vehCode, DateTime dtCheck) => Results.Json(data.Vehicles.Any(v =>
     string.Equals(v.Reg, vehCode, StringComparison.OrdinalIgnoreCase) && v.From <= dtCheck && (v.To == null || dtCheck <= v.To))));
 
-app.MapPost("/TmClient/NewMemberFromClient", (HttpRequest request, NewMember n) =>
+signedIn.MapPost("/TmClient/NewMemberFromClient", (NewMember n) =>
 {
-    if (Refused(request) is { } refused) return refused;
     if (n.CompCode != companyCode || !Sites().Contains(n.SiteNumber) || string.IsNullOrWhiteSpace(n.DriverForename)
         || string.IsNullOrWhiteSpace(n.DriverSurname) || string.IsNullOrWhiteSpace(n.DriverCardNumber))
         return Problem(400, "The company, a known site, both names and the card number are required.");
@@ -158,11 +155,10 @@ app.MapPost("/TmClient/NewMemberFromClient", (HttpRequest request, NewMember n) 
 });
 // The heartbeat: an instance without a key is given a new one; it is asked for its logs until it has sent some,
 // and to fetch the instance config when that has changed since the config it holds.
-app.MapGet("/TmClient/GetVersion", (HttpRequest request, string? instanceKey, string? machineName, string? lastConfigUpdateTimestamp) =>
+signedIn.MapGet("/TmClient/GetVersion", (string? instanceKey, string? lastConfigUpdateTimestamp) =>
 {
-    if (Refused(request) is { } refused) return refused;
-    var key = int.TryParse(instanceKey, out var given) ? given : state.Instances.Keys.DefaultIfEmpty().Max() + 1;
-    if (state.Instances.TryAdd(key, machineName ?? "")) Save();
+    var key = int.TryParse(instanceKey, out var given) ? given : state.Instances.DefaultIfEmpty().Max() + 1;
+    if (state.Instances.Add(key)) Save();
     var held = DateTimeOffset.TryParse(lastConfigUpdateTimestamp, out var time) ? time.UtcDateTime : DateTime.MinValue;
     return Results.Json(new
     {
@@ -171,12 +167,12 @@ app.MapGet("/TmClient/GetVersion", (HttpRequest request, string? instanceKey, st
         LogsRequested = !Directory.EnumerateFiles(logs, $"Log-{key}-*").Any(),
     });
 });
-app.MapGet("/TmClient/GetInstanceConfig", (int instanceKey) => state.Instances.ContainsKey(instanceKey)
+app.MapGet("/TmClient/GetInstanceConfig", (int instanceKey) => state.Instances.Contains(instanceKey)
     ? Results.Json(data.InstanceConfig, JsonSerializerOptions.Default)
     : Problem(404, "No such instance."));
 app.MapPost("/TmClient/UploadLog", async (int instanceKey, string fileName, [FromBody] string gzipBase64) =>
 {
-    if (!state.Instances.ContainsKey(instanceKey)) return Problem(404, "No such instance.");
+    if (!state.Instances.Contains(instanceKey)) return Problem(404, "No such instance.");
     using var log = new GZipStream(new MemoryStream(Convert.FromBase64String(gzipBase64)), CompressionMode.Decompress);
     using var file = File.Create(Path.Combine(logs, Path.GetFileName(fileName)));
     await log.CopyToAsync(file);
@@ -192,7 +188,7 @@ app.MapGet("/register/GetWTDRegister", (string compCode, int? siteNo) => compCod
 }));
 app.MapPost("/register/UpdateWTDStatus", (StatusUpdate update) =>
 {
-    var member = update.CompCode == companyCode ? Members().FirstOrDefault(m => m.MemCode == update.MemCode) : null;
+    var member = update.CompCode == companyCode ? ByCode(update.MemCode) : null;
     if (member == null) return Problem(404, "No such member in this company.", "EMPLOYEE_NOT_FOUND");
     // A member with no PIN has none that can be right.
     if (string.IsNullOrEmpty(member.Pin) || update.Pin != member.Pin) return Problem(403, "The PIN is wrong.", "WRONG_PIN");
@@ -202,9 +198,8 @@ app.MapPost("/register/UpdateWTDStatus", (StatusUpdate update) =>
     Save();
     return Results.Ok();
 });
-app.MapPost("/register/UpdateVisitorStatus", (HttpRequest request, VisitorUpdate update) =>
+signedIn.MapPost("/register/UpdateVisitorStatus", (VisitorUpdate update) =>
 {
-    if (Refused(request) is { } refused) return refused;
     if (update.Direction is not ("in" or "out")) return Problem(400, "The direction is in or out.");
     if (update.CompCode != companyCode || !Visitors().Any(v => v.PeopleId == update.PeopleId)) return Problem(404, "No such visitor.");
     state.VisitorChanges.Add(new VisitorChange(update.PeopleId, update.Direction == "in", DateTime.UtcNow));
@@ -212,9 +207,8 @@ app.MapPost("/register/UpdateVisitorStatus", (HttpRequest request, VisitorUpdate
     return Results.Ok();
 });
 // A walk-in visitor is added signed in.
-app.MapPost("/register/AddVisitor", (HttpRequest request, NewVisitor n) =>
+signedIn.MapPost("/register/AddVisitor", (NewVisitor n) =>
 {
-    if (Refused(request) is { } refused) return refused;
     if (n.CompCode != companyCode || string.IsNullOrWhiteSpace(n.Name)) return Problem(400, "The company and a name are required.");
     var known = Visitors().ToList();
     var compsId = n.Company == null ? 0 : known.FirstOrDefault(v => v.Company == n.Company)?.CompsId ?? known.Select(v => v.CompsId).DefaultIfEmpty().Max() + 1;
@@ -224,25 +218,24 @@ app.MapPost("/register/AddVisitor", (HttpRequest request, NewVisitor n) =>
     Save();
     return Results.Json(VisitorRow(visitor));
 });
-app.MapGet("/register/GetStaffHistory", (HttpRequest request, string compCode, int siteNo) => Refused(request) ?? (compCode != companyCode
+signedIn.MapGet("/register/GetStaffHistory", (string compCode, int siteNo) => compCode != companyCode
     ? Problem(404, "No such company.")
     : Results.Json(state.Changes.Where(c => c.SiteNo == siteNo).Select(c => new
     {
-        Members().First(m => m.MemCode == c.MemCode).Name, c.Time,
+        ByCode(c.MemCode)!.Name, c.Time,
         Action = Regex.Replace(c.Status.ToString(), "\\B[A-Z]", w => " " + w.Value.ToLowerInvariant()),
-    }))));
+    })));
 // Visitors belong to no site: their history is the company's.
-app.MapGet("/register/GetVisitorHistory", (HttpRequest request, string compCode) => Refused(request) ?? (compCode != companyCode
+signedIn.MapGet("/register/GetVisitorHistory", (string compCode) => compCode != companyCode
     ? Problem(404, "No such company.")
-    : Results.Json(state.VisitorChanges.Select(c => new { Visitors().First(v => v.PeopleId == c.PeopleId).Name, c.Time, Action = c.In ? "Signed in" : "Signed out" }))));
+    : Results.Json(state.VisitorChanges.Select(c => new { Visitors().First(v => v.PeopleId == c.PeopleId).Name, c.Time, Action = c.In ? "Signed in" : "Signed out" })));
 
 // The DigiVu firmware: the image data.json names, for a device whose firmware is older.
-app.MapPost("/TMClient/IsFirmwareUpgradeAvailable", (HttpRequest request, Device device) => Refused(request) ?? Results.Json(Newer(device)));
-app.MapPost("/TMClient/GetFirmwareFileName", (HttpRequest request, Device device) =>
-    Refused(request) ?? Results.Json(Newer(device) ? Path.GetFileName(data.Firmware!.File) : ""));
-app.MapPost("/TMClient/GetFirmwareFile", (HttpRequest request, Device device) => Refused(request) ?? (Newer(device)
+signedIn.MapPost("/TMClient/IsFirmwareUpgradeAvailable", (Device device) => Results.Json(Newer(device)));
+signedIn.MapPost("/TMClient/GetFirmwareFileName", (Device device) => Results.Json(Newer(device) ? Path.GetFileName(data.Firmware!.File) : ""));
+signedIn.MapPost("/TMClient/GetFirmwareFile", (Device device) => Newer(device)
     ? Results.Json(File.ReadAllBytes(Path.Combine(root, data.Firmware!.File)))
-    : Problem(404, "No newer firmware for this device.")));
+    : Problem(404, "No newer firmware for this device."));
 
 app.Run();
 
@@ -265,7 +258,7 @@ record Firmware(string File, int Major, int Minor, int Edition);
 class State
 {
     public Dictionary<string, string> Sessions { get; set; } = new();
-    public Dictionary<int, string> Instances { get; set; } = new();
+    public HashSet<int> Instances { get; set; } = new();
     public List<Member> NewMembers { get; set; } = new();
     public Dictionary<int, Placement> Placements { get; set; } = new();
     public Dictionary<int, Dictionary<string, string>> Maps { get; set; } = new();
