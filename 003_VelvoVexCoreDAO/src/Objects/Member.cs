@@ -136,7 +136,7 @@ namespace VelvoVex.Core.DAO.Objects
                     else
                         return null;
                 }
-                DateTime? maxDriverData = rdr.GetMySqlDateTime(4) is { IsValidDateTime: true } mdd ? mdd.GetDateTime() : null;
+                DateTime? maxDriverData = ValidDate(rdr.GetMySqlDateTime(4));
 
 
 
@@ -144,7 +144,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // SetWtdWorkerFields, and cardNoShort by SetCardNo. With no wtd_worker row,
                 // EmployeeType ends null, not permanent.
                 mem = new Member(memCode, compCode: rdr.GetString(0), cardNoShort: null, siteNo: rdr.GetInt32(1), cName: rdr.GetString(2), sName: rdr.GetString(3),
-                maxDriverData: maxDriverData, creationDate: rdr.GetMySqlDateTime(5) is { IsValidDateTime: true } cd ? cd.GetDateTime() : DateTime.MinValue, deleted: rdr.GetBoolean(6), startDate: rdr.GetDateTimeN(7), finishDate: rdr.GetDateTimeN(8),
+                maxDriverData: maxDriverData, creationDate: ValidDate(rdr.GetMySqlDateTime(5)) ?? DateTime.MinValue, deleted: rdr.GetBoolean(6), startDate: rdr.GetDateTimeN(7), finishDate: rdr.GetDateTimeN(8),
 
                 agencyCode: null, employeeType: EEmployeeType.permanent,
 
@@ -226,11 +226,11 @@ namespace VelvoVex.Core.DAO.Objects
                 {
                     throw new Exception("Member not found: " + memCode);
                 }
-                DateTime? maxDriverData = rdr.GetMySqlDateTime(4) is { IsValidDateTime: true } mdd ? mdd.GetDateTime() : null;
+                DateTime? maxDriverData = ValidDate(rdr.GetMySqlDateTime(4));
 
 
                 mem = new Member(memCode, compCode: rdr.GetString(0), cardNoShort: cardNoShort, siteNo: rdr.GetInt32(1), cName: rdr.GetString(2), sName: rdr.GetString(3),
-                maxDriverData: maxDriverData, creationDate: rdr.GetMySqlDateTime(5) is { IsValidDateTime: true } cd ? cd.GetDateTime() : DateTime.MinValue, deleted: rdr.GetBoolean(6), startDate: rdr.GetDateTimeN(7), finishDate: rdr.GetDateTimeN(8),
+                maxDriverData: maxDriverData, creationDate: ValidDate(rdr.GetMySqlDateTime(5)) ?? DateTime.MinValue, deleted: rdr.GetBoolean(6), startDate: rdr.GetDateTimeN(7), finishDate: rdr.GetDateTimeN(8),
                 agencyCode: null, employeeType: EEmployeeType.permanent,
                 startDatePresentation: rdr.GetDateTimeN(9), tgCustomerContract: rdr.GetInt32N(10), memberState: null,
                 dob: rdr.GetDateTimeN(11)); ;
@@ -257,9 +257,9 @@ namespace VelvoVex.Core.DAO.Objects
 
                     // Column positions here are shifted from the single-member query, because
                     // mem_code and card_no are also selected.
-                    DateTime? maxDriverData = rdr.GetMySqlDateTime(6) is { IsValidDateTime: true } mdd ? mdd.GetDateTime() : null;
+                    DateTime? maxDriverData = ValidDate(rdr.GetMySqlDateTime(6));
                     var mem = new Member(memCode: rdr.GetInt32(0), compCode: rdr.GetString(1), cardNoShort: rdr.IsDBNull(5) ? null : rdr.GetString(5), siteNo: rdr.GetInt32(2), cName: rdr.GetString(3), sName: rdr.GetString(4),
-                    maxDriverData: maxDriverData, creationDate: rdr.GetMySqlDateTime(7) is { IsValidDateTime: true } cd ? cd.GetDateTime() : DateTime.MinValue, deleted: rdr.GetBoolean(8), startDate: rdr.GetDateTimeN(9), finishDate: rdr.GetDateTimeN(10),
+                    maxDriverData: maxDriverData, creationDate: ValidDate(rdr.GetMySqlDateTime(7)) ?? DateTime.MinValue, deleted: rdr.GetBoolean(8), startDate: rdr.GetDateTimeN(9), finishDate: rdr.GetDateTimeN(10),
                     agencyCode: null, employeeType: EEmployeeType.permanent,
 
                     startDatePresentation: rdr.GetDateTimeN(11), tgCustomerContract: rdr.GetInt32N(12), memberState: null,
@@ -292,10 +292,10 @@ namespace VelvoVex.Core.DAO.Objects
             {
                 while (rdr.Read())
                 {
-                    DateTime? maxDriverData = rdr.GetMySqlDateTime(6) is { IsValidDateTime: true } mdd ? mdd.GetDateTime() : null;
+                    DateTime? maxDriverData = ValidDate(rdr.GetMySqlDateTime(6));
 
                     var mem = new Member(memCode: rdr.GetInt32(0), compCode: rdr.GetString(1), cardNoShort: rdr.IsDBNull(5) ? null : rdr.GetString(5), siteNo: rdr.GetInt32(2), cName: rdr.GetString(3), sName: rdr.GetString(4),
-                    maxDriverData: maxDriverData, creationDate: rdr.GetMySqlDateTime(7) is { IsValidDateTime: true } cd ? cd.GetDateTime() : DateTime.MinValue, deleted: rdr.GetBoolean(8), startDate: rdr.GetDateTimeN(9), finishDate: rdr.GetDateTimeN(10),
+                    maxDriverData: maxDriverData, creationDate: ValidDate(rdr.GetMySqlDateTime(7)) ?? DateTime.MinValue, deleted: rdr.GetBoolean(8), startDate: rdr.GetDateTimeN(9), finishDate: rdr.GetDateTimeN(10),
                     agencyCode: null, employeeType: EEmployeeType.permanent,
                     startDatePresentation: rdr.GetDateTimeN(11), tgCustomerContract: rdr.GetInt32N(12), memberState: null, dob: rdr.GetDateTimeN(13)); ;
                     list.Add(mem);
@@ -308,5 +308,10 @@ namespace VelvoVex.Core.DAO.Objects
             }
             return list;
         }
+
+        /// <summary>
+        /// A date column as read, or null for a zero date, which DateTime cannot hold.
+        /// </summary>
+        private static DateTime? ValidDate(IRtMySqlDateTime d) => d.IsValidDateTime ? d.GetDateTime() : null;
     }
 }
