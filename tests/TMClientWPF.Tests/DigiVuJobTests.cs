@@ -2,7 +2,6 @@ using System.Net;
 using System.Text;
 using System.Text.Json;
 using Tachosys.digiDevice;
-using Tachosys.System;
 using TMClientWPF.Service;
 using static TachoFile.Tests.ImageBuilder;
 

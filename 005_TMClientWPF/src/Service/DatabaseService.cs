@@ -35,7 +35,7 @@ internal class DatabaseService : IDatabaseService
     /// <summary>
     /// Builds an image record and adds it to the local queue without waiting for the insert.
     /// </summary>
-    public async void SaveToLocalDb(string sCardVinNumber, byte[] bData, string sReference, string sFileType, string sDataSource, string driverName = null, bool bUploadedToTGM = false)
+    public async void SaveToLocalDb(string sCardVinNumber, byte[] bData, string sReference, string sFileType, string sDataSource, string driverName, bool bUploadedToTGM)
     {
         // A null or empty card/VIN number queues nothing.
         if (string.IsNullOrEmpty(sCardVinNumber)) return;

@@ -1,5 +1,4 @@
 using TMClientWPF.Models.Dto;
-using TMClientWPF.Settings;
 
 namespace TMClientWPF.Service;
 

@@ -1,4 +1,3 @@
-using TMClientWPF.Models;
 using TMClientWPF.ViewModels;
 using Tachosys.digiDevice;
 

@@ -1,4 +1,3 @@
-using TMClientWPF.Service;
 using TMClientWPF.ViewModels;
 
 namespace TMClientWPF.Service;

@@ -1,6 +1,3 @@
-using Tachosys.digiDevice;
-using TMClientWPF.Service;
-
 namespace TMClientWPF.Service;
 
 public interface IVUReaderService : IService

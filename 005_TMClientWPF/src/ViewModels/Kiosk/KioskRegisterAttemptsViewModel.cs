@@ -182,15 +182,15 @@ namespace TMClientWPF.ViewModels.Kiosk
             // a confirmation, or a clear), so the kiosk's log updates live.
             WeakReferenceMessenger.Default.Register<RegisterOutboxChangedMessage>(
                 this,
-                static (recipient, _) =>
-                    ((KioskRegisterAttemptsViewModel)recipient).RefreshAsync()
+                static (recipient, message) =>
+                    _ = ((KioskRegisterAttemptsViewModel)recipient).RefreshAsync()
             );
 
             // A display timezone change refreshes the log rather than waiting for a visit.
             WeakReferenceMessenger.Default.Register<DisplayTimeZoneChangedMessage>(
                 this,
-                static (recipient, _) =>
-                    ((KioskRegisterAttemptsViewModel)recipient).RefreshAsync()
+                static (recipient, message) =>
+                    _ = ((KioskRegisterAttemptsViewModel)recipient).RefreshAsync()
             );
         }
 
