@@ -275,8 +275,10 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
 
             try
             {
-                FileStream fileStream = new FileStream(sFileName, FileMode.Open);
-                return (DHXmlSerializer)serializer.Deserialize(fileStream);
+                using (FileStream fileStream = new FileStream(sFileName, FileMode.Open))
+                {
+                    return (DHXmlSerializer)serializer.Deserialize(fileStream);
+                }
             }
             catch (Exception xx)
             {
