@@ -968,7 +968,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
                 }
 
                 if (!restShortWorthCheck) return; //relaxation regulation not worth checking against
-                var valsTemp = vals.Where(z => z.Val != null && (int)restShortBy.TotalDays <= Const.cMinDayRestLong.iValue - z.Val);
+                var valsTemp = vals.Where(z => z.Val != null && (int)restShortBy.TotalMinutes <= Const.cMinDayRestLong.iValue - z.Val);
 
                 this.mRestTooLate.AddAmendExtraDetail("rlx", valsTemp);
             }
@@ -983,7 +983,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             // limit give 19:00.
             DateTime dtMaxDayEnd = this.StartOfDay + this.MaxDayLength;
             TimeSpan longestRestEndInDay = dtLongestRest.AddMinutes(iLongestRest) - this.StartOfDay;
-            if (iLongestRest < _6_HOURS || iLongestRest >= restRequired || longestRestEndInDay.Hours <= 24)
+            if (iLongestRest < _6_HOURS || iLongestRest >= restRequired || longestRestEndInDay.TotalHours <= 24)
             {
                 this.mRestTooLate = this.main.Infringe.DayRest_Infringe_RestTooLate(dtMaxDayEnd, dayLengthTemp, this.Rest + this.iRestLast,
                     this.activityExternalLast, (int)this.MaxDayLength.TotalMinutes, restRequired, this.StartOfDay);
