@@ -168,6 +168,8 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
       rec.Period_DriveMax = DriveMax;
       rec.Period_BreakSum = BreakSum;
       rec.Period_BreakMax = BreakMax;
+      rec.Period_BreakSumPrev = BreakSumPrev;
+      rec.Period_BreakMaxPrev = BreakMaxPrev;
       rec.Period_PoaSum = PoaSum;
       rec.Period_PoaMax = PoaMax;
       rec.Period_WorkSum = WorkSum;
@@ -219,7 +221,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
 
           // FireOutstandingPeriodRestMissingInfringements reads Drive, so it must run before
           // NewPeriod zeroes the totals.
-          this.FireOutstandingPeriodRestMissingInfringements(Rest - length, _main.activityExternalPrev);
+          this.FireOutstandingPeriodRestMissingInfringements(Rest, _main.activityExternalPrev);
           NewPeriod(0, bestp.Value, _main.activityExternal, VelvoVex.Tachomaster.DriversHours.Base.src.DhPeriod.EEndBy.Forced, tachoMode);
           // Set after NewPeriod so the next DoDrive keeps the forced StartPeriod and
           // ActivityAtStartOfPeriod. DoDrive clears the flag.

@@ -64,6 +64,18 @@ public class EuRulesTests
     }
 
     [Fact]
+    public void ForcedPeriodStart_ClosesThePeriodAndReportsTheRestTakenBeforeIt()
+    {
+        var fps = new ForcePeriodStarts();
+        fps.Add(Run.At(0, 11, 10));
+        var run = new Run(ERuleType.Eec, null, fps).Days(1, "D150 R30 D150 R20 D60");
+        var m = Assert.Single(run.Alarms);
+        Assert.Equal(EAlarm.AlCompulsoryPeriodRestDue, m.Code);
+        Assert.Equal("30", m.GetExtraDetails("rest"));
+        Assert.Equal(Run.At(0, 11, 10), run.Periods.Last().TStart);
+    }
+
+    [Fact]
     public void DailyRest_ShorterThanNineHours_IsAnInfringement()
     {
         var run = new Run(ERuleType.Eec).Days(2, "D240 R45 D240 W420");

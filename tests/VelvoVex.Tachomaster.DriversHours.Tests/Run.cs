@@ -21,10 +21,10 @@ internal sealed class Run
     readonly ERuleType _rule;
     long _id;
 
-    public Run(ERuleType rule, RelaxationCache relax = null)
+    public Run(ERuleType rule, RelaxationCache relax = null, ForcePeriodStarts fps = null)
     {
         _rule = rule;
-        Attach(new DriverHours("C1", 1, Monday, new DateTime(2023, 1, 1), relax));
+        Attach(new DriverHours("C1", 1, Monday, new DateTime(2023, 1, 1), relax, fps));
     }
 
     void Attach(DriverHours dh)
