@@ -371,7 +371,7 @@ namespace VelvoVex.Core.DAO.AutoPurge
                 // 7–14 and 14–20, so there are three iterations.
                 for (DateTime d = min.Value; d <= maxAgeDate; d += ChunkSize)
                 {
-                    DateTime d2 = d.AddDays(7);
+                    DateTime d2 = d + ChunkSize;
                     // The last window is clipped to the cutoff, so nothing inside the retention
                     // period is touched.
                     if (d2 > maxAgeDate) d2 = maxAgeDate.Value;
