@@ -37,7 +37,7 @@ public class BiRecordTests : IClassFixture<TestDb>
         using var sql = _db.Open();
 
         Assert.False(MaintenanceFlag.AreWeOnMaintenance(sql, null, false, false));
-        _db.Exec("INSERT INTO registry (key_name, value) VALUES ('rt/maintenance_flag', '0')");
+        _db.Exec("INSERT INTO registry (key_name, value) VALUES ('rt/maintenance_flag', '1')");
         Assert.True(MaintenanceFlag.AreWeOnMaintenance(sql, null, false, false));
 
         WriteImgLocationCache.Clear();

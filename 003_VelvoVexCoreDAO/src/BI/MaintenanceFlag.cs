@@ -164,9 +164,9 @@ public static class MaintenanceFlag
         if (string.IsNullOrEmpty(val))
             return false;
         
-        // A value starting with '0' counts as maintenance on, and any other first character as
-        // off.
-        _cashResult = val[0] == '0';
+        // A value starting with '0' counts as maintenance off, and any other first character as
+        // on.
+        _cashResult = val[0] != '0';
         _tCasheResult = DateTime.UtcNow;
 
         return _cashResult.Value;
