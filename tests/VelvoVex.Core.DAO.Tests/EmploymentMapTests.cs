@@ -1,3 +1,4 @@
+using VelvoVex.Core.DAO.BI.Objects;
 using VelvoVex.Core.DAO.EmploymentMap;
 
 namespace VelvoVex.Core.DAO.Tests;
@@ -106,5 +107,18 @@ public class EmploymentMapTests : IClassFixture<TestDb>
         var range = new EmploymentMap_DateRange(sql, 703);
         Assert.Equal((today.AddDays(-28), today.AddDays(1)), (range.DateStart, range.DateEnd));
         Assert.Equal(today, sql.ExecScDateTime("SELECT creation_date FROM member WHERE mem_code = 703"));
+    }
+
+    [Fact]
+    public void ParserOpensAPeriodForAnEntryWithoutStart()
+    {
+        _db.Create("member", "wtd_worker", "tg_card_comp", "employment", "employment_parsed", "tm_audit_log");
+        _db.Exec("INSERT INTO member (mem_code, comp_code, site_no, creation_date) VALUES (704, 'EM4', 1, '2024-03-10')",
+            "INSERT INTO employment (mem_code, creation_date, start_date, finish_date, created) VALUES (704, '2024-03-10', NULL, '2024-05-31', NOW())");
+        using var sql = _db.Open();
+
+        new EmploymentParser(sql, 704).ParseData(sql);
+
+        Assert.Equal("2024-02-11|2024-05-31", sql.ExecScString("SELECT GROUP_CONCAT(CONCAT_WS('|', DATE(start_date), DATE(finish_date))) FROM employment_parsed WHERE mem_code = 704"));
     }
 }

@@ -398,8 +398,8 @@ namespace VelvoVex.Core.DAO.BI.Objects
                         // so a start on the 15th of March is presented as the 15th of February in
                         // a non-leap year.
                         if (parsedItems.Count != (employmentAmend ? 1 : 0))
-                            return employment.StartDate.Value;
-                        return employment.StartDate.Value.AddDays (-28);
+                            return employment.StartDate ?? startDateFromCreationDate;
+                        return (employment.StartDate ?? startDateFromCreationDate).AddDays (-28);
                         }
                     addIntentionality (EEmploymentParsedFlags.None);
                     }
