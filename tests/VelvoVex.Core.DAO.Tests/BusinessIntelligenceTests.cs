@@ -72,7 +72,8 @@ public class BusinessIntelligenceTests : IClassFixture<TestDb>
     {
         _db.Create("employment_parsed");
         _db.Exec("INSERT INTO employment_parsed (mem_code, comp_code, start_date, start_date_presentation, finish_date) VALUES " +
-            "(5, 'BI1', '2024-03-01', '2024-02-02', '2024-03-31'), (5, 'BI1', '2024-05-01', '2024-05-01', NULL), (6, 'BI1', '2020-01-01', NULL, NULL)");
+            "(5, 'BI1', '2024-03-01', '2024-02-02', '2024-03-31'), (5, 'BI1', '2024-05-01', '2024-05-01', NULL), (6, 'BI1', '2020-01-01', NULL, NULL), " +
+            "(7, 'BI1', '2024-01-01', '2024-01-01', '2024-12-31'), (7, 'BI1', '2024-03-01', '2024-03-01', '2024-04-30')");
         using var sql = _db.Open();
         var inc = new EmploymentTester(sql, 5, EmploymentTester.EIncludePresentation.includePresentation);
         var exc = new EmploymentTester(sql, 5, EmploymentTester.EIncludePresentation.excludePresentation);
@@ -89,5 +90,10 @@ public class BusinessIntelligenceTests : IClassFixture<TestDb>
         Assert.Equal(new DateTime(2024, 5, 1), exc.StartEmploymentBefore(new DateTime(2024, 6, 1)));
         Assert.Equal(31, exc.DaysSinceStartEmploymentBefore(new DateTime(2024, 6, 1)));
         Assert.Equal(new DateTime(2024, 3, 31), exc.FinishEmploymentBefore(new DateTime(2024, 4, 10)));
+
+        // A period that ends later than the latest-starting one still covers the day after that one's finish.
+        Assert.Equal(EmploymentTester.EEmployed.yes_Employed, new EmploymentTester(sql, 7, EmploymentTester.EIncludePresentation.excludePresentation).IsEmployed(new DateTime(2024, 6, 1)));
+        // Without a presentation start, the presentation mode falls back to the start.
+        Assert.Equal(EmploymentTester.EEmployed.no_Before, new EmploymentTester(sql, 6, EmploymentTester.EIncludePresentation.includePresentation).IsEmployed(new DateTime(2019, 12, 1)));
     }
 }

@@ -143,8 +143,8 @@ namespace VelvoVex.Core.DAO.BI.Objects
 			date = date.Date;
 			// Strict '>' here: a period ending on the date does not count as still running.
 			int count = _items.Where(x => (x.StartDate <= date && (!x.FinishDate.HasValue || x.FinishDate.Value > date))).Count();
-			// With exactly one period still running past the date, no finish is reported.
-			if (count == 1)
+			// With any period still running past the date, no finish is reported.
+			if (count >= 1)
 			{
 				return null;
 			}
@@ -194,7 +194,7 @@ namespace VelvoVex.Core.DAO.BI.Objects
 			switch (_includePresentation)
 			{
 				case EIncludePresentation.includePresentation:
-					if (day < _startFirstEmploymentPresentation.Value)
+					if (day < (_startFirstEmploymentPresentation ?? _startFirstEmployment.Value))
 					{
 						return EEmployed.no_Before;
 					}
@@ -212,7 +212,7 @@ namespace VelvoVex.Core.DAO.BI.Objects
 			}
 
 			// A null last finish means an open period, so there is no upper bound.
-			if (_finishLastEmployment != null && day > _finishLastEmployment.Value)
+			if (_finishLastEmployment != null && day > _finishLastEmployment.Value && _items.All(x => x.FinishDate.HasValue && day > x.FinishDate.Value))
 			{
 				return EEmployed.no_After;
 			}
