@@ -103,6 +103,8 @@ public class BiRecordTests : IClassFixture<TestDb>
         Assert.Equal(new DateTime(2024, 2, 14), RtLifeTime.Add(t, "2w"));
         Assert.Equal(t.AddHours(36), RtLifeTime.Add(t, "36H"));
         Assert.Equal(DateTime.MaxValue, RtLifeTime.Add(t, "1i"));
+        Assert.Equal(DateTime.MaxValue, RtLifeTime.Add(t, new RtLifeTime(TimeSpan.MaxValue).LifeTime));
+        Assert.Equal(t.AddDays(2), new RtLifeTime(TimeSpan.FromDays(2)).Add(t));
         Assert.Throws<Exception>(() => RtLifeTime.Add(t, "xd"));
         Assert.Equal(("3d", "90M", "i"), (new RtLifeTime(TimeSpan.FromDays(3)).LifeTime, new RtLifeTime(TimeSpan.FromMinutes(90)).LifeTime, new RtLifeTime(TimeSpan.MaxValue).LifeTime));
 

@@ -11,7 +11,7 @@ namespace VelvoVex.Core.DAO.BI.Objects
 
 		/// <summary>
 		/// The last character is the unit and the rest is a count. Example: "90d" gives Unit 'd'
-		/// and Length 90. Codes of one character keep Unit '0' and Length 0.
+		/// and Length 90. The code "i" gives Unit 'i'; other codes of one character keep Unit '0' and Length 0.
 		/// </summary>
 		public RtLifeTime(string lifeTime)
 		{
@@ -27,10 +27,16 @@ namespace VelvoVex.Core.DAO.BI.Objects
 				}
 				catch (Exception ) { throw new Exception(string.Format("Unhandled RtLifeTime: '{0}'", LifeTime)); }
 			}
+			else if (LifeTime == "i")
+			{
+				Unit = 'i';
+			}
 		}
 
 		public RtLifeTime(TimeSpan? ts)
 		{
+			Unit = '0';
+			Length = 0;
 			if (ts == null)
 			{
 				LifeTime = null;
@@ -44,6 +50,7 @@ namespace VelvoVex.Core.DAO.BI.Objects
 			else if (ts == TimeSpan.MaxValue)
 			{
 				LifeTime = "i";
+				Unit = 'i';
 				return;
 			}
 
@@ -52,22 +59,30 @@ namespace VelvoVex.Core.DAO.BI.Objects
 			if (ts.Value.TotalDays == (int)ts.Value.TotalDays)
 			{
 				LifeTime = string.Format("{0}d", ts.Value.TotalDays);
+				Unit = 'd';
+				Length = (int)ts.Value.TotalDays;
 				return;
 			}
 
 			if (ts.Value.TotalHours == (int)ts.Value.TotalHours)
 			{
 				LifeTime = string.Format("{0}H", ts.Value.TotalHours);
+				Unit = 'H';
+				Length = (int)ts.Value.TotalHours;
 				return;
 			}
 
 			if (ts.Value.TotalMinutes == (int)ts.Value.TotalMinutes)
 			{
 				LifeTime = string.Format("{0}M", ts.Value.TotalMinutes);
+				Unit = 'M';
+				Length = (int)ts.Value.TotalMinutes;
 				return;
 			}
 
 			LifeTime = string.Format("{0}S", (int)ts.Value.TotalSeconds);
+			Unit = 'S';
+			Length = (int)ts.Value.TotalSeconds;
 		}
 
 		public override string ToString()
