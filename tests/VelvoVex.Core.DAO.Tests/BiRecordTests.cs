@@ -82,6 +82,8 @@ public class BiRecordTests : IClassFixture<TestDb>
         Assert.Equal(1, sql.ExecScInt("SELECT COUNT(*) FROM parser_pos"));
         ParserPosManager.Delete(sql, pos);
         Assert.Equal(0, sql.ExecScInt("SELECT COUNT(*) FROM parser_pos"));
+        ParserPosManager.SetPosition(sql, pos);
+        Assert.Equal(10, sql.ExecScInt("SELECT end_last_parse_value FROM parser_pos WHERE module = 'mod'"));
     }
 
     [Fact]

@@ -47,7 +47,11 @@ namespace VelvoVex.Core.DAO.BI
                     _sqlMain.Esc(pos.Module) +
                       " AND instance = " + _sqlMain.Esc(pos.Instance) + " AND table_name = " + _sqlMain.Esc(pos.TableName);
 
-            _sqlMain.ExecNon(sql);
+            lock (_checkRecordExists)
+            {
+                _sqlMain.ExecNon(sql);
+                _checkRecordExists.Remove(pos.GetKey());
+            }
         }
 
         public static long? GetPositionMax(ISql sqlTable, ParserPos pos)
@@ -77,7 +81,7 @@ namespace VelvoVex.Core.DAO.BI
         public static string? SetPosition(ISql sqlMain, ParserPos pos)
         {
             // The lock guards the shared HashSet. The insert-ignore runs once per key per process,
-            // so the UPDATE below has a row to hit.
+            // and again after a Delete, so the UPDATE below has a row to hit.
             lock (_checkRecordExists)
             {
                 if (_checkRecordExists.Contains(pos.GetKey()) == false)
