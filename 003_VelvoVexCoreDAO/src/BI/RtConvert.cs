@@ -57,6 +57,10 @@ public static class RtConvert
             }
             sb.Append(id);
         }
+        if (sb.Length == 0)
+        {
+            sb.Append("(NULL");
+        }
         sb.Append(")");
 
         return sb.ToString();
@@ -80,6 +84,10 @@ public static class RtConvert
                 }
                 sb.Append(link.Id!);
             }
+        }
+        if (sb.Length == 0)
+        {
+            sb.Append("(NULL");
         }
         sb.Append(")");
 
