@@ -19,7 +19,7 @@ namespace VelvoVex.Core.DAO.Cache
     {
       lock (_ht)
       {
-        foreach (var x in _ht.Keys.Where(x => x.StartsWith(compCode)))
+        foreach (var x in _ht.Keys.Where(x => x.StartsWith(compCode)).ToList())
           _ht.Remove(x);
       }
     }
