@@ -9,7 +9,7 @@ namespace VelvoVex.Core.DAO.Cache
 {
     /// <summary>
     /// Static cache of level audit rows per profile. The grouped map and the single-level map share
-    /// one clear time, but each method locks only its own map.
+    /// one clear time; a method that touches both maps locks the grouped map first.
     /// </summary>
     public static class Dcrs3LevelTemporalCache
     {
@@ -24,8 +24,12 @@ namespace VelvoVex.Core.DAO.Cache
 
         public static void Clear()
         {
-            _htAllProfileLevelsGrouped.Clear();
-            _htSingleLevel.Clear();
+            lock (_htAllProfileLevelsGrouped)
+            lock (_htSingleLevel)
+            {
+                _htAllProfileLevelsGrouped.Clear();
+                _htSingleLevel.Clear();
+            }
         }
 
         /// <summary>
@@ -50,12 +54,12 @@ namespace VelvoVex.Core.DAO.Cache
                     if (item.T > t)
                         break;
 
-                    // A delete met before passing t ends the walk and leaves this level out of the
-                    // result.
+                    // A delete met before passing t leaves this level out of the result unless a
+                    // later row at or before t re-creates it.
                     if (item.Dml == EDml.delete)
                     {
                         bestOne = null;
-                        break;
+                        continue;
                     }
 
                     bestOne = item;
@@ -89,7 +93,10 @@ namespace VelvoVex.Core.DAO.Cache
                     var dtExpire = DateTime.UtcNow - CacheSettings.MaxDcrs3CacheAge;
                     if (_dtLastClearCache < dtExpire)
                     {
-                        _htSingleLevel.Clear();
+                        lock (_htSingleLevel)
+                        {
+                            _htSingleLevel.Clear();
+                        }
                         _htAllProfileLevelsGrouped.Clear();
                         _dtLastClearCache = DateTime.UtcNow;
                     }
@@ -141,6 +148,7 @@ namespace VelvoVex.Core.DAO.Cache
 
         private static List<Dcrs3LevelAudit> GetAllData_Single(ISql sqlMain, int profileId, decimal level)
         {
+            lock (_htAllProfileLevelsGrouped)
             lock (_htSingleLevel)
             {
                 // Key is "<profileId>_<level>", built from the decimal's own string form.
