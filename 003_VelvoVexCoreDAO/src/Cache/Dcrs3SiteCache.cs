@@ -27,7 +27,7 @@ internal class Dcrs3SiteCache
           Dcrs3SiteCache._ht.Clear();
           Dcrs3SiteCache._dtLastClearCache = DateTime.Now;
         }
-        string key = profileId.ToString() + compCode + siteNo.ToString();
+        string key = profileId.ToString() + "|" + compCode + "|" + siteNo.ToString();
         if (Dcrs3SiteCache._ht.ContainsKey(key))
           return Dcrs3SiteCache._ht[key];
         Dcrs3Site dcrs3Site = Dcrs3Site.Select(sqlMain, profileId, compCode, siteNo);
