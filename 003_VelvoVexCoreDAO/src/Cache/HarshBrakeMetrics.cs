@@ -54,7 +54,14 @@ namespace VelvoVex.Core.DAO.Cache
 
       using (var sqlMain = SqlConnections.OpenMain())
       {
-        GetFromGeneralRegister(sqlMain);
+        try
+        {
+          GetFromGeneralRegister(sqlMain);
+        }
+        catch (Exception)
+        {
+          // keep the defaults for any value that could not be read
+        }
       }
     }
 
