@@ -102,7 +102,10 @@ namespace VelvoVex.Core.DAO.Cache
 		{
 			// Builds a new list, but the items in it are the cached objects themselves.
 			List<InttelDeviceCacheItem>               lOut=new List<InttelDeviceCacheItem>();
-			lOut.AddRange(_ht.Values);
+			lock (_ht)
+			{
+				lOut.AddRange(_ht.Values);
+			}
 			return lOut;
 		}
 
