@@ -166,9 +166,12 @@ public static class MemberCache
     {
       lock (_htByCard)
       {
-        if (_htByCard.ContainsKey(foundedMember.CardNoShort!))
+        foreach (var cardItem in _htByCard.Values)
         {
-          _htByCard[foundedMember.CardNoShort!].Member.MemberState = (NationNumericCode)memberState;
+          if (cardItem.Member.MemCode == memCode)
+          {
+            cardItem.Member.MemberState = (NationNumericCode)memberState;
+          }
         }
       }
     }
