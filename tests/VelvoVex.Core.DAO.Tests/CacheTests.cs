@@ -145,7 +145,7 @@ public class CacheTests : IClassFixture<TestDb>
             "INSERT INTO tg_card_comp (card_no, comp_code, mem_code) VALUES ('ECCARD', 'EC1', 801)",
             "INSERT INTO employment_parsed (mem_code, comp_code, start_date, finish_date) VALUES (801, 'EC1', '2024-01-01', '2024-02-29'), (801, 'EC1', '2024-04-01', NULL)",
             "INSERT INTO tg_employ_map_p (mem_code, t, is_set) VALUES (801, '2024-05-02', 1), (801, '2024-05-04', 0)",
-            "INSERT INTO tg_site_hist (mem_code, t, site) VALUES (801, '2024-05-01 10:00', 4), (801, '2024-05-03 08:00', 5)",
+            "INSERT INTO tg_site_hist (mem_code, t, site) VALUES (801, '2024-05-01 10:00', 4), (801, '2024-05-03 06:00', 4), (801, '2024-05-03 08:00', 5)",
             "INSERT INTO registry (key_name, value) VALUES ('/tg/archive/threshold', '2023-01-01')");
         using var sql = _db.Open();
 
@@ -179,6 +179,8 @@ public class CacheTests : IClassFixture<TestDb>
         Assert.Equal(4, hist.Get(new DateTime(2024, 5, 2, 12, 0, 0)));
         Assert.Equal(5, hist.Get(new DateTime(2024, 5, 3, 9, 0, 0)));
         Assert.Throws<DateOutsideCacheException>(() => hist.Get(new DateTime(2024, 5, 1)));
+        // The record before the start and the first change both fall on the start day.
+        Assert.Equal(5, new MemberSiteHist(sql, sql, 801, new DateTime(2024, 5, 3, 7, 0, 0)).GetAllForDay(new DateTime(2024, 5, 4)).Single().SiteNo);
         Assert.Equal(3, MemberSiteHist.GetSingle(sql, sql, new DateTime(2024, 5, 1, 9, 0, 0), 801));
         Assert.Equal(4, MemberSiteHist.GetSingle(sql, sql, new DateTime(2024, 5, 2), 801));
     }

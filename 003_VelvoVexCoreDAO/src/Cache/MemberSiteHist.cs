@@ -199,9 +199,8 @@ namespace VelvoVex.Core.DAO.Cache
                     _cacheByDay[dt].Add(new SiteHistDayRec(dt, lastSiteNo));
 
                 } else {
-                    // Carries forward the site of the last entry in this day's list as it stands
-                    // before sorting.
-                    lastSiteNo = _cacheByDay[dt].Last().SiteNo;
+                    // Carries forward the site of the latest loaded entry on this day.
+                    lastSiteNo = _fullCacheHist.Where(r => r.T.Date == dt).OrderBy(r => r.T).Last().SiteNo;
                 }
             }
         }
