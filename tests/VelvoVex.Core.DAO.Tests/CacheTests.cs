@@ -128,6 +128,7 @@ public class CacheTests : IClassFixture<TestDb>
         Assert.Equal(new[] { 11, 12 }, RkMetricItemProfileTemporalCache.GetTemporalAt(sql, 7, Mar.AddDays(1)).Select(x => x.MetricItemId).Order());
         Assert.Equal(8, RkMetricItemProfileTemporalCache.GetTemporalAt(sql, 7, Jun.AddDays(1)).Single(x => x.MetricItemId == 11).Points);
         Assert.Equal(new[] { 12 }, RkMetricItemProfileTemporalCache.GetTemporalAt(sql, 7, Sep.AddDays(1)).Select(x => x.MetricItemId));
+        Assert.Equal(5, RkMetricItemProfileTemporalCache.GetTemporalAt_ByItem(sql, 7, Jun.AddHours(-1), 11)!.Points);
 
         var day = new DateTime(2024, 5, 10);
         Assert.True(TgEmployMapTemporalCache.IsEmployed_FormalLogic(sql, 601, day, day, day.AddDays(1)));

@@ -91,7 +91,7 @@ public static class RkMetricItemProfileTemporalCache {
   }
 
   private static RkMetricItemProfileAudit? Temporal_ByItem(IEnumerable<RkMetricItemProfileAudit> oneItem, DateTime t) {
-    RkMetricItemProfileAudit? temporalItem = oneItem.OrderByDescending(x => x.T).Where(x => x.T <= t.AddDays(1)).FirstOrDefault();
+    RkMetricItemProfileAudit? temporalItem = oneItem.OrderByDescending(x => x.T).Where(x => x.T <= t).FirstOrDefault();
     if (temporalItem != null && temporalItem.Dml != RkMetricItemProfileAudit.EDml.delete)
         return temporalItem;
     return null;
