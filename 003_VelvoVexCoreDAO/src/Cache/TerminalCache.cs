@@ -16,13 +16,14 @@ namespace VelvoVex.Core.DAO.Cache
         private static readonly Dictionary<String, TerminalCacheRec> _ht = new Dictionary<string, TerminalCacheRec>();
 
         /// <summary>
-        /// Removes every entry whose key starts with compCode, whatever key shape it has.
+        /// Removes every entry whose key starts with compCode or whose terminal belongs to compCode,
+        /// whatever key shape it has.
         /// </summary>
         public static void Clear(string compCode)
         {
             lock (_ht)
             {
-                List<String> lKeys = _ht.Keys.Where(x => x.StartsWith(compCode)).ToList();
+                List<String> lKeys = _ht.Where(x => x.Key.StartsWith(compCode) || x.Value.Terminal.CompCode == compCode).Select(x => x.Key).ToList();
                 foreach (string key in lKeys)
                 {
                     _ht.Remove(key);
