@@ -288,7 +288,8 @@ namespace VelvoVex.Core.DAO.Cache
         public static DateTime? GetMinDatePopulated(int memCode)
         {
             // Null when the member has not been loaded.
-            return _ht.ContainsKey(memCode) ? (DateTime?)_ht[memCode].MinDay : null;
+            lock (_ht)
+                return _ht.ContainsKey(memCode) ? (DateTime?)_ht[memCode].MinDay : null;
         }
 
         /// <summary>
@@ -297,7 +298,8 @@ namespace VelvoVex.Core.DAO.Cache
         /// <param name="memCode"></param>
         public static DateTime? GetMaxDatePopulated(int memCode)
         {
-            return _ht.ContainsKey(memCode) ? (DateTime?)_ht[memCode].MaxDay : null;
+            lock (_ht)
+                return _ht.ContainsKey(memCode) ? (DateTime?)_ht[memCode].MaxDay : null;
         }
 
         /// <summary>
