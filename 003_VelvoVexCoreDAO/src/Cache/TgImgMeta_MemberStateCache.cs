@@ -36,7 +36,7 @@ namespace VelvoVex.Core.DAO.Cache
             }
 
             // The lock is released while the database is queried, so lookups for other ids are not
-            // blocked. Two callers may both query the same id and both store the result.
+            // blocked. Two callers may both query the same id; a value already cached is kept.
             lock (oLock)
             {
                 if (_ht.ContainsKey(id))
@@ -53,7 +53,7 @@ namespace VelvoVex.Core.DAO.Cache
             lock (oLock)
             {
                 if (_ht.ContainsKey(id))
-                    _ht[id] = rDb.Value;
+                    return _ht[id];
                 else
                     _ht.Add(id, rDb.Value);
             }
