@@ -71,13 +71,15 @@ namespace VelvoVex.Core.DAO.Cache
                 _dtLastClearCache = DateTime.UtcNow;
             }
 
-            // For example, a one-day minimum age, no company code and locked true give
-            // "<rdSystem>-1.00:00:00-null-True".
-            string key = string.Format("{0}-{1}-{2}-{3}",
+            // For example, a one-day minimum age, no company code, locked true and no deleted or
+            // expired filter give "<rdSystem>-1.00:00:00-null-True-null-null".
+            string key = string.Format("{0}-{1}-{2}-{3}-{4}-{5}",
                 rdSystem,
                 !tsMinAge.HasValue ? "null" : tsMinAge.Value.ToString(),
                 compCode == null ? "null" : compCode,
-                !locked.HasValue ? "null" : locked.Value.ToString()
+                !locked.HasValue ? "null" : locked.Value.ToString(),
+                !deleted.HasValue ? "null" : deleted.Value.ToString(),
+                !expired.HasValue ? "null" : expired.Value.ToString()
                 );
 
             if (_htCompSettingsCache.ContainsKey(key))
