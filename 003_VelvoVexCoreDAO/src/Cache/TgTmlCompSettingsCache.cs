@@ -47,7 +47,8 @@ namespace VelvoVex.Core.DAO.Cache
                     x.Insert(sqlMain);
                 }
 
-                _ht.Add(compCode, x);
+                if (x != null)
+                    _ht.Add(compCode, x);
 
                 return x;
             }
