@@ -79,10 +79,13 @@ namespace VelvoVex.Core.DAO.Cache
         public static void Clear(string compCode, string vehCode, int vehRtid)
         {
             string ht1Key = Key(compCode, vehCode);
-            if (_htVehCode.ContainsKey(ht1Key))
-                _htVehCode.Remove(ht1Key);
-            if (_htVehRtid.ContainsKey(vehRtid))
-                _htVehRtid.Remove(vehRtid);
+            lock (_lock)
+            {
+                if (_htVehCode.ContainsKey(ht1Key))
+                    _htVehCode.Remove(ht1Key);
+                if (_htVehRtid.ContainsKey(vehRtid))
+                    _htVehRtid.Remove(vehRtid);
+            }
         }
 
         /// <summary>
