@@ -32,10 +32,17 @@ namespace VelvoVex.Core.DAO.Cache
 
         public static void Clear()
         {
-            _htVehHist   .Clear();
-            _htVehDefault.Clear();
-            // Restarts both expiry windows, so a manual clear also delays the next timed clear.
-            _dtLastClearDefaultCache = _dtLastClearHistCache = DateTime.UtcNow;
+            lock (_htVehDefault)
+            {
+                _htVehDefault.Clear();
+                // Restarts both expiry windows, so a manual clear also delays the next timed clear.
+                _dtLastClearDefaultCache = DateTime.UtcNow;
+            }
+            lock (_htVehHist)
+            {
+                _htVehHist   .Clear();
+                _dtLastClearHistCache = DateTime.UtcNow;
+            }
         }
 
         public static void ClearVeh(ISql sqlMain, string compCode, string vehCode)
