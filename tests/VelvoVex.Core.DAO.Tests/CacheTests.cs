@@ -223,6 +223,7 @@ public class CacheTests : IClassFixture<TestDb>
         var vehicles = new VehicleCacheCollection(sql, sql, new DateTime(2024, 5, 1), 850, null, "VC");
         Assert.Equal(("VC1", "VC2", ""), (vehicles.GetIncFinalTime(new DateTime(2024, 5, 1, 10, 0, 0)), vehicles.GetIncFinalTime(new DateTime(2024, 5, 1, 14, 0, 0)), vehicles.GetIncFinalTime(new DateTime(2024, 5, 1, 12, 30, 0))));
         Assert.Equal(2, vehicles.GetVehicleDataWithinTimeRange(new DateTime(2024, 5, 1), new DateTime(2024, 5, 1, 23, 59, 0)).Count);
+        Assert.Equal("VC1", vehicles.VcTgVuLog.GetPeriodWithLatestBeginBetween(new DateTime(2024, 5, 1, 7, 0, 0), new DateTime(2024, 5, 1, 9, 0, 0))?.VehCode);
 
         Assert.True(EmploymentMap_WithStorySum_Cache.Get(sql, 850, new DateTime(2024, 5, 1)));
         Assert.False(EmploymentMap_WithStorySum_Cache.Get(sql, 850, new DateTime(2024, 5, 2)));

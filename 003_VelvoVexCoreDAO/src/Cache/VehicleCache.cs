@@ -309,8 +309,8 @@ namespace VelvoVex.Core.DAO.Cache
             }
 
             if (_cacheByBeginDescending.Count > i &&
-                _cacheByBeginDescending[i].DtEnd >= begin &&
-                _cacheByBeginDescending[i].DtEnd <= end)
+                _cacheByBeginDescending[i].DtBegin >= begin &&
+                _cacheByBeginDescending[i].DtBegin <= end)
             {
                 return _cacheByBeginDescending[i];
             }
@@ -721,7 +721,7 @@ namespace VelvoVex.Core.DAO.Cache
             foreach (var rec in list)
             {
                 result.AppendFormat("| {0,-10} | {1,-19} | {2,-8} | {3,-10} | {4,-10} |\r\n",
-                                    rec.VehCode, rec.Dt.MyDt(), rec.Odo, rec.RecId);
+                                    rec.VehCode, rec.Dt.MyDt(), rec.Odo, rec.RecId, rec.OrigId);
             }
 
             result.AppendLine("+------------+---------------------+----------+------------+------------+");
