@@ -119,6 +119,7 @@ namespace VelvoVex.Core.DAO.Cache
             VehicleCacheRec_BeginEnd vcRecord = null;
             int odo = 0;
             int secondMemberCode = 0;
+            int secondMemberOdo = 0;
             long recId = 0;
             long origId = 0;
             long secondMemberRecId = 0;
@@ -157,7 +158,7 @@ namespace VelvoVex.Core.DAO.Cache
                     // minute after that card's last row.
                     if (enRecordStarted && dtLast != null)
                     {
-                        vcRecord = new VehicleCacheRec_BeginEnd(dtLast.Value.AddMinutes(1), vc.VehCode, secondMemberCode, secondMemberRecId, secondMemberOrigId);
+                        vcRecord = new VehicleCacheRec_BeginEnd(dtLast.Value.AddMinutes(1), vc.VehCode, secondMemberOdo, secondMemberRecId, secondMemberOrigId);
                     }
 
                     enRecordStarted = false;
@@ -173,7 +174,10 @@ namespace VelvoVex.Core.DAO.Cache
                     // stretch only move the last-seen time.
                     if (!enRecordStarted)
                     {
-                        vcRecord = new VehicleCacheRec_BeginEnd(vc.DtBegin, vc.VehCode, vc.OdoBegin, vc.RecIdBegin, vc.OrigIdBegin);
+                        if (vcRecord == null)
+                        {
+                            vcRecord = new VehicleCacheRec_BeginEnd(vc.DtBegin, vc.VehCode, vc.OdoBegin, vc.RecIdBegin, vc.OrigIdBegin);
+                        }
                         vcRecord.SetEnd(dt.AddMinutes(-1), odo, recId, origId);
                         vcOut.AddEntry(vcRecord);
                         addedToBE = true;
@@ -183,6 +187,7 @@ namespace VelvoVex.Core.DAO.Cache
 
                     dtLast = dt;
                     secondMemberCode = memCode;
+                    secondMemberOdo = odo;
                     secondMemberRecId = recId;
                     secondMemberOrigId = origId;
                 }
@@ -384,7 +389,7 @@ namespace VelvoVex.Core.DAO.Cache
                                     // A second begin before any end keeps the first begin time and
                                     // only flags the record.
                                     vcRec.MultipleStart = true;
-                                    if (dt > vcRec.DtBegin.AddHours(24) && vcRec.VehCode != vehCode)
+                                    if (dt > vcRec.DtBegin.AddHours(24))
                                     {
                                         log(
                                             sLabel + ":                             Subsequent begin after 24 hours.  Assume corrupt record.  Start new one.",
