@@ -31,6 +31,8 @@ public class EarnedRecognitionTests : IClassFixture<TestDb>
 
         // 2 Jan 2027 lies in ISO week 53 of 2026.
         Assert.Equal(new PeriodNoYear(13, 2026), new PeriodNoYear(new DateTime(2027, 1, 2)));
+        // 31 Dec 2025 lies in ISO week 1 of 2026.
+        Assert.Equal(new PeriodNoYear(1, 2026), new PeriodNoYear(new DateTime(2025, 12, 31)));
         Assert.Same(p13, ErPeriod.GetErPeriod_ContaingDate(new DateTime(2027, 1, 2, 15, 0, 0)));
         Assert.Same(ErPeriod.GetErPeriod(2027, 1), p13 + 1);
         Assert.Same(p13, ErPeriod.GetErPeriod(2027, 1) - 1);

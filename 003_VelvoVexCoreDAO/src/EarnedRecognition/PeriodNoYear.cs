@@ -28,6 +28,14 @@ namespace VelvoVex.Core.DAO.EarnedRecognition
                 iso1St = RTIsoWeek.GetFirstISOWeekOfYear(Year);
             }
 
+            // The Monday is on or after the start of next year's ISO week 1 --> it belongs to next year
+            DateTime nextIso1St = RTIsoWeek.GetFirstISOWeekOfYear(Year + 1);
+            if (monday >= nextIso1St)
+            {
+                Year++;
+                iso1St = nextIso1St;
+            }
+
             TimeSpan sp  = monday - iso1St;
             int      cnt = (int)sp.TotalDays;
             // Integer division by 28; a Monday 60 days after the start of ISO week 1 gives 60 / 28
