@@ -43,6 +43,7 @@ public class EmploymentMapTests : IClassFixture<TestDb>
         _db.ExecWith("INSERT INTO tg_story_p (rec_id, mem_code, rec_type, t) VALUES (1, 701, 'act', @0), (2, 701, 'note', @1), (3, 701, 'act', @2)",
             s.AddDays(2).AddHours(10), s.AddDays(6).AddHours(9), today.AddDays(-2).AddHours(11));
         _db.ExecWith("INSERT INTO tg_vu_log (comp_code, veh_code, mem_code, t) VALUES ('EM1', 'EMV1', 701, @0)", s.AddDays(4).AddHours(7));
+        _db.ExecWith("INSERT INTO tg_data_map (d_id, t, comp_code) VALUES (88, @0, 'EMX')", s.AddDays(5));
         _fixed.Blob.ExecWith("INSERT INTO at_chart_img (rec_id, comp_code, mem_code, deleted, start_duty, end_duty) VALUES (1, 'EM1', 701, 0, @0, @1)", s.AddDays(3).AddHours(6), s.AddDays(3).AddHours(16));
         using var sql = _db.Open();
 
@@ -52,6 +53,7 @@ public class EmploymentMapTests : IClassFixture<TestDb>
         List<DayRecord> days = BuildEmploymentMap.SetMap_Default_ReturnFullRecords(sql, sql, 701, 'T', s, e);
         Assert.Equal("poacvn", new string(days.Select(x => x.Logic).ToArray()));
         Assert.Equal(s.AddDays(5), sql.ExecScDateTime("SELECT t FROM tg_not_employ_map WHERE mem_code = 701"));
+        Assert.Equal("work_other_company", sql.ExecScString("SELECT reason FROM tg_not_employ_map WHERE mem_code = 701"));
         Assert.Equal(6, sql.ExecScInt("SELECT COUNT(*) FROM tg_employ_map_p WHERE mem_code = 701 AND is_set"));
         Assert.Equal(6, sql.ExecScInt("SELECT COUNT(*) FROM tg_data_map WHERE d_id = 88 AND comp_code = 'EM1'"));
         Assert.Equal(6, sql.ExecScInt("SELECT COUNT(*) FROM tg_driver_count_mem WHERE mem_code = 701"));

@@ -114,6 +114,7 @@ public class BuildEmploymentMap_Default
         // Every day set must be loaded before BuildDays reads it. The employment periods are
         // loaded just before BuildDays because BuildDay checks them first.
         Charts_To_Map();
+        OtherCompanyWork_To_Map();
         Vehicle_To_Map();
         Activity_To_Map();
         TgEmployMapForce_To_Map();
