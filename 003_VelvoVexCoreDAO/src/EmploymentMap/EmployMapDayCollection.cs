@@ -18,6 +18,7 @@ public class EmployMapDayCollection : IEnumerable<EmployMapDay>
     {
         _items.Add(day);
         _ht.Add(day.Day, day);
+        _sorted = false;
     }
 
     public int Count => _items.Count;
