@@ -66,8 +66,8 @@ namespace VelvoVex.Core.DAO.Objects
 	
 	    public override string ToString()
 	    {
-		    return string.Format(@"[Admins AdminId='{0}' Name='{1}' LdapUname='{2}' Email='{3}' Position='{4}' PasswordSalt='{5}' PasswordHash='{6}' Status='{7}' PasswordLegacy='{8}' ]", 
-                                                            this.AdminId, this.Name, this.LdapUname, this.Email, this.Position, this.PasswordSalt, this.PasswordHash, this.Status, this.PasswordLegacy);
+		    return string.Format(@"[Admins AdminId='{0}' Name='{1}' LdapUname='{2}' Email='{3}' Position='{4}' PasswordSalt='***' PasswordHash='***' Status='{5}' PasswordLegacy='***' ]", 
+                                                            this.AdminId, this.Name, this.LdapUname, this.Email, this.Position, this.Status);
 	    }
 
 
