@@ -399,7 +399,7 @@ public class Service : IDbCrud
                     dr.GetString(dummy++),
                     dr.GetDecimalN(dummy++),
                     dr.GetString(dummy++),
-                    dr.GetString(dummy++),
+                    dr.GetStringN(dummy++),
                     dr.GetStringN(dummy++),
                     dr.GetDecimal(dummy++),
                     dr.GetDecimal(dummy++),
