@@ -353,7 +353,7 @@ namespace VelvoVex.Core.DAO.Objects
 					// type follows its column (for example, id is read as UInt32 for the unsigned
 					// int). If a column's nullability or type changes in the table, its getter
 					// here must change with it.
-					CpcTrainingAudit obj = new CpcTrainingAudit(r.GetInt32(num++), r.GetDateTime(num++), r.GetString(num++), r.GetUInt32(num++), r.GetInt32(num++), r.GetString(num++), r.GetDateTime(num++), r.GetStringN(num++), r.GetInt32N(num++), r.GetInt32N(num++), r.GetFloat(num++), r.GetInt32N(num++), r.GetInt32N(num++), r.GetInt32N(num++), r.GetString(num++), r.GetStringN(num++), r.GetString(num++), r.GetInt32N(num++), r.GetString(num++), r.GetDateTimeN(num++), r.GetDateTimeN(num++), r.GetDateTimeN(num++), r.GetStringN(num++), r.GetStringN(num++), r.GetInt32N(num++), r.GetInt32N(num++), r.GetInt32(num++), r.GetStringN(num++), r.GetStringN(num++), r.GetStringN(num++), r.GetString(num++));
+					CpcTrainingAudit obj = new CpcTrainingAudit(r.GetInt32(num++), r.GetDateTime(num++), r.GetString(num++), r.GetUInt32(num++), r.GetInt32(num++), r.GetString(num++), r.GetDateTime(num++), r.GetStringN(num++), r.GetInt32N(num++), r.GetInt32N(num++), r.GetFloat(num++), r.GetInt32N(num++), r.GetInt32N(num++), r.GetInt32N(num++), r.GetStringN(num++), r.GetStringN(num++), r.GetString(num++), r.GetInt32N(num++), r.GetString(num++), r.GetDateTimeN(num++), r.GetDateTimeN(num++), r.GetDateTimeN(num++), r.GetStringN(num++), r.GetStringN(num++), r.GetInt32N(num++), r.GetInt32N(num++), r.GetInt32(num++), r.GetStringN(num++), r.GetStringN(num++), r.GetStringN(num++), r.GetString(num++));
 					listOut.Add(obj);
 				}
 			}
