@@ -249,7 +249,7 @@ namespace VelvoVex.Core.DAO.Objects
         private static CpcTrainingInitial PopRec(IRtMySqlDataReader r)
         {
             return new CpcTrainingInitial(r.GetInt32(0)
-                                    , r.GetString(1));
+                                    , r.IsDBNull(1) ? null : r.GetString(1));
         }
 
 
