@@ -184,7 +184,7 @@ namespace VelvoVex.Core.DAO.Objects
 				return item;
 			}
 
-			var query = SelectFieldList + @" WHERE `cpc_training_plan_attendee`.`plan_id` = " + sql.Esc(planId) + @" AND `cpc_training_plan_attendee`.`mem_code` = " + sql.Esc(memCode);
+			var query = SelectFieldList + @" WHERE `cpc_training_plan_attendee`.`plan_id` = " + sql.Esc(planId) + @" AND `cpc_training_plan_attendee`.`mem_code` <=> " + sql.Esc(memCode);
 
 			using (var r = sql.Exec(query))
 			{
