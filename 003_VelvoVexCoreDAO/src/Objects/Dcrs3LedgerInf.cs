@@ -466,7 +466,7 @@ namespace VelvoVex.Core.DAO.Objects
             retVal = this.TInf.CompareTo(other.TInf);
             if (retVal != 0)
                 return retVal;
-            retVal = this.InfCode.CompareTo(other.InfCode);
+            retVal = string.Compare(this.InfCode, other.InfCode);
             if (retVal != 0)
                 return retVal;
             return retVal;
