@@ -164,7 +164,7 @@ namespace VelvoVex.Core.DAO.Objects
             decimal                     level,
             string                      levelName,
             string                      pointsToNextPolicy,
-            decimal                     pointsToNext,
+            decimal?                    pointsToNext,
             string                      cleanTimePolicy,
             string                      cleanPointsPolicy,
             int?                        cleanMonthsToPrev,
@@ -266,8 +266,8 @@ namespace VelvoVex.Core.DAO.Objects
                 {
                     // Reset per row so each row's reads start at ordinal 0.
                     i = 0;
-                    // Nullable columns are read with GetInt32N and GetDecimalN, while
-                    // points_to_next is read with GetDecimal.
+                    // Nullable columns, including points_to_next, are read with GetInt32N and
+                    // GetDecimalN.
                     Dcrs3Level obj =
                     new Dcrs3Level
                     (
@@ -276,7 +276,7 @@ namespace VelvoVex.Core.DAO.Objects
                         dr.GetDecimal(i++),
                         dr.GetString(i++),
                         dr.GetString(i++),
-                        dr.GetDecimal(i++),
+                        dr.GetDecimalN(i++),
                         dr.GetString(i++),
                         dr.GetString(i++),
                         dr.GetInt32N(i++),
