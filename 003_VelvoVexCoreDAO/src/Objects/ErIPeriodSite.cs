@@ -889,7 +889,7 @@ namespace VelvoVex.Core.DAO.Objects
         public static List<ErIPeriodSite> SelectList_ParseState(ISql sql, EParseState parseState, string comp)
         {
             string where = $"parse_state = " + sql.Esc(parseState.GetEnumDescription())
-                + " AND comp_code = " + sql.Esc(comp) + " ORDER BY comp_code_site_no, site_no, p_start";
+                + " AND comp_code_site_no = " + sql.Esc(comp) + " ORDER BY comp_code_site_no, site_no, p_start";
             return SelectList(sql, where);
         }
 
@@ -900,7 +900,7 @@ namespace VelvoVex.Core.DAO.Objects
         public static List<ErIPeriodSite> SelectList_ParseState(ISql sql, EParseState parseState, int opID, ESource source = ESource.own)
         {
             string where = $"parse_state = " + sql.Esc(parseState.GetEnumDescription())
-                + " AND op_id = " + opID + " AND source = " + sql.EscDate(source.ToString()) + " ORDER BY p_start";
+                + " AND op_id = " + opID + " AND source = " + sql.Esc(source.GetEnumDescription()) + " ORDER BY p_start";
             return SelectList(sql, where);
         }
 
