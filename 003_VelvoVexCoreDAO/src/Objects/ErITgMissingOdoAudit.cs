@@ -74,7 +74,6 @@ public class ErITgMissingOdoAudit {
 		set => OdoFlags = (EOdoFlags) value;
 	}
 
-	[SqlName("odo_flags")]
 	public EOdoFlags OdoFlags { get; private set; }
 
 	[SqlName("created", ReadOnly: true)]
