@@ -112,12 +112,12 @@ namespace VelvoVex.Core.DAO.Objects
         /// Select a specific instance of the class
         /// </summary>
         /// <param name="sql">An executing DataClient</param>
-        /// <param name="recId">The sequence number</param>
+        /// <param name="recId">The vehicle's veh_rtid</param>
         /// <returns>Single instance of the class</returns>
         [System.Diagnostics.DebuggerStepThrough]
         public static FlStory2 Select(ISql sql, int recId)
         {
-            var where = "rec_id = " + sql.Esc(recId);
+            var where = "veh_rtid = " + sql.Esc(recId);
             var list = SelectList(sql, where);
             // The method returns null when no row matches, and only the first row if several do.
             return list.Count == 0 ? null : list[0];
