@@ -106,8 +106,8 @@ namespace VelvoVex.Core.DAO.Objects {
         }
 
         public static GwsComp? Select(ISql sql, string comp, int projID) {
-            // comp goes through sql.Esc. projID is an int and is written as a plain number.
-            string where = string.Format(@"comp_code = {0} and project_id = {1}", sql.Esc(comp), projID);
+            // comp goes through sql.Esc. gws_comp has no project column, so projID does not filter.
+            string where = string.Format(@"comp_code = {0}", sql.Esc(comp));
             List<GwsComp> list = SelectList(sql, where);
             // No match gives null. Otherwise the first row read is returned.
             if (list.Count == 0) {
