@@ -131,7 +131,7 @@ namespace VelvoVex.Core.DAO.Objects {
                         r.GetInt32(i++),
                         r.GetDateTime(i++),
                         r.GetInt32(i++),
-                        r.GetString(i++),
+                        r.GetStringN(i++),
                         r.GetDateTime(i++),
                         r.GetDateTime(i++)
                         );
