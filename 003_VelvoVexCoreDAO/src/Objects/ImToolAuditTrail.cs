@@ -262,7 +262,7 @@ namespace VelvoVex.Core.DAO.Objects
                     r.GetDateTimeN(fi++), //TEnd
                     r.GetString(fi++), //_systemName
                     r.GetString(fi++), //systemUser
-                    r.GetString(fi++), //reason
+                    r.GetStringN(fi++), //reason
                     r.GetString(fi++) //_tool
                     );
                     outList.Add(rec);
