@@ -211,8 +211,8 @@ $"]";
                                                     created : sdr.GetDateTime(i++),
                                                     updated : sdr.GetDateTime(i++),
                                                     vehRtid : sdr.GetInt32N(i++),
-                                                    compCode : sdr.GetString(i++),
-                                                    vehCode : sdr.GetString(i++),
+                                                    compCode : sdr.GetStringN(i++),
+                                                    vehCode : sdr.GetStringN(i++),
                                                     accountId : sdr.GetInt32(i++)
                         );
 
