@@ -266,13 +266,13 @@ $"]";
 
                     InttelUser Item = new InttelUser(
                             id : sdr.GetInt32(i++),
-                            apiUser : sdr.GetString(i++),
-                            apiPass : sdr.GetString(i++),
-                            compCode : sdr.GetString(i++),
-                            url : sdr.GetString(i++),
+                            apiUser : sdr.GetStringN(i++),
+                            apiPass : sdr.GetStringN(i++),
+                            compCode : sdr.GetStringN(i++),
+                            url : sdr.GetStringN(i++),
                             lastRun : sdr.GetDateTimeN(i++),
                             inError : sdr.GetBoolean(i++),
-                            lastError : sdr.GetString(i++),
+                            lastError : sdr.GetStringN(i++),
                             runCountSuccess : sdr.GetInt32(i++),
                             runCountFail : sdr.GetInt32(i++),
                             maxInstanceId : sdr.GetInt32N(i++),
