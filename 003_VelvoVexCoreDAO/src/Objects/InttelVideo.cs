@@ -274,10 +274,10 @@ namespace VelvoVex.Core.DAO.Objects
 				{
 					// Reset for each row so that reading starts again at column 0.
 					i = 0;
-					// id, serial, t_start, t_stop, alarm_type, created, updated, comp_code,
-					// veh_code and account_id use the non-nullable getters. An empty alarm_type
+					// id, serial, t_start, t_stop, created, updated, comp_code,
+					// veh_code and account_id use the non-nullable getters. A NULL or empty alarm_type
 					// becomes no AlarmType through the setter.
-					var item = new InttelVideo(r.GetInt32(i++), r.GetString(i++), r.GetInt32N(i++), r.GetStringN(i++), r.GetDateTime(i++), r.GetDateTime(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetBooleanN(i++), r.GetStringN(i++), r.GetString(i++), r.GetStringN(i++), r.GetStringN(i++), r.GetInt32N(i++), r.GetStringN(i++), r.GetDateTime(i++), r.GetDateTime(i++), r.GetString(i++), r.GetString(i++), r.GetInt32(i++), r.GetInt32N(i++), r.GetStringN(i++), r.GetInt32N(i++));
+					var item = new InttelVideo(r.GetInt32(i++), r.GetString(i++), r.GetInt32N(i++), r.GetStringN(i++), r.GetDateTime(i++), r.GetDateTime(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetInt32N(i++), r.GetBooleanN(i++), r.GetStringN(i++), r.GetStringN(i++), r.GetStringN(i++), r.GetStringN(i++), r.GetInt32N(i++), r.GetStringN(i++), r.GetDateTime(i++), r.GetDateTime(i++), r.GetString(i++), r.GetString(i++), r.GetInt32(i++), r.GetInt32N(i++), r.GetStringN(i++), r.GetInt32N(i++));
 					ret.Add(item);
 				}
 			return ret;
