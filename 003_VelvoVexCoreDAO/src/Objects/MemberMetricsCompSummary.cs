@@ -386,9 +386,9 @@ using EMMPeriod = VelvoVex.Core.DAO.Objects.MemberMetricsSum.EPeriod;
         /// <returns>An instance of MemberMetricsCompSummary</returns>
         public static MemberMetricsCompSummary Select(ISql sql, EMMPeriod period, string compCode, EMMName metricName)
         {
-            // period and the EMMName metricName are written by their enum names inside single
-            // quotes. Only compCode goes through sql.Esc.
-            string where = $"period = '{period}' AND comp_code = {sql.Esc(compCode)} AND metric_name = '{metricName}'";
+            // period is written by its description through sql.Esc, like compCode. The EMMName
+            // metricName is written by its enum name inside single quotes.
+            string where = $"period = {sql.Esc(VelvoVex.Data.DataClients.MySqlConnector.EnumExtension.GetEnumDescription(period))} AND comp_code = {sql.Esc(compCode)} AND metric_name = '{metricName}'";
             
             var list = SelectList(sql, where);
             if(list.Count == 0) return null;
@@ -406,7 +406,7 @@ using EMMPeriod = VelvoVex.Core.DAO.Objects.MemberMetricsSum.EPeriod;
         public static MemberMetricsCompSummary Select(ISql sql, EMMPeriod period, string compCode, string metricName)
         {
             // Here metricName is a free string, so it goes through sql.Esc like compCode.
-            string where = $"period = '{period}' AND comp_code = {sql.Esc(compCode)} AND metric_name = {sql.Esc(metricName)}";
+            string where = $"period = {sql.Esc(VelvoVex.Data.DataClients.MySqlConnector.EnumExtension.GetEnumDescription(period))} AND comp_code = {sql.Esc(compCode)} AND metric_name = {sql.Esc(metricName)}";
             
             var list = SelectList(sql, where);
             // If no row matches, the result is null. If several rows match, the first one read
