@@ -312,9 +312,9 @@ using EMMPeriod = VelvoVex.Core.DAO.Objects.MemberMetricsSum.EPeriod;
         /// <returns>An instance of MemberMetricsCurrent</returns>
         public static MemberMetricsCurrent Select(ISql sql, EMMPeriod period, int memCode)
         {
-            // memCode is an int, so its ToString adds no quotes. period is written by its enum
-            // name and escaped with sql.Esc.
-            string where = "mem_code = " + memCode.ToString() + " AND period = " + sql.Esc(period.ToString());
+            // memCode is an int, so its ToString adds no quotes. period is written by its stored
+            // description and escaped with sql.Esc.
+            string where = "mem_code = " + memCode.ToString() + " AND period = " + sql.Esc(VelvoVex.Data.DataClients.MySqlConnector.EnumExtension.GetEnumDescription(period));
             
             var list = SelectList(sql, where);
             if(list.Count == 0) return null;
