@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -995,7 +996,7 @@ namespace VelvoVex.Core.DAO.Objects
 
             // Produces {"t":"yyyy-MM-dd","pts":"12.3"}, with pts as a quoted string rounded to one
             // decimal place. For example, 12.34 becomes "12.3".
-            return $@"{{""t"":""{t.ToString("yyyy-MM-dd")}"",""pts"":""{pts:0.0}""}}";
+            return $@"{{""t"":""{t.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}"",""pts"":""{pts.ToString("0.0", CultureInfo.InvariantCulture)}""}}";
         }
     }
 }
