@@ -63,8 +63,8 @@ namespace VelvoVex.Core.DAO.Objects
 		{
       var list = new List<ProcessList>( );
 
-      // The table name is unqualified, so it is looked up in the connection's default database.
-      string query = "SELECT ID, USER, HOST, DB, COMMAND, TIME, STATE FROM PROCESSLIST";
+      // The table name is qualified with its schema, so it does not depend on the connection's default database.
+      string query = "SELECT ID, USER, HOST, DB, COMMAND, TIME, STATE FROM INFORMATION_SCHEMA.PROCESSLIST";
 
         if( !string.IsNullOrEmpty( where ) ) 
           query += " WHERE " + where;
