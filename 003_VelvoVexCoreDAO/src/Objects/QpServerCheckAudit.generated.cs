@@ -259,8 +259,8 @@ namespace VelvoVex.Core.DAO.Objects
                     // The column index restarts per row and must follow the SELECT column order.
                     ic = 0;
                     // server_name, the three check and restart times, lock_t and lock_author are
-                    // read with the nullable getters. lock_set is read with GetBoolean.
-                    var qp_server_check_audit = new QpServerCheckAudit(dr.GetInt32(ic++), dr.GetDateTime(ic++), dr.GetString(ic++), dr.GetStringN(ic++), dr.GetDateTimeN(ic++), dr.GetDateTimeN(ic++), dr.GetDateTimeN(ic++), dr.GetBoolean(ic++), dr.GetDateTimeN(ic++), dr.GetStringN(ic++));
+                    // read with the nullable getters. A NULL lock_set is read as false.
+                    var qp_server_check_audit = new QpServerCheckAudit(dr.GetInt32(ic++), dr.GetDateTime(ic++), dr.GetString(ic++), dr.GetStringN(ic++), dr.GetDateTimeN(ic++), dr.GetDateTimeN(ic++), dr.GetDateTimeN(ic++), dr.GetBooleanN(ic++) ?? false, dr.GetDateTimeN(ic++), dr.GetStringN(ic++));
                     list.Add(qp_server_check_audit);
                 }
             }
