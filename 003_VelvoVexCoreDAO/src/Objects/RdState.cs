@@ -379,9 +379,10 @@ namespace VelvoVex.Core.DAO.Objects
         {
             using (ISql sqlNdb = SqlConnections.OpenNdb())
             {
-                // _htExists is not cleared here, so terminals already in it go straight to
-                // UpdateBasicRecord afterwards, and that updates no row.
+                // _htExists is cleared afterwards, so the next EnsureExists call for any
+                // terminal inserts its record again.
                 sqlNdb.ExecNon("DELETE FROM ndb.rd_state");
+                _htExists.Clear();
             }
         }
 
