@@ -29,9 +29,15 @@ namespace VelvoVex.Core.DAO.Objects
 		/// </summary>
 		public static void ClearCache()
 		{
-			_htMemCache.Clear();
-			_companyMembers.Clear();
-			_companyMembersLookupTime.Clear();
+			lock (_companyMembers)
+			{
+				lock (_htMemCache)
+				{
+					_htMemCache.Clear();
+					_companyMembers.Clear();
+					_companyMembersLookupTime.Clear();
+				}
+			}
 		}
 
 		#endregion cache
@@ -289,6 +295,10 @@ namespace VelvoVex.Core.DAO.Objects
 
 			var lst = GetExcluded_AllMembers(SqlMain, profileId);
 			if (lst == null || lst.Count() == 0)
+				return null;
+
+			lst = lst.Where(x => x.RiskExclusion != ERiskExclusion.memberIncluded).ToList();
+			if (lst.Count == 0)
 				return null;
 
 			// Codes 101, 104 and 109 give "(101,104,109)". An empty list returns null above
