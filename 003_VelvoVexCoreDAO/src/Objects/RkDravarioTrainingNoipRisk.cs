@@ -179,7 +179,7 @@ namespace VelvoVex.Core.DAO.Objects
         public static RkDravarioTrainingNoipRisk? Select(ISql sql, int profileId, ENoipStatus status, string offence, string officialOutcome)
         {
             // If several rows match, only the first one returned is used.
-            string where    = $"profile_id = {profileId} AND status = {sql.Esc(status.ToString())} AND offence = {sql.Esc(offence)} AND official_outcome = {sql.Esc(officialOutcome)}";
+            string where    = $"profile_id = {profileId} AND status = {sql.Esc(status.GetEnumDescription())} AND offence = {sql.Esc(offence)} AND official_outcome = {sql.Esc(officialOutcome)}";
 
             List<RkDravarioTrainingNoipRisk> noipRisks = SelectList(sql, where);
             
