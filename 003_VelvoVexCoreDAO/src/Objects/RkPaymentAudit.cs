@@ -250,7 +250,7 @@ namespace VelvoVex.Core.DAO.Objects
 						rdr.GetDecimalN(colIdx++),
 						rdr.GetInt64N(colIdx++),
 						rdr.GetUInt64(colIdx++),
-						rdr.GetString(colIdx++),
+						rdr.GetStringN(colIdx++),
 						rdr.GetString(colIdx++),
 						rdr.GetDateTime(colIdx++),
 						rdr.GetDateTime(colIdx++)
