@@ -196,8 +196,8 @@ public class RkProfileReparseHistory
         // set therefore reports "running", the first member.
         get => Stage.ToString();
         // Enum.Parse matches member names case-sensitively, so the stored text must be exactly
-        // "running", "success" or "fail". A null value throws ArgumentNullException.
-        set => Stage = (EStage) Enum.Parse(typeof(EStage), value!);
+        // "running", "success" or "fail". A null value (the column allows NULL) gives running.
+        set => Stage = value == null ? EStage.running : (EStage) Enum.Parse(typeof(EStage), value);
     }
 
     /// <summary>
@@ -286,8 +286,7 @@ public class RkProfileReparseHistory
         TStartParse = tStartParse;
         UserName = userName;
         Reason = reason;
-        // The value goes through the string wrapper, so a null stage throws here during
-        // construction.
+        // The value goes through the string wrapper, so a null stage gives running.
         _stage = stage;
         CompletePercent = completePercent;
         ErrorString = errorString;
@@ -334,9 +333,8 @@ public class RkProfileReparseHistory
         using var r = sql.Exec(query);
         while (r.Read())
         {
-            // The three datetimes, complete_percent and error_string use the N readers, which
-            // accept NULL.
-            var rec = new RkProfileReparseHistory(r.GetInt32(0), r.GetInt32(1), r.GetDateTimeN(2), r.GetDateTimeN(3), r.GetDateTimeN(4), r.GetString(5), r.GetString(6), r.GetString(7), r.GetDoubleN(8), r.GetStringN(9));
+            // All columns but id and profile_id are read with the N readers, which accept NULL.
+            var rec = new RkProfileReparseHistory(r.GetInt32(0), r.GetInt32(1), r.GetDateTimeN(2), r.GetDateTimeN(3), r.GetDateTimeN(4), r.GetStringN(5), r.GetStringN(6), r.GetStringN(7), r.GetDoubleN(8), r.GetStringN(9));
 
             rtn.Add(rec);
         }
