@@ -49,12 +49,13 @@ namespace VelvoVex.Core.DAO.Objects
 		}
 		internal static Site_Rd Get_ByVehRtid(ISql sqlMain, int vehRtid)
 		{
-			string query = "SELECT site_no, comp_code FROM tg_vehicle WHERE veh_rtid = " + vehRtid.ToString();
+			string query = "SELECT s.comp_code, s.site_no, s.name, s.rd_comp_card FROM tg_vehicle v " +
+				"JOIN site s ON s.comp_code = v.comp_code AND s.site_no = v.site_no WHERE v.veh_rtid = " + vehRtid.ToString();
 			using (IRtMySqlDataReader reader = sqlMain.Exec(query))
 			{
 				if (reader.Read())
 				{
-					return new Site_Rd(reader.GetString(1), reader.GetInt32(0), reader.GetString(0), reader.IsDBNull(1) ? null : reader.GetString(1));
+					return new Site_Rd(reader.GetString(0), reader.GetInt32(1), reader.GetString(2), reader.IsDBNull(3) ? null : reader.GetString(3));
 				}
 			}
 			return null;
