@@ -244,20 +244,26 @@ namespace VelvoVex.Core.DAO.Objects
 			StringBuilder sb = new StringBuilder();
 			foreach (TachosysBadImage item in items)
 			{
+				string row = SqlAtt.GetInsertRow(item, includePrimaryKey);
+				// Send what is buffered first if this row would take the statement past the packet limit.
+				if (sb.Length > 0 && sb.Length + 2 + row.Length > 1023 * 1024)
+				{
+					sql.ExecNon(sb);
+					sb.Length = 0;
+				}
 				// An empty builder means a new statement, so the first row after a flush gets a
 				// fresh header.
 				if (sb.Length == 0)
 					sb.Append(SqlAtt.GetInsertHeader(item, includePrimaryKey, insertOption));
 				else
 					sb.Append(", ");
-				sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
+				sb.Append(row);
 
 				// Packet size, make sure it's not > max_allowed_packet, which is 1048576 by default.
 				if (sb.Length > 1023 * 1024)
 				{
-					// The flush happens once the text passes 1023 * 1024 = 1047552 characters. The
-					// check runs after a row is appended, so a statement can go past that by up to
-					// one row.
+					// The flush happens once the text passes 1023 * 1024 = 1047552 characters. Only a
+					// single row longer than that can still take a statement past it.
 					sql.ExecNon(sb);
 					// Clearing the builder makes the next item start a new INSERT header.
 					sb.Length = 0;
