@@ -29,7 +29,7 @@ namespace VelvoVex.Core.DAO.Objects {
                     lock(_items) {
                         List<ICacheRec> cs = new List<ICacheRec>(_items.Count);
                         foreach(var i in _items.Values) {
-                            cs.Add(i);
+                            if (i != null) cs.Add(i);
                         }
                         return cs;
                     }
