@@ -63,7 +63,7 @@ namespace VelvoVex.Core.DAO.Objects
 		public DateTime Updated { get; private set; }
 
 
-		public override string ToString() => $"[TerminalIsotrakComp CompCode='{CompCode}' IsLive='{IsLive}' IsotrakUser='{IsotrakUser}' IsotrakPass='{IsotrakPass}' SessionUrl='{SessionUrl}' ExportUrl='{ExportUrl}' CollectionUrl='{CollectionUrl}' LastRun='{LastRun.MyDt()}' LastRunVehCount='{LastRunVehCount}' LastRunPositionCount='{LastRunPositionCount}' TotalRuns='{TotalRuns}' InError='{InError}' LastErrorMessage='{LastErrorMessage}' LastErrorTime='{LastErrorTime.MyDt()}' Created='{Created.MyDt()}' ]";
+		public override string ToString() => $"[TerminalIsotrakComp CompCode='{CompCode}' IsLive='{IsLive}' IsotrakUser='{IsotrakUser}' IsotrakPass='***' SessionUrl='{SessionUrl}' ExportUrl='{ExportUrl}' CollectionUrl='{CollectionUrl}' LastRun='{LastRun.MyDt()}' LastRunVehCount='{LastRunVehCount}' LastRunPositionCount='{LastRunPositionCount}' TotalRuns='{TotalRuns}' InError='{InError}' LastErrorMessage='{LastErrorMessage}' LastErrorTime='{LastErrorTime.MyDt()}' Created='{Created.MyDt()}' ]";
 		public string ToString_PrimaryKey() => $"[PK CompCode='{CompCode}' ]";
 
 		public TerminalIsotrakComp
