@@ -355,9 +355,9 @@ namespace VelvoVex.Core.DAO.Objects
 		{
 			List<TerminalLog> l = new();
 
-			// The column order must match the full constructor's parameter order. Reason arrives
-			// as text and is parsed there.
-			string q = "SELECT entry_no, mem_code, comp_code, terminal_id, last_call, latitude, longitude, ignition_on, stationary_on, battery_on, battery_percent, battery_voltage, ignition_voltage, lights_on, ip_addr, cablink_string, temperature, created, reason, flags, odo, fuel, fuel_level, service_distance, cat_level, engine_on, axle_1, axle_2, axle_3, axle_4, tacho_flag_1, tacho_flag_2, tacho_flag_3, tacho_drv_1, tacho_drv_2, tacho_speed, flag_device, flag_can, message_a, message_b, message_c, message_d, message_t, message_u, uptime, md_flag1, md_flag2, trailer_tag FROM terminal_log";
+			// The column order must match the full constructor's parameter order, followed by
+			// course and speed_knots. Reason arrives as text and is parsed there.
+			string q = "SELECT entry_no, mem_code, comp_code, terminal_id, last_call, latitude, longitude, ignition_on, stationary_on, battery_on, battery_percent, battery_voltage, ignition_voltage, lights_on, ip_addr, cablink_string, temperature, created, reason, flags, odo, fuel, fuel_level, service_distance, cat_level, engine_on, axle_1, axle_2, axle_3, axle_4, tacho_flag_1, tacho_flag_2, tacho_flag_3, tacho_drv_1, tacho_drv_2, tacho_speed, flag_device, flag_can, message_a, message_b, message_c, message_d, message_t, message_u, uptime, md_flag1, md_flag2, trailer_tag, course, speed_knots FROM terminal_log";
 
 			if (!String.IsNullOrEmpty(where))
 			{
@@ -424,6 +424,9 @@ namespace VelvoVex.Core.DAO.Objects
 					, rdr.GetInt32N(iCol++)
 				);
 
+				terminalLog.Course = (float?)rdr.GetDoubleN(iCol++);
+				terminalLog.SpeedKnots = rdr.GetDoubleN(iCol++);
+
 				l.Add(terminalLog);
 			}
 
@@ -458,7 +461,7 @@ namespace VelvoVex.Core.DAO.Objects
         
 			Odo = odo;
 			TachoSpeed = tachoSpeed;
-			// SpeedKnots is assigned only in this constructor.
+			// SpeedKnots is assigned here and in SelectList.
 			SpeedKnots = speedKnots;
 		}
         
