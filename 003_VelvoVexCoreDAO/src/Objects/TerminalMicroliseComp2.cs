@@ -90,7 +90,7 @@ namespace VelvoVex.Core.DAO.Objects
         [DebuggerStepThrough]
         public override string ToString()
         {
-            return string.Format("[TerminalMicroliseComp2 Id='{0}' CompCode='{1}' IsLive='{2}' MicroliseUser='{3}' ApiUser='{4}' ApiPass='{5}' MicrolisePass='{6}' Url='{7}' GetLatLon='{8}' GetEvents='{9}' FrequencyLatLon='{10}' FrequencyEvents='{11}' LastRun='{12}' LastRunVehCount='{13}' LastRunPositionCount='{14}' TotalRuns='{15}' InError='{16}' CreateVehicles='{17}' LastErrorMessage='{18}' LastErrorTime='{19}' ]", Id, CompCode, IsLive, MicroliseUser, ApiUser, ApiPass, MicrolisePass, Url, GetLatLon, GetEvents, FrequencyLatLon, FrequencyEvents, LastRun.MyDt(), LastRunVehCount, LastRunPositionCount, TotalRuns, InError, CreateVehicles, LastErrorMessage, LastErrorTime.MyDt());
+            return string.Format("[TerminalMicroliseComp2 Id='{0}' CompCode='{1}' IsLive='{2}' MicroliseUser='{3}' ApiUser='{4}' ApiPass='{5}' MicrolisePass='{6}' Url='{7}' GetLatLon='{8}' GetEvents='{9}' FrequencyLatLon='{10}' FrequencyEvents='{11}' LastRun='{12}' LastRunVehCount='{13}' LastRunPositionCount='{14}' TotalRuns='{15}' InError='{16}' CreateVehicles='{17}' LastErrorMessage='{18}' LastErrorTime='{19}' ]", Id, CompCode, IsLive, MicroliseUser, ApiUser, "***", "***", Url, GetLatLon, GetEvents, FrequencyLatLon, FrequencyEvents, LastRun.MyDt(), LastRunVehCount, LastRunPositionCount, TotalRuns, InError, CreateVehicles, LastErrorMessage, LastErrorTime.MyDt());
         }
 
 
