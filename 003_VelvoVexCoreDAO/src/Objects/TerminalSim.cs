@@ -373,6 +373,8 @@ namespace VelvoVex.Core.DAO.Objects
                     // user_name, are expected to be non-NULL, and the TINYINT flags are read as
                     // booleans.
                     var item = new TerminalSim(reader.GetString(c++), reader.GetString(c++), reader.GetString(c++), reader.GetDecimalN(c++), reader.GetStringN(c++), reader.GetStringN(c++), reader.GetInt32N(c++), reader.GetStringN(c++), reader.GetString(c++), reader.GetDateTimeN(c++), reader.GetDateTimeN(c++), reader.GetDateTimeN(c++), reader.GetInt32N(c++), reader.GetBoolean(c++), reader.GetBoolean(c++), reader.GetBoolean(c++), reader.GetBoolean(c++), reader.GetString(c++), reader.GetString(c++), reader.GetDateTime(c++), reader.GetDateTime(c++), reader.GetString(c++), reader.GetBoolean(c++), reader.GetInt32N(c++));
+                    var author = reader.GetStringN(c++);
+                    if (author != null) item._author = author;
                     results.Add(item);
                 }
             }
