@@ -197,8 +197,8 @@ namespace VelvoVex.Core.DAO.Objects
                         reader.GetString(c++),
                         reader.GetString(c++),
                         reader.GetString(c++),
-                        reader.GetDateTime(c++),
-                        reader.GetDateTime(c++),
+                        reader.IsDBNull(c++) ? default(DateTime) : reader.GetDateTime(c - 1),
+                        reader.IsDBNull(c++) ? default(DateTime) : reader.GetDateTime(c - 1),
                         reader.GetString(c++),
                         reader.GetStringN(c++),
                         reader.GetDateTime(c++)
