@@ -98,7 +98,7 @@ namespace VelvoVex.Core.DAO.Objects
         public static int SelectMaxID(ISql sqlMain)
         {
             // The subquery picks the row with the highest id.
-            string query = "SELECT id, comp_code, is_live, ftp_user, ftp_pass, last_run_t, last_error, created, updated FROM tg_dynafleet_comp WHERE id = (SELECT MAX(id) FROM tg_dynafleet_comp)";
+            string query = "SELECT id, comp_code, is_live, ftp_user, ftp_pass, last_run_t, last_error, created, updated, last_all, last_valid, last_added FROM tg_dynafleet_comp WHERE id = (SELECT MAX(id) FROM tg_dynafleet_comp)";
             var result = SelectList(sqlMain, query);
             return result.FirstOrDefault().Id;
         }
@@ -106,20 +106,20 @@ namespace VelvoVex.Core.DAO.Objects
         public static List<TgDynafleetComp> SelectAll(ISql sqlMain)
         {
             // Results come back ordered by comp_code.
-            string query = "SELECT id, comp_code, is_live, ftp_user, ftp_pass, last_run_t, last_error, created, updated FROM tg_dynafleet_comp ORDER BY comp_code";
+            string query = "SELECT id, comp_code, is_live, ftp_user, ftp_pass, last_run_t, last_error, created, updated, last_all, last_valid, last_added FROM tg_dynafleet_comp ORDER BY comp_code";
             return SelectList(sqlMain, query);
         }
 
         public static TgDynafleetComp? Select(ISql sqlMain, int id)
         {
-            string query = "SELECT id, comp_code, is_live, ftp_user, ftp_pass, last_run_t, last_error, created, updated FROM tg_dynafleet_comp WHERE id = " + id;
+            string query = "SELECT id, comp_code, is_live, ftp_user, ftp_pass, last_run_t, last_error, created, updated, last_all, last_valid, last_added FROM tg_dynafleet_comp WHERE id = " + id;
             // Null when no row has this id.
             return SelectList(sqlMain, query).FirstOrDefault();
         }
 
         /// <summary>
-        /// Takes a full query rather than a WHERE fragment. That query must return the nine columns
-        /// at positions 0 to 8, in the order read below.
+        /// Takes a full query rather than a WHERE fragment. That query must return the twelve columns
+        /// at positions 0 to 11, in the order read below.
         /// </summary>
         private static List<TgDynafleetComp> SelectList(ISql sqlMain, string query)
         {
@@ -130,7 +130,12 @@ namespace VelvoVex.Core.DAO.Objects
                 {
                     // ftp_user, ftp_pass, last_run_t and last_error may be null. The other columns
                     // are read as non-null.
-                    TgDynafleetComp comp = new TgDynafleetComp(reader.GetInt32(0), reader.GetString(1), reader.GetBoolean(2), reader.IsDBNull(3) ? null : reader.GetString(3), reader.IsDBNull(4) ? null : reader.GetString(4), reader.GetDateTimeN(5), reader.IsDBNull(6) ? null : reader.GetString(6), reader.GetDateTime(7), reader.GetDateTime(8));
+                    TgDynafleetComp comp = new TgDynafleetComp(reader.GetInt32(0), reader.GetString(1), reader.GetBoolean(2), reader.IsDBNull(3) ? null : reader.GetString(3), reader.IsDBNull(4) ? null : reader.GetString(4), reader.GetDateTimeN(5), reader.IsDBNull(6) ? null : reader.GetString(6), reader.GetDateTime(7), reader.GetDateTime(8))
+                    {
+                        LastAll = reader.GetInt32(9),
+                        LastValid = reader.GetInt32(10),
+                        LastAdded = reader.GetInt32(11)
+                    };
                     list.Add(comp);
                 }
             }
