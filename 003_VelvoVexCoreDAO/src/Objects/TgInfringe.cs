@@ -92,10 +92,9 @@ namespace VelvoVex.Core.DAO.Objects
         [SqlName("unforeseen", false, true)]
         public string _unforeseen
         {
-            // The value is written as the enum description but read back with Enum.Parse, which
-            // matches member names or numbers, so the stored text must parse as one of those.
+            // The value is written as the enum description and read back from that description.
             get { return Unforeseen.GetEnumDescription(); }
-            set { Unforeseen = (EUnforeseen)Enum.Parse(typeof(EUnforeseen), value); }
+            set { Unforeseen = (EUnforeseen)EnumExtension.Parse(typeof(EUnforeseen), value); }
         }
         public EUnforeseen Unforeseen { get; private set; }
         /// <summary>Database field: unforeseen_id<summary>
