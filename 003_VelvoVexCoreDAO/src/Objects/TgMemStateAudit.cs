@@ -119,7 +119,7 @@ namespace VelvoVex.Core.DAO.Objects
                     idx = 0;
                     // Arguments are read by position, so their order must match the column list in
                     // the SELECT above. Adding or moving a column means changing both places.
-                    TgMemStateAudit _public = new TgMemStateAudit(reader.GetUInt64(idx++), reader.GetDateTime(idx++), reader.GetString(idx++), reader.GetInt32(idx++), reader.GetString(idx++), reader.GetStringN(idx++), reader.GetStringN(idx++), reader.GetBoolean(idx++), reader.GetString(idx++), reader.GetDateTimeN(idx++));
+                    TgMemStateAudit _public = new TgMemStateAudit(reader.GetUInt64(idx++), reader.GetDateTime(idx++), reader.GetString(idx++), reader.GetInt32(idx++), reader.GetStringN(idx++), reader.GetStringN(idx++), reader.GetStringN(idx++), reader.GetBoolean(idx++), reader.GetString(idx++), reader.GetDateTimeN(idx++));
                     _lst.Add(_public);
                 }
             }
