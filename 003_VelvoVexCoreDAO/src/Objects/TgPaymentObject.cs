@@ -213,7 +213,7 @@ public class TgPaymentObject
                     dr.GetString(i++),
                     dr.GetInt32N(i++),
                     dr.GetStringN(i++),
-                    dr.GetString(i++),
+                    dr.GetStringN(i++),
                     dr.GetDateTime(i++));
                 list.Add(o);
             }
