@@ -182,7 +182,7 @@ namespace VelvoVex.Core.DAO.Objects
                         expired: r.GetBoolean(11),
                         deleted: r.GetBoolean(12),
                         siteNo: r.GetInt32N(13),
-                        comment: r.GetString(14)
+                        comment: r.GetStringN(14)
                     );
                     items.Add(item);
                 }
