@@ -219,7 +219,7 @@ namespace VelvoVex.Core.DAO.Objects
                         r.GetInt32N(i++),
                         r.GetInt32N(i++),
                         r.GetInt32N(i++),
-                        r.GetString(i++),
+                        r.GetStringN(i++),
                         r.GetInt64N(i++));
                     cs.Add(item);
                 }
