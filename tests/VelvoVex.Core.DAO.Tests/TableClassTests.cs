@@ -97,6 +97,15 @@ public class TableClassTests : IClassFixture<TestDb>
         Assert.Null(RkProfile.Select(sql, 9));
     }
 
+    [Fact]
+    public void StoryMpSelectKeepsTheRowsKey()
+    {
+        _db.Create("tg_story_mp");
+        _db.Exec("INSERT INTO tg_story_mp (rec_id, comp_code, mem_code, rec_type, t, c1, c2, c3, c4, c6, c8) VALUES (7, 'SM1', 1, 'act', '2024-03-04', 0, 0, 0, 0, 0, 0)");
+        using var sql = _db.Open();
+        Assert.Equal(7UL, TgStoryMp.Select(sql, 7).RecId);
+    }
+
     /// <summary>
     /// In a database of its own. A blank object of a class whose enum has no members can't give
     /// its text (README); InnoDB's strict mode is off, as tg_vehicle_audit's many VARCHAR(255)

@@ -191,9 +191,8 @@ namespace VelvoVex.Core.DAO.Objects;
 
             var rl = new List<TgStoryMp>();
 
-            // Column order must match the fi-based reads below. rec_id is not selected, so
-            // returned records keep RecId 0 and cannot be used with Update.
-            string q = "SELECT comp_code, mem_code, rec_type, t, veh_code, veh_rtid, orig_id, c0, c1, c2, c3, c4, c5, c6, c7, c8, c9 FROM tg_story_mp";
+            // Column order must match the fi-based reads below.
+            string q = "SELECT comp_code, mem_code, rec_type, t, veh_code, veh_rtid, orig_id, c0, c1, c2, c3, c4, c5, c6, c7, c8, c9, rec_id FROM tg_story_mp";
             if (!String.IsNullOrEmpty(@where))
                 q += $" WHERE {@where}";
 
@@ -223,6 +222,7 @@ namespace VelvoVex.Core.DAO.Objects;
                     var c7 = r.GetString(fi++);
                     var c8 = r.GetInt32(fi++);
                     var c9 = r.GetString(fi++);
+                    var recId = r.GetUInt64(fi++);
 
                     var x = new TgStoryMp(
                         compCode,
@@ -242,6 +242,7 @@ namespace VelvoVex.Core.DAO.Objects;
                         c7,
                         c8,
                         c9);
+                    x.RecId = recId;
                     rl.Add(x);
 
                 }
