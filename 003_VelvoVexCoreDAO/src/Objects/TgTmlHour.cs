@@ -98,7 +98,7 @@ namespace VelvoVex.Core.DAO.Objects
             ModeTacho = EmptyHour;
             MissCount = null;
             HitCount = null;
-            Summarised = true;
+            Summarised = false;
         }
 
         /// <summary>
@@ -112,8 +112,8 @@ namespace VelvoVex.Core.DAO.Objects
         /// <param name="modeTml"></param>
         private TgTmlHour(Int64 id, string compCode, int memCode, DateTime tHour, string modeTml )
         {
-            // Only id, company, hour and ModeTml come from the row. ModeTacho, the counts and
-            // Summarised take the same defaults as a new hour.
+            // Only id, company, hour and ModeTml come from the row. ModeTacho and the counts take
+            // the same defaults as a new hour, and Summarised is set to true.
             Id = id;
             CompCode = compCode;
             MemCode = memCode;
@@ -266,7 +266,7 @@ namespace VelvoVex.Core.DAO.Objects
         {
             // The minute of dt picks the position. The date and hour of dt are not used.
             var mi = dt.Minute;
-            var modeChars = ModeTacho.ToCharArray();
+            var modeChars = (ModeTacho.Length == 0 ? EmptyHour : ModeTacho).ToCharArray();
             if (modeChars.Length != 0 && modeChars.Length != 60)
             {
                 throw new Exception(string.Format(
