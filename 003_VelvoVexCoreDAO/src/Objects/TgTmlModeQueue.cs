@@ -575,7 +575,7 @@ namespace VelvoVex.Core.DAO.Objects
                     // expected to be non-null. The N-suffixed readers are used for columns that
                     // may hold null.
                     var entry = new TgTmlModeQueue(
-                        dr.GetInt64(i++), dr.GetString(i++), dr.GetString(i++), dr.GetString(i++), dr.GetString(i++), 
+                        dr.GetInt64(i++), dr.GetString(i++), dr.GetStringN(i++), dr.GetStringN(i++), dr.GetString(i++), 
                         dr.GetString(i++), dr.GetString(i++), dr.GetInt64N(i++), dr.GetBoolean(i++), dr.GetDateTime(i++), 
                         dr.GetStringN(i++), dr.GetStringN(i++), dr.GetInt32N(i++),
                         dr.GetStringN(i++), dr.GetStringN(i++), dr.GetInt32N(i++), 
