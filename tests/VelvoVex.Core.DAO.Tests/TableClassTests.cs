@@ -106,6 +106,14 @@ public class TableClassTests : IClassFixture<TestDb>
         Assert.Equal(7UL, TgStoryMp.Select(sql, 7).RecId);
     }
 
+    [Fact]
+    public void QualityOfMissesAloneIsZeroPercent()
+    {
+        var q = new TgTmlQualitySummaryVeh("Q1", "AB12CDE", T0, ESummaryPeriod.day, "T1");
+        q.AddStats(0, 4);
+        Assert.Equal(0m, q.PercentHit);
+    }
+
     /// <summary>
     /// In a database of its own. A blank object of a class whose enum has no members can't give
     /// its text (README); InnoDB's strict mode is off, as tg_vehicle_audit's many VARCHAR(255)

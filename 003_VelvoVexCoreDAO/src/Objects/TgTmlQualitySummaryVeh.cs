@@ -69,9 +69,9 @@ namespace VelvoVex.Core.DAO.Objects
 			// HitCount plus MissCount.
 			ModeTally = ModeTally + hitCount + missCount;
 
-			// With no hits the percentage is null rather than zero, even when misses were counted.
+			// With nothing counted the percentage is null; misses alone give zero.
 			// Example: 3 hits and 1 miss give 100 * 3 / 4 = 75.
-			if(HitCount == 0L)
+			if(ModeTally == 0L)
 				PercentHit = null;
 			else PercentHit	= (100M * (decimal) HitCount) / (decimal) ModeTally;
 		}
