@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Text;
 using System.Collections.Generic;
 using VelvoVex.Data.DataClients.Interface;
@@ -382,7 +383,7 @@ namespace VelvoVex.Core.DAO.Objects
         sb.AppendFormat(",{0},'{1}'", sql.Esc(tacho.TerminalId), tacho.TerminalType);
       }
 
-      sb.AppendFormat(",{0}", me.Odo == null ? "NULL" : me.Odo.Value.ToString());
+      sb.AppendFormat(",{0}", me.Odo == null ? "NULL" : me.Odo.Value.ToString(CultureInfo.InvariantCulture));
       sb.Append(",NULL");
       sb.Append("," + sql.Esc(me.OrigId));
       sb.Append(")");
@@ -427,8 +428,8 @@ namespace VelvoVex.Core.DAO.Objects
         sb.AppendFormat(",{0},'{1}'", sql.Esc(tacho.TerminalId), tacho.TerminalType);
       }
 
-      sb.AppendFormat(",{0}", ma.Odo == null ? "NULL" : ma.Odo.Value.ToString());
-      sb.Append(ma.Speed == null ? ",NULL" : string.Format(",{0:0.00}", ma.Speed.Value));
+      sb.AppendFormat(",{0}", ma.Odo == null ? "NULL" : ma.Odo.Value.ToString(CultureInfo.InvariantCulture));
+      sb.Append(ma.Speed == null ? ",NULL" : string.Format(CultureInfo.InvariantCulture, ",{0:0.00}", ma.Speed.Value));
       sb.Append("," + sql.Esc(ma.OrigId));
       sb.Append(")");
     }
