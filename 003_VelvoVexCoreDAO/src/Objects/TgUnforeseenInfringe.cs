@@ -65,8 +65,8 @@ public class TgUnforeseenInfringe
         var queryRet = new List<TgUnforeseenInfringe>();
 
         // mem_code is only used as a filter and is never mapped onto the object. TgInfringeId is
-        // not selected, so it stays null on every record returned here.
-        var query = $"SELECT id, t, inf_type, code, unforeseen_state, no_matching_inf_found FROM tg_unforeseen_infringe WHERE mem_code = {memCode} AND t >= {sqlPar.Esc(dtStart)}";
+        // selected so that a later Update keeps the stored link.
+        var query = $"SELECT id, t, inf_type, code, unforeseen_state, no_matching_inf_found, tg_infringe_id FROM tg_unforeseen_infringe WHERE mem_code = {memCode} AND t >= {sqlPar.Esc(dtStart)}";
         // any means no type filter, so every infringement type is returned.
         if (infType != EUnforeseenInfType.any)
         {
@@ -82,6 +82,7 @@ public class TgUnforeseenInfringe
                     (EUnforeseenInfType)Enum.Parse(typeof(EUnforeseenInfType), rdr.GetString(2)), rdr.GetString(3),
                     (EUnforeseenState)Enum.Parse(typeof(EUnforeseenState), rdr.GetString(4)), rdr.GetBoolean(5));
 
+                rec.TgInfringeId = rdr.IsDBNull(6) ? (int?)null : rdr.GetInt32(6);
                 queryRet.Add(rec);
             }
 
