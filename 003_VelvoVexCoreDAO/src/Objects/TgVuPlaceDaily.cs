@@ -179,7 +179,7 @@
         // insert id.
         string ins = SqlAtt.GetInsertQuery(this, false, insertOption);
         sql.ExecNon(ins);
-        Id = (uint)sql.LastInsertID;
+        Id = (ulong)sql.LastInsertID;
         return ins;
       }
 
