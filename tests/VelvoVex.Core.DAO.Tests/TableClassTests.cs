@@ -114,6 +114,15 @@ public class TableClassTests : IClassFixture<TestDb>
         Assert.Equal(0m, q.PercentHit);
     }
 
+    [Fact]
+    public void SpeedMinuteInsertStoresItsKey()
+    {
+        _db.Create("tg_vu_speed_min_new");
+        using var sql = _db.Open();
+        new TgVuSpeedMinNew("SP1", "AB12CDE", T0, 80, 0, 50f, 2f, new byte[] { 1 }, 0, null, null).Insert(sql);
+        Assert.NotNull(TgVuSpeedMinNew.Select(sql, "SP1", "AB12CDE", T0));
+    }
+
     /// <summary>
     /// In a database of its own. A blank object of a class whose enum has no members can't give
     /// its text (README); InnoDB's strict mode is off, as tg_vehicle_audit's many VARCHAR(255)
