@@ -79,7 +79,7 @@ namespace VelvoVex.Core.DAO.Objects
             if (frs.Count() != 0)
             {
                 // With earliest event 10:15:20 and dt 10:15:42, this returns 10:15:19.
-                if (dt > frs.FirstOrDefault().T)
+                if (dt >= frs.FirstOrDefault().T)
                 {
                     return frs.FirstOrDefault().T.AddSeconds(-1);
                 }
