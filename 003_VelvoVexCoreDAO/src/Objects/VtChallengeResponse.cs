@@ -208,7 +208,8 @@ public string Insert(ISql sql, SqlAtt.EInsertOption insertOption)
     sql.ExecNon(query);
             // The generated key is read from the same ISql right after the insert and cast to int
             // to match the int column.
-            Id = (int)sql.LastInsertID;
+            if (insertOption == SqlAtt.EInsertOption.Default || Id == 0)
+                Id = (int)sql.LastInsertID;
     return query;
 }
 
