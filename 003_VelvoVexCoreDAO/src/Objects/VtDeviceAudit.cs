@@ -218,7 +218,7 @@ namespace VelvoVex.Core.DAO.Objects
 						dr.GetInt32(cnt++),
 						dr.GetString(cnt++),
 						dr.GetStringN(cnt++),
-						dr.GetString(cnt++),
+						dr.GetStringN(cnt++),
 						dr.GetStringN(cnt++),
 						dr.GetStringN(cnt++),
 						dr.GetStringN(cnt++),
