@@ -570,8 +570,8 @@ namespace VelvoVex.Core.DAO.Objects
                         , infUnforeseenId: rdr.GetInt32N(19)
                         , employMapMonthCount: rdr.GetInt32(20)
                         , infNotUsed: (EInfNotUsed)rdr.GetUInt32(21)
-                        , pointsFreeUsed: rdr.GetInt32N(22)==null ? null : (decimal?)rdr.GetInt32N(22)
-                        , pointsBalanceGross: rdr.GetInt32N(23)==null ? null : (decimal?)rdr.GetInt32N(23)
+                        , pointsFreeUsed: rdr.GetDecimalN(22)
+                        , pointsBalanceGross: rdr.GetDecimalN(23)
                         , stageLineChange: rdr.GetDecimalN(24)
                         , stageLineCurrent: rdr.GetDecimalN(25)
                         );
