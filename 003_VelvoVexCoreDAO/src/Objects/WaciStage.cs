@@ -84,10 +84,16 @@ namespace VelvoVex.Core.DAO.Objects
 				codeFixed = Code.Substring (2);
 
 			string query = "SELECT default_pts FROM tg_manual_inf_warn WHERE code = " + sqlMain.Esc (codeFixed); //exclude MI from manual infringements
-			decimal? points = sqlMain.ExecScDecimal (query);
+			// A code missing from tg_manual_inf_warn leaves points null, so Points and the row stay
+			// unchanged.
+			decimal? points = null;
+			using (IRtMySqlDataReader dr = sqlMain.Exec (query)) {
+				if (dr.Read ())
+					points = dr.GetDecimalN (0);
+			}
 
 			// The database is written only when the looked-up points differ from the held value.
-			if (points != Points) {
+			if (points != null && points.Value != Points) {
 				//value has changed, we need to update it!
 				this.Points = points.Value;
 
