@@ -155,8 +155,8 @@ namespace VelvoVex.Core.DAO.Objects
 		        {
 		            // Every line takes the stageId argument as its StageId.
 		            returnValue.Add(new WaciStageLine(stageId,   reader.GetDecimal(0), reader.GetDecimalN(1), 
-  reader.GetDecimal(2), reader.GetInt32N(3), reader.GetInt32N(4), compCode, reader.GetInt64N(5), 
-  reader.GetInt64N(6), reader.GetString(7))    );
+  reader.GetDecimal(2), reader.GetInt32N(3), reader.GetInt32N(4), compCode, reader.GetDecimalN(5), 
+  reader.GetDecimalN(6), reader.GetString(7))    );
 		        }
 		    }
 
