@@ -64,8 +64,8 @@ namespace VelvoVex.Core.DAO.Objects
         public override string ToString()
         {
             // LastRun is formatted with MyDt. Updated is not printed.
-            return $"[WebfleetComp RecId='{RecId}' CompCode='{CompCode}' IsLive='{IsLive}' WfAccount='{WfAccount}' WfUser='{WfUser}' WfPass='{WfPass}' " +
-                   $"WfApiKey='{WfApiKey}' GetLatLon='{GetLatLon}' GetWtd='{GetWtd}' LastRun='{LastRun.MyDt()}' " +
+            return $"[WebfleetComp RecId='{RecId}' CompCode='{CompCode}' IsLive='{IsLive}' WfAccount='{WfAccount}' WfUser='{WfUser}' WfPass='***' " +
+                   $"WfApiKey='***' GetLatLon='{GetLatLon}' GetWtd='{GetWtd}' LastRun='{LastRun.MyDt()}' " +
                    $"LastWtdCount='{LastWtdCount}' LastTermCount='{LastTermCount}' TotalRuns='{TotalRuns}' ]";
         }
 
