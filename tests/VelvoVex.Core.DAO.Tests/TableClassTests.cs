@@ -107,6 +107,18 @@ public class TableClassTests : IClassFixture<TestDb>
     }
 
     [Fact]
+    public void AccessRightUpdateChangesOnlyItsOwnRow()
+    {
+        _db.Create("ws_access_control");
+        using var sql = _db.Open();
+        new WsAccessControl("L1", "falcon", false, false, T0, T0).Insert(sql);
+        new WsAccessControl("L1", "predrive", false, false, T0, T0).Insert(sql);
+        new WsAccessControl("L1", "falcon", true, true, T0, T0).Update(sql);
+        Assert.True(WsAccessControl.Select(sql, "L1", "falcon").AccessWrite);
+        Assert.False(WsAccessControl.Select(sql, "L1", "predrive").AccessWrite);
+    }
+
+    [Fact]
     public void QualityOfMissesAloneIsZeroPercent()
     {
         var q = new TgTmlQualitySummaryVeh("Q1", "AB12CDE", T0, ESummaryPeriod.day, "T1");

@@ -82,8 +82,14 @@ namespace VelvoVex.Core.DAO.Objects {
 		#region SqlAtt Simple Methods
 
 		public String Update(ISql sql) {
-			String query = this.GetUpdateQuery();
-			sql.ExecNon(query);
+			String query = "UPDATE ws_access_control SET access_read = @accessRead, access_write = @accessWrite WHERE login_code = @loginCode AND ws_section = @wsSection";
+			using (IRtMySqlCommand cmd = sql.GetCommand(query)) {
+				cmd.Parameters.AddWithValue("@accessRead", AccessRead);
+				cmd.Parameters.AddWithValue("@accessWrite", AccessWrite);
+				cmd.Parameters.AddWithValue("@loginCode", LoginCode);
+				cmd.Parameters.AddWithValue("@wsSection", _wsSection);
+				cmd.ExecuteNonQuery();
+			}
 			return query;
 		}
 
