@@ -149,9 +149,9 @@ public class WtdNewTimes
     public string Insert(ISql sql)
     {
         var insertQuery = SqlAtt.GetInsertQuery(this, false, SqlAtt.EInsertOption.insertOrIgnore);
-        sql.ExecNon(insertQuery);
-        // RecId is overwritten with LastInsertID, cast to int.
-        RecId = (int)sql.LastInsertID;
+        // RecId is set from LastInsertID, cast to int, only when a new row was inserted.
+        if (sql.ExecNon(insertQuery) > 0)
+            RecId = (int)sql.LastInsertID;
         return insertQuery;
     }
 
