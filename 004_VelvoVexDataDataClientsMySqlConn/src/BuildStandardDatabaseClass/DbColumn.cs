@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace VelvoVex.Data.DataClients.MySqlConnector.BuildStandardDatabaseClass
 {
@@ -267,7 +268,8 @@ namespace VelvoVex.Data.DataClients.MySqlConnector.BuildStandardDatabaseClass
         /// </summary>
         private bool BracketAfterKey(string schemaLine)
         {
-            int keyAt = schemaLine.ToUpper().IndexOf("KEY");
+            Match keyMatch = Regex.Match(schemaLine.ToUpper(), @"\bPRIMARY\s+(KEY)\b");
+            int keyAt = keyMatch.Success ? keyMatch.Groups[1].Index : -1;
             if (keyAt == -1) throw new Exception("No instance of 'KEY' next to 'PRIMARY' in schema?");
             int bracketAt = schemaLine.IndexOf("(");
             if (bracketAt == -1) return false;
