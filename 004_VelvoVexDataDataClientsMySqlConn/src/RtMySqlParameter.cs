@@ -50,6 +50,12 @@ public class RtMySqlParameter(MySqlParameter mySqlParameter) : IRtMySqlParameter
         byte precision, byte scale, string sourceColumn, DataRowVersion sourceVersion, object value)
         : this(name, mySqlDbType, size, sourceColumn)
     {
+        Direction = direction;
+        IsNullable = isNullable;
+        Precision = precision;
+        Scale = scale;
+        SourceVersion = sourceVersion;
+        Value = value;
     }
 
     public DbType DbType
