@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using VelvoVex.Data.DataClients.Interface;
@@ -54,7 +55,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector
         /// </summary>
         public static bool GetNamedLock(Sql sql, string lockKey, int requestTimeoutMs)
         {
-            var res = sql.ExecScBoolN("SELECT GET_LOCK(" + esc(lockKey) + ", " + (requestTimeoutMs / 1000m).ToString() + ")");
+            var res = sql.ExecScBoolN("SELECT GET_LOCK(" + esc(lockKey) + ", " + (requestTimeoutMs / 1000m).ToString(CultureInfo.InvariantCulture) + ")");
             // True only on 1. A 0 or NULL result both mean the lock was not taken.
             return res.HasValue && res.Value;
         }
@@ -95,7 +96,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector
             // A null or empty stub adds no condition.
             if ((whereClauseStub ?? String.Empty) != String.Empty)
             {
-                selectIdQuery.Append(" WHERE " + whereClauseStub);
+                selectIdQuery.Append(" WHERE (" + whereClauseStub + ")");
                 hasWhereStuff = true;
             }
             if (startTime.HasValue)
@@ -110,7 +111,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector
             // Generate the final query, based on the query head and the IDs specified by the select query above
             StringBuilder finalQuery = new StringBuilder(queryHead, 1024);
             // The stub is repeated ahead of the ID list, joined with AND.
-            finalQuery.Append(" WHERE " + (((whereClauseStub ?? String.Empty) != String.Empty) ? (whereClauseStub + " AND ") : "") + idColumn + " IN (");
+            finalQuery.Append(" WHERE " + (((whereClauseStub ?? String.Empty) != String.Empty) ? ("(" + whereClauseStub + ") AND ") : "") + idColumn + " IN (");
             bool appendOccurred = false;
             using (var reader = sql.Exec(selectIdQuery.ToString()))
             {
@@ -148,7 +149,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector
             StringBuilder selectMinMaxQuery = new StringBuilder("SELECT MIN(" + timeColumn + "), MAX(" + timeColumn + ") FROM " + tableName, 1024);
             if ((whereClauseStub ?? String.Empty) != String.Empty)
             {
-                selectMinMaxQuery.Append(" WHERE " + whereClauseStub);
+                selectMinMaxQuery.Append(" WHERE (" + whereClauseStub + ")");
                 hasWhereStuff = true;
             }
             if (startTime.HasValue)
@@ -182,7 +183,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector
                 finalQuery = new StringBuilder(queryHead, 1024);
                 if ((whereClauseStub ?? String.Empty) != String.Empty)
                 {
-                    finalQuery.Append(" WHERE " + whereClauseStub);
+                    finalQuery.Append(" WHERE (" + whereClauseStub + ")");
                     hasWhereStuff = true;
                 }
                 finalQuery.Append(((hasWhereStuff == false) ? " WHERE " : " AND ") + timeColumn + " BETWEEN " + esc(minTime) + " AND " + esc(maxTime));

@@ -43,6 +43,17 @@ public class SqlTests : IClassFixture<TestDb>
     }
 
     [Fact]
+    public void TimeRangedDeleteKeepsAnOrStubInsideTheRange()
+    {
+        using ISql sql = _db.Open();
+        sql.ExecNon("CREATE TABLE trq (id INT PRIMARY KEY, m INT, t DATETIME)");
+        sql.ExecNon("INSERT INTO trq VALUES (1, 1, '2024-01-01'), (2, 2, '2024-01-01'), (3, 1, '2024-03-01'), (4, 2, '2024-03-01'), (5, 1, '2024-05-01'), (6, 2, '2024-05-01')");
+        SqlHelper.ExecuteTimeRangedQuery(sql, "DELETE FROM trq", "m = 1 OR m = 2", "t", new DateTime(2024, 4, 1), null, "id");
+        SqlHelper.ExecuteTimeRangedQuery(sql, "DELETE FROM trq", "m = 1 OR m = 2", "t", new DateTime(2024, 2, 1));
+        Assert.Equal("1,2", sql.ExecScString("SELECT GROUP_CONCAT(id ORDER BY id) FROM trq"));
+    }
+
+    [Fact]
     public void ZeroDateReadsBackAsNotValid()
     {
         using ISql sql = _db.Open();
