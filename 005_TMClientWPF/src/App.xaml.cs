@@ -50,12 +50,13 @@ namespace TMClientWPF
                 UrlSchemeRegistrationHelper.RegisterUrlScheme(_logger);
                 StartNamedPipeServer();
 
-                // Handle URL activation from this first launch
+                // Handle URL activation from this first launch, once startup has completed
                 if (e.Args.Length > 0)
                 {
                     // Only the first argument is considered. A plain "--kiosk" as the first
                     // argument fails the scheme check in ProcessUrlActivation and is ignored.
-                    ProcessUrlActivation(e.Args[0]);
+                    var activationUrl = e.Args[0];
+                    Dispatcher.BeginInvoke(new Action(() => ProcessUrlActivation(activationUrl)));
                 }
 
                 // Continue normal startup below
@@ -343,12 +344,12 @@ namespace TMClientWPF
             // appsettings.Development.json is read.
             var envName = Environment.GetEnvironmentVariable("ASPNETCORE_ENVIRONMENT") ?? "Development";
 
-            // Paths are resolved against the current working directory, not the executable's
-            // folder. appsettings.json is required, and Build throws if it is missing. Later
+            // Paths are resolved against the executable's folder, not the current working
+            // directory. appsettings.json is required, and Build throws if it is missing. Later
             // sources override earlier ones: environment variables override
             // appsettings.{env}.json, which overrides appsettings.json.
             var config = new ConfigurationBuilder()
-                .SetBasePath(Directory.GetCurrentDirectory())
+                .SetBasePath(AppContext.BaseDirectory)
                 .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                 .AddJsonFile($"appsettings.{envName}.json", optional: true, reloadOnChange: true)
                 .AddEnvironmentVariables()
