@@ -37,7 +37,7 @@ internal static class DisplayTimeZoneCatalogue
         new("America/Buenos_Aires", "Buenos Aires, Georgetown"),
         new("America/Sao_Paulo", "Brasilia"),
         new("America/Scoresbysund", "Greenland"),
-        new("America/Goose_Bay", "Mid-Atlantic"),
+        new("Atlantic/South_Georgia", "Mid-Atlantic"),
         new("Atlantic/Azores", "Azores"),
         new("Atlantic/Cape_Verde", "Cape Verde Is"),
         new("Africa/Casablanca", "Casablanca, Monrovia"),
