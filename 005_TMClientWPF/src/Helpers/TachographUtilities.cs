@@ -65,7 +65,7 @@ public static class TachographUtilities
 
 	public static int GetUnixTimeStamp()
 	{
-		return GetUnixTimeStamp(DateTime.Now);
+		return GetUnixTimeStamp(DateTime.UtcNow);
 	}
 
 	public static int GetUnixTimeStamp(DateTime dt)
