@@ -403,8 +403,8 @@ public static class CardDutyDeriver
             {
                 Complete(candidate, settings, added);
                 candidate = null;
-                if (!activityChanged || !act.OnDuty)
-                    continue; // only an on-duty change of activity opens a new candidate here
+                if (!(activityChanged || newCandidate) || !act.OnDuty)
+                    continue; // only an on-duty change of activity or co-driver start opens a new candidate here
             }
             if (candidate == null)
                 candidate = new NightOutCandidate(act.T, act.Activity, act.CoDriverSlot);
