@@ -88,4 +88,13 @@ public class EmploymentMapJobTests
         Assert.True(await Until(() => database.GetAll<TgCardEmployMap>().Any(r => r.MapDay.Day == 5 && r.Employed)));
         Assert.Equal([false, false, true, true], database.GetAll<TgCardEmployMap>().OrderBy(r => r.MapDay).Select(r => r.Employed));
     }
+
+    [Fact]
+    public void A_vehicle_found_on_one_day_is_found_again_on_a_later_day()
+    {
+        var client = new Client(_ => FakeApi.Json(HttpStatusCode.OK, "true"));
+
+        Assert.True(Cache.VehicleExists("EMAP01", client.Rest, new DateTime(2026, 3, 2)));
+        Assert.True(Cache.VehicleExists("EMAP01", client.Rest, new DateTime(2026, 3, 4)));
+    }
 }

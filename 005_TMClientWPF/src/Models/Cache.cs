@@ -47,9 +47,9 @@ public class Cache
 
         if (CheckVehicleExistsAPI(vehCode: vehCode, activeDate: activeDate, restService: restService))
         {
-            // Caches the requested activeDate as the vehicle's date. Add throws if the key is
+            // Caches no end date for the vehicle, as none is known. Add throws if the key is
             // already present.
-            htVehExists.Add(vehCode, (object?)activeDate);
+            htVehExists.Add(vehCode, null);
 		    return dteRetVehActive is null || dteRetVehActive.Value > activeDate.Value;
         }
 
@@ -57,14 +57,14 @@ public class Cache
     }
 
     /// <summary>
-    /// activeDate must not be null, because it is cast to DateTime. The call blocks the current
+    /// A null activeDate checks against today's date. The call blocks the current
     /// thread on the request.
     /// </summary>
     private static bool CheckVehicleExistsAPI(string vehCode, DateTime? activeDate, IRestService restService)
     {
         bool exists = false;
         string EndPointURL =
-            $"Vehicle/CheckIfVehicleExists?VehCode={vehCode}&DtCheck={((DateTime)activeDate).ToString("yyyy-MM-dd")}";
+            $"Vehicle/CheckIfVehicleExists?VehCode={vehCode}&DtCheck={(activeDate ?? DateTime.Today).ToString("yyyy-MM-dd")}";
 
         var result = restService.GetRequest( EndPointURL, "GET", null, true).Result;
 
