@@ -170,6 +170,24 @@ public class CardJobTests
     }
 
     [Fact]
+    public void A_gen1_card_read_after_a_gen2_file_import_is_read_as_gen1()
+    {
+        var client = Api(HttpStatusCode.Accepted);
+        using var inbox = new Inbox();
+        Insert(client, Cards.Image(gen2: false));
+        using var reader = Reader(client, new Alerts());
+        reader.Initialise();
+        inbox.WaitFor<CardInsertedMessage>();
+        Assert.NotNull(reader.ImportCardFile(Cards.Image(gen2: true), "C_card.ddd"));
+
+        reader.ReadCard();
+
+        inbox.WaitFor<CardReaderStatusMessage>(m => m.Status == CardReaderStatus.FinishFullRead);
+        var sent = Newtonsoft.Json.Linq.JObject.Parse(client.Api.Requests.Single(r => r.Request.RequestUri!.AbsolutePath == "/PostBox/PostImageFromTMClient").Body);
+        Assert.Equal(Cards.Download(gen2: false), sent["BufFileImage"]!.ToObject<byte[]>());
+    }
+
+    [Fact]
     public async Task A_card_file_is_decoded_and_kept_when_the_upload_fails_and_a_vu_file_is_refused()
     {
         var client = Api(HttpStatusCode.InternalServerError);

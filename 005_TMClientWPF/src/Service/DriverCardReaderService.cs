@@ -175,8 +175,9 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
         _databaseService = databaseService;
         _alertService = alertService;
         smartCard = new SmartCard(logger);
-        _tachoSmartCard = new TachoSmartCard(_logger, navigationService, _preferencesService, _databaseService);
+        _tachoSmartCard = new TachoSmartCard(_logger, navigationService, preferencesService, _databaseService);
         _preferencesService = preferencesService;
+        _navigationService = navigationService;
         _sessionService = sessionService;
         _cardImageDecoder = cardImageDecoder;
 
@@ -752,7 +753,7 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
                 _smartCardReader.Connect(ReaderName!, SCardShareMode.Shared, SCardProtocol.Any);
             }
 
-            // This result stays in _isGen2Card. ProcessCard only checks again when it is false.
+            // This result stays in _isGen2Card. ProcessCard detects it again for each read.
             _isGen2Card = tachoSmartCard.IsGen2Card(_smartCardReader, _context);
 
             if (!_isGen2Card)
@@ -830,6 +831,7 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
                 _logger.Log(LogLevel.Information, $"Header data read: {headerData?.Length ?? 0} bytes");
 
                 // Detect if this is a Gen2 card
+                _isGen2Card = false;
                 if (!_isGen2Card)
                 {
                     _isGen2Card = _tachoSmartCard.IsGen2Card(_smartCardReader, _context);
@@ -911,9 +913,12 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
                 return false;
             }
 
+            byte[]? gen1Data;
+
             try
             {
-                cardDataGen1.AddRange(_driverSmartCard.ReadCard(_smartCardReader, TachoDirectory, out _, true));
+                gen1Data = _driverSmartCard.ReadCard(_smartCardReader, TachoDirectory, out _, true);
+                cardDataGen1.AddRange(gen1Data);
             }
             catch (Exception ex)
             {
@@ -925,7 +930,7 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
             // Image completeness check (log only).
             LogImageCompleteness(cardDataGen1.ToArray(), isGen2: false);
 
-            if (!IsCardReadComplete(cardDataGen1.ToArray(), null, isGen2: false))
+            if (!IsCardReadComplete(gen1Data, null, isGen2: false))
             {
                 SendCardReadIncomplete();
                 return false;
@@ -1514,17 +1519,16 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
                 DriverAssessment? driverAssessment = null;
                 try
                 {
-                    // Returning here still runs the finally block, but no DipTestCompleteMessage
-                    // is sent although FinishDipRead already was.
-                    if (DriverCardImageData is null)
+                    // Without an identified card no assessment is looked up; the DIP result is
+                    // still sent below.
+                    var cardNumber = CardId?.CardNumber.Val;
+                    if (cardNumber is not null)
                     {
-                        return;
-                    }
-
-                    var driver = _tachomasterApiService.GetEmployeeType(DriverCardImageData.CardOrRegNo);
-                    if (driver is not null)
-                    {
-                        driverAssessment = _tachomasterApiService.GetDriverAssessment(driver.MemCode);
+                        var driver = _tachomasterApiService.GetEmployeeType(cardNumber);
+                        if (driver is not null)
+                        {
+                            driverAssessment = _tachomasterApiService.GetDriverAssessment(driver.MemCode);
+                        }
                     }
                 }
                 catch (Exception ex)
