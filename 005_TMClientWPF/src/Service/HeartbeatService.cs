@@ -35,6 +35,8 @@ namespace TMClientWPF.Service
         private readonly IConfigurationService _configurationService;
         private readonly IRegisterOutboxFlusher _registerOutboxFlusher;
         private bool _stopBeating;
+        // Bumped by each StartHeartbeats call; a loop exits once it no longer matches.
+        private volatile int _loopGeneration;
         /// <summary>
         /// Null until the first response is processed. Both transition checks compare against it,
         /// so the first beat always reports its state.
@@ -87,7 +89,9 @@ namespace TMClientWPF.Service
             _logger.Log(LogLevel.Information, "starting the API heartbeat monitor. Reason: " + reason);
             _isKiosk = isKiosk;
             _stopBeating = false;
-            // Not awaited. The loop keeps running until StopHeartbeats sets the flag.
+            _loopGeneration++;
+            // Not awaited. The loop keeps running until StopHeartbeats sets the flag or a newer
+            // loop is started.
             MonitorHeartbeats();
         }
 
@@ -106,7 +110,8 @@ namespace TMClientWPF.Service
             if (_instanceKey == null)
                 _instanceKey = _configurationService.GetInstanceKey();
 
-            while (!_stopBeating)
+            var generation = _loopGeneration;
+            while (!_stopBeating && generation == _loopGeneration)
             {
                 using (var cancellationTokenSource = new CancellationTokenSource())
                 {
@@ -197,8 +202,9 @@ namespace TMClientWPF.Service
             {
                 _logger.Log(LogLevel.Error, $"Exception thrown in {GetType().Name}.{MethodBase.GetCurrentMethod().Name}. Message: {e.Message}");
                 WeakReferenceMessenger.Default.Send(new HeartbeatStatusMessage(false));
-                // Counts as a failed beat for IsBelievedOnline but leaves _previousHeartbeatResult
-                // unchanged.
+                // Counts as a failed beat for IsBelievedOnline and records the offline state for
+                // the transition checks.
+                _previousHeartbeatResult = false;
                 PublishBeat(false, null);
             }
         }
