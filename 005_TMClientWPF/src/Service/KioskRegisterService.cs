@@ -314,9 +314,17 @@ public class KioskRegisterService : IKioskRegisterService
         {
             while (await timer.WaitForNextTickAsync(token).ConfigureAwait(false))
             {
-                await Task.WhenAll(
-                    FetchAndMergeAsync(CurrentSiteNo),
-                    FetchAllEmployeesAsync()).ConfigureAwait(false);
+                try
+                {
+                    await Task.WhenAll(
+                        FetchAndMergeAsync(CurrentSiteNo),
+                        FetchAllEmployeesAsync()).ConfigureAwait(false);
+                }
+                catch (Exception ex) when (ex is not OperationCanceledException)
+                {
+                    // One bad round is logged and the loop carries on with the next tick.
+                    _loggingService.Log(LogLevel.Warning, "Could not refresh the register on a poll tick. " + ex.Message);
+                }
             }
         }
         catch (OperationCanceledException) { /* normal shutdown */ }
