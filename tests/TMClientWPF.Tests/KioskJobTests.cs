@@ -285,6 +285,17 @@ public class KioskJobTests
         Assert.Contains("\"peopleId\":9,\"direction\":\"out\"", sent[2]);
     }
 
+    [Fact]
+    public async Task A_visitor_signed_in_twice_today_still_shows_as_booked_in()
+    {
+        using var kiosk = new Kiosk(_ => Status(HttpStatusCode.NotFound));
+        var vera = new KioskExpectedVisitor { PeopleId = 5, Name = "Vera Stone", Company = "Acme" };
+        await kiosk.Visitors.SignInAsync(vera);
+        await kiosk.Visitors.SignInAsync(vera);
+
+        Assert.Contains(await kiosk.Visitors.GetBookedInVisitorsAsync([vera]), v => v.PeopleId == 5);
+    }
+
     // Job 4: site register and fire roll (the printed sheet is a WPF FlowDocument).
     [Fact]
     public async Task The_site_register_filters_and_pages_twelve_rows_at_a_time()

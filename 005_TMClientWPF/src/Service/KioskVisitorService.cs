@@ -58,12 +58,15 @@ public class KioskVisitorService : IKioskVisitorService
             await _databaseService.Database.DeleteItemAsync(visitor).ConfigureAwait(false);
         }
         // Stale rows are gone from the store but still in all, so only today's are carried on. The
-        // dictionary below needs at most one of today's rows per non-zero PeopleId.
+        // dictionary below keeps the latest of today's rows per non-zero PeopleId.
         var today = all.Where(v => v.SignInDate.Date == DateTime.Today).ToList();
 
         // Today's records keyed by PeopleId, so a local sign-in can be matched against the
         // server-supplied SignedIn flag and LastStatusChange timestamp.
-        var byPeopleId = today.Where(v => v.PeopleId != 0).ToDictionary(v => v.PeopleId, v => v);
+        var byPeopleId = today
+            .Where(v => v.PeopleId != 0)
+            .GroupBy(v => v.PeopleId)
+            .ToDictionary(g => g.Key, g => g.OrderByDescending(v => v.SignedInAtUtc).First());
 
         // Today's sign-out tombstones keyed by PeopleId.
         var allTombstones = await LoadTodaysTombstonesAsync().ConfigureAwait(false);
