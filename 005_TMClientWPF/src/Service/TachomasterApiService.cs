@@ -156,21 +156,29 @@ public class TachomasterApiService : ITachomasterApiService, IService
     }
 
     /// <summary>
-    /// Blocks on the GET request and then awaits the body. It always ends by applying settings and
-    /// sending CompanySettingsUpdatedMessage, even after a failed status.
+    /// Awaits the GET request and then the body. It always ends by applying settings and
+    /// sending CompanySettingsUpdatedMessage, even after a failed status or a failed request.
     /// </summary>
     public async void SetCompanySettings()
     {        
         var endPoint = "company/GetCompanySettings";
-        var responseMessage = _restService.GetRequest(endPoint, "GET", null, false).Result;
         CompanySettingsFromServer ret = null;
-        if (responseMessage.StatusCode == HttpStatusCode.OK)
+        try
         {
-            ret = await responseMessage.Content.ReadFromJsonAsync<CompanySettingsFromServer>();
+            var responseMessage = await _restService.GetRequest(endPoint, "GET", null, false);
+            if (responseMessage.StatusCode == HttpStatusCode.OK)
+            {
+                ret = await responseMessage.Content.ReadFromJsonAsync<CompanySettingsFromServer>();
+            }
+            else
+            {
+                _logger.Log(LogLevel.Error, await ProblemDetailsReader.DescribeFailureAsync(responseMessage, "company/GetCompanySettings").ConfigureAwait(false));
+            }
         }
-        else
+        catch (Exception ex)
         {
-            _logger.Log(LogLevel.Error, await ProblemDetailsReader.DescribeFailureAsync(responseMessage, "company/GetCompanySettings").ConfigureAwait(false));
+            ret = null;
+            _logger.Log(LogLevel.Error, endPoint + " failed: " + ex.Message);
         }
 
         // On a failed status ret is still null here, and that null is passed on.
