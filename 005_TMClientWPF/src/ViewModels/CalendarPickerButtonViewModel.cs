@@ -140,5 +140,6 @@ public partial class CalendarPickerButtonViewModel : ObservableObject
     {
         State = state;
         _originalState = state;
+        OnPropertyChanged(nameof(IsChanged));
     }   
 }
