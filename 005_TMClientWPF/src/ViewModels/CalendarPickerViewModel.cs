@@ -73,9 +73,17 @@ namespace TMClientWPF.ViewModels
 
         private void InitialiseButtons()
         {
-            // Five Monday-first rows of seven cells. These labels and states only show when there
+            // Six Monday-first rows of seven cells. These labels and states only show when there
             // are no dates; otherwise the loop below overwrites every cell.
             CalendarPickerButtonViewModel[][] buttons = new CalendarPickerButtonViewModel[][] {
+                new CalendarPickerButtonViewModel[] {
+                    new CalendarPickerButtonViewModel("N", true, _stateToggleMapping, _stateTooltipMapping, CalendarPickerButtonState.GreyOnGreen),
+                    new CalendarPickerButtonViewModel("O", true, _stateToggleMapping, _stateTooltipMapping, CalendarPickerButtonState.BlackOnFill),
+                    new CalendarPickerButtonViewModel(" ", false, _stateToggleMapping, _stateTooltipMapping),
+                    new CalendarPickerButtonViewModel("D", true, _stateToggleMapping, _stateTooltipMapping, CalendarPickerButtonState.GreyOnWhite),
+                    new CalendarPickerButtonViewModel("A", true, _stateToggleMapping, _stateTooltipMapping, CalendarPickerButtonState.BlackOnWhite),
+                    new CalendarPickerButtonViewModel("T", true, _stateToggleMapping, _stateTooltipMapping, CalendarPickerButtonState.WhiteOnFill),
+                    new CalendarPickerButtonViewModel("A", true, _stateToggleMapping, _stateTooltipMapping, CalendarPickerButtonState.GreyOnMidGrey) },
                 new CalendarPickerButtonViewModel[] {
                     new CalendarPickerButtonViewModel("N", true, _stateToggleMapping, _stateTooltipMapping, CalendarPickerButtonState.GreyOnGreen),
                     new CalendarPickerButtonViewModel("O", true, _stateToggleMapping, _stateTooltipMapping, CalendarPickerButtonState.BlackOnFill),
