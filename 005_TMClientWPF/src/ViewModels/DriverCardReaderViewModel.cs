@@ -531,7 +531,7 @@ namespace TMClientWPF.ViewModels
         var cardExpiry = DateTime.Parse(DriverCardReaderService.CardExpiry);
         Member = new MemberViewModel(firstname, surname, message.DriverDob, cardValidFrom, cardExpiry, DriverCardReaderService.CardNumber, DriverCardReaderService.CardIssuer,
           DriverCardReaderService.CardIssueDate, DriverCardReaderService.CardIssuingMemberState, _employeeTypes, _preferredLanguages,
-          CompanySettings.Sites.Select(site => new SiteViewModel(site.Name, site.SiteNo)).ToList(),
+          CompanySettings.Sites?.Select(site => new SiteViewModel(site.Name, site.SiteNo)).ToList(),
           CompanySettings.Departments?.Select(department => new DepartmentViewModel(department.Name, department.DepartmentNo)).ToList()
             ?? new List<DepartmentViewModel> { new DepartmentViewModel("default", 0) },
           CompanySettings.CollectPhoneNumbers, _configurationService);
