@@ -251,6 +251,20 @@ public class KioskJobTests
 
     // Job 3: visitors.
     [Fact]
+    public void Ending_a_break_taken_out_of_office_goes_back_to_working_out_of_office()
+    {
+        using var kiosk = new Kiosk(_ => Status(HttpStatusCode.NotFound));
+        var detail = kiosk.Add(new KioskEmployeeDetailViewModel(kiosk.Register, kiosk.DisplayTime));
+        kiosk.Register.SelectedEmployee = new KioskRegisterEmployee { MemCode = 12, FullName = "Ann Lee", SignInStatus = SignInStatus.OnBreakOutOfOffice };
+        WeakReferenceMessenger.Default.Send(new KioskNavigationMessage(KioskScreen.Detail, "test"));
+        Assert.Equal("End Break", detail.BreakButtonLabel);
+
+        detail.SelectBreakActionCommand.Execute(null);
+
+        Assert.Equal(SignInStatus.WorkingOutOfOffice, kiosk.Register.PendingSignInStatus);
+    }
+
+    [Fact]
     public async Task Expected_and_walk_in_visitors_sign_in_and_out()
     {
         using var kiosk = new Kiosk(r => Path(r) switch

@@ -214,7 +214,11 @@ namespace TMClientWPF.ViewModels.Kiosk
 
             // This line is reached only with a null prompt and a visible button, which means from
             // one of the two on-break states.
-            _kioskRegisterService.PendingSignInStatus = SignInStatus.WorkingInOffice;
+            // In those states the location target points at the other break state, so a target of
+            // OnBreakInOffice means the break is currently being taken out of office.
+            _kioskRegisterService.PendingSignInStatus = _locationTarget == SignInStatus.OnBreakInOffice
+                ? SignInStatus.WorkingOutOfOffice
+                : SignInStatus.WorkingInOffice;
             WeakReferenceMessenger.Default.Send(
                 new KioskNavigationMessage(KioskScreen.Pin, nameof(KioskEmployeeDetailViewModel)));
         }
