@@ -358,7 +358,18 @@ public partial class KioskSiteRegisterViewModel : ObservableObject
         var siteName = _kioskRegisterService.CurrentSiteName;
 
         // Grab the visitors still on site to add a visitors group to the document (tick boxes and sign-in time).
-        var visitors = await _visitorService.GetBookedInVisitorsAsync(_kioskRegisterService.Visitors);
+        IReadOnlyList<KioskVisitorSignIn> visitors;
+        try
+        {
+            visitors = await _visitorService.GetBookedInVisitorsAsync(_kioskRegisterService.Visitors) ?? new List<KioskVisitorSignIn>();
+        }
+        catch (Exception ex)
+        {
+            // Fall back to the last visitor list that loaded so the sheet still prints.
+            _loggingService.Log(LogLevel.Error, $"Failed to load signed-in visitors for the printed register: {ex}");
+            visitors = _signedInVisitors;
+        }
+
         var document = BuildPrintDocument(siteName, visitors);
 
         new Views.Kiosk.PrintPreviewWindow(document, $"Site Register — {siteName}").ShowDialog();
