@@ -71,6 +71,7 @@ namespace TMClientWPF.ViewModels
     private void HandleLoginMessage(object recipient, LoginMessage message)
     {
       ShowLoginSpinner = false;
+      _loginTaskCompletionSource?.TrySetResult(new LoginResult { IsSuccess = true, SessionId = message.SessionId, Token = message.Hash });
     }
 
     protected override void InitialiseForDesigner(IService[] services)
@@ -97,10 +98,15 @@ namespace TMClientWPF.ViewModels
     [RelayCommand]
     private async void Login()
     {
-      // Nothing in this class hides the spinner again except the LoginMessage handler.
+      // The LoginMessage handler hides the spinner; a failed or timed-out attempt hides it below.
       this.ShowLoginSpinner = true;
       _logger.Log(LogLevel.Information, "User clicked login button in login screen.");
-      await StartLoginProcessAsync();
+      var result = await StartLoginProcessAsync();
+      if (result == null || !result.IsSuccess)
+      {
+        _logger.Log(LogLevel.Warning, "Login did not complete successfully.");
+        this.ShowLoginSpinner = false;
+      }
     }
 
     private async Task<LoginResult> StartLoginProcessAsync()
