@@ -394,7 +394,8 @@ public partial class MainWindowViewModel : BaseViewModel
         // switch to OfflineAndOutdated while the out-of-date label is kept.
         _isApiReachable = message.Status;
 
-        VersionApiStatus = RtStatus.Info;
+        if (!_appOutOfDate)
+            VersionApiStatus = RtStatus.Info;
 
         // If the configuration service is asserting the client is out of date, preserve that warning regardless
         // of API reachability — but still fire the sync-succeeded message so the uploads screen can flush.
