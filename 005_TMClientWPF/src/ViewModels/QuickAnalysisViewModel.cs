@@ -33,6 +33,7 @@ public partial class QuickAnalysisViewModel : ObservableObject
     private TimeSpan? _restRemainingRequired;
 
     [ObservableProperty]
+    [NotifyPropertyChangedFor(nameof(RestRemainingRequiredDisplay))]
     private bool _weeklyRestDue;
 
     /// <summary>
