@@ -10,9 +10,10 @@ namespace TMClientWPF.Views
     {
         public BaseContentPageView(BaseViewModel viewModel)
         {
-            // Looks the template up in this page's own resources; a missing key or a non-template
-            // entry sets Template to null.
-            Template = Resources["BaseViewWrapper"] as ControlTemplate;
+            // Looks the template up through the resource lookup chain, application resources included;
+            // a missing key or a non-template entry sets Template to null.
+            Template = TryFindResource("BaseViewWrapper") as ControlTemplate;
+            DataContext = viewModel;
         }
     }
 }
