@@ -10,9 +10,10 @@ namespace TMClientWPF.Views
     {
         public BaseContentView(BaseViewModel viewModel)
         {
-            // Looks the template up in this page's own resources; a missing key or a non-template
+            DataContext = viewModel;
+            // Looks the template up through the resource tree and application resources; a missing key or a non-template
             // entry sets Template to null.
-            Template = Resources["BaseViewWrapper"] as ControlTemplate;
+            Template = TryFindResource("BaseViewWrapper") as ControlTemplate;
         }
     }
 }
