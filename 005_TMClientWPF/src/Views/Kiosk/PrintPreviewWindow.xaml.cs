@@ -34,7 +34,8 @@ public partial class PrintPreviewWindow : Window
         _document.PageWidth = dlg.PrintableAreaWidth;
         _document.PageHeight = dlg.PrintableAreaHeight;
 
-        double horizontalPadding = _document.PagePadding.Left + _document.PagePadding.Right;
+        double horizontalPadding = (double.IsNaN(_document.PagePadding.Left) ? 0d : _document.PagePadding.Left)
+            + (double.IsNaN(_document.PagePadding.Right) ? 0d : _document.PagePadding.Right);
         // A single fixed column spans the printable width minus padding, so wide pages are not
         // split into columns. Max keeps the width at least 1 when the padding exceeds the area.
         _document.ColumnGap = 0;
