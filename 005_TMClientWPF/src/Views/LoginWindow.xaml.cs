@@ -41,9 +41,11 @@ namespace TMClientWPF.Views
         {
             var uri = new Uri(e.Uri);
 
-            // This is a substring match: any host containing "auth" with "complete-signin"
-            // anywhere in the path or query counts.
-            if (uri.Host.Contains("auth") && uri.PathAndQuery.Contains("complete-signin"))
+            // Only the configured login host or the client's own tmclient-desktop://auth redirect
+            // counts, with "complete-signin" anywhere in the path or query.
+            if ((string.Equals(uri.Host, new Uri(_configurationService.GetLoginUrl()).Host, StringComparison.OrdinalIgnoreCase)
+                    || uri.Scheme == "tmclient-desktop" && uri.Host == "auth")
+                && uri.PathAndQuery.Contains("complete-signin"))
             {
                 var parsedQuery = HttpUtility.ParseQueryString(uri.Query);
                 var session = parsedQuery["sid"];
