@@ -626,7 +626,7 @@ val.GetType(), typeof(IEnumerable<RelaxationMetricValue>), val));
         {
             // A quick substring check. A name found only inside another entry still passes, and
             // the split below then removes only exact key matches.
-            if (!ExtraDetails.Contains(name))
+            if (ExtraDetails == null || !ExtraDetails.Contains(name))
                 return; // Not found
 
             var newDetails = ExtraDetails.Split('&').Where(x => x.Split('=')[0] != name).ToArray();
@@ -665,6 +665,9 @@ val.GetType(), typeof(IEnumerable<RelaxationMetricValue>), val));
 
         public bool IsExtraDetails(string name)
         {
+            if (this.ExtraDetails == null)
+                return false;
+
             string[] split = this.ExtraDetails.Split('&');
 
             foreach (var s in split)
