@@ -32,6 +32,8 @@ public class FerryTrainTests
         var m = Assert.Single(run.Of(EAlarm.AlRestInterruptTooLong));
         Assert.Equal("too_many_times", m.GetExtraDetails("type"));
         Assert.Equal("3", m.GetExtraDetails("count"));
+        // The refused third crossing breaks the rest, which then falls short of nine hours.
+        Assert.NotEmpty(run.Of(EAlarm.DaysRestTooShort));
 
         // The first crossing uses up the hour, so the second is refused.
         run = new Run(ERuleType.Eec).Days(1, "D270 R45 D270 W120 R200 W60~ R100 W10~ R90");

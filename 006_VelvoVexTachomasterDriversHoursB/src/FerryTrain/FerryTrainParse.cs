@@ -176,6 +176,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.src.FerryTrain
 				{
 					OnInfrinement_TooManyTimes( tModeEnd, InterruptCount + 1 );
 					interuptionAttemptedOutOfRange = true;
+					return false;
 				}
 
 
