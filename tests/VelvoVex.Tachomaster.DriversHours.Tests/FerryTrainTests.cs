@@ -80,5 +80,11 @@ public class FerryTrainTests
         Assert.Equal(7, blocked.MemCode);
         Assert.Equal(t.AddHours(16), Assert.Single(dh.FerryTrainOnsetItems, i => i.FerryEvent == DailyRestInterruption.EEvent.start).T);
         Assert.Empty(dh.GetAlarms());
+
+        // The rest at 10:00 shares its time with the next record, so it has no length; the rest
+        // from 12:00 still opens a candidate.
+        acts = new List<IDrivingData> { new SmallAct(EDrive.Rest, t), new SmallAct(EDrive.Drive, t.AddHours(2)), new SmallAct(EDrive.Rest, t.AddHours(4)),
+            new SmallAct(EDrive.Drive, t.AddHours(4)), new SmallAct(EDrive.Rest, t.AddHours(6)), new SmallAct(EDrive.Drive, t.AddHours(19)) };
+        Assert.Equal(t.AddHours(6), Assert.Single(ParseActsToCandidateInterruptableDaileyRest.Parse(acts)).TStart);
     }
 }

@@ -131,7 +131,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.src.FerryTrain
 						}
 						foreach (var item in itemso) {
 							if (itemPrev != null) {
-								mins = _htRestLength[itemPrev.T];
+								_htRestLength.TryGetValue(itemPrev.T, out mins);
 								if (itemPrev.T.AddMinutes(mins) >= item.T) {
 									minsPrev += mins;
 								}
@@ -143,7 +143,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.src.FerryTrain
 							itemPrev = item;
 						}
 						if (itemPrev != null) {
-							mins = _htRestLength[itemPrev.T];
+							_htRestLength.TryGetValue(itemPrev.T, out mins);
 							update_found_three_hours();
 						}
 						return foundThreeHours;
