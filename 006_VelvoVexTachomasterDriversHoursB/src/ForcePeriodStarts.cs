@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace VelvoVex.Tachomaster.DriversHours.Base.src
 {
     /// <summary>
-    /// Period start times. They are sorted once, lazily, on first enumeration.
+    /// Period start times. They are sorted lazily, on enumeration or search after a change.
     /// </summary>
     public class ForcePeriodStarts : IEnumerable<DateTime>
     {
@@ -19,6 +19,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.src
         public void Add(DateTime periodStart)
         {
             _periodStartEvents.Add(periodStart);
+            _sorted = false;
         }
 
         /// <summary>
@@ -32,6 +33,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.src
 
             // BinarySearch requires ascending order. On a miss, ~ix is the index of the first
             // entry after dt0, so dt0 itself counts when it matches exactly.
+            Sort();
             var ix = _periodStartEvents.BinarySearch(dt0);
 
             if (ix < 0)

@@ -73,6 +73,12 @@ public class EuRulesTests
         Assert.Equal(EAlarm.AlCompulsoryPeriodRestDue, m.Code);
         Assert.Equal("30", m.GetExtraDetails("rest"));
         Assert.Equal(Run.At(0, 11, 10), run.Periods.Last().TStart);
+
+        // A start added out of order counts too: from 07:00 the driving stays within 4 h 30.
+        fps.Add(Run.At(0, 7));
+        run = new Run(ERuleType.Eec, null, fps).Days(1, "D150 R30 D150 R20 D60");
+        Assert.Empty(run.Alarms);
+        Assert.Equal(Run.At(0, 7), run.Periods[0].TStart);
     }
 
     [Fact]
