@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 
 namespace System {
     /// <summary>
@@ -59,7 +60,7 @@ namespace System {
         {
             // The Z is written as literal text and nothing is converted here, so t must already be
             // UTC for the result to hold.
-            return t.ToString("yyyy-MM-ddTHH:mm:ssZ");
+            return t.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
         }
         [DebuggerStepThrough]
         public static string MyDt(this DateTime? t)
