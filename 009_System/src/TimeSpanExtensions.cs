@@ -70,9 +70,9 @@ namespace System
         {
             // This cast throws OverflowException when d is outside the int range.
             int intPart = (int)d;
-            // The day fraction is held in float, and the seconds are truncated. Example: 1.5 gives
+            // The day fraction is held in decimal, and the seconds are truncated. Example: 1.5 gives
             // 1 day plus 43200 seconds, which is 1 day 12h.
-            float reststd = (float)(float)(d - intPart);
+            decimal reststd = d - intPart;
             reststd *= 24 * 60 * 60;
             return new TimeSpan(intPart, 0, 0, (int)(reststd));
         }
