@@ -81,7 +81,10 @@ namespace VelvoVex.Data.DataClients.Lib
                 sqlLog.ExecNon(sql);
                 // LastInsertID is the rec_id of the row just inserted. It is kept so that the next
                 // attempt's outcome can update this same row.
-                _threadExceptionRecordIds.Add(Thread.CurrentThread.ManagedThreadId, sqlLog.LastInsertID);
+                lock (_threadExceptionRecordIds)
+                {
+                    _threadExceptionRecordIds.Add(Thread.CurrentThread.ManagedThreadId, sqlLog.LastInsertID);
+                }
                 // A successful insert clears any earlier logging error on the exception.
                 ex.LoggingErrorMessage = null;
             }
@@ -112,7 +115,7 @@ namespace VelvoVex.Data.DataClients.Lib
             // The levelsBack of 1 skips this method, so the "caught by" trace starts at its
             // caller.
             string stackTrace = GetMySqlCommandStackTrace(ex, 1);
-            MySqlExceptionBase returnException = GetExceptionInternal(messageToLog, stackTrace, GetCallingMethod(), tableName, string.Empty, string.Empty);
+            MySqlExceptionBase returnException = GetExceptionInternal(messageToLog ?? ex.Message, stackTrace, GetCallingMethod(), tableName, string.Empty, string.Empty);
             return returnException;
         }
 
@@ -200,11 +203,11 @@ namespace VelvoVex.Data.DataClients.Lib
 
             // The row is updated only when attempt > 1, meaning at least one logged failure came
             // before this success.
-            if (attempt > 1 && _threadExceptionRecordIds.ContainsKey(Thread.CurrentThread.ManagedThreadId) &&
+            if (attempt > 1 && HasRecordId() &&
                     sqlLog.ExecScInt("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = " + SqlBase.esc(sqlLog.Database) + " AND table_name = " + SqlBase.esc(LogTableName)) > 0)
             {
                 // this exception was logged, so mark it as retry_success
-                int id = (int)_threadExceptionRecordIds[Thread.CurrentThread.ManagedThreadId];
+                int id = (int)GetRecordId();
                 using (IRtMySqlDataReader rdr = sqlLog.Exec("SELECT rec_id, server, t, attempt, status, exception, message, stack_trace, additional " +
                         "FROM mysql_exceptions WHERE rec_id = " + id.ToString()))
                 {
@@ -232,7 +235,7 @@ namespace VelvoVex.Data.DataClients.Lib
 
                     // The entry is removed whether or not the row changed, so the next Handle on
                     // this thread can Add again.
-                    _threadExceptionRecordIds.Remove(Thread.CurrentThread.ManagedThreadId);
+                    RemoveRecordId();
                 }
             }
         }
@@ -242,10 +245,10 @@ namespace VelvoVex.Data.DataClients.Lib
         /// <param name="sqlLog">SQL connection to the log database.</param>
         public static void MarkRetryError(int attempt, ISql sqlLog)
         {
-            if (_threadExceptionRecordIds.ContainsKey(Thread.CurrentThread.ManagedThreadId) &&
+            if (HasRecordId() &&
                     sqlLog.ExecScInt("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = " + SqlBase.esc(sqlLog.Database) + " AND table_name = " + SqlBase.esc(LogTableName)) > 0)
             {
-                int id = (int)_threadExceptionRecordIds[Thread.CurrentThread.ManagedThreadId];
+                int id = (int)GetRecordId();
                 // Rows with any status other than 'retry' are left as they are, including a final
                 // 'fail'.
                 if (attempt > 1 && sqlLog.ExecScString("SELECT status FROM mysql_exceptions WHERE rec_id = " + id.ToString()) == "retry")
@@ -257,7 +260,7 @@ namespace VelvoVex.Data.DataClients.Lib
 
                 // The entry is removed even when no update happened, so this thread starts with no
                 // pending record.
-                _threadExceptionRecordIds.Remove(Thread.CurrentThread.ManagedThreadId);
+                RemoveRecordId();
             }
         }
 
@@ -266,10 +269,10 @@ namespace VelvoVex.Data.DataClients.Lib
         /// </summary>
         private static void MarkRetryFail(int attempt, ISql sqlLog)
         {
-            if (_threadExceptionRecordIds.ContainsKey(Thread.CurrentThread.ManagedThreadId) &&
+            if (HasRecordId() &&
                     sqlLog.ExecScInt("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = " + SqlBase.esc(sqlLog.Database) + " AND table_name = " + SqlBase.esc(LogTableName)) > 0)
             {
-                int id = (int)_threadExceptionRecordIds[Thread.CurrentThread.ManagedThreadId];
+                int id = (int)GetRecordId();
                 // Only a row still in 'retry' is downgraded to 'retry_fail', and only from the
                 // second attempt on.
                 if (attempt > 1 && sqlLog.ExecScString("SELECT status FROM mysql_exceptions WHERE rec_id = " + id.ToString()) == "retry")
@@ -280,6 +283,30 @@ namespace VelvoVex.Data.DataClients.Lib
                 }
 
                 // Removal here leaves the key free for the Add in Handle.
+                RemoveRecordId();
+            }
+        }
+
+        private static bool HasRecordId()
+        {
+            lock (_threadExceptionRecordIds)
+            {
+                return _threadExceptionRecordIds.ContainsKey(Thread.CurrentThread.ManagedThreadId);
+            }
+        }
+
+        private static long GetRecordId()
+        {
+            lock (_threadExceptionRecordIds)
+            {
+                return _threadExceptionRecordIds[Thread.CurrentThread.ManagedThreadId];
+            }
+        }
+
+        private static void RemoveRecordId()
+        {
+            lock (_threadExceptionRecordIds)
+            {
                 _threadExceptionRecordIds.Remove(Thread.CurrentThread.ManagedThreadId);
             }
         }
@@ -345,7 +372,7 @@ namespace VelvoVex.Data.DataClients.Lib
                 {
                     sb.Append(", ");
                 }
-                sb.Append(command.Parameters[i].ParameterName + "=" + command.Parameters[i].Value.ToString());
+                sb.Append(command.Parameters[i].ParameterName + "=" + (command.Parameters[i].Value == null ? "NULL" : command.Parameters[i].Value.ToString()));
             }
             sb.AppendLine(")");
             sb.AppendLine();
