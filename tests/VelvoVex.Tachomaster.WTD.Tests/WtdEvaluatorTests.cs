@@ -55,6 +55,8 @@ public class WtdEvaluatorTests
 
         var ib = Assert.IsType<InsufficientBreak>(Assert.Single(result.Infringements));
         Assert.Equal((400, 15, 1, 2, 30), (ib.WorkMinutes, ib.BreakMinutes, ib.ValidBreaks, ib.ShortBreaks, ib.RequiredBreakMinutes));
+        // The day's break total counts each part once.
+        Assert.Equal(15, Assert.Single(result.DailyTotals).BreakMinutes);
     }
 
     [Fact]

@@ -88,6 +88,7 @@ internal static class InsufficientBreakCheck
                     }
 
                     last = period;
+                    var ownLength = act.Length;
 
                     // Short breaks in a row merge, and the merged act becomes prior. With a valid
                     // length of 15, breaks of 5, 5 and 5 reach 15 on the third, which adds 15.
@@ -115,10 +116,10 @@ internal static class InsufficientBreakCheck
                     }
 
                     // Rests counted as breaks stay out of the breakdown, and merged breaks enter
-                    // it at their combined length.
+                    // it one part at a time, each at its own length.
                     if (!assumed)
                     {
-                        breakdown.AddBreak(act.T, act.Length);
+                        breakdown.AddBreak(act.T, ownLength);
                     }
 
                     // Every break act adds an entry, so the short parts of a merged break also
