@@ -31,9 +31,9 @@ public static class WtdRange
             fromUtc = straddling.StartUtc;
         }
 
-        // This is the midnight that begins To. A period crossing it moves To to that period's end
+        // This is the midnight that ends To. A period crossing it moves To to that period's end
         // date.
-        var toUtc = to.ToDateTime(TimeOnly.MinValue, DateTimeKind.Utc);
+        var toUtc = to.AddDays(1).ToDateTime(TimeOnly.MinValue, DateTimeKind.Utc);
         var responsible = periods.FirstOrDefault(s => s.StartUtc < toUtc && s.EndUtc > toUtc);
         if (responsible is not null)
         {

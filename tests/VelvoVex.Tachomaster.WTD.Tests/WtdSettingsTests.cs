@@ -56,5 +56,7 @@ public class WtdSettingsTests
         var duties = new[] { new WtdDutyPeriod(At(2024, 1, 13, 23), At(2024, 1, 15, 3)), new WtdDutyPeriod(At(2023, 12, 31, 22), At(2024, 1, 1, 6)) };
         Assert.Equal((At(2023, 12, 31, 22), new DateOnly(2024, 1, 15)), WtdRange.Rewind(new DateOnly(2024, 1, 10), new DateOnly(2024, 1, 14), duties));
         Assert.Equal((At(2024, 1, 1, 0), new DateOnly(2024, 1, 14)), WtdRange.Rewind(new DateOnly(2024, 1, 10), new DateOnly(2024, 1, 14), []));
+        // A duty from the evening of To past its midnight moves To to the day it ends.
+        Assert.Equal(new DateOnly(2024, 1, 15), WtdRange.Rewind(new DateOnly(2024, 1, 10), new DateOnly(2024, 1, 14), [new WtdDutyPeriod(At(2024, 1, 14, 20), At(2024, 1, 15, 4))]).To);
     }
 }
