@@ -571,7 +571,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
 
         public void AddExtraDetail_date(string name, DateTime val)
         {
-            if (this.ExtraDetails != String.Empty)
+            if (!string.IsNullOrEmpty(this.ExtraDetails))
                 this.ExtraDetails += "&";
 
             this.ExtraDetails += String.Format("{0}={1}", name, val.ToString("yyMMdd"));
