@@ -110,6 +110,10 @@ public static class RtConvert
             }
             sb.Append(id.RecId);
         }
+        if (sb.Length == 0)
+        {
+            sb.Append("(NULL");
+        }
         sb.Append(")");
 
         return sb.ToString();
