@@ -14,7 +14,7 @@ public static class MemberCardCache
     {
       // The "_" in the prefix keeps Clear(1) from removing member 12's keys: "12_X" does not start
       // with "1_".
-      var keys = _ht.Keys.Where(x => x.StartsWith(memCode + "_"));
+      var keys = _ht.Keys.Where(x => x.StartsWith(memCode + "_")).ToList();
       foreach (var x in keys)
       {
         _ht.Remove(x);

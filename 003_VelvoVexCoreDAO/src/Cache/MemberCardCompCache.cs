@@ -13,7 +13,7 @@ public static class MemberCardCompCache
     lock (_ht)
     {
       // The "_" in the prefix keeps company "AB" from clearing the keys of company "ABC".
-      var keys = _ht.Keys.Where(x => x.StartsWith(compCode + "_"));
+      var keys = _ht.Keys.Where(x => x.StartsWith(compCode + "_")).ToList();
       foreach (var x in keys)
       {
         _ht.Remove(x);

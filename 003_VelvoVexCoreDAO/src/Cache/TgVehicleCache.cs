@@ -95,7 +95,7 @@ namespace VelvoVex.Core.DAO.Cache
         public static void Clear(string compCode)
         {
             lock (_lock)
-                foreach (string k in _htVehCode.Keys.Where(x => x.StartsWith(compCode)))
+                foreach (string k in _htVehCode.Keys.Where(x => x.StartsWith(compCode)).ToList())
                     _htVehCode.Remove(k);
         }
 
