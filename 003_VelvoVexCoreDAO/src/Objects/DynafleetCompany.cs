@@ -61,7 +61,7 @@ namespace VelvoVex.Core.DAO.Objects
                 CompCode,
                 IsLive,
                 Username,
-                Pass,
+                string.IsNullOrEmpty(Pass) ? Pass : "****",
                 LastRun.MyDt(),
                 LastRunEnd.MyDt(),
                 TotalRuns,

@@ -201,7 +201,7 @@ namespace VelvoVex.Core.DAO.Objects
 
         public override string ToString()
         {
-            return $"[FleetboardCompany Id='{Id}' CompCode='{CompCode}' IsLive='{IsLive}' Username='{Username}' Pass='{Pass}' FleetName='{FleetName}' LastRun='{LastRun.MyDt()}' TotalRuns='{TotalRuns}' InError='{InError}' LastError='{LastError}' LastDriverPaCount='{LastDriverPaCount}' IsLivePa='{IsLivePa}' LastDrvierDownloadCount='{LastDrvierDownloadCount}' LastVuDownloadCount='{LastVuDownloadCount}' LastRunPa='{LastRunPa.MyDt()}' TotalRunsPa='{TotalRunsPa}' InErrorPa='{InErrorPa}' LastErrorPa='{LastErrorPa}' SummaryProcessedDate='{SummaryProcessedDate.MyDt()}' SummaryProcessedCount='{SummaryProcessedCount}' ]";
+            return $"[FleetboardCompany Id='{Id}' CompCode='{CompCode}' IsLive='{IsLive}' Username='{Username}' Pass='{(string.IsNullOrEmpty(Pass) ? Pass : "****")}' FleetName='{FleetName}' LastRun='{LastRun.MyDt()}' TotalRuns='{TotalRuns}' InError='{InError}' LastError='{LastError}' LastDriverPaCount='{LastDriverPaCount}' IsLivePa='{IsLivePa}' LastDrvierDownloadCount='{LastDrvierDownloadCount}' LastVuDownloadCount='{LastVuDownloadCount}' LastRunPa='{LastRunPa.MyDt()}' TotalRunsPa='{TotalRunsPa}' InErrorPa='{InErrorPa}' LastErrorPa='{LastErrorPa}' SummaryProcessedDate='{SummaryProcessedDate.MyDt()}' SummaryProcessedCount='{SummaryProcessedCount}' ]";
         }
 
         public string ToString_PrimaryKey()

@@ -84,7 +84,7 @@ namespace VelvoVex.Core.DAO.Objects
 		[DebuggerStepThrough]
 		public override string ToString()
 		{
-			return $"[{nameof(TransicsCompany)} Id='{Id}' CompCode='{CompCode}' IsLive='{IsLive}' Dispatcher='{Dispatcher}' Integrator='{Integrator}' SystemNr='{SystemNr}' Password='{Password}' LastRun='{LastRun.MyDt()}' TotalRuns='{TotalRuns}' InError='{InError}' LastError='{LastError}' LastDriverDownloadCount='{LastDriverDownloadCount}' LastVuDownloadCount='{LastVuDownloadCount}' ]";
+			return $"[{nameof(TransicsCompany)} Id='{Id}' CompCode='{CompCode}' IsLive='{IsLive}' Dispatcher='{Dispatcher}' Integrator='{Integrator}' SystemNr='{SystemNr}' Password='{(string.IsNullOrEmpty(Password) ? Password : "****")}' LastRun='{LastRun.MyDt()}' TotalRuns='{TotalRuns}' InError='{InError}' LastError='{LastError}' LastDriverDownloadCount='{LastDriverDownloadCount}' LastVuDownloadCount='{LastVuDownloadCount}' ]";
 		}
 
 		#endregion //ToString

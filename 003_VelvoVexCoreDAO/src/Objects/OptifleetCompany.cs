@@ -68,7 +68,7 @@ namespace VelvoVex.Core.DAO.Objects {
 
 		public override string ToString() {
 			// Created and Updated are left out of this text.
-			return $"[OptifleetCompany Id='{Id}' CompCode='{CompCode}' IsLive='{IsLive}' Username='{Username}' Pass='{Pass}' LastRun='{LastRun.MyDt()}' TotalRuns='{TotalRuns}' InError='{InError}' LastError='{LastError}' LastDriverDownloadCount='{LastDriverDownloadCount}' LastVuDownloadCount='{LastVuDownloadCount}' ]";
+			return $"[OptifleetCompany Id='{Id}' CompCode='{CompCode}' IsLive='{IsLive}' Username='{Username}' Pass='{(string.IsNullOrEmpty(Pass) ? Pass : "****")}' LastRun='{LastRun.MyDt()}' TotalRuns='{TotalRuns}' InError='{InError}' LastError='{LastError}' LastDriverDownloadCount='{LastDriverDownloadCount}' LastVuDownloadCount='{LastVuDownloadCount}' ]";
 		}
 
 		public string ToString_PrimaryKey() {
