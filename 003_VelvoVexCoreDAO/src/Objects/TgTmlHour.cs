@@ -226,7 +226,7 @@ namespace VelvoVex.Core.DAO.Objects
             // Insert
             sqlPar.ExecNon(query);
             // Id is kept so that later InsertOrUpdate calls on this object go to Update.
-            Id = (int)sqlPar.LastInsertID;
+            Id = sqlPar.LastInsertID;
         }
 
 

@@ -481,7 +481,7 @@ namespace VelvoVex.Core.DAO.Objects
             var query = SqlAtt.GetInsertQuery(this, false);
             sql.ExecNon(query);
             // Update the ID to correspond to that of the database.
-            Id = (Int32)sql.LastInsertID;
+            Id = sql.LastInsertID;
             return query;
         }
 
