@@ -2,6 +2,7 @@ using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace VelvoVex.Core.DAO.Objects
@@ -97,7 +98,7 @@ namespace VelvoVex.Core.DAO.Objects
 				//value has changed, we need to update it!
 				this.Points = points.Value;
 
-				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.ToString () + " WHERE stage_id = " + this.StageId.ToString () +
+				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.Value.ToString (CultureInfo.InvariantCulture) + " WHERE stage_id = " + this.StageId.ToString () +
 					" AND code = " + sqlMain.Esc (Code) +
 					" AND source = '" + Source.ToString () + "'");
 			}
@@ -124,7 +125,7 @@ namespace VelvoVex.Core.DAO.Objects
 				this.Points = points.Value;
 				// The UPDATE also matches source, so a row with the same stage and code but
 				// another source is left alone.
-				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.ToString () + " WHERE stage_id = " + this.StageId.ToString () +
+				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.Value.ToString (CultureInfo.InvariantCulture) + " WHERE stage_id = " + this.StageId.ToString () +
 					" AND code = " + sqlMain.Esc (this.Code) +
 					" AND source = '" + Source.ToString () + "'");
 				return;
@@ -142,7 +143,7 @@ namespace VelvoVex.Core.DAO.Objects
 			if (points != null) {
 				//this is the standard code which we should follow
 				this.Points = points.Value;
-				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.ToString () + " WHERE stage_id = " + this.StageId.ToString () +
+				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.Value.ToString (CultureInfo.InvariantCulture) + " WHERE stage_id = " + this.StageId.ToString () +
 					" AND code = " + sqlMain.Esc (this.Code) +
 					" AND source = '" + Source.ToString () + "'");
 				return;
@@ -168,7 +169,7 @@ namespace VelvoVex.Core.DAO.Objects
 			if (points != null) {
 				//this code specific to our company
 				this.Points = points.Value;
-				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.ToString () + " WHERE stage_id = " + this.StageId.ToString () +
+				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.Value.ToString (CultureInfo.InvariantCulture) + " WHERE stage_id = " + this.StageId.ToString () +
 					" AND code = " + sqlMain.Esc (this.Code) +
 					" AND source = '" + Source.ToString () + "'");
 				return;
@@ -186,7 +187,7 @@ namespace VelvoVex.Core.DAO.Objects
 			if (points != null) {
 				//this is the standard code which we should follow
 				this.Points = points.Value;
-				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.ToString () + " WHERE stage_id = " + this.StageId.ToString () +
+				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.Value.ToString (CultureInfo.InvariantCulture) + " WHERE stage_id = " + this.StageId.ToString () +
 					" AND code = " + sqlMain.Esc (this.Code) +
 					" AND source = '" + Source.ToString () + "'");
 				return;
