@@ -973,12 +973,13 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
                 return false;
             }
 
+            byte[]? gen1Data;
             byte[]? gen2Data;
 
             try
             {
-                var bytes = _driverSmartCard.ReadCard(_smartCardReader, TachoDirectory, out _, true);
-                cardDataGen1.AddRange(bytes);
+                gen1Data = _driverSmartCard.ReadCard(_smartCardReader, TachoDirectory, out _, true);
+                cardDataGen1.AddRange(gen1Data);
 
                 // Start building full Gen1+Gen2 data
                 cardData.AddRange(cardDataGen1);
@@ -1005,7 +1006,7 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
             // Image completeness check (log only).
             LogImageCompleteness(cardData.ToArray(), isGen2: true);
 
-            if (!IsCardReadComplete(cardDataGen1.ToArray(), gen2Data, isGen2: true))
+            if (!IsCardReadComplete(gen1Data, gen2Data, isGen2: true))
             {
                 SendCardReadIncomplete();
                 return false;
