@@ -571,7 +571,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
 
         public void AddExtraDetail_date(string name, DateTime val)
         {
-            if (this.ExtraDetails != String.Empty)
+            if (!string.IsNullOrEmpty(this.ExtraDetails))
                 this.ExtraDetails += "&";
 
             this.ExtraDetails += String.Format("{0}={1}", name, val.ToString("yyMMdd"));
@@ -626,7 +626,7 @@ val.GetType(), typeof(IEnumerable<RelaxationMetricValue>), val));
         {
             // A quick substring check. A name found only inside another entry still passes, and
             // the split below then removes only exact key matches.
-            if (!ExtraDetails.Contains(name))
+            if (ExtraDetails == null || !ExtraDetails.Contains(name))
                 return; // Not found
 
             var newDetails = ExtraDetails.Split('&').Where(x => x.Split('=')[0] != name).ToArray();
@@ -665,6 +665,9 @@ val.GetType(), typeof(IEnumerable<RelaxationMetricValue>), val));
 
         public bool IsExtraDetails(string name)
         {
+            if (this.ExtraDetails == null)
+                return false;
+
             string[] split = this.ExtraDetails.Split('&');
 
             foreach (var s in split)

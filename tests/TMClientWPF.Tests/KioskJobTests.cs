@@ -251,6 +251,20 @@ public class KioskJobTests
 
     // Job 3: visitors.
     [Fact]
+    public void Ending_a_break_taken_out_of_office_goes_back_to_working_out_of_office()
+    {
+        using var kiosk = new Kiosk(_ => Status(HttpStatusCode.NotFound));
+        var detail = kiosk.Add(new KioskEmployeeDetailViewModel(kiosk.Register, kiosk.DisplayTime));
+        kiosk.Register.SelectedEmployee = new KioskRegisterEmployee { MemCode = 12, FullName = "Ann Lee", SignInStatus = SignInStatus.OnBreakOutOfOffice };
+        WeakReferenceMessenger.Default.Send(new KioskNavigationMessage(KioskScreen.Detail, "test"));
+        Assert.Equal("End Break", detail.BreakButtonLabel);
+
+        detail.SelectBreakActionCommand.Execute(null);
+
+        Assert.Equal(SignInStatus.WorkingOutOfOffice, kiosk.Register.PendingSignInStatus);
+    }
+
+    [Fact]
     public async Task Expected_and_walk_in_visitors_sign_in_and_out()
     {
         using var kiosk = new Kiosk(r => Path(r) switch
@@ -283,6 +297,17 @@ public class KioskJobTests
         Assert.Contains("\"peopleId\":5,\"direction\":\"in\"", sent[0]);
         Assert.Contains("/register/AddVisitor {\"compCode\":\"C1\",\"name\":\"Walt Reed\",\"company\":\"Acme\"}", sent[1]);
         Assert.Contains("\"peopleId\":9,\"direction\":\"out\"", sent[2]);
+    }
+
+    [Fact]
+    public async Task A_visitor_signed_in_twice_today_still_shows_as_booked_in()
+    {
+        using var kiosk = new Kiosk(_ => Status(HttpStatusCode.NotFound));
+        var vera = new KioskExpectedVisitor { PeopleId = 5, Name = "Vera Stone", Company = "Acme" };
+        await kiosk.Visitors.SignInAsync(vera);
+        await kiosk.Visitors.SignInAsync(vera);
+
+        Assert.Contains(await kiosk.Visitors.GetBookedInVisitorsAsync([vera]), v => v.PeopleId == 5);
     }
 
     // Job 4: site register and fire roll (the printed sheet is a WPF FlowDocument).

@@ -37,7 +37,7 @@ public class BiRecordTests : IClassFixture<TestDb>
         using var sql = _db.Open();
 
         Assert.False(MaintenanceFlag.AreWeOnMaintenance(sql, null, false, false));
-        _db.Exec("INSERT INTO registry (key_name, value) VALUES ('rt/maintenance_flag', '0')");
+        _db.Exec("INSERT INTO registry (key_name, value) VALUES ('rt/maintenance_flag', '1')");
         Assert.True(MaintenanceFlag.AreWeOnMaintenance(sql, null, false, false));
 
         WriteImgLocationCache.Clear();
@@ -82,6 +82,8 @@ public class BiRecordTests : IClassFixture<TestDb>
         Assert.Equal(1, sql.ExecScInt("SELECT COUNT(*) FROM parser_pos"));
         ParserPosManager.Delete(sql, pos);
         Assert.Equal(0, sql.ExecScInt("SELECT COUNT(*) FROM parser_pos"));
+        ParserPosManager.SetPosition(sql, pos);
+        Assert.Equal(10, sql.ExecScInt("SELECT end_last_parse_value FROM parser_pos WHERE module = 'mod'"));
     }
 
     [Fact]
@@ -103,6 +105,8 @@ public class BiRecordTests : IClassFixture<TestDb>
         Assert.Equal(new DateTime(2024, 2, 14), RtLifeTime.Add(t, "2w"));
         Assert.Equal(t.AddHours(36), RtLifeTime.Add(t, "36H"));
         Assert.Equal(DateTime.MaxValue, RtLifeTime.Add(t, "1i"));
+        Assert.Equal(DateTime.MaxValue, RtLifeTime.Add(t, new RtLifeTime(TimeSpan.MaxValue).LifeTime));
+        Assert.Equal(t.AddDays(2), new RtLifeTime(TimeSpan.FromDays(2)).Add(t));
         Assert.Throws<Exception>(() => RtLifeTime.Add(t, "xd"));
         Assert.Equal(("3d", "90M", "i"), (new RtLifeTime(TimeSpan.FromDays(3)).LifeTime, new RtLifeTime(TimeSpan.FromMinutes(90)).LifeTime, new RtLifeTime(TimeSpan.MaxValue).LifeTime));
 

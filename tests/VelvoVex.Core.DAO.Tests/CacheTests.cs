@@ -128,6 +128,7 @@ public class CacheTests : IClassFixture<TestDb>
         Assert.Equal(new[] { 11, 12 }, RkMetricItemProfileTemporalCache.GetTemporalAt(sql, 7, Mar.AddDays(1)).Select(x => x.MetricItemId).Order());
         Assert.Equal(8, RkMetricItemProfileTemporalCache.GetTemporalAt(sql, 7, Jun.AddDays(1)).Single(x => x.MetricItemId == 11).Points);
         Assert.Equal(new[] { 12 }, RkMetricItemProfileTemporalCache.GetTemporalAt(sql, 7, Sep.AddDays(1)).Select(x => x.MetricItemId));
+        Assert.Equal(5, RkMetricItemProfileTemporalCache.GetTemporalAt_ByItem(sql, 7, Jun.AddHours(-1), 11)!.Points);
 
         var day = new DateTime(2024, 5, 10);
         Assert.True(TgEmployMapTemporalCache.IsEmployed_FormalLogic(sql, 601, day, day, day.AddDays(1)));
@@ -145,7 +146,7 @@ public class CacheTests : IClassFixture<TestDb>
             "INSERT INTO tg_card_comp (card_no, comp_code, mem_code) VALUES ('ECCARD', 'EC1', 801)",
             "INSERT INTO employment_parsed (mem_code, comp_code, start_date, finish_date) VALUES (801, 'EC1', '2024-01-01', '2024-02-29'), (801, 'EC1', '2024-04-01', NULL)",
             "INSERT INTO tg_employ_map_p (mem_code, t, is_set) VALUES (801, '2024-05-02', 1), (801, '2024-05-04', 0)",
-            "INSERT INTO tg_site_hist (mem_code, t, site) VALUES (801, '2024-05-01 10:00', 4), (801, '2024-05-03 08:00', 5)",
+            "INSERT INTO tg_site_hist (mem_code, t, site) VALUES (801, '2024-05-01 10:00', 4), (801, '2024-05-03 06:00', 4), (801, '2024-05-03 08:00', 5)",
             "INSERT INTO registry (key_name, value) VALUES ('/tg/archive/threshold', '2023-01-01')");
         using var sql = _db.Open();
 
@@ -179,6 +180,8 @@ public class CacheTests : IClassFixture<TestDb>
         Assert.Equal(4, hist.Get(new DateTime(2024, 5, 2, 12, 0, 0)));
         Assert.Equal(5, hist.Get(new DateTime(2024, 5, 3, 9, 0, 0)));
         Assert.Throws<DateOutsideCacheException>(() => hist.Get(new DateTime(2024, 5, 1)));
+        // The record before the start and the first change both fall on the start day.
+        Assert.Equal(5, new MemberSiteHist(sql, sql, 801, new DateTime(2024, 5, 3, 7, 0, 0)).GetAllForDay(new DateTime(2024, 5, 4)).Single().SiteNo);
         Assert.Equal(3, MemberSiteHist.GetSingle(sql, sql, new DateTime(2024, 5, 1, 9, 0, 0), 801));
         Assert.Equal(4, MemberSiteHist.GetSingle(sql, sql, new DateTime(2024, 5, 2), 801));
     }
@@ -220,6 +223,7 @@ public class CacheTests : IClassFixture<TestDb>
         var vehicles = new VehicleCacheCollection(sql, sql, new DateTime(2024, 5, 1), 850, null, "VC");
         Assert.Equal(("VC1", "VC2", ""), (vehicles.GetIncFinalTime(new DateTime(2024, 5, 1, 10, 0, 0)), vehicles.GetIncFinalTime(new DateTime(2024, 5, 1, 14, 0, 0)), vehicles.GetIncFinalTime(new DateTime(2024, 5, 1, 12, 30, 0))));
         Assert.Equal(2, vehicles.GetVehicleDataWithinTimeRange(new DateTime(2024, 5, 1), new DateTime(2024, 5, 1, 23, 59, 0)).Count);
+        Assert.Equal("VC1", vehicles.VcTgVuLog.GetPeriodWithLatestBeginBetween(new DateTime(2024, 5, 1, 7, 0, 0), new DateTime(2024, 5, 1, 9, 0, 0))?.VehCode);
 
         Assert.True(EmploymentMap_WithStorySum_Cache.Get(sql, 850, new DateTime(2024, 5, 1)));
         Assert.False(EmploymentMap_WithStorySum_Cache.Get(sql, 850, new DateTime(2024, 5, 2)));

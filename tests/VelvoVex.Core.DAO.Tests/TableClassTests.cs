@@ -97,6 +97,44 @@ public class TableClassTests : IClassFixture<TestDb>
         Assert.Null(RkProfile.Select(sql, 9));
     }
 
+    [Fact]
+    public void StoryMpSelectKeepsTheRowsKey()
+    {
+        _db.Create("tg_story_mp");
+        _db.Exec("INSERT INTO tg_story_mp (rec_id, comp_code, mem_code, rec_type, t, c1, c2, c3, c4, c6, c8) VALUES (7, 'SM1', 1, 'act', '2024-03-04', 0, 0, 0, 0, 0, 0)");
+        using var sql = _db.Open();
+        Assert.Equal(7UL, TgStoryMp.Select(sql, 7).RecId);
+    }
+
+    [Fact]
+    public void AccessRightUpdateChangesOnlyItsOwnRow()
+    {
+        _db.Create("ws_access_control");
+        using var sql = _db.Open();
+        new WsAccessControl("L1", "falcon", false, false, T0, T0).Insert(sql);
+        new WsAccessControl("L1", "predrive", false, false, T0, T0).Insert(sql);
+        new WsAccessControl("L1", "falcon", true, true, T0, T0).Update(sql);
+        Assert.True(WsAccessControl.Select(sql, "L1", "falcon").AccessWrite);
+        Assert.False(WsAccessControl.Select(sql, "L1", "predrive").AccessWrite);
+    }
+
+    [Fact]
+    public void QualityOfMissesAloneIsZeroPercent()
+    {
+        var q = new TgTmlQualitySummaryVeh("Q1", "AB12CDE", T0, ESummaryPeriod.day, "T1");
+        q.AddStats(0, 4);
+        Assert.Equal(0m, q.PercentHit);
+    }
+
+    [Fact]
+    public void SpeedMinuteInsertStoresItsKey()
+    {
+        _db.Create("tg_vu_speed_min_new");
+        using var sql = _db.Open();
+        new TgVuSpeedMinNew("SP1", "AB12CDE", T0, 80, 0, 50f, 2f, new byte[] { 1 }, 0, null, null).Insert(sql);
+        Assert.NotNull(TgVuSpeedMinNew.Select(sql, "SP1", "AB12CDE", T0));
+    }
+
     /// <summary>
     /// In a database of its own. A blank object of a class whose enum has no members can't give
     /// its text (README); InnoDB's strict mode is off, as tg_vehicle_audit's many VARCHAR(255)

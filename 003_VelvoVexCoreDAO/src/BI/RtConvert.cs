@@ -57,6 +57,10 @@ public static class RtConvert
             }
             sb.Append(id);
         }
+        if (sb.Length == 0)
+        {
+            sb.Append("(NULL");
+        }
         sb.Append(")");
 
         return sb.ToString();
@@ -81,6 +85,10 @@ public static class RtConvert
                 sb.Append(link.Id!);
             }
         }
+        if (sb.Length == 0)
+        {
+            sb.Append("(NULL");
+        }
         sb.Append(")");
 
         return sb.ToString();
@@ -101,6 +109,10 @@ public static class RtConvert
                 sb.Append(",");
             }
             sb.Append(id.RecId);
+        }
+        if (sb.Length == 0)
+        {
+            sb.Append("(NULL");
         }
         sb.Append(")");
 

@@ -2,6 +2,7 @@ using VelvoVex.Data.DataClients.Interface;
 using VelvoVex.Data.DataClients.MySqlConnector;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace VelvoVex.Core.DAO.Objects
@@ -84,14 +85,20 @@ namespace VelvoVex.Core.DAO.Objects
 				codeFixed = Code.Substring (2);
 
 			string query = "SELECT default_pts FROM tg_manual_inf_warn WHERE code = " + sqlMain.Esc (codeFixed); //exclude MI from manual infringements
-			decimal? points = sqlMain.ExecScDecimal (query);
+			// A code missing from tg_manual_inf_warn leaves points null, so Points and the row stay
+			// unchanged.
+			decimal? points = null;
+			using (IRtMySqlDataReader dr = sqlMain.Exec (query)) {
+				if (dr.Read ())
+					points = dr.GetDecimalN (0);
+			}
 
 			// The database is written only when the looked-up points differ from the held value.
-			if (points != Points) {
+			if (points != null && points.Value != Points) {
 				//value has changed, we need to update it!
 				this.Points = points.Value;
 
-				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.ToString () + " WHERE stage_id = " + this.StageId.ToString () +
+				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.Value.ToString (CultureInfo.InvariantCulture) + " WHERE stage_id = " + this.StageId.ToString () +
 					" AND code = " + sqlMain.Esc (Code) +
 					" AND source = '" + Source.ToString () + "'");
 			}
@@ -118,7 +125,7 @@ namespace VelvoVex.Core.DAO.Objects
 				this.Points = points.Value;
 				// The UPDATE also matches source, so a row with the same stage and code but
 				// another source is left alone.
-				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.ToString () + " WHERE stage_id = " + this.StageId.ToString () +
+				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.Value.ToString (CultureInfo.InvariantCulture) + " WHERE stage_id = " + this.StageId.ToString () +
 					" AND code = " + sqlMain.Esc (this.Code) +
 					" AND source = '" + Source.ToString () + "'");
 				return;
@@ -136,7 +143,7 @@ namespace VelvoVex.Core.DAO.Objects
 			if (points != null) {
 				//this is the standard code which we should follow
 				this.Points = points.Value;
-				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.ToString () + " WHERE stage_id = " + this.StageId.ToString () +
+				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.Value.ToString (CultureInfo.InvariantCulture) + " WHERE stage_id = " + this.StageId.ToString () +
 					" AND code = " + sqlMain.Esc (this.Code) +
 					" AND source = '" + Source.ToString () + "'");
 				return;
@@ -162,7 +169,7 @@ namespace VelvoVex.Core.DAO.Objects
 			if (points != null) {
 				//this code specific to our company
 				this.Points = points.Value;
-				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.ToString () + " WHERE stage_id = " + this.StageId.ToString () +
+				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.Value.ToString (CultureInfo.InvariantCulture) + " WHERE stage_id = " + this.StageId.ToString () +
 					" AND code = " + sqlMain.Esc (this.Code) +
 					" AND source = '" + Source.ToString () + "'");
 				return;
@@ -180,7 +187,7 @@ namespace VelvoVex.Core.DAO.Objects
 			if (points != null) {
 				//this is the standard code which we should follow
 				this.Points = points.Value;
-				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.ToString () + " WHERE stage_id = " + this.StageId.ToString () +
+				sqlPar.ExecNon ("UPDATE waci_stage_infringe SET points = " + points.Value.ToString (CultureInfo.InvariantCulture) + " WHERE stage_id = " + this.StageId.ToString () +
 					" AND code = " + sqlMain.Esc (this.Code) +
 					" AND source = '" + Source.ToString () + "'");
 				return;
