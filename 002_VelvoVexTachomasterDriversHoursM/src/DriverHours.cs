@@ -705,7 +705,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             eDay.activity(this.modeThis.eFerry, iMinutes, crew, CurrentTimeDt);
             eWeek.activity(this.modeThis.eNormal, iMinutes, crew, CurrentTimeDt);
             domesticHgv.CheckDomestic(iMinutes);
-            domesticPsv.Activity((EDrive)this.modeThis.eNormal, (int)iMinutes, (ECrew)crew, CurrentTimeDt);
+            domesticPsv.Activity(this.modeThis.eNormal, iMinutes, crew, CurrentTimeDt);
                         
             IncrementTime(iMinutes);
             bFirstPeriodThisWeek = false;
@@ -1143,7 +1143,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             this.activityLengthThis.Ferry = doc.Main_ActivityLength;
             this.activityLengthThis.Normal = doc.Main_ActivityLength;            
 
-            this.Scope = (EScope)doc.Main_scope;
+            this.Scope = doc.Main_scope;
             
             this.crew = doc.Main_crew;
 
@@ -1361,7 +1361,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             // The scan starts at the first activity's original start and adds each original length
             // in turn. Example: at iTimeAbs 1000, 18:00, a first start of 880 begins the scan at
             // 16:00.
-            int iDiff = (int)(this.iTimeAbs - this.activities.First().iStartTimeOrig);
+            int iDiff = this.iTimeAbs - this.activities.First().iStartTimeOrig;
             DateTime dtScan = this.CurrentTimeDt.AddMinutes(-iDiff);
             
             foreach (Activity act in this.activities)

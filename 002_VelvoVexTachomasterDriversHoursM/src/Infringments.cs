@@ -498,7 +498,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
 
                 // Integer division gives a quarter of cMaxDriveFort, rounded down. An excess at or
                 // above it marks the alert StartRoadCheck.
-                var overint = (int)(Const.cMaxDriveFort.iValue / 4);
+                var overint = Const.cMaxDriveFort.iValue / 4;
 
                 if(overhours >= overint)
                 {

@@ -57,12 +57,12 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.Relaxation
 		#region IEnumerable
 		public System.Collections.Generic.IEnumerator<RelaxationMetrics> GetEnumerator()
 		{
-			return ((System.Collections.Generic.IEnumerable<RelaxationMetrics>)_items).GetEnumerator();
+			return _items.GetEnumerator();
 		}
 
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 		{
-			return ((System.Collections.Generic.IEnumerable<RelaxationMetrics>)_items).GetEnumerator();
+			return _items.GetEnumerator();
 		}
 		#endregion
 	}
