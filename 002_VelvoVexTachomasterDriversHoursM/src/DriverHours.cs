@@ -184,8 +184,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             // Times are translated relative to the current instant. Example: with iTimeAbs 10000
             // at 12:00, iTime 9940 gives 11:00.
             int diff = iTime - iTimeAbs;
-            DateTime tThis = CurrentTimeDt.AddMinutes(diff);
-            return tThis;
+            return CurrentTimeDt.AddMinutes(diff);
         }
 
         [DebuggerStepThrough()]

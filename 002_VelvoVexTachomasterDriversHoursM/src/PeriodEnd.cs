@@ -45,10 +45,8 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07.src {
         //================================================================
         public override string ToString( ) {
             // The type prints by enum name, e.g. type='byForce', not its number.
-            string _rest = string.Format( "[PeriodEnd start='{0}' end='{1}' type='{2}']",
-                                          TStart.MyDtMin( ), TEnd.MyDtMin( ), PeriodEndType );
-
-            return _rest;
+            return string.Format( "[PeriodEnd start='{0}' end='{1}' type='{2}']",
+                                  TStart.MyDtMin( ), TEnd.MyDtMin( ), PeriodEndType );
         }
     }
 }

@@ -593,8 +593,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
                 {
                     IEnumerable<RelaxationMetricValue> xs = (IEnumerable<RelaxationMetricValue>)val;
                     var cs = xs.Select(x => x.RelaxId.ToString()).ToArray();
-                    var val2 = string.Join(",", cs);
-                    return val2;
+                    return string.Join(",", cs);
                 }
 
                 return val.ToString();
