@@ -280,14 +280,14 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
                     return (DHXmlSerializer)serializer.Deserialize(fileStream);
                 }
             }
-            catch (Exception xx)
+            catch (Exception ex)
             {
                 // Only the wrapped inner cause is recorded. The bare throw rethrows the original
                 // exception with its stack trace.
-                var zz = xx.InnerException;
-                if (null != zz)
+                var inner = ex.InnerException;
+                if (null != inner)
                 {
-                    VelvoVex.Foundation.BaseException.RTException.AddException(zz);
+                    VelvoVex.Foundation.BaseException.RTException.AddException(inner);
                 }
                 throw;
             }
@@ -309,12 +309,12 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
                 StringReader stringReader = new StringReader(sXML);
                 return (DHXmlSerializer)serializer.Deserialize(stringReader);
             }
-            catch (Exception sox)
+            catch (Exception ex)
             {
-                var zox = sox.InnerException;
-                if (null != zox)
+                var inner = ex.InnerException;
+                if (null != inner)
                 {
-                    VelvoVex.Foundation.BaseException.RTException.AddException(zox);
+                    VelvoVex.Foundation.BaseException.RTException.AddException(inner);
                 }
                 throw;
             }

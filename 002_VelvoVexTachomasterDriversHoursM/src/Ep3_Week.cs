@@ -631,11 +631,11 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
                         // the daily array, so the week and fortnight limits below cannot trip.
                         Drive += iMinutes;
 
-                        Int32 intToaster = DriverHours.GetIntDayOfWeek(main.CurrentTimeDt);
-                        Week_Domestic_Daily_Drive[intToaster] += iMinutes;
+                        Int32 dayOfWeek = DriverHours.GetIntDayOfWeek(main.CurrentTimeDt);
+                        Week_Domestic_Daily_Drive[dayOfWeek] += iMinutes;
                         // Fires on every driving block once the day is past 240 minutes, not only
                         // on the first crossing.
-                        if (Week_Domestic_Daily_Drive[intToaster] > (4 * 60))
+                        if (Week_Domestic_Daily_Drive[dayOfWeek] > (4 * 60))
                         {
                             //  Uncested fortnights become core.
                             main.domesticHgv.ProvisionalInfToLive(false);
