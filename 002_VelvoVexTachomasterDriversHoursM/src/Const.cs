@@ -72,10 +72,6 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
 
         // daily rest split
         public const int CONST_DAILY_REST_INTERRUPT_MAX_COUNT = 2;
-        /// <summary>
-        /// The cDailyRestInterrupt instances repeat these values as literals, so both must be
-        /// changed together.
-        /// </summary>
         public const int CONST_DAILY_REST_INTERRUPT_MAX_TIME = 60;
 
         public Const(string name, int iValue)
@@ -121,28 +117,24 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
         public static Const cMinSplitRest2 = new Const("min_split_rest_2", CONST_MIN_SPLIT_REST_2);
 
         // for domestic
-        public static Const cDomesticDriveLimit = new Const("domestic_drive_limit", 10 * 60);
-        /// <summary>
-        /// The domestic instances repeat the CONST_DOMESTIC values as literals rather than using
-        /// the constants, so an edit on either side must be copied to the other.
-        /// </summary>
-        public static Const cDomesticDutyLimit = new Const("domestic_duty_limit", 11 * 60);
+        public static Const cDomesticDriveLimit = new Const("domestic_drive_limit", CONST_DOMESTIC_DRIVE_LIMIT);
+        public static Const cDomesticDutyLimit = new Const("domestic_duty_limit", CONST_DOMESTIC_DUTY_LIMIT);
 
-        public static Const cDomesticPsvPeriodEndRest = new Const("domestic_psv_period_end_rest", 30);
-        public static Const cDomesticPsvPeriodShortDrive = new Const("domestic_psv_period_short_drive", 5 * 60 + 30);
-        public static Const cDomesticPsvPeriodLongDrive = new Const("domestic_psv_period_long_drive", 8 * 60 + 30);
-        public static Const cDomesticPsvPeriodLongRest = new Const("domestic_psv_period_long_resr", 45);
+        public static Const cDomesticPsvPeriodEndRest = new Const("domestic_psv_period_end_rest", CONST_DOMESTIC_PSV_PERIOD_END_REST);
+        public static Const cDomesticPsvPeriodShortDrive = new Const("domestic_psv_period_short_drive", CONST_DOMESTIC_PSV_PERIOD_SHORT_DRIVE);
+        public static Const cDomesticPsvPeriodLongDrive = new Const("domestic_psv_period_long_drive", CONST_DOMESTIC_PSV_PERIOD_LONG_DRIVE);
+        public static Const cDomesticPsvPeriodLongRest = new Const("domestic_psv_period_long_resr", CONST_DOMESTIC_PSV_PERIOD_LONG_REST);
         /// <summary>
         /// Built from CONST_MAX_DRIVE_DAY_EXT, so a change to the extended daily drive limit also
         /// changes this domestic limit.
         /// </summary>
         public static Const cDomesticPsvDayDrive = new Const("domestic_psv_day_drive", CONST_MAX_DRIVE_DAY_EXT); // 10 h
-        public static Const cDomesticPsvDayDuty = new Const("domestic_psv_day_duty", 16 * 60); // 16 h
-        public static Const cDomesticPsvDayRestShort = new Const("domestic_psv_day_rest_short", 8 * 60 + 30); // 8:30 h
-        public static Const cDomesticPsvDayRestLong = new Const("domestic_psv_day_rest_long", 10 * 60);
+        public static Const cDomesticPsvDayDuty = new Const("domestic_psv_day_duty", CONST_DOMESTIC_PSV_DAY_DUTY); // 16 h
+        public static Const cDomesticPsvDayRestShort = new Const("domestic_psv_day_rest_short", CONST_DOMESTIC_PSV_DAY_REST_SHORT); // 8:30 h
+        public static Const cDomesticPsvDayRestLong = new Const("domestic_psv_day_rest_long", CONST_DOMESTIC_PSV_DAY_REST_LONG);
 
         // Daily rest split
-        public static Const cDailyRestInterruptMaxCount = new Const("daily_rest_interrupt_max_count", 2);
-        public static Const cDailyRestInterruptMaxTime = new Const("daily_rest_interrupt_max_time", 60);
+        public static Const cDailyRestInterruptMaxCount = new Const("daily_rest_interrupt_max_count", CONST_DAILY_REST_INTERRUPT_MAX_COUNT);
+        public static Const cDailyRestInterruptMaxTime = new Const("daily_rest_interrupt_max_time", CONST_DAILY_REST_INTERRUPT_MAX_TIME);
     }
 }

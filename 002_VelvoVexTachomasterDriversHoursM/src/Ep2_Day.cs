@@ -757,7 +757,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
                         // Nine hours is required while fewer than three reduced rests have been
                         // taken this week, otherwise eleven. The too-short message is raised at
                         // most once per day.
-                        var restRequired = this.main.eWeek.iShortDayRestCount < 3 ? Ep2_Day._9_HOURS : Ep2_Day._11_HOURS;
+                        var restRequired = this.main.eWeek.iShortDayRestCount < Const.CONST_MAX_SHORT_DAY_REST_COUNT ? Ep2_Day._9_HOURS : Ep2_Day._11_HOURS;
                         this.mRestTooShort = this.main.Infringe.DayRest_Infringe_RestTooShort(this.main.CurrentTimeDt, this.Drive, this.Rest + this.iRestLast,
                             this.activityExternalLast, bTooManyShortDayRests, restRequired, this.StartOfDay, null);
 
@@ -855,7 +855,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             if (!this.bFirstEverDay)
                 if (this.mRestTooShort == null)
                 {
-                    var restRequired = this.main.eWeek.iShortDayRestCount < 3 ? Const.cMinDayRestShort.iValue : Const.cMinDayRestLong.iValue;
+                    var restRequired = this.main.eWeek.iShortDayRestCount < Const.CONST_MAX_SHORT_DAY_REST_COUNT ? Const.cMinDayRestShort.iValue : Const.cMinDayRestLong.iValue;
                     int longestRestInDay = this.GetLongestRest(isMultiManningDay);
 
                     this.mRestTooShort = this.main.Infringe.DayRest_Infringe_RestTooShort(this.main.CurrentTimeDt, this.Drive, this.Rest + this.iRestLast,
@@ -891,11 +891,11 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             // multi-manning rule floor. The steps below only raise a smaller limit.
             if (isMultiManningDay)
             {
-                this.MaxDayLength = this.main.eWeek.iShortDayRestCount >= 3 && multiReducedRestRuleAcive
+                this.MaxDayLength = this.main.eWeek.iShortDayRestCount >= Const.CONST_MAX_SHORT_DAY_REST_COUNT && multiReducedRestRuleAcive
                     ? Ep2_Day.ts19h //Reg 8/8  PSV
                     : Ep2_Day.ts21h; //Reg 8/7  PSV
             }
-            if (this.main.eWeek.iShortDayRestCount < 3 && timeSinceStartOfDay.Hours <= 15 && this.MaxDayLength.Hours < 15)
+            if (this.main.eWeek.iShortDayRestCount < Const.CONST_MAX_SHORT_DAY_REST_COUNT && timeSinceStartOfDay.Hours <= 15 && this.MaxDayLength.Hours < 15)
             {
                 this.MaxDayLength = Ep2_Day.ts15h;//Article 4/3 not PSV
             }
@@ -914,11 +914,11 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             { //an approriate condition to set Max Day Length has not happened, so must be that a High Risk short day rest has been taken
                 if (isMultiManningDay)
                 {
-                    this.MaxDayLength = this.main.eWeek.iShortDayRestCount >= 3 & multiReducedRestRuleAcive
+                    this.MaxDayLength = this.main.eWeek.iShortDayRestCount >= Const.CONST_MAX_SHORT_DAY_REST_COUNT & multiReducedRestRuleAcive
                         ? Ep2_Day.ts19h
                         : Ep2_Day.ts21h;
                 }
-                else if (main.eWeek.iShortDayRestCount < 3)
+                else if (main.eWeek.iShortDayRestCount < Const.CONST_MAX_SHORT_DAY_REST_COUNT)
                 { this.MaxDayLength = Ep2_Day.ts15h; }
                 else
                 { this.MaxDayLength = Ep2_Day.ts13h; }
@@ -939,7 +939,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             DateTime dtLongestRest;
             int iLongestRest;
 
-            int restRequired = this.main.eWeek.iShortDayRestCount < 3 ? Ep2_Day._9_HOURS : Ep2_Day._11_HOURS;
+            int restRequired = this.main.eWeek.iShortDayRestCount < Const.CONST_MAX_SHORT_DAY_REST_COUNT ? Ep2_Day._9_HOURS : Ep2_Day._11_HOURS;
 
 
             //Lastly if we're checking for a violation, check and apply any relaxed regulations

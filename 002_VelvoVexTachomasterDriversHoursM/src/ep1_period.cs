@@ -334,7 +334,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
       m.AddExtraDetail("act_end", actExternal);
 
       // Calculate gravity.
-      var d = drive - 4 * 60 - 30;
+      var d = drive - Const.CONST_MAX_DRIVER_PERIOD;
       // d is the minutes driven beyond 4h30. Grades: over 120 gives 3, over 60 gives 2, over 15
       // gives 1, otherwise 0. For example, drive 350 gives d 80 and grade 2.
       if (d > 2 * 60)
