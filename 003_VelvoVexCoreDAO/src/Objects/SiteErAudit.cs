@@ -97,7 +97,7 @@ namespace VelvoVex.Core.DAO.Objects
                 while(reader.Read())
                 {
                     ordinal = 0;
-                    SiteErAudit item = new SiteErAudit((ulong)reader.GetUInt64(ordinal++),(System.DateTime)reader.GetDateTime(ordinal++),(string)reader.GetString(ordinal++),(string)reader.GetString(ordinal++),(int)reader.GetInt32(ordinal++),(int?)reader.GetInt32N(ordinal++));
+                    SiteErAudit item = new SiteErAudit(reader.GetUInt64(ordinal++),reader.GetDateTime(ordinal++),reader.GetString(ordinal++),reader.GetString(ordinal++),reader.GetInt32(ordinal++),reader.GetInt32N(ordinal++));
                     l.Add(item);
                 }
             }

@@ -187,15 +187,15 @@ namespace VelvoVex.Core.DAO.Objects
 			{
 				column = 0;
 				VtLoginLog dbVtLoginLog = new VtLoginLog(
-					(int)reader.GetInt32(column++),
-					(string)reader.GetString(column++),
-					(DateTime)reader.GetDateTime(column++),
-					(string)reader.GetString(column++),
-					(string)reader.GetStringN(column++),
-					(string)reader.GetStringN(column++),
-					(string)reader.GetString(column++),
-					(string)reader.GetStringN(column++),
-					(int?)reader.GetInt32N(column++)
+					reader.GetInt32(column++),
+					reader.GetString(column++),
+					reader.GetDateTime(column++),
+					reader.GetString(column++),
+					reader.GetStringN(column++),
+					reader.GetStringN(column++),
+					reader.GetString(column++),
+					reader.GetStringN(column++),
+					reader.GetInt32N(column++)
 				);
 				l.Add(dbVtLoginLog);
 			}

@@ -124,10 +124,10 @@ namespace VelvoVex.Core.DAO.Objects
 			{
 				column = 0;
 				VtProfile dbVtProfile = new VtProfile(
-					(string)reader.GetString(column++),
-					(string)reader.GetString(column++),
-					(DateTime)reader.GetDateTime(column++),
-					(DateTime)reader.GetDateTime(column++)
+					reader.GetString(column++),
+					reader.GetString(column++),
+					reader.GetDateTime(column++),
+					reader.GetDateTime(column++)
 				);
 				l.Add(dbVtProfile);
 			}

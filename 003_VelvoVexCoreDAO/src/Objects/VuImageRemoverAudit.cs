@@ -194,18 +194,18 @@ namespace VelvoVex.Core.DAO.Objects
 			{
 				column = 0;
 				VuImageRemoverAudit dbVuImageRemoverAudit = new VuImageRemoverAudit(
-					(int)reader.GetInt32(column++),
-					(string)reader.GetString(column++),
-					(string)reader.GetString(column++),
-					(string)reader.GetString(column++),
-					(string)reader.GetString(column++),
-					(string)reader.GetString(column++),
-					(long)reader.GetInt64(column++),
-					(DateTime)reader.GetDateTime(column++),
-					(string)reader.GetString(column++),
-					(string)reader.GetString(column++),
-					(string)reader.GetStringN(column++),
-					(DateTime)reader.GetDateTime(column++)
+					reader.GetInt32(column++),
+					reader.GetString(column++),
+					reader.GetString(column++),
+					reader.GetString(column++),
+					reader.GetString(column++),
+					reader.GetString(column++),
+					reader.GetInt64(column++),
+					reader.GetDateTime(column++),
+					reader.GetString(column++),
+					reader.GetString(column++),
+					reader.GetStringN(column++),
+					reader.GetDateTime(column++)
 				);
 				l.Add(dbVuImageRemoverAudit);
 			}
