@@ -332,8 +332,7 @@ namespace VelvoVex.Core.DAO.Objects
 				// Only the first row is read. No row gives null.
 				if (reader.Read())
 				{
-					DaemonMemUse retRec = PopRec(reader);
-					return retRec;
+					return PopRec(reader);
 				}
 			}
 			return null;
@@ -389,8 +388,7 @@ namespace VelvoVex.Core.DAO.Objects
 		{
 			// Ordinals 0 to 13 follow the SELECT column order. Adding or moving a column means
 			// changing both.
-			DaemonMemUse rec = new DaemonMemUse(r.GetUInt64(0), r.GetString(1), r.GetDateTime(2), r.GetDateTimeN(3), r.GetDecimalN(4), r.GetString(5), r.GetInt32N(6), r.GetInt32N(7), r.GetInt64(8), r.GetInt64(9), r.GetInt64N(10), r.GetInt64N(11), r.GetInt64N(12), r.GetInt64N(13));
-			return rec;
+			return new DaemonMemUse(r.GetUInt64(0), r.GetString(1), r.GetDateTime(2), r.GetDateTimeN(3), r.GetDecimalN(4), r.GetString(5), r.GetInt32N(6), r.GetInt32N(7), r.GetInt64(8), r.GetInt64(9), r.GetInt64N(10), r.GetInt64N(11), r.GetInt64N(12), r.GetInt64N(13));
 		}
 		
 		[DebuggerStepThrough]

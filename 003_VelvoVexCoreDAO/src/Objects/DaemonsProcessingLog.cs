@@ -221,8 +221,7 @@ namespace VelvoVex.Core.DAO.Objects
         public string Insert(ISql sql)
         {
             // Same as calling the overload with EInsertOption.None.
-            string ret = this.Insert(sql, SqlAtt.EInsertOption.None);
-            return ret;
+            return this.Insert(sql, SqlAtt.EInsertOption.None);
         }
 
         /// <summary>

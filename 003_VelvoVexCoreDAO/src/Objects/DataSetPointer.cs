@@ -152,8 +152,7 @@ namespace VelvoVex.Core.DAO.Objects
         [DebuggerStepThrough]
         public string Insert(ISql sql)
         {
-            string ret = this.Insert(sql, SqlAtt.EInsertOption.None);
-            return ret;
+            return this.Insert(sql, SqlAtt.EInsertOption.None);
         }
 
         [DebuggerStepThrough]

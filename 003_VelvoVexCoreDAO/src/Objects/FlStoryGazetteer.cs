@@ -34,18 +34,14 @@ namespace VelvoVex.Core.DAO.Objects
     [DebuggerStepThrough]
     public override string ToString()
     {
-      string description;
-      description = $"[FlStoryGazetteer RecId='{RecId}' VehRtid='{VehRtid}' T='{T.MyDt()}' " + 
+      return $"[FlStoryGazetteer RecId='{RecId}' VehRtid='{VehRtid}' T='{T.MyDt()}' " + 
                     $"MatchType='{MatchType}' ShortDescription='{ShortDescription}' " + 
                     $"AdminArea='{AdminArea}' CountryCode='{CountryCode}' PostalDistrict='{PostalDistrict}' ]";
-      return description;
     }
     [DebuggerStepThrough]
     public string ToString_PrimaryKey()
     {
-      string description;
-      description = $"[PK  VehRtid='{VehRtid}' T='{T.MyDt()}' ]";
-      return description;
+      return $"[PK  VehRtid='{VehRtid}' T='{T.MyDt()}' ]";
     }
 
     //---------------------------------------------------
@@ -235,18 +231,14 @@ namespace VelvoVex.Core.DAO.Objects
     [DebuggerStepThrough]
     public override string ToString()
     {
-      string description;
-      description = $"[FlStoryGazetteer2 Id='{Id}' VehRtid='{VehRtid}' T='{T.MyDt()}' " + 
+      return $"[FlStoryGazetteer2 Id='{Id}' VehRtid='{VehRtid}' T='{T.MyDt()}' " + 
                     $"MatchType='{MatchType}' ShortDescription='{ShortDescription}' " + 
                     $"AdminArea='{AdminArea}' CountryCode='{CountryCode}' PostalDistrict='{PostalDistrict}' ]";
-      return description;
     }
     [DebuggerStepThrough]
     public string ToString_PrimaryKey()
     {
-      string description;
-      description = $"[PK  VehRtid='{VehRtid}' T='{T.MyDt()}' ]";
-      return description;
+      return $"[PK  VehRtid='{VehRtid}' T='{T.MyDt()}' ]";
     }
 
     //---------------------------------------------------

@@ -44,19 +44,15 @@ namespace VelvoVex.Core.DAO.Objects
     [DebuggerStepThrough]
     public override string ToString()
     {
-      string description;
-      description = $"[FlStreamControl VehRtid='{VehRtid}' CompCode='{CompCode}' VehCode='{VehCode}' " + 
+      return $"[FlStreamControl VehRtid='{VehRtid}' CompCode='{CompCode}' VehCode='{VehCode}' " + 
                     $"SGps='{SGps}' SCan='{SCan}' STrips='{STrips}' " + 
                     $"STachoDrivers='{STachoDrivers}' STachoModes='{STachoModes}' STachoDds='{STachoDds}' " + 
                     $"STachoRd='{STachoRd}' SWtd='{SWtd}' ]";
-      return description;
     }
     [DebuggerStepThrough]
     public string ToString_PrimaryKey()
     {
-      string description;
-      description = $"[PK  VehRtid='{VehRtid}']";
-      return description;
+      return $"[PK  VehRtid='{VehRtid}']";
     }
 
     //---------------------------------------------------

@@ -440,8 +440,7 @@ namespace VelvoVex.Core.DAO.Objects
             var items = SelectList(sql, where);
             // When no row matches, the result is null. When more than one row matches, only the
             // first row read is returned.
-            var o = items.Count == 0 ? null : items[0];
-            return o;
+            return items.Count == 0 ? null : items[0];
         }
         [System.Diagnostics.DebuggerStepThrough]
         public static List<FleetboardPerformanceAnalysisVehicles> SelectList(global::VelvoVex.Data.DataClients.Interface.ISql sql, string where = null)

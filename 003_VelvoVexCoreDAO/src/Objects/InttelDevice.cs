@@ -290,8 +290,7 @@ $"]";
             List<InttelDevice> list = SelectList(sql, sWhere);
             // Returns null when no device has this serial, otherwise the first row read.
             if(list.Count==0) { return null; }
-            InttelDevice x = list[0];
-            return x;
+            return list[0];
         }
 
         /// <summary>

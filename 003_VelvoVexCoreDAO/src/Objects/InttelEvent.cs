@@ -163,8 +163,7 @@ $"]";
             string sWhere = "id = " + id.ToString();
             List<InttelEvent> list = SelectList(sql, sWhere);
             if(list.Count==0) { return null; }
-            InttelEvent o = list[0];
-            return o;
+            return list[0];
         }
 
         public static List<InttelEvent> SelectList(ISql sql, string where = null)

@@ -101,8 +101,7 @@ $"]";
             string sWhere = "ldap_user = " + sql.Esc(ldapUser) + " AND comp_code = " + sql.Esc(compCode);
             List<InttelLastView> list = SelectList(sql, sWhere);
             if(list.Count==0) { return null; }
-            InttelLastView o = list[0];
-            return o;
+            return list[0];
         }
 
         public static List<InttelLastView> SelectList(ISql sql, string where = null)

@@ -221,8 +221,7 @@ $"]";
             string sWhere = "id = " + id.ToString();
             List<InttelUser> list = SelectList(sql, sWhere);
             if(list.Count==0) { return null; }
-            InttelUser o = list[0];
-            return o;
+            return list[0];
         }
 
         public static List<InttelUser> SelectList(ISql sql, string where = null)

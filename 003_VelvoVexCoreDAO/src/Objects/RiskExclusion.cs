@@ -303,8 +303,7 @@ namespace VelvoVex.Core.DAO.Objects
 
 			// Codes 101, 104 and 109 give "(101,104,109)". An empty list returns null above
 			// instead of "()".
-			var ret = "(" + string.Join(",", lst.Select(x => x.Mem.MemCode.ToString()).ToArray()) + ")";
-			return ret;
+			return "(" + string.Join(",", lst.Select(x => x.Mem.MemCode.ToString()).ToArray()) + ")";
 		}
 
 		#region cache class

@@ -180,8 +180,7 @@ namespace VelvoVex.Core.DAO.Objects {
         private static TachosysDeviceCommand PopRec(IRtMySqlDataReader r) {
             // Indices 0 to 9 follow the column order of SelectFieldList; changing either means
             // changing both.
-            TachosysDeviceCommand rec = new TachosysDeviceCommand(r.GetInt32(0), r.GetString(1), r.GetString(2), r.GetString(3), r.GetBoolean(4), r.GetString(5), r.GetDateTimeN(6), r.GetDateTimeN(7), r.GetDateTime(8), r.GetDateTime(9));
-            return rec;
+            return new TachosysDeviceCommand(r.GetInt32(0), r.GetString(1), r.GetString(2), r.GetString(3), r.GetBoolean(4), r.GetString(5), r.GetDateTimeN(6), r.GetDateTimeN(7), r.GetDateTime(8), r.GetDateTime(9));
         }
 
         [DebuggerStepThrough]

@@ -378,8 +378,7 @@ namespace VelvoVex.Core.DAO.Objects
         return null;
       }
 
-      LatLon latLon = new LatLon(MgT.Value, MgLat.Value, MgLon.Value, MgSpeedKmH.Value, MgHeading.Value);
-      return latLon;
+      return new LatLon(MgT.Value, MgLat.Value, MgLon.Value, MgSpeedKmH.Value, MgHeading.Value);
     }
 
     [DebuggerStepThrough]

@@ -344,8 +344,7 @@ namespace VelvoVex.Core.DAO.Objects
                 bool? hit = reader.IsDBNull(12) ? null : (bool?)reader.GetBoolean(12);
                 string crew = reader.GetString(13);
                 string origUnit = reader.GetString(15);
-                TgTmlRaw ttr = new TgTmlRaw(id, terminalId, compCode, vehCode, memCode, slot, tMinute, modeSwitches, modeOut, modeDdsIn, modeDds, modeTacho, modeAlgorithm, odo, hit, crew, origUnit);
-                return ttr;
+                return new TgTmlRaw(id, terminalId, compCode, vehCode, memCode, slot, tMinute, modeSwitches, modeOut, modeDdsIn, modeDds, modeTacho, modeAlgorithm, odo, hit, crew, origUnit);
             }
         }
 

@@ -228,8 +228,7 @@ namespace VelvoVex.Core.DAO.Objects
             {
                 if (!reader.Read())
                     return null;
-                var item = PopRec(reader);
-                return item;
+                return PopRec(reader);
             }
         }
 
