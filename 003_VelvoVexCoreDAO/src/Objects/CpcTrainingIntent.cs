@@ -227,7 +227,7 @@ namespace VelvoVex.Core.DAO.Objects
 				query.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
 				//always split into smaller sections
-				if (query.Length > (1 << 20) - (1 << 10))
+				if (query.Length > SqlAtt.maxPacketSize - (1 << 10))
 				{
 					// The chunk is flushed once it passes (1 << 20) - (1 << 10) = 1,047,552
 					// characters. The check runs after a row is appended, so one chunk can go past

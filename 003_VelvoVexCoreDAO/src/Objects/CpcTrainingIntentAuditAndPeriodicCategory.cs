@@ -554,7 +554,7 @@ namespace VelvoVex.Core.DAO.Objects
 				}
 				sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 				// Checks if the sb is close the the max length. The max length is 1048576 but go less than it to be safe.
-				if (sb.Length > 1048576 - 1024)
+				if (sb.Length > SqlAtt.maxPacketSize - 1024)
 				{
 					// The check runs after a row is appended, so a batch can pass 1,047,552
 					// characters by up to one row's length. Length counts UTF-16 characters, not
@@ -1059,7 +1059,7 @@ namespace VelvoVex.Core.DAO.Objects
 				}
 				sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 				// Checks if the sb is close the the max length. The max length is 1048576 but go less than it to be safe.
-				if (sb.Length > 1048576 - 1024)
+				if (sb.Length > SqlAtt.maxPacketSize - 1024)
 				{
 					// The limit is checked after appending, so a batch can exceed it by one row.
 					// Resetting the length to zero starts a new INSERT header.

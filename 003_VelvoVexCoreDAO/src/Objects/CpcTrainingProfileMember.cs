@@ -391,7 +391,7 @@ namespace VelvoVex.Core.DAO.Objects
 				// Sends the batch once it passes 1,047,552 characters (1024 * 1024 - 1024). The
 				// row that crosses the limit stays in that batch, so one statement can exceed the
 				// limit by up to one row.
-				if (bigQuery.Length > 1024 * 1024 - 1024) {
+				if (bigQuery.Length > SqlAtt.maxPacketSize - 1024) {
 					sql.ExecNon(bigQuery);
 					bigQuery.Length = 0;
 				}

@@ -381,7 +381,7 @@ namespace VelvoVex.Core.DAO.Objects
 				bigQuery.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 				// Flushes after 1,047,552 characters. The next row then opens a fresh INSERT
 				// header.
-				if (bigQuery.Length > 1024 * 1024 - 1024) {
+				if (bigQuery.Length > SqlAtt.maxPacketSize - 1024) {
 					sql.ExecNon(bigQuery);
 					bigQuery.Length = 0;
 				}

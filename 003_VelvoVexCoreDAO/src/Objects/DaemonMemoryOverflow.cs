@@ -227,7 +227,7 @@ namespace VelvoVex.Core.DAO.Objects {
         queryStr.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
         // 1 MByte mysql limit, then flush
-        if (queryStr.Length > 1024 * 1024 - 1024) {
+        if (queryStr.Length > SqlAtt.maxPacketSize - 1024) {
           // Flushes once the buffer passes 1,047,552 chars (1 MiB minus 1 KiB). The check runs
           // after the append, so a batch can overshoot by one row's length.
           sql.ExecNon(queryStr);

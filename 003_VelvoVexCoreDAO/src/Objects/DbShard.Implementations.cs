@@ -299,7 +299,7 @@ namespace VelvoVex.Core.DAO.Objects
 				// Checked after the row is appended, so a chunk can run one row past 1,047,552
 				// characters (1 MiB less 1 KiB), and the count is of characters, not encoded
 				// bytes.
-				if (query.Length > 1048576 - 1024)
+				if (query.Length > SqlAtt.maxPacketSize - 1024)
 				{
 					sql.ExecNon(query);
 					// Emptying the builder makes the next item start a new statement with its own

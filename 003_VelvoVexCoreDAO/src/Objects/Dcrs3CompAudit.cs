@@ -288,7 +288,7 @@ public partial class Dcrs3CompAudit : IDbCrud
             query.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
             // 强制 每 1M 写一下库
-            if (query.Length > 1048576 - 1024)
+            if (query.Length > SqlAtt.maxPacketSize - 1024)
             {
                 sqlPar.ExecNon(query);
                 // Emptying the builder makes the next row open a new INSERT header.

@@ -499,7 +499,7 @@ namespace VelvoVex.Core.DAO.Objects
                                 // The threshold is 1024 * 1024 - 1024 = 1,047,552 characters. The
                                 // check runs after a row is appended, so a batch can exceed the
                                 // threshold by one row.
-                                if (sql.Length > 1024 * 1024 - 1024)
+                                if (sql.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     sqlPar.ExecNon(sql);
                     // Clearing the builder makes the next item start a fresh INSERT header, so

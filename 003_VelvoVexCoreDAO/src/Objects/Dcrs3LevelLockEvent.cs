@@ -276,7 +276,7 @@ namespace VelvoVex.Core.DAO.Objects
 
                 // Flushes once the text passes (1 << 20) - 1024 = 1,047,552 characters. The check
                 // runs after a row is appended, so a batch can exceed this by up to one row.
-                if( q.Length > (1 << 20) - 1024 )
+                if( q.Length > SqlAtt.maxPacketSize - 1024 )
                 {
                     sqlPar.ExecNon( q ); 
                     // Clearing the builder makes the next row start a new header.

@@ -409,7 +409,7 @@ decimal pointsGrossStart, decimal pointsGrossEnd, decimal pointsGrossDelta,
             query.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
             // max allowed packet size check. if current cmd is > 1MB , then execnon and start next cmd.
-            if (query.Length > 1024 * 1024 - 1024)// 1 mb to 1023 kb
+            if (query.Length > SqlAtt.maxPacketSize - 1024)// 1 mb to 1023 kb
             {
                // The size check runs only after a row is appended, so a statement can pass 1024 *
                // 1024 - 1024 = 1,047,552 characters by up to one row. Length counts UTF-16 chars,

@@ -271,7 +271,7 @@ namespace VelvoVex.Core.DAO.Objects
 				builder.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 				
 				//include part as much while size is less than 1MB (MySQL max_allowed_packet)
-				if (builder.Length > (1024*1024 - 1024))
+				if (builder.Length > (SqlAtt.maxPacketSize - 1024))
 				{
 					sql.ExecNon(builder);
 					// Clearing the builder makes the next item start a new statement, so every

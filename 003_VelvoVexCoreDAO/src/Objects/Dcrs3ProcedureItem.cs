@@ -502,7 +502,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // The check runs after a row is appended, so one statement can exceed that size by
                 // up to one row. Resetting the length to zero makes the next item start a fresh
                 // INSERT header.
-                if (query.Length > 1024 * 1024 - 1024)
+                if (query.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     sql.ExecNon(query);
                     query.Length = 0;

@@ -195,7 +195,7 @@ namespace VelvoVex.Core.DAO.Objects
 			}
 			// Limit is 1048576 - 1024 = 1047552 characters. The check runs after a row is
 			// appended, so a batch can pass the limit by up to one row.
-			var maxQueryLength = 1048576 - 1024;
+			var maxQueryLength = SqlAtt.maxPacketSize - 1024;
 			var sb = new StringBuilder();
 			foreach (var item in items) {
 				if (sb.Length == 0) {

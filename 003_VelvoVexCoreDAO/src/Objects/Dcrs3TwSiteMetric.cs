@@ -165,7 +165,7 @@ public class Dcrs3TwSiteMetric  : IDbCrud
 				// Flush once the text passes 1,047,552 characters (1 MiB less 1 KiB). The last row
 				// appended can push it past that. Clearing the builder makes the next item start
 				// with a fresh insert header.
-				if (sb.Length > 1048576 - 1024) {
+				if (sb.Length > SqlAtt.maxPacketSize - 1024) {
 					sqlPar.ExecNon(sb);
 					sb.Length = 0;
 				}

@@ -162,7 +162,7 @@ namespace VelvoVex.Core.DAO.Objects {
 
             // 1024 * 1024 - 1024 = 1,047,552 characters. The check runs after a row is appended,
             // so a statement can exceed this by up to one row.
-            const int MaxBulkSize = 1024 * 1024 - 1024;
+            const int MaxBulkSize = SqlAtt.maxPacketSize - 1024;
 
             StringBuilder insertQuery = new StringBuilder();
 

@@ -493,7 +493,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // 1024 * 1024 - 1024 = 1,047,552 characters. The check runs after a row is
                 // appended, so one statement can pass this size by at most one row before it is
                 // sent.
-                if (query.Length > 1024 * 1024 - 1024) // -1024 Just leaves us so se breathing space at the end
+                if (query.Length > SqlAtt.maxPacketSize - 1024) // -1024 Just leaves us so se breathing space at the end
                 {
                     sql.ExecNon(query);
                     // Clearing the builder makes the next row start a fresh INSERT header at the

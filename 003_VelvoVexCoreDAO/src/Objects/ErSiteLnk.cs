@@ -149,7 +149,7 @@ namespace VelvoVex.Core.DAO.Objects
 				sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 				// Stay below max_allowed_packet (1024 * 1024)
 				//   https://dev.mysql.com/doc/refman/8.0/en/packet-too-large.html
-				if(sb.Length > 1024 * 1024-1024)
+				if(sb.Length > SqlAtt.maxPacketSize-1024)
 				{
 					// Flushes once the text passes 1,047,552 characters (1024 * 1024 - 1024). The
 					// check runs after appending, so the row that crosses the limit goes in this

@@ -238,7 +238,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // The limit is 1024*1024-1024 = 1,047,552 characters. It is checked after a row is
                 // appended, so a batch can go over by up to one row. With rows of about 500
                 // characters, a flush happens after roughly 2,096 rows.
-                if (sb.Length > 1024 * 1024 - 1024)
+                if (sb.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     // Each batch is a separate statement, and no transaction is opened here. If a
                     // later batch fails, the earlier batches stay inserted.

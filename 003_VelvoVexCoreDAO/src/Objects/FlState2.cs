@@ -329,7 +329,7 @@ namespace VelvoVex.Core.DAO.Objects
                     sb.Append(", ");
                 }
                 sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
-                if (sb.Length > 1024 * 1024 - 1024)
+                if (sb.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     // Batches are separate statements with no transaction here, so earlier batches
                     // stay inserted if a later one fails.

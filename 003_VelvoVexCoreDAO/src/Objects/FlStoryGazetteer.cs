@@ -194,7 +194,7 @@ namespace VelvoVex.Core.DAO.Objects
         // Flush once the statement passes 1024*1024 - 64*1024 = 983,040 characters. The check runs
         // after the row is appended, so one statement can exceed that by a single row.
         // StringBuilder.Length counts UTF-16 chars, not the bytes actually sent.
-        if (q.Length > 1024*1024 - 64*1024)
+        if (q.Length > SqlAtt.maxPacketSize - 64*1024)
         {
           sql.ExecNon(q);
           // Clearing the builder makes the next item start with a fresh INSERT header.
@@ -379,7 +379,7 @@ namespace VelvoVex.Core.DAO.Objects
 
         // Same 983,040-character flush threshold as FlStoryGazetteer.BulkInsert, checked after the
         // row is appended.
-        if (q.Length > 1024*1024 - 64*1024)
+        if (q.Length > SqlAtt.maxPacketSize - 64*1024)
         {
           sql.ExecNon(q);
           q.Length = 0;

@@ -206,7 +206,7 @@ namespace VelvoVex.Core.DAO.Objects
 
         // 1024*1024 - 64*1024 = 983,040 characters, checked after the row is appended, so a chunk
         // can exceed it by one row.
-        if (q.Length > 1024*1024 - 64*1024)
+        if (q.Length > SqlAtt.maxPacketSize - 64*1024)
         {
           sqlPar.ExecNon(q);
           q.Length = 0;

@@ -612,7 +612,7 @@ public class FleetboardPerformanceAnalysisDriver : IDbCrud
 
         // This is 1,048,576 characters, and the flush threshold below keeps 1,024 of that in
         // reserve.
-        const int maximumSize = 1024 * 1024; // 1 MB per execution
+        const int maximumSize = SqlAtt.maxPacketSize; // 1 MB per execution
 
         foreach (var item in items)
         {

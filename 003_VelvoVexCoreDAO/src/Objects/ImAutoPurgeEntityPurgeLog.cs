@@ -327,7 +327,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // The threshold is 1024 * 1024 - 1024 = 1,047,552 characters. The check runs after
                 // a row is appended, so one statement can pass that size by up to one row. After a
                 // flush the builder is empty, and the next item starts a new INSERT header.
-                if (sb.Length > (1024 * 1024 - 1024))
+                if (sb.Length > (SqlAtt.maxPacketSize - 1024))
                 {
                     sql.ExecNon(sb);
                     sb.Length = 0;

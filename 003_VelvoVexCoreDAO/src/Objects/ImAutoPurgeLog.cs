@@ -203,7 +203,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // The same limit applies as in ImAutoPurgeEntityPurgeLog. A statement is flushed
                 // once it passes 1,047,552 characters, so it can go over by one row. The next item
                 // then starts a new INSERT header.
-                if (sb.Length > (1024 * 1024 - 1024))
+                if (sb.Length > (SqlAtt.maxPacketSize - 1024))
                 {
                     sql.ExecNon(sb);
                     sb.Length = 0;

@@ -385,7 +385,7 @@ namespace VelvoVex.Core.DAO.Objects
                 query.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
                 
                 //Limiit 1MB
-                if (query.Length > 1024 * 1024 - 1024)
+                if (query.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     // The limit is 1024 * 1024 - 1024 = 1,047,552 characters. It is checked after
                     // a row is appended, so a batch is sent once it passes that size and may end a

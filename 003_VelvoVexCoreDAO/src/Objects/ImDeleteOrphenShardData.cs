@@ -437,7 +437,7 @@ public class ImDeleteOrphenShardData : IDbCrud
             // 1024 * 1024 - 1024 is 1,047,552 characters. The check runs after a row is appended,
             // so a batch can end up one row past this size. After the reset, the next item starts
             // a new statement with its own header.
-            if (q.Length > (1024 * 1024 - 1024)) // don't exceed max_allowed
+            if (q.Length > (SqlAtt.maxPacketSize - 1024)) // don't exceed max_allowed
             {
                 sql.ExecNon(q);
                 q.Length = 0;

@@ -305,7 +305,7 @@ namespace VelvoVex.Core.DAO.Objects
 				query.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
 				// To big?
-				if (query.Length > (1024 * 1024) - 1024)
+				if (query.Length > SqlAtt.maxPacketSize - 1024)
 				{
 					sql.ExecNon(query);
 					query.Length = 0;

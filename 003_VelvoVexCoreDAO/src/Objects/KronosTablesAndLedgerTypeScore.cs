@@ -267,7 +267,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // Flushes once the buffer passes 1024 * 1024 - 1024 = 1,047,552 characters. The
                 // check runs after a row is appended, so one statement can exceed that size by up
                 // to one row.
-                if (sb.Length > 1024 * 1024 - 1024)
+                if (sb.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     sql.ExecNon(sb);
                     // Emptying the buffer makes the next row start a new statement with its own
@@ -656,7 +656,7 @@ namespace VelvoVex.Core.DAO.Objects
 
                 sb.Append(SqlAtt.GetInsertRow(i, includePrimaryKey));
 
-                if (sb.Length > 1024 * 1024 - 1024)
+                if (sb.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     sql.ExecNon(sb);
                     sb.Length = 0;

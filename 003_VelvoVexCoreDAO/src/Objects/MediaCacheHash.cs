@@ -142,7 +142,7 @@ namespace VelvoVex.Core.DAO.Objects
                 builder.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
                 // Sends off the statement when it nears 1 MB, header and all
-                if (builder.Length > 1024 * 1024 - 1024)
+                if (builder.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     sql.ExecNon(builder);
                     builder.Length = 0;

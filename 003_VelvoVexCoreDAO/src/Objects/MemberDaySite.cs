@@ -205,7 +205,7 @@ namespace VelvoVex.Core.DAO.Objects
 				// The limit is 1024*1024-1024 = 1,047,552 characters. It is checked only after a
 				// row is appended, so a statement can pass it by one row. It counts characters,
 				// not bytes.
-				if(sb.Length > 1024 * 1024 - 1024) {
+				if(sb.Length > SqlAtt.maxPacketSize - 1024) {
 					sql.ExecNon(sb);
 					sb.Length = 0;
 				}

@@ -301,7 +301,7 @@ namespace VelvoVex.Core.DAO.Objects
 				// Flushes once the text passes 1024 * 1024 - 1024 = 1,047,552 characters. The
 				// check runs after a row is appended, so one statement can go past that by up to
 				// one row. Length counts characters, not bytes.
-				if (sb.Length > 1024 * 1024 - 1024)
+				if (sb.Length > SqlAtt.maxPacketSize - 1024)
 				{
 					sql.ExecNon (sb);
 					// Clearing the buffer makes the next row begin a fresh INSERT with its own

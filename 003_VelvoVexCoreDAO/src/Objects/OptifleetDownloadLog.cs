@@ -231,7 +231,7 @@ namespace VelvoVex.Core.DAO.Objects
 
             // 1,048,576 - 1,024 = 1,047,552 characters of SQL text. The check runs after a row is
             // appended, so a sent statement can go past this by up to one row.
-            int MAX_SIZE = 1024 * 1024 - 1024; // 1,023 KB.
+            int MAX_SIZE = SqlAtt.maxPacketSize - 1024; // 1,023 KB.
 
             StringBuilder sb = new StringBuilder();
 

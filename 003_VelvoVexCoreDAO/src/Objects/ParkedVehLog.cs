@@ -312,7 +312,7 @@ namespace VelvoVex.Core.DAO.Objects
 
             // 1,047,552 characters. The check follows each appended row, so one statement may pass
             // this by a single row.
-            int MAX_SIZE = 1024 * 1024 - 1024; // 1,023 KB.
+            int MAX_SIZE = SqlAtt.maxPacketSize - 1024; // 1,023 KB.
 
             StringBuilder sb = new StringBuilder();
 

@@ -413,7 +413,7 @@ public class RkLedgerSummary : IDbCrud, ISummaryStats, IRkLedgerSummary {
 		if (items == null || items.Count() == 0)
 			return;
 		// The batch limit is 1048576 chars. The 1024 headroom makes the flush threshold 1047552.
-		const uint MAX_PACKET_SIZE = 1048576;
+		const uint MAX_PACKET_SIZE = SqlAtt.maxPacketSize;
 		const uint SAFE_PACKET_SIZE = MAX_PACKET_SIZE - 1024;
 		StringBuilder values = new StringBuilder();
 		foreach (RkLedgerSummary addMe in items) {

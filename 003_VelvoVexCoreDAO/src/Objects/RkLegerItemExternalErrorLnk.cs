@@ -167,7 +167,7 @@ public class RkLegerItemExternalErrorLnk : IDbCrud
 
 			// The threshold is 1047552 characters (1048576 minus 1024). The check comes after the
 			// append, so a chunk can run past it by one row.
-			if (sb.Length > 1024 * 1024 - 1024)
+			if (sb.Length > SqlAtt.maxPacketSize - 1024)
 			//flush at 1024*1024-1024, hoping for a typically less than 1KB row to write
 			{
 				sql.ExecNon(sb);

@@ -167,7 +167,7 @@ public class RkLegerTypeExternalErrorLnk : IDbCrud
 
 			// The limit is 1047552 characters (1048576 minus 1024). It is tested after a row is
 			// added, so a chunk may exceed it by that row.
-			if (sb.Length > 1024 * 1024 - 1024)
+			if (sb.Length > SqlAtt.maxPacketSize - 1024)
 			//flush at 1024*1024-1024, hoping for a typically less than 1KB row to write
 			{
 				sql.ExecNon(sb);

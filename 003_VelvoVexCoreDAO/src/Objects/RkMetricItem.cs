@@ -188,7 +188,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // A flush happens once the buffer passes 1024*1024-1024 = 1,047,552 characters.
                 // The check runs after a row is appended, so one statement can exceed that by up
                 // to one row. Length counts characters, not bytes.
-                if (sb.Length > 1024 * 1024 - 1024)
+                if (sb.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     sql.ExecNon(sb);
                     sb.Length = 0;

@@ -293,7 +293,7 @@ namespace VelvoVex.Core.DAO.Objects
 
 				// Flushes once the text passes 1,047,552 chars (1 MiB minus 1 KiB). The check runs
 				// after appending, so a batch can end slightly over that size.
-				if (sb.Length > (1024 * 1024 - 1024))
+				if (sb.Length > (SqlAtt.maxPacketSize - 1024))
 				{
 					sql.ExecNon(sb);
 					sb.Length = 0;

@@ -524,7 +524,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // The check runs after a row is appended. A command is sent once it passes
                 // 1,047,552 characters (1,048,576 minus 1,024), so it holds at most that many
                 // characters plus the final row that pushed it over.
-                if ( cmd.Length > 1048576 - 1024 )
+                if ( cmd.Length > SqlAtt.maxPacketSize - 1024 )
                 {
                     sqlPar.ExecNon( cmd );
                     // Clearing the builder makes the next item write a fresh header.

@@ -195,7 +195,7 @@ namespace VelvoVex.Core.DAO.Objects
 
                 // 1024 * 1024 - 1024 = 1,047,552 characters. The check runs after a row is
                 // appended, so a sent statement can pass this mark by up to one row's length.
-                if (query.Length > (1024 * 1024) - 1024) // Max allowed packet size = 1M
+                if (query.Length > SqlAtt.maxPacketSize - 1024) // Max allowed packet size = 1M
                 {
                     sql.ExecNon(query);
                     query.Length = 0;
@@ -376,7 +376,7 @@ namespace VelvoVex.Core.DAO.Objects
 
                 query.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
-                if (query.Length > (1024 * 1024) - 1024) // Max allowed packet size = 1M
+                if (query.Length > SqlAtt.maxPacketSize - 1024) // Max allowed packet size = 1M
                 {
                     sql.ExecNon(query);
                     query.Length = 0;
@@ -643,7 +643,7 @@ namespace VelvoVex.Core.DAO.Objects
 
                 query.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
-                if (query.Length > (1024 * 1024) - 1024) // Max allowed packet size = 1M
+                if (query.Length > SqlAtt.maxPacketSize - 1024) // Max allowed packet size = 1M
                 {
                     sqlPar.ExecNon(query);
                     query.Length = 0;

@@ -201,7 +201,7 @@ namespace VelvoVex.Core.DAO.Objects {
                 sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
                 // Flushes once the text passes 1,047,552 characters (1 MiB less 1 KiB); the check
                 // runs after a row is appended, so a statement can exceed that by one row.
-                if (sb.Length > (1048576 - 1024)) {
+                if (sb.Length > (SqlAtt.maxPacketSize - 1024)) {
                     sql.ExecNon(sb);
                     sb.Length = 0;
                 }

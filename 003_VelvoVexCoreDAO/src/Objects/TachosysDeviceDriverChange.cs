@@ -153,7 +153,7 @@ namespace VelvoVex.Core.DAO.Objects {
                     sb.Append(", ");
                 }
                 sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
-                if (sb.Length > (1048576 - 1024)) {
+                if (sb.Length > (SqlAtt.maxPacketSize - 1024)) {
                     sql.ExecNon(sb);
                     sb.Length = 0;
                 }

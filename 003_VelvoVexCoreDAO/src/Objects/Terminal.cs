@@ -722,7 +722,7 @@ public class Terminal : IDbCrud
       // row is appended, so one statement can go past that by up to one row, and the limit counts
       // characters, not encoded bytes. After the flush the buffer is empty, so the next row starts
       // a new statement with its own insert header.
-      if (sb.Length > 1048576 - 512) {
+      if (sb.Length > SqlAtt.maxPacketSize - 512) {
         sql.ExecNon(sb);
         sb.Length = 0;
       }

@@ -266,7 +266,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // The limit is 1048576 - 1024 = 1047552 characters of builder length. A batch is
                 // sent only after it passes the limit, so the last row added can take it over by
                 // that row's length.
-                if (query.Length > (1048576 - 1024)) //near end
+                if (query.Length > (SqlAtt.maxPacketSize - 1024)) //near end
                 {
                     sql.ExecNon(query);
                     // Clearing the builder makes the next row start a new statement with its own

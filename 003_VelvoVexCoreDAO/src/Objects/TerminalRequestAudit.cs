@@ -389,7 +389,7 @@ namespace VelvoVex.Core.DAO.Objects
 			    sb.Append(SqlAtt.GetInsertRow(o, includePrimaryKey));
 
 			    // Do a batch of inserts 
-			    if (sb.Length > 1024*1024 - 1024)
+			    if (sb.Length > SqlAtt.maxPacketSize - 1024)
 			    {
 				    // Checked after each row is appended, so a batch can exceed 1024*1024 - 1024 =
 				    // 1,047,552 characters by up to one row. The limit counts characters, not

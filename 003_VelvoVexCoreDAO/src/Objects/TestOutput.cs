@@ -236,7 +236,7 @@ namespace VelvoVex.Core.DAO.Objects {
 				qBulkInsert.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
 				// Insert in blocks of 1MB
-				if(qBulkInsert.Length > 1048576 - 1024) {
+				if(qBulkInsert.Length > SqlAtt.maxPacketSize - 1024) {
 					sql.ExecNon(qBulkInsert);
 					qBulkInsert.Length = 0;
 				}

@@ -167,7 +167,7 @@ namespace VelvoVex.Core.DAO.Objects {
 				// Flushes once the text passes (1 << 20) - 1024 = 1,047,552 chars. The check runs
 				// after a row is appended, so one statement can exceed that by one row. Clearing
 				// Length makes the next row start a new header.
-				if (query.Length > (1 << 20) - 1024) {
+				if (query.Length > SqlAtt.maxPacketSize - 1024) {
 					sql.ExecNon(query);
 					query.Length = 0;
 				}

@@ -190,7 +190,7 @@ namespace VelvoVex.Core.DAO.Objects {
 
                 query.Append(SqlAtt.GetInsertRow(i, includePrimaryKey));
 
-                if (query.Length > (1 << 20) - 1024) {
+                if (query.Length > SqlAtt.maxPacketSize - 1024) {
                     sql.ExecNon(query);
                     query.Length = 0;
                 }

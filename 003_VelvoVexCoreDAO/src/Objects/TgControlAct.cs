@@ -204,7 +204,7 @@ namespace VelvoVex.Core.DAO.Objects {
 
 				query.Append(SqlAtt.GetInsertRow(i, includePrimaryKey));
 
-				if (query.Length > (1 << 20) - 1024) {
+				if (query.Length > SqlAtt.maxPacketSize - 1024) {
 					sqlPar.ExecNon(query);
 					query.Length = 0;
 				}

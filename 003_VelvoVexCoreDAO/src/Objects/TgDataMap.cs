@@ -234,7 +234,7 @@ namespace VelvoVex.Core.DAO.Objects
                 sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
                 // ReSharper disable once InvertIf
-                if (sb.Length > 1048576 - 1024)
+                if (sb.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     // The flush happens once the text passes 1048576 - 1024 = 1047552 characters.
                     // The check runs after the append, so a chunk can exceed that mark by one row.

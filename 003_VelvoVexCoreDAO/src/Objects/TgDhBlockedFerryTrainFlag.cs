@@ -274,7 +274,7 @@ namespace VelvoVex.Core.DAO.Objects
                 sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
                 // ReSharper disable once InvertIf
-                if (sb.Length > 1048576 - 1024)
+                if (sb.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     // The flush happens past 1047552 characters (1048576 - 1024), checked after
                     // the append, so a chunk may exceed that by one row. Earlier chunks are

@@ -245,7 +245,7 @@ namespace VelvoVex.Core.DAO.Objects
                 sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 
                 // ReSharper disable once InvertIf
-                if (sb.Length > 1048576 - 1024)
+                if (sb.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     // The flush happens past 1048576 - 1024 = 1047552 characters. Because the
                     // check follows the append, a chunk can run one row over that mark. Each chunk

@@ -549,7 +549,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // A batch is sent once the builder passes 1024*1024 - 512 = 1,048,064 characters.
                 // The check runs after appending, so a batch can exceed that by one row. Length
                 // counts characters, not bytes, so multi-byte text makes the packet larger.
-                if (qry.Length > 1024*1024 - 512)
+                if (qry.Length > SqlAtt.maxPacketSize - 512)
                 {
                     sql.ExecNon(qry);
                     // Clearing the builder makes the next item start a new statement with its own

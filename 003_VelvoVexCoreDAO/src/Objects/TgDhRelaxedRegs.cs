@@ -236,7 +236,7 @@ namespace VelvoVex.Core.DAO.Objects
                 qry.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
                 // A batch is sent once the builder passes 1,048,064 characters (1024*1024 - 512).
                 // It can exceed that by one row because the check runs after appending.
-                if (qry.Length > 1024*1024 - 512)
+                if (qry.Length > SqlAtt.maxPacketSize - 512)
                 {
                     sql.ExecNon(qry);
                     qry.Length = 0;

@@ -206,7 +206,7 @@ namespace VelvoVex.Core.DAO.Objects
         // 16MB max package size for MySQL server. 
         // With a little overhead
         // Data goes really fast up to about 1 MB, after that it slows down really much, not a continous slow dow.
-        if (query.Length > 1024 * 1024 - 1024)
+        if (query.Length > SqlAtt.maxPacketSize - 1024)
         {
           sqlPar.ExecNon(query);
           // Clearing the builder makes the next row start a new header.

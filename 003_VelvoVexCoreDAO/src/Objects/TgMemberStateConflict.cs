@@ -349,7 +349,7 @@ namespace VelvoVex.Core.DAO.Objects
                 bulkInsertSql.Append(SqlAtt.GetInsertRow(vv, includePrimaryKey));
 
                 // Insert the data in chunks of ~1MB to avoid 'Packet larger than max_allowed_packet' exceptions and to speed up execution
-                if(bulkInsertSql.Length > 1024 * 1024 - 2 * 1024)   // 2kb of 'overhead'
+                if(bulkInsertSql.Length > SqlAtt.maxPacketSize - 2 * 1024)   // 2kb of 'overhead'
                 {
                     sql.ExecNon(bulkInsertSql);
                     // Clearing the buffer in place reuses it. The next row then goes through the

@@ -311,7 +311,7 @@ namespace VelvoVex.Core.DAO.Objects
 				// This is checked after a row is appended, so a statement can exceed 1024*1024 -
 				// 512 = 1048064 characters by up to one row. Length counts chars, not bytes, so
 				// multibyte text makes the sent statement larger.
-				if (query.Length > 1024*1024 - 512) // arbitrary buffer: (MySQL default buffer: 1048576 - the query overhead)
+				if (query.Length > SqlAtt.maxPacketSize - 512) // arbitrary buffer: (MySQL default buffer: 1048576 - the query overhead)
 				{
 					sql.ExecNon(query);
 					// Clearing the builder makes the next row start a fresh statement with its own

@@ -242,7 +242,7 @@ namespace VelvoVex.Core.DAO.Objects
 
 				// The statement is sent once it passes 1048064 characters, and the next row starts
 				// a new one.
-				if (query.Length > 1024*1024 - 512) // arbitrary buffer: (MySQL default buffer: 1048576 - the query overhead)
+				if (query.Length > SqlAtt.maxPacketSize - 512) // arbitrary buffer: (MySQL default buffer: 1048576 - the query overhead)
 				{
 					sql.ExecNon(query);
 					query.Length = 0;

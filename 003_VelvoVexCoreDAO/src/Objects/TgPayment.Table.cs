@@ -308,7 +308,7 @@ namespace VelvoVex.Core.DAO.Objects
 
 				// Rows go out in chunks of a little over 1048064 characters, and each chunk is a
 				// separate statement.
-				if (query.Length > 1024*1024 - 512) // arbitrary buffer: (MySQL default buffer: 1048576 - the query overhead)
+				if (query.Length > SqlAtt.maxPacketSize - 512) // arbitrary buffer: (MySQL default buffer: 1048576 - the query overhead)
 				{
 					sql.ExecNon(query);
 					query.Length = 0;

@@ -156,7 +156,7 @@ namespace VelvoVex.Core.DAO.Objects
                 return;
             // 1048576 - 1000 = 1047576 characters. The check runs after a row is appended, so a
             // statement can exceed this by up to one row's length.
-            const int maxQueryLengthToExecute = 1048576 - 1000; //1Mb - 1000 chars
+            const int maxQueryLengthToExecute = SqlAtt.maxPacketSize - 1000; //1Mb - 1000 chars
             StringBuilder sb = new StringBuilder();
             foreach (TgPreviousVehicle item in items)
             {

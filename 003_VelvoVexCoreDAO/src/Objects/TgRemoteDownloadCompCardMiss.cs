@@ -142,7 +142,7 @@ namespace VelvoVex.Core.DAO.Objects
 			if (items.Count() == 0) return;
 			// A batch is sent once its text exceeds 1,047,552 characters (1 MiB minus 1 KiB). The
 			// check runs after a row is appended, so a batch can exceed that by up to one row.
-			const Int32 max_single_query_length = (Int32)(1024 * 1024) - 1024;
+			const Int32 max_single_query_length = SqlAtt.maxPacketSize - 1024;
 
 			StringBuilder sb = new StringBuilder();
 			foreach (TgRemoteDownloadCompCardMiss item in items)

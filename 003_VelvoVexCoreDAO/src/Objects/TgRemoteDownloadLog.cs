@@ -237,7 +237,7 @@ namespace VelvoVex.Core.DAO.Objects
             if (items == null || items.Count() == 0) return;
             // Same batch limit as the other bulk inserts: 1,047,552 characters, checked after each
             // row is appended.
-            const Int32 max_single_query_length = 1024 * 1024 - 1024;
+            const Int32 max_single_query_length = SqlAtt.maxPacketSize - 1024;
 
             StringBuilder sb = new StringBuilder();
             foreach (TgRemoteDownloadLog item in items)

@@ -343,7 +343,7 @@ namespace VelvoVex.Core.DAO.Objects;
                 // A batch is sent once it passes 1024*1024-1024 = 1,047,552 characters. The check
                 // runs after a row is appended, so a statement can exceed this by one row.
                 // Clearing the builder makes the next row start a new header.
-                if(sb.Length > 1024 * 1024 -1024) {
+                if(sb.Length > SqlAtt.maxPacketSize -1024) {
                     sql.ExecNon(sb);
                     sb.Length = 0;
                 }

@@ -231,7 +231,7 @@ namespace VelvoVex.Core.DAO.Objects
 
                 // (1 << 20) - 1024 = 1,047,552 characters. The check runs after a row is appended,
                 // so a sent batch can exceed this by up to one row.
-                const int MAX_PACKET_SIZE = (1 << 20) - 1024;   // 1MB - some headroom.
+                const int MAX_PACKET_SIZE = SqlAtt.maxPacketSize - 1024;   // 1MB - some headroom.
                 if (sb.Length > MAX_PACKET_SIZE)
                 {
                     // Send the partial data.

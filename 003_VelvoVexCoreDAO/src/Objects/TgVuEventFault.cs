@@ -385,7 +385,7 @@ namespace VelvoVex.Core.DAO.Objects
 				// 1,048,576 - 1,024 = 1,047,552. The row that crosses the mark is still included,
 				// so a sent statement can be a little over. StringBuilder.Length counts UTF-16
 				// characters, not encoded bytes.
-				if (b.Length > (1 << 20) - 1024)
+				if (b.Length > SqlAtt.maxPacketSize - 1024)
 				{
 					sql.ExecNon(b);
 					// Clearing the buffer makes the next item start a new statement with its own

@@ -270,7 +270,7 @@ public class TgVuRemoteUploadPartVersionUploadLog : IDbCrud
 			sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 			// The check runs after a row is appended, so a batch can pass the limit by one row.
 			// 1024*1024-1024 = 1047552 characters of text, not bytes.
-			if (sb.Length> 1024*1024-1024) //1 MB - 1K
+			if (sb.Length> SqlAtt.maxPacketSize-1024) //1 MB - 1K
 			{
 				sql.ExecNon(sb);
 				// With the length back at zero, the next row starts a new statement with its own

@@ -236,7 +236,7 @@ namespace VelvoVex.Core.DAO.Objects {
 				sb.Append(SqlAtt.GetInsertRow(item, includePrimaryKey));
 				
 				// if we're > 1 MB drop out 
-				if(sb.Length > 1048576 - 512) {
+				if(sb.Length > SqlAtt.maxPacketSize - 512) {
 					sql.ExecNon(sb);
 					// Clearing the builder makes the next row start a new statement with its own
 					// header.

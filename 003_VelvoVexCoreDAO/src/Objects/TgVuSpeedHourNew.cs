@@ -176,7 +176,7 @@ namespace VelvoVex.Core.DAO.Objects
 
                 // Flush once the text passes 1,040,384 characters (1024 * 1024 - 8 * 1024). The
                 // check runs after the append, so one row can push a statement past it.
-                if (p.Length > 1024 * 1024 - 8 * 1024)
+                if (p.Length > SqlAtt.maxPacketSize - 8 * 1024)
                 {
                     sqlPar.ExecNon(p);
                     // Emptying the builder makes the next row open a fresh statement with its own

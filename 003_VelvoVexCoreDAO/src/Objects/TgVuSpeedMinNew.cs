@@ -208,7 +208,7 @@ namespace VelvoVex.Core.DAO.Objects
 
                 // Flush once the text passes 1,040,384 characters (1024 * 1024 - 8 * 1024). Since
                 // the check follows the append, one row can push a statement past it.
-                if (p.Length > 1024 * 1024 - 8 * 1024)
+                if (p.Length > SqlAtt.maxPacketSize - 8 * 1024)
                 {
                     sql.ExecNon(p);
                     p.Length = 0;

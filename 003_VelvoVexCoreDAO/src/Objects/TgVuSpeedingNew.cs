@@ -256,7 +256,7 @@ namespace VelvoVex.Core.DAO.Objects
 
                 // Flush once the text passes 1,040,384 characters (1024 * 1024 - 8 * 1024). The
                 // check follows the append, so one row can push a statement past it.
-                if (p.Length > 1024 * 1024 - 8 * 1024)
+                if (p.Length > SqlAtt.maxPacketSize - 8 * 1024)
                 {
                     sql.ExecNon(p);
                     p.Length = 0;

@@ -225,7 +225,7 @@ namespace VelvoVex.Core.DAO.Objects
 				sb.Append(SqlAtt.GetInsertRow(obj, includePrimaryKey));
 
 				// max of 1MB
-				if (sb.Length > (1 * 1024 * 1024) - 1000)
+				if (sb.Length > SqlAtt.maxPacketSize - 1000)
 				{
 					sql.ExecNon(sb);
 					sb.Length = 0;

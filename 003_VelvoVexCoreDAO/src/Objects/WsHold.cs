@@ -538,7 +538,7 @@ namespace VelvoVex.Core.DAO.Objects
 			}
 			// (1 << 20) - 1024 = 1,047,552 characters. The length is checked after a row is
 			// appended, so one statement can pass this by up to one row before it is sent.
-			const int MaxInsertLength=(1<<20)-1024;
+			const int MaxInsertLength=SqlAtt.maxPacketSize-1024;
 			System.Text.StringBuilder query=new System.Text.StringBuilder();
 			foreach( var rec in items)
 			{

@@ -282,7 +282,7 @@ public class WsQueueLog : IDbCrud
 
 			// The check runs after a row is appended, so a chunk can pass 1,047,552 characters
 			// (1024*1024-1024) by one row. Chunks already run stay inserted if a later one fails.
-			if (query.Length > 1024 * 1024 - 1024) {
+			if (query.Length > SqlAtt.maxPacketSize - 1024) {
 				sql.ExecNon(query);
 				query.Length = 0;
 			}

@@ -256,7 +256,7 @@ public class WsQueueMemUse : IDbCrud
 
 			// Checked after appending, so a chunk can pass 1,047,552 characters by one row.
 			// Earlier chunks stay inserted if a later one fails.
-			if (query.Length > 1024 * 1024 - 1024) {
+			if (query.Length > SqlAtt.maxPacketSize - 1024) {
 				sql.ExecNon(query);
 				// Emptying the buffer makes the next row start a new header.
 				query.Length = 0;

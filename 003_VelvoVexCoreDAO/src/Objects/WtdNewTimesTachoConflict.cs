@@ -491,7 +491,7 @@ r.GetDateTime(22)
                 // The limit is 1048576 - 1024 = 1047552 characters of statement text. It is
                 // checked after a row is appended, so the row that crosses it goes out in the same
                 // batch.
-                if(sb.Length > 1048576-1024) // Include an extra buffer of 1024 bytes to be sure that we don't exceed limit.
+                if(sb.Length > SqlAtt.maxPacketSize-1024) // Include an extra buffer of 1024 bytes to be sure that we don't exceed limit.
                 {
                     sql.ExecNon(sb);
                     // Resetting the length to zero makes the next row start a new statement with

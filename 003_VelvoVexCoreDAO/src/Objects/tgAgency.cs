@@ -264,7 +264,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // Flushes once the text passes 1024*1024-1024 = 1,047,552 characters. The check
                 // runs after a row is added, so a batch can go over by one row. With rows of about
                 // 500 characters, that is roughly 2,096 rows per statement.
-                if (sb.Length > 1024 * 1024 - 1024) {
+                if (sb.Length > SqlAtt.maxPacketSize - 1024) {
                     sql.ExecNon(sb);
                     // Clearing the builder makes the next row start a new header.
                     sb.Length = 0;

@@ -259,7 +259,7 @@ namespace VelvoVex.Core.DAO.Objects
 	            sb.Append(srt.SqlAtt.GetInsertRow(item, includePrimaryKey));
                 // Same 1,047,552-character flush point as the other record classes. A batch can
                 // exceed it by one row.
-                if (sb.Length > 1024 * 1024 - 1024) {
+                if (sb.Length > SqlAtt.maxPacketSize - 1024) {
                     sql.ExecNon(sb);
                     sb.Length = 0;
                 }

@@ -366,7 +366,7 @@ namespace VelvoVex.Core.DAO.Objects
                 // Flush once the text passes 1024 * 1024 - 1024 = 1,047,552 characters. The check
                 // runs after a row is added, so one statement can run past that limit by one row.
                 // Clearing the builder makes the next item start a new INSERT header.
-                if (q.Length > 1024 * 1024 - 1024)
+                if (q.Length > SqlAtt.maxPacketSize - 1024)
                 {
                     sql.ExecNon(q);
                     q.Length = 0;
