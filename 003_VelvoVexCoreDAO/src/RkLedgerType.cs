@@ -180,7 +180,7 @@ namespace VelvoVex.Core.DAO.
 		{
 			String sqlStr = SqlAtt.GetInsertQuery(this, false, SqlAtt.EInsertOption.None);
 			sqlPar.ExecNon(sqlStr);
-			Id = (long)sqlPar.LastInsertID;
+			Id = sqlPar.LastInsertID;
 		}
 
 

@@ -121,7 +121,7 @@ namespace VelvoVex.Core.DAO.BI
 					subject,
 					tokenSubject == null ? "" : tokenSubject.ToString(),
 					RtMail.EState.@new,
-					(uint)mt.TextId);
+					mt.TextId);
 				m.Insert(sqlMain);
 
 				if (useTransactions)

@@ -214,7 +214,7 @@ namespace VelvoVex.Core.DAO.BusinessIntelligence
             return $"[ModeEvent " +
                 $"Mode={mode,-7} " +
                 $"T0='{Start.MyDt()}' " +
-                $"T1={(End == null ? "'NULL'" : (String)("'" + (((DateTime)End).MyTime() + "'"))),-10} " +
+                $"T1={(End == null ? "'NULL'" : ("'" + (((DateTime)End).MyTime() + "'"))),-10} " +
                 $"Secs='{Length.TotalSeconds:00}' " +
                 $"Ret={$"'{EventReturned}'",-7} " +
                 $"mem='{MemCode}' " +

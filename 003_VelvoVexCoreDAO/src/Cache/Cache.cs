@@ -53,7 +53,7 @@ namespace VelvoVex.Core.DAO.Cache
                 //...Get Value From Registry ...............................
                 string sql = "SELECT value FROM registry WHERE key_name = '" +  _sKeyName + "'";
                 // The reader is disposed on every path, including both throws below.
-                using (IRtMySqlDataReader reader = (IRtMySqlDataReader)sqlMain.Exec(sql))
+                using (IRtMySqlDataReader reader = sqlMain.Exec(sql))
                 {
                     // A missing registry row is an error, not a default. The caller gets an
                     // exception and nothing is cached.
