@@ -361,7 +361,7 @@ namespace VelvoVex.Core.DAO.
             if (items == null || items.Count() == 0) return;
             // The limit is 1,048,576 characters. A flush happens once the buffer passes 1,047,552,
             // so a statement can exceed that threshold by at most one row's text.
-            const int limitSQLChars = 1024 * 1024;
+            const int limitSQLChars = Constants._1MB;
             var sb = new StringBuilder();
 
             foreach (var r in items)
