@@ -61,7 +61,7 @@ public class Shard : IComparable<Shard>
     public ISql OpenSql(string user = null, string pass = null, int? connectionTimeout = null,
         int? commandTimeout = null)
         => new Sql(DbHost, DbName, "latin1", user ?? SqlConnections.MySqlUser, 
-            pass ?? SqlConnections.MySqlPass, 3306, 
+            pass ?? SqlConnections.MySqlPass, Sql.DefaultPort, 
             commandTimeout ?? SqlConnections.DefaultCommandTimeout, 
             connectionTimeout ?? DefaultConnectionTimeout);
 

@@ -8,6 +8,6 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 	public class SqlConnectionFactory : VelvoVex.Data.DataClients.Interface.ISqlConnectionFactory
 	{
 		public VelvoVex.Data.DataClients.Interface.ISql GetConnection(string server, string database, string? charset = null, string? user = null, string? pass = null, int? port = null, int? defaultCommandTimeout = null, int? connectionTimeout = null)
-				=> new Sql(server, database, charset, user, pass, port ?? 3306, defaultCommandTimeout, connectionTimeout);
+				=> new Sql(server, database, charset, user, pass, port ?? Sql.DefaultPort, defaultCommandTimeout, connectionTimeout);
 	}
 }

@@ -90,7 +90,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 		public static ISql OpenNdb() {
 			DoSetup();
 			CountNdb++;
-			return new Sql(HostNdb, "ndb", "latin1", MySqlUser, MySqlPass, 3306, _defaultCommandTimeout);
+			return new Sql(HostNdb, "ndb", "latin1", MySqlUser, MySqlPass, Sql.DefaultPort, _defaultCommandTimeout);
 		}
 
 		[DebuggerStepThrough][Obsolete]
@@ -101,28 +101,28 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 		public static ISql OpenAna() {
 			DoSetup();
 			CountAna++;
-			return new Sql(HostDbmsAna, "Web_Members", "latin1", MySqlUser, MySqlPass, 3306, _defaultCommandTimeout);
+			return new Sql(HostDbmsAna, "Web_Members", "latin1", MySqlUser, MySqlPass, Sql.DefaultPort, _defaultCommandTimeout);
 		}
 
 		[DebuggerStepThrough]
 		public static ISql OpenBlob() {
 			DoSetup();
 			CountBlob++;
-			return new Sql(HostDbms05, "analogue_tacho", "latin1", MySqlUser, MySqlPass, 3306, _defaultCommandTimeout);
+			return new Sql(HostDbms05, "analogue_tacho", "latin1", MySqlUser, MySqlPass, Sql.DefaultPort, _defaultCommandTimeout);
 		}
 
 		[DebuggerStepThrough]
 		public static ISql OpenMain() {
 			DoSetup();
 			CountMain++;
-			return new Sql(HostDbms04, "Web_Members", "latin1", MySqlUser, MySqlPass, 3306, _defaultCommandTimeout);
+			return new Sql(HostDbms04, "Web_Members", "latin1", MySqlUser, MySqlPass, Sql.DefaultPort, _defaultCommandTimeout);
 		}
 
 		[DebuggerStepThrough]
 		public static ISql OpenR4R() {
 			DoSetup();
 			CountR4R++;
-			return new Sql(HostDbmsR4R, "Web_Members", "latin1", MySqlUser, MySqlPass, 3306, _defaultCommandTimeout);
+			return new Sql(HostDbmsR4R, "Web_Members", "latin1", MySqlUser, MySqlPass, Sql.DefaultPort, _defaultCommandTimeout);
 		}
 
 		/// <summary>
@@ -139,7 +139,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 
 			RridShard rs = RridShard.CacheGet(sqlMain, rrid);
 			if (rs == null) { return null; }
-			return new Sql(rs.DbHost, rs.DbName, "latin1", MySqlUser, MySqlPass, 3306, _defaultCommandTimeout);
+			return new Sql(rs.DbHost, rs.DbName, "latin1", MySqlUser, MySqlPass, Sql.DefaultPort, _defaultCommandTimeout);
 		}
 
 		/// <summary>
@@ -156,7 +156,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 			using (ISql sqlMain = OpenMain()) {
 				RridShard rs = RridShard.CacheGet(sqlMain, rrid);
 				if (rs == null) { return null; }
-				return new Sql(rs.DbHost, rs.DbName, "latin1", MySqlUser, MySqlPass, 3306, _defaultCommandTimeout);
+				return new Sql(rs.DbHost, rs.DbName, "latin1", MySqlUser, MySqlPass, Sql.DefaultPort, _defaultCommandTimeout);
 			}
 		}
 
@@ -173,7 +173,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 			DoSetup();
 			CountPar++;
 			ServerParams d = new ServerParams(sqlMain, compCode);
-			return new Sql(d.DBHost, d.DBName, "latin1", MySqlUser, MySqlPass, 3306, _defaultCommandTimeout);
+			return new Sql(d.DBHost, d.DBName, "latin1", MySqlUser, MySqlPass, Sql.DefaultPort, _defaultCommandTimeout);
 		}
 
 		[DebuggerStepThrough]
@@ -189,7 +189,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 			DoSetup();
 			CountPar++;
 			ServerParams d = new ServerParams(sqlMain, memCode);
-			return new Sql(d.DBHost, d.DBName, "latin1", MySqlUser, MySqlPass, 3306, _defaultCommandTimeout);
+			return new Sql(d.DBHost, d.DBName, "latin1", MySqlUser, MySqlPass, Sql.DefaultPort, _defaultCommandTimeout);
 		}
 
 

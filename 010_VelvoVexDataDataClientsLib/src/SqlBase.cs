@@ -1882,7 +1882,7 @@ public abstract class SqlBase : IDisposable
     /// <param name="charset"></param>
     /// <param name="commandTimeout"></param>
     /// <param name="connectionTimeout"></param>
-    protected virtual void ConnectInt(string server, string database, string user = "webservice", string pass = DefaultPass, int port = 3306, string charset = "latin1", int? commandTimeout = null, int? connectionTimeout = null)
+    protected virtual void ConnectInt(string server, string database, string user = "webservice", string pass = DefaultPass, int port = DefaultPort, string charset = "latin1", int? commandTimeout = null, int? connectionTimeout = null)
     {
         using (ILoggerFactory factory = LoggerFactory.Create(loggingBuilder => loggingBuilder.AddConsole()))
         {

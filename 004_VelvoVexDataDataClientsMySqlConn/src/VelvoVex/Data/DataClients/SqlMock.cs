@@ -27,7 +27,7 @@ public class SqlMock : MySqlConnector.Sql
         string charset = "latin1",
         string user = "webservice",
         string pass = "<password>",
-        int port = 3306,
+        int port = DefaultPort,
         int? defaultCommandTimeout = null,
         int? connectionTimeout = null
     ) : base(server, database, charset, user, pass, port, defaultCommandTimeout, connectionTimeout) { }
@@ -42,7 +42,7 @@ public class SqlMock : MySqlConnector.Sql
         string database,
         string user = "webservice",
         string pass = "<password>",
-        int port = 3306,
+        int port = DefaultPort,
         string charset = "latin1",
         int? commandTimeout = null,
         int? connectionTimeout = null
