@@ -20,13 +20,13 @@ public static class Dcrs3ProfileTemporalCache
     {
       List<Dcrs3ProfileAudit> dcrs3ProfileAuditList = Dcrs3ProfileTemporalCache.GetAllData(sqlMain, profileID, compCode);
       if (dcrs3ProfileAuditList == null || dcrs3ProfileAuditList.Count == 0)
-        return (Dcrs3ProfileAudit)null;
+        return null;
       // The list is read newest first (t DESC), so the first entry at or before t is the one in
       // force at t. With entries at 10:00 and 08:00, t = 09:00 gives the 08:00 entry.
-      Dcrs3ProfileAudit dcrs3ProfileAudit = dcrs3ProfileAuditList.Where<Dcrs3ProfileAudit>((Func<Dcrs3ProfileAudit, bool>) (x => x.T <= t)).FirstOrDefault<Dcrs3ProfileAudit>();
+      Dcrs3ProfileAudit dcrs3ProfileAudit = dcrs3ProfileAuditList.Where<Dcrs3ProfileAudit>(x => x.T <= t).FirstOrDefault<Dcrs3ProfileAudit>();
       // If the entry in force at t is a delete, the profile did not exist then, so null is
       // returned.
-      return dcrs3ProfileAudit == null || dcrs3ProfileAudit.Dml == EDml.delete ? (Dcrs3ProfileAudit)null : dcrs3ProfileAudit;
+      return dcrs3ProfileAudit == null || dcrs3ProfileAudit.Dml == EDml.delete ? null : dcrs3ProfileAudit;
     }
 
     private static List<Dcrs3ProfileAudit> GetAllData(ISql sqlMain, int profileID, string compCode)
@@ -48,7 +48,7 @@ public static class Dcrs3ProfileTemporalCache
           else
             return dcrs3ProfileAuditList;
         }
-        string filter = string.Format("profile_id={0} AND comp_code={1} ORDER BY t DESC", (object)profileID.ToString(), (object)sqlMain.Esc(compCode));
+        string filter = string.Format("profile_id={0} AND comp_code={1} ORDER BY t DESC", profileID.ToString(), sqlMain.Esc(compCode));
         List<Dcrs3ProfileAudit> dcrs3ProfileAuditList1 = Dcrs3ProfileAudit.SelectList(sqlMain, filter, false);
         // Empty results are not stored, so a profile with no audit rows is queried on every call.
         if (dcrs3ProfileAuditList1 != null && dcrs3ProfileAuditList1.Count > 0)

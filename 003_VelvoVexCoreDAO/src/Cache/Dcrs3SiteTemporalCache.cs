@@ -29,9 +29,9 @@ public class Dcrs3SiteTemporalCache
     {
       List<Dcrs3SiteAudit> dcrs3SiteAuditList = Dcrs3SiteTemporalCache.GetAllData(sqlMain, profileId, compCode, siteNo);
       if (dcrs3SiteAuditList == null || dcrs3SiteAuditList.Count == 0)
-        return (Dcrs3SiteAudit)null;
+        return null;
       // Deleted rows get no special check here; the first row at or before t is returned as read.
-      return dcrs3SiteAuditList.Where<Dcrs3SiteAudit>((Func<Dcrs3SiteAudit, bool>) (x => x.T <= t)).FirstOrDefault<Dcrs3SiteAudit>();
+      return dcrs3SiteAuditList.Where<Dcrs3SiteAudit>(x => x.T <= t).FirstOrDefault<Dcrs3SiteAudit>();
     }
 
     private static List<Dcrs3SiteAudit> GetAllData(
@@ -71,7 +71,7 @@ public class Dcrs3SiteTemporalCache
       int siteNo)
     {
       // Get depends on this descending order to pick the newest row at or before t.
-      string filter = string.Format("profile_id={0} AND site_no={1} AND comp_code={2} ORDER BY T DESC", (object)profileId, (object)siteNo, (object)sqlMain.Esc(compCode));
+      string filter = string.Format("profile_id={0} AND site_no={1} AND comp_code={2} ORDER BY T DESC", profileId, siteNo, sqlMain.Esc(compCode));
       return Dcrs3SiteAudit.SelectList(sqlMain, filter);
     }
 }

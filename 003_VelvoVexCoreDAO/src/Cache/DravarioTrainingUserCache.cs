@@ -31,7 +31,7 @@ public class DravarioTrainingUserCache
         DravarioTrainingUser trainingUserDb = DravarioTrainingUserCache.GetByPyramidUser_Db(sqlMain, userId);
         // A user that is not found is not cached and is queried again on the next call.
         if (trainingUserDb == null)
-          return (DravarioTrainingUser)null;
+          return null;
         DravarioTrainingUserCacheItem trainingUserCacheItem1 = new DravarioTrainingUserCacheItem(trainingUserDb);
         DravarioTrainingUserCache._htByUser.Add(userId, trainingUserCacheItem1);
         return trainingUserCacheItem1.Rec[0];
@@ -58,7 +58,7 @@ public class DravarioTrainingUserCache
         // GetByMember_Db returns null for an empty list. Members without training users are
         // therefore never cached, and the item constructor never gets an empty array.
         if (byMemberDb == null)
-          return (DravarioTrainingUser[])null;
+          return null;
         DravarioTrainingUserCacheItem trainingUserCacheItem1 = new DravarioTrainingUserCacheItem(byMemberDb);
         DravarioTrainingUserCache._htByMember.Add(memCode, trainingUserCacheItem1);
         return trainingUserCacheItem1.Rec;
@@ -69,7 +69,7 @@ public class DravarioTrainingUserCache
     {
       List<DravarioTrainingUser> dravarioTrainingUserList = DravarioTrainingUser.SelectList(sqlPar, "mem_code = " + memCode.ToString());
       if (dravarioTrainingUserList == null || dravarioTrainingUserList.Count == 0)
-        return (DravarioTrainingUser[])null;
+        return null;
       return dravarioTrainingUserList.ToArray();
     }
 

@@ -125,13 +125,13 @@ public static class EmploymentMapCache
         }
         // Database dates are used as keys directly, so they match the midnight keys only if t
         // carries no time of day.
-        EmploymentMapCache.GetDatesWhereSet(sqlPar, memCode, d0, d1).ToList<DateTime>().ForEach((Action<DateTime>) (x =>
+        EmploymentMapCache.GetDatesWhereSet(sqlPar, memCode, d0, d1).ToList<DateTime>().ForEach(x =>
         {
           if (set.ContainsKey(x))
             set[x].Set(true);
           else
             set.Add(x, new EmploymentMapCache.EmploymentMapCacheRec(memCode, x, true));
-        }));
+        });
         // Days still missing after the query are added as false, so the whole range is cached.
         for (DateTime key = d0; key <= d1; key += TimeSpan.FromDays(1.0))
         {
@@ -155,7 +155,7 @@ public static class EmploymentMapCache
         while (rtMySqlDataReader.Read())
           dateTimeList.Add(rtMySqlDataReader.GetDateTime(0));
       }
-      return (IEnumerable<DateTime>) dateTimeList;
+      return dateTimeList;
     }
 
     private static bool Get_DB(ISql sqlPar, int memCode, DateTime t)
@@ -196,7 +196,7 @@ public static class EmploymentMapCache
 
       public override string ToString()
       {
-        return string.Format("[EmploymentMapCache mem='{0}' t='{1}' employed='{2}' read='{3}']", (object) this.MemCode, (object) this.T.MyDate(), (object) this.Employed, (object) this.TRead.MyDt());
+        return string.Format("[EmploymentMapCache mem='{0}' t='{1}' employed='{2}' read='{3}']", this.MemCode, this.T.MyDate(), this.Employed, this.TRead.MyDt());
       }
     }
 }

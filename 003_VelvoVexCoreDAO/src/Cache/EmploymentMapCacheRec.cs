@@ -34,6 +34,6 @@ internal class EmploymentMapCacheRec
 
     public override string ToString()
     {
-      return string.Format("[EmploymentMapCache mem='{0}' t='{1}' employed='{2}' read='{3}']", (object) this.MemCode, (object) this.T.MyDate(), (object) this.Employed, (object) this.TRead.MyDt());
+      return string.Format("[EmploymentMapCache mem='{0}' t='{1}' employed='{2}' read='{3}']", this.MemCode, this.T.MyDate(), this.Employed, this.TRead.MyDt());
     }
 }

@@ -120,13 +120,13 @@ public static class EmploymentMap_WithStorySum_Cache
             set[dateTime].Set(false);
         }
         // Returned dates are used as keys directly and match only if they carry no time of day.
-        EmploymentMap_WithStorySum_Cache.GetDatesWhereSet(sqlPar, memCode, d0, d1).ToList<DateTime>().ForEach((Action<DateTime>) (x =>
+        EmploymentMap_WithStorySum_Cache.GetDatesWhereSet(sqlPar, memCode, d0, d1).ToList<DateTime>().ForEach(x =>
         {
           if (set.ContainsKey(x))
             set[x].Set(true);
           else
             set.Add(x, new EmploymentMapCacheRec(memCode, x, true));
-        }));
+        });
         // Every day left without an entry is cached as false.
         for (DateTime key = d0; key <= d1; key += TimeSpan.FromDays(1.0))
         {
@@ -151,7 +151,7 @@ public static class EmploymentMap_WithStorySum_Cache
         while (rtMySqlDataReader.Read())
           dateTimeList.Add(rtMySqlDataReader.GetDateTime(0));
       }
-      return (IEnumerable<DateTime>) dateTimeList;
+      return dateTimeList;
     }
 
     private static bool Get_DB(ISql sqlPar, int memCode, DateTime t)
