@@ -32,24 +32,24 @@ public static class DrvCardNo2RRIDCache
           return rrid;
         }
         ++DrvCardNo2RRIDCache._misses;
-        string str1 = string.Empty;
-        string str2 = string.Empty;
-        string str3 = string.Empty;
+        string card = string.Empty;
+        string cardRep = string.Empty;
+        string cardRen = string.Empty;
         try
         {
           // The card number is split into 14 characters, then one character at index 14 and one at
           // 15. For "ABCDEFGHIJKLMN01" that gives card "ABCDEFGHIJKLMN", replacement "0" and
           // renewal "1". With a shorter input, the parts after the failing Substring stay empty.
-          str1 = cardNo.Substring(0, 14);
-          str2 = cardNo.Substring(14, 1);
-          str3 = cardNo.Substring(15, 1);
+          card = cardNo.Substring(0, 14);
+          cardRep = cardNo.Substring(14, 1);
+          cardRen = cardNo.Substring(15, 1);
         }
         catch (Exception)
         {
         }
         if (DrvCardNo2RRIDCache.WriteToConsole)
-          Console.WriteLine("CardNo = '" + cardNo + "' card = '" + str1 + "' cardRep = '" + str2 + "' cardRen = '" + str3 + "'");
-        string sql = "SELECT rrid FROM tg_card_issue WHERE card_no = " + sqlMain.Esc(str1) + " AND card_consecutive = 0 AND card_replacement = " + sqlMain.Esc(str2) + " AND card_renewal = " + sqlMain.Esc(str3);
+          Console.WriteLine("CardNo = '" + cardNo + "' card = '" + card + "' cardRep = '" + cardRep + "' cardRen = '" + cardRen + "'");
+        string sql = "SELECT rrid FROM tg_card_issue WHERE card_no = " + sqlMain.Esc(card) + " AND card_consecutive = 0 AND card_replacement = " + sqlMain.Esc(cardRep) + " AND card_renewal = " + sqlMain.Esc(cardRen);
         int rrid1 = sqlMain.ExecScInt(sql);
         // The result is cached whatever its value, so the same card number is never queried twice.
         DrvCardNo2RRIDCache._rrids.Add(cardNo, rrid1);
