@@ -36,11 +36,11 @@ public static class Dcrs3ProfileTemporalCache
         string recKey = profileID.ToString() + "_" + compCode;
         if (Dcrs3ProfileTemporalCache._ht.ContainsKey(recKey))
         {
-          DateTime d1 = DateTime.UtcNow - CacheSettings.MaxDcrs3CacheAge;
+          DateTime dtExpire = DateTime.UtcNow - CacheSettings.MaxDcrs3CacheAge;
           List<Dcrs3ProfileAudit> dcrs3ProfileAuditList = Dcrs3ProfileTemporalCache._ht[recKey];
           // Expiry applies to the whole cache, not to each key. Once the last clear is older than
           // MaxDcrs3CacheAge, every profile is dropped and this one is read again.
-          if (Dcrs3ProfileTemporalCache._dtLastClearCache < d1)
+          if (Dcrs3ProfileTemporalCache._dtLastClearCache < dtExpire)
           {
             Dcrs3ProfileTemporalCache._ht.Clear();
             Dcrs3ProfileTemporalCache._dtLastClearCache = DateTime.UtcNow;

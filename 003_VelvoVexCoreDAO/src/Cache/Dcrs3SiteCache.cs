@@ -21,8 +21,8 @@ internal class Dcrs3SiteCache
     {
       lock (Dcrs3SiteCache._ht)
       {
-        DateTime dateTime = DateTime.Now - CacheSettings.MaxDcrs3CacheAge;
-        if (Dcrs3SiteCache._dtLastClearCache < dateTime)
+        DateTime dtExpire = DateTime.Now - CacheSettings.MaxDcrs3CacheAge;
+        if (Dcrs3SiteCache._dtLastClearCache < dtExpire)
         {
           Dcrs3SiteCache._ht.Clear();
           Dcrs3SiteCache._dtLastClearCache = DateTime.Now;

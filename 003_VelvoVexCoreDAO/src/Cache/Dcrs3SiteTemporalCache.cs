@@ -45,10 +45,10 @@ public class Dcrs3SiteTemporalCache
         string key = profileId.ToString() + "_" + compCode + "_" + siteNo.ToString();
         if (Dcrs3SiteTemporalCache._ht.ContainsKey(key))
         {
-          DateTime d1 = DateTime.UtcNow - CacheSettings.MaxDcrs3CacheAge;
+          DateTime dtExpire = DateTime.UtcNow - CacheSettings.MaxDcrs3CacheAge;
           // Expiry is global: once MaxDcrs3CacheAge has passed since the last clear, every key is
           // dropped, not just this one.
-          if (Dcrs3SiteTemporalCache._dtLastClearCache < d1)
+          if (Dcrs3SiteTemporalCache._dtLastClearCache < dtExpire)
           {
             Dcrs3SiteTemporalCache._ht.Clear();
             Dcrs3SiteTemporalCache._dtLastClearCache = DateTime.UtcNow;

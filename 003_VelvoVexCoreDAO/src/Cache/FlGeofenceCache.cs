@@ -32,9 +32,9 @@ namespace VelvoVex.Core.DAO.Cache
       {
         if (_ht.ContainsKey(recId))
         {
-          DateTime now = DateTime.Now - CacheSettings.MaxFlGeofenceAge;
+          DateTime dtExpire = DateTime.Now - CacheSettings.MaxFlGeofenceAge;
           FlGeofenceCacheItem ci = _ht[recId];
-          if (now > ci.Created)
+          if (dtExpire > ci.Created)
             _ht.Remove(recId);
           else
           {
