@@ -80,7 +80,7 @@ public class EmployMap : SortedList<DateTime, EmployMapDay>
         }
         if (ContainsKey(day.Date))
         {
-            EmployMapDay emd = (EmployMapDay)this[day.Date];
+            EmployMapDay emd = this[day.Date];
             emd.Employed = employed;
             emd.TachoData = tachoData;
             emd.SetVehicleMatch(vehMatch);
@@ -173,7 +173,7 @@ public class EmployMap : SortedList<DateTime, EmployMapDay>
     {
         if (ContainsKey(day))
         {
-            EmployMapDay mapDay = (EmployMapDay)this[day];
+            EmployMapDay mapDay = this[day];
             mapDay.Employed = employed;
             if ((int)serverState > -1)
             {

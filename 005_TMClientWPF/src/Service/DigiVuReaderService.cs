@@ -531,7 +531,7 @@ namespace TMClientWPF.Service
             {
                 if (tachosysTool != null)
                 {
-                    count = (int)DigiVuTachoFiles.Count();
+                    count = DigiVuTachoFiles.Count();
                     tachosysTool.DigiDevice.DeleteAllFiles();
                     WeakReferenceMessenger.Default.Send(new GenericAlertMessage(RtStatus.Info, "All files deleted from the digivu", 3000));
                 }
