@@ -324,7 +324,7 @@ namespace TMClientWPF.Service
             // of the list.
             if (tachosysTool != null && tachosysTool.DeviceDirectoryList != null)
             {
-                List<Tachosys.digiDevice.DirectoryListItem> directoryItemList = (List<Tachosys.digiDevice.DirectoryListItem>)tachosysTool.DeviceDirectoryList.ToList();
+                List<Tachosys.digiDevice.DirectoryListItem> directoryItemList = tachosysTool.DeviceDirectoryList.ToList();
                 foreach (Tachosys.digiDevice.DirectoryListItem directoryItem in directoryItemList)
                 {
                     if (directoryItem.Type == Tachosys.digiDevice.Files.Types.Card || directoryItem.Type == Tachosys.digiDevice.Files.Types.Vu)
