@@ -553,8 +553,7 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
         // so the next card gets a new one.
         _context ??= smartCard.CardConnect();
 
-        ISCardContext? cardIdContext = _context;
-        SmartCardResult<byte[]> cardIdResult = Logic.GetCardICCFromReader(ReaderName!, cardIdContext);
+        SmartCardResult<byte[]> cardIdResult = Logic.GetCardICCFromReader(ReaderName!, _context);
         if (!cardIdResult.Success)
         {
             return LogFailedAttempt(nameof(Logic.GetCardICCFromReader), cardIdResult.SafeErrorString(), cardIdResult.ErrorMessage, attempt);
