@@ -58,9 +58,9 @@ internal static class CardRecordDecoders
             var last = r.ReadTimeReal();
             var vehicle = r.ReadVehicleRegistration(13);
             // The two bytes are decoded as BCD, not as a binary integer.
-            var nations = CardBcdHelper.DecodeBcdUInt(r.ReadBytes(2));
+            var vuDataBlockCounter = CardBcdHelper.DecodeBcdUInt(r.ReadBytes(2));
             var vin = hasVin ? r.ReadIa5(17) : null;
-            return new CardVehicleRecord(odoBegin, odoEnd, first, last, vehicle, nations, vin);
+            return new CardVehicleRecord(odoBegin, odoEnd, first, last, vehicle, vuDataBlockCounter, vin);
         }, ef, diagnostics);
 
     /// <summary>
@@ -92,9 +92,9 @@ internal static class CardRecordDecoders
             var time = r.ReadTimeReal();
             var card = r.ReadFullCardNumber();
             var vehicle = r.ReadVehicleRegistration(13);
-            var download = r.ReadTimeReal();
-            var expiry = r.ReadTimeReal();
-            return new CardControlActivityRecord(type, time, card, vehicle, download, expiry);
+            var downloadPeriodBegin = r.ReadTimeReal();
+            var downloadPeriodEnd = r.ReadTimeReal();
+            return new CardControlActivityRecord(type, time, card, vehicle, downloadPeriodBegin, downloadPeriodEnd);
         }, ef, diagnostics);
 
     internal static List<SpecificConditionRecord> DecodeSpecificConditions(
@@ -114,7 +114,7 @@ internal static class CardRecordDecoders
     }
 
     /// <summary>
-    /// Each record is a TimeReal, manufacturer and type bytes, and a 4-character IA5 serial: 4 + 1
+    /// Each record is a TimeReal, manufacturer and device id bytes, and a 4-character IA5 software version: 4 + 1
     /// + 1 + 4 = 10 bytes.
     /// </summary>
     internal static List<CardVehicleUnitRecord> DecodeVehicleUnitsUsed(
@@ -123,9 +123,9 @@ internal static class CardRecordDecoders
         {
             var time = r.ReadTimeReal();
             var manufacturer = (byte)r.ReadUInt(1);
-            var type = (byte)r.ReadUInt(1);
-            var serial = r.ReadIa5(4);
-            return new CardVehicleUnitRecord(time, manufacturer, type, serial);
+            var deviceId = (byte)r.ReadUInt(1);
+            var softwareVersion = r.ReadIa5(4);
+            return new CardVehicleUnitRecord(time, manufacturer, deviceId, softwareVersion);
         }, ef, diagnostics);
 
     /// <summary>
@@ -146,11 +146,11 @@ internal static class CardRecordDecoders
         System.ReadOnlySpan<byte> payload, RawCardEf ef, List<TachoDiagnostic> diagnostics) =>
         CardArrayDecoder.DecodeArray<BorderCrossingRecord>(payload, 2, 17, 2, 4, static (ref TachoSpanReader r) =>
         {
-            var country1 = r.ReadNation();
-            var country2 = r.ReadNation();
+            var countryLeft = r.ReadNation();
+            var countryEntered = r.ReadNation();
             var place = r.ReadGnssPlace(true);
             var odometer = r.ReadOdometer();
-            return new BorderCrossingRecord(country1, country2, place, odometer);
+            return new BorderCrossingRecord(countryLeft, countryEntered, place, odometer);
         }, ef, diagnostics);
 
     internal static List<LoadUnloadRecord> DecodeLoadUnload(

@@ -13,14 +13,14 @@ internal static class CardScalarDecoders
     internal static CardIcc DecodeIcc(ReadOnlySpan<byte> payload)
     {
         var r = new TachoSpanReader(payload);
-        byte clock = (byte)r.ReadUInt(1);
+        byte clockStop = (byte)r.ReadUInt(1);
         var serial = r.ReadExtendedSerial();
-        string manufacturerIc = r.ReadIa5(8);
-        byte current = (byte)r.ReadUInt(1);
+        string approvalNumber = r.ReadIa5(8);
+        byte personaliserId = (byte)r.ReadUInt(1);
         // The two trailing byte reads sit in the argument list, and C# evaluates arguments left to
         // right, so the 5-byte block is taken before the 2-byte one.
-        return new CardIcc(clock, serial, manufacturerIc,
-            current, r.ReadBytes(5).ToArray(), r.ReadBytes(2).ToArray());
+        return new CardIcc(clockStop, serial, approvalNumber,
+            personaliserId, r.ReadBytes(5).ToArray(), r.ReadBytes(2).ToArray());
     }
 
     internal static CardChipIdentification DecodeChipIdentification(ReadOnlySpan<byte> payload)
@@ -83,30 +83,30 @@ internal static class CardScalarDecoders
         var structureVersion = r.ReadStructureVersion();
         byte nbEvents = (byte)r.ReadUInt(1);
         byte nbFaults = (byte)r.ReadUInt(1);
-        ushort activityDays = (ushort)r.ReadUInt(2);
-        ushort cardCertExtDays = (ushort)r.ReadUInt(2);
+        ushort activityStructureLength = (ushort)r.ReadUInt(2);
+        ushort vehicleRecords = (ushort)r.ReadUInt(2);
         // Gen-2 stores four 2-byte values here, while Gen-1 stores one 1-byte value, so a flag
         // that does not match the payload misaligns what follows.
         if (isGen2)
         {
-            ushort driverCardApplDays = (ushort)r.ReadUInt(2);
-            ushort workshopCardApplDays = (ushort)r.ReadUInt(2);
-            ushort controlCardApplDays = (ushort)r.ReadUInt(2);
-            ushort companyCardApplDays = (ushort)r.ReadUInt(2);
+            ushort placeRecords = (ushort)r.ReadUInt(2);
+            ushort gnssRecords = (ushort)r.ReadUInt(2);
+            ushort specificConditionRecords = (ushort)r.ReadUInt(2);
+            ushort vehicleUnitRecords = (ushort)r.ReadUInt(2);
             return new CardApplicationIdentification(equipType, structureVersion,
-                nbEvents, nbFaults, activityDays, cardCertExtDays,
-                driverCardApplDays, workshopCardApplDays, controlCardApplDays,
-                companyCardApplDays);
+                nbEvents, nbFaults, activityStructureLength, vehicleRecords,
+                placeRecords, gnssRecords, specificConditionRecords,
+                vehicleUnitRecords);
         }
         else
         {
-            // Gen-1 holds a single 1-byte validity value.
-            ushort validity = (ushort)r.ReadUInt(1);
-            // The single Gen-1 value goes in the slot Gen-2 uses for driver card days, and the
+            // Gen-1 holds a single 1-byte place records value.
+            ushort placeRecords = (ushort)r.ReadUInt(1);
+            // The single Gen-1 value goes in the slot Gen-2 uses for place records, and the
             // other three stay zero.
             return new CardApplicationIdentification(equipType, structureVersion,
-                nbEvents, nbFaults, activityDays, cardCertExtDays,
-                validity, default, default, default);
+                nbEvents, nbFaults, activityStructureLength, vehicleRecords,
+                placeRecords, default, default, default);
         }
     }
 
@@ -115,11 +115,11 @@ internal static class CardScalarDecoders
     {
         // Five 2-byte values, 10 bytes in all, read in this order.
         var r = new TachoSpanReader(payload);
-        ushort d = (ushort)r.ReadUInt(2);
-        ushort wk = (ushort)r.ReadUInt(2);
-        ushort ctl = (ushort)r.ReadUInt(2);
-        ushort comp = (ushort)r.ReadUInt(2);
-        ushort recDays = (ushort)r.ReadUInt(2);
-        return new CardApplicationIdentificationV2(d, wk, ctl, comp, recDays);
+        ushort lengthOfFollowingData = (ushort)r.ReadUInt(2);
+        ushort borderCrossingRecords = (ushort)r.ReadUInt(2);
+        ushort loadUnloadRecords = (ushort)r.ReadUInt(2);
+        ushort loadTypeEntryRecords = (ushort)r.ReadUInt(2);
+        ushort vuConfigurationLengthRange = (ushort)r.ReadUInt(2);
+        return new CardApplicationIdentificationV2(lengthOfFollowingData, borderCrossingRecords, loadUnloadRecords, loadTypeEntryRecords, vuConfigurationLengthRange);
     }
 }

@@ -48,32 +48,28 @@ internal static class VuGen1RecordDecoders
         return new VuControlActivityRecord(controlType, controlTimeField, controllerCardNumber, downloadPeriodBegin, downloadPeriodEnd);
     }
 
-    /// <summary>Gen1 card ins/withdrawal (Gen1 layout): 2 Name + FullCardNumber + 2 TimeReal + Odometer + CardSlotNumber + TimeReal + Odometer + VRN + TimeReal + CalyptraState.</summary>
+    /// <summary>Gen1 card ins/withdrawal (Gen1 layout): 2 Name + FullCardNumber + 2 TimeReal + Odometer + CardSlotNumber + TimeReal + Odometer + VRN + TimeReal + ManualInputFlag.</summary>
     internal static VuCardIwRecord DecodeCardIw(ref TachoSpanReader r)
     {
-        // The read order does not follow the constructor's argument order. The withdrawal
-        // odometer, slot and withdrawal time come before the insertion odometer, registration and
-        // insertion time, so keep these reads in this order even though the constructor groups
-        // them differently.
         string? cardHolderSurname = r.ReadName(35);
         string? cardHolderFirstNames = r.ReadName(35);
         FullCardNumber fullCardNumber = r.ReadFullCardNumber();
-        DateTime? ccExpiryDate = r.ReadTimeReal();
-        DateTime? ccValidityBegin = r.ReadTimeReal();
-        uint cardWithdrawalOdometerValue = r.ReadOdometer();
+        DateTime? cardExpiryDate = r.ReadTimeReal();
+        DateTime? cardInsertionTime = r.ReadTimeReal();
+        uint insertionOdometerValue = r.ReadOdometer();
         // An enum cast does not validate its value. Any byte from 0 to 255 is kept, including
         // values with no named member.
         CardSlot cardSlotNumber = (CardSlot)r.ReadUInt(1);
         DateTime? cardWithdrawalTime = r.ReadTimeReal();
-        uint cardInsertionOdometerValue = r.ReadOdometer();
-        VehicleRegistration vehicleRegistrationIdentification = r.ReadVehicleRegistration(13);
-        DateTime? cardInsertionTime = r.ReadTimeReal();
-        byte calyptraState = (byte)r.ReadUInt(1);
+        uint withdrawalOdometerValue = r.ReadOdometer();
+        VehicleRegistration previousVehicleRegistration = r.ReadVehicleRegistration(13);
+        DateTime? previousVehicleWithdrawalTime = r.ReadTimeReal();
+        byte manualInputFlag = (byte)r.ReadUInt(1);
         // The null fills a constructor argument that this layout carries no bytes for. Nothing is
         // read for it.
-        return new VuCardIwRecord(cardHolderSurname, cardHolderFirstNames, fullCardNumber, ccExpiryDate, ccValidityBegin,
-            cardWithdrawalOdometerValue, cardSlotNumber, cardWithdrawalTime, cardInsertionOdometerValue,
-            vehicleRegistrationIdentification, cardInsertionTime, null, calyptraState);
+        return new VuCardIwRecord(cardHolderSurname, cardHolderFirstNames, fullCardNumber, cardExpiryDate, cardInsertionTime,
+            insertionOdometerValue, cardSlotNumber, cardWithdrawalTime, withdrawalOdometerValue,
+            previousVehicleRegistration, previousVehicleWithdrawalTime, null, manualInputFlag);
     }
 
     /// <summary>Gen1 Place record: FullCardNumber + TimeReal + EntryType + Nation + Region + Odometer.</summary>
@@ -113,15 +109,15 @@ internal static class VuGen1RecordDecoders
         EventFaultRecordPurpose purpose = (EventFaultRecordPurpose)r.ReadUInt(1);
         DateTime? beginTime = r.ReadTimeReal();
         DateTime? endTime = r.ReadTimeReal();
-        FullCardNumber dc1 = r.ReadFullCardNumber();
-        FullCardNumber dc2 = r.ReadFullCardNumber();
-        FullCardNumber cdc1 = r.ReadFullCardNumber();
-        FullCardNumber cdc2 = r.ReadFullCardNumber();
+        FullCardNumber driverSlotBegin = r.ReadFullCardNumber();
+        FullCardNumber coDriverSlotBegin = r.ReadFullCardNumber();
+        FullCardNumber driverSlotEnd = r.ReadFullCardNumber();
+        FullCardNumber coDriverSlotEnd = r.ReadFullCardNumber();
         // The similar-events byte exists only in some record layouts, so the caller's flag must
         // match the layout. A wrong flag shifts every later record in the sequence by one byte.
         byte? similar = hasSimilarEvents ? (byte?)r.ReadUInt(1) : null;
         return new VuEventRecord((EventFaultType)typeVal, purpose, beginTime, endTime,
-            dc1, dc2, cdc1, cdc2, similar, null, System.ReadOnlyMemory<byte>.Empty);
+            driverSlotBegin, coDriverSlotBegin, driverSlotEnd, coDriverSlotEnd, similar, null, System.ReadOnlyMemory<byte>.Empty);
     }
 
     /// <summary>
@@ -146,9 +142,9 @@ internal static class VuGen1RecordDecoders
         byte maxSpeed = (byte)r.ReadUInt(1);
         byte avgSpeed = (byte)r.ReadUInt(1);
         FullCardNumber cardNum = r.ReadFullCardNumber();
-        byte demanded = (byte)r.ReadUInt(1);
+        byte similarEvents = (byte)r.ReadUInt(1);
         return new VuOverSpeedingEventRecord((EventFaultType)etype, purpose,
-            beginTime, endTime, maxSpeed, avgSpeed, cardNum, demanded);
+            beginTime, endTime, maxSpeed, avgSpeed, cardNum, similarEvents);
     }
 
     internal static VuTimeAdjustmentRecord DecodeTimeAdjustment(ref TachoSpanReader r)
@@ -174,18 +170,16 @@ internal static class VuGen1RecordDecoders
     /// <summary>Gen1 identification (Type 7765): 2 Name + IA5(16) + ExtendedSerialNumber + IA5(4) + 2 TimeReal + IA5(8).</summary>
     internal static VuIdentificationRecord DecodeIdentification(ref TachoSpanReader r)
     {
-        string? workshopName = r.ReadName(35);
-        string? workshopAddress = r.ReadName(35);
-        // The approval data is split around the serial number. Four bytes come here, and eight
-        // more come after the two TimeReal fields, so the reads must not be merged or reordered.
-        string? workshopCardNum = r.ReadIa5(16);
+        string? manufacturerName = r.ReadName(35);
+        string? manufacturerAddress = r.ReadName(35);
+        string? partNumber = r.ReadIa5(16);
         ExtendedSerialNumber serialNum = r.ReadExtendedSerial();
-        string? approvalNum = r.ReadIa5(4);
-        DateTime? calibDate = r.ReadTimeReal();
-        DateTime? downloadDate = r.ReadTimeReal();
-        string? approvalExt = r.ReadIa5(8);
-        return new VuIdentificationRecord(workshopName, workshopAddress, workshopCardNum,
-            serialNum, approvalNum, calibDate, downloadDate, approvalExt, null, null);
+        string? softwareVersion = r.ReadIa5(4);
+        DateTime? softwareInstallDate = r.ReadTimeReal();
+        DateTime? manufacturingDate = r.ReadTimeReal();
+        string? approvalNumber = r.ReadIa5(8);
+        return new VuIdentificationRecord(manufacturerName, manufacturerAddress, partNumber,
+            serialNum, softwareVersion, softwareInstallDate, manufacturingDate, approvalNumber, null, null);
     }
 
     /// <summary>VuSensorPairedRecord: ExtendedSerialNumber + ApprovalNumber + FirstPairingTime.</summary>
@@ -210,22 +204,22 @@ internal static class VuGen1RecordDecoders
         string? vin = r.ReadIa5(17);
         VehicleRegistration reg = r.ReadVehicleRegistration(13);
         // Each 2-byte value fits in a ushort, so this cast never truncates.
-        ushort kNew = (ushort)r.ReadUInt(2);
-        ushort lNew = (ushort)r.ReadUInt(2);
-        ushort tyreSize = (ushort)r.ReadUInt(2);
-        string? tyreSpeed = r.ReadIa5(15);
-        byte tempNew = (byte)r.ReadUInt(1);
-        // The new odometer value precedes the old one in the layout. Swapping these reads would
+        ushort wVehicleCharacteristic = (ushort)r.ReadUInt(2);
+        ushort kConstant = (ushort)r.ReadUInt(2);
+        ushort lTyreCircumference = (ushort)r.ReadUInt(2);
+        string? tyreSize = r.ReadIa5(15);
+        byte authorisedSpeed = (byte)r.ReadUInt(1);
+        // The old odometer value precedes the new one in the layout. Swapping these reads would
         // silently exchange the two values, since both have the same type and size.
-        uint odometerNew = r.ReadOdometer();
-        uint odometerOld = r.ReadOdometer();
+        uint oldOdometer = r.ReadOdometer();
+        uint newOdometer = r.ReadOdometer();
         // The old and new times are followed by the next-calibration time. All three are 4-byte
         // TimeReal reads that would be indistinguishable if reordered.
-        DateTime? oldDate = r.ReadTimeReal();
-        DateTime? newDate = r.ReadTimeReal();
-        DateTime? nextCalib = r.ReadTimeReal();
+        DateTime? oldTime = r.ReadTimeReal();
+        DateTime? newTime = r.ReadTimeReal();
+        DateTime? nextCalibration = r.ReadTimeReal();
         return new VuCalibrationRecord((CalibrationPurpose)purpose, workshopName, workshopAddress,
-            workshopCard, cardExpiry, vin, reg, kNew, lNew, tyreSize,
-            tyreSpeed, tempNew, odometerNew, odometerOld, oldDate, newDate, nextCalib, System.ReadOnlyMemory<byte>.Empty);
+            workshopCard, cardExpiry, vin, reg, wVehicleCharacteristic, kConstant, lTyreCircumference,
+            tyreSize, authorisedSpeed, oldOdometer, newOdometer, oldTime, newTime, nextCalibration, System.ReadOnlyMemory<byte>.Empty);
     }
 }

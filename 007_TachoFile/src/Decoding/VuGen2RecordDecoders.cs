@@ -63,10 +63,10 @@ internal static class VuGen2RecordDecoders
     {
         var lockIn = r.ReadTimeReal();
         var lockOut = r.ReadTimeReal();
-        var company = r.ReadName(35);
-        var workshop = r.ReadName(35);
-        var workshopCard = r.ReadFullCardNumberAndGeneration();
-        return new VuCompanyLockRecord(lockIn, lockOut, company, workshop, workshopCard);
+        var companyName = r.ReadName(35);
+        var companyAddress = r.ReadName(35);
+        var companyCard = r.ReadFullCardNumberAndGeneration();
+        return new VuCompanyLockRecord(lockIn, lockOut, companyName, companyAddress, companyCard);
     }
 
     internal static VuControlActivityRecord DecodeControlActivity(ref TachoSpanReader r)
@@ -91,16 +91,16 @@ internal static class VuGen2RecordDecoders
         var start = r.ReadTimeReal();
         var end = r.ReadTimeReal();
         // All four card fields are always read, whether or not a card was involved.
-        var c1 = r.ReadFullCardNumberAndGeneration();
-        var c2 = r.ReadFullCardNumberAndGeneration();
-        var c3 = r.ReadFullCardNumberAndGeneration();
-        var c4 = r.ReadFullCardNumberAndGeneration();
+        var driverSlotBegin = r.ReadFullCardNumberAndGeneration();
+        var coDriverSlotBegin = r.ReadFullCardNumberAndGeneration();
+        var driverSlotEnd = r.ReadFullCardNumberAndGeneration();
+        var coDriverSlotEnd = r.ReadFullCardNumberAndGeneration();
         byte? similar = hasSimilarEvents ? (byte?)r.ReadUInt(1) : null;
-        var eventInfo = (byte)r.ReadUInt(1);
+        var manufacturerCode = (byte)r.ReadUInt(1);
         // The last three bytes are kept raw and are not interpreted.
-        var unexpected = r.ReadBytes(3).ToArray();
+        var manufacturerSpecificErrorCode = r.ReadBytes(3).ToArray();
         return new VuEventRecord(
-            eventFaultType, purpose, start, end, c1, c2, c3, c4, similar, eventInfo, unexpected);
+            eventFaultType, purpose, start, end, driverSlotBegin, coDriverSlotBegin, driverSlotEnd, coDriverSlotEnd, similar, manufacturerCode, manufacturerSpecificErrorCode);
     }
 
     internal static VuOverSpeedingControlData DecodeOverSpeedingControl(ref TachoSpanReader r)
@@ -109,8 +109,8 @@ internal static class VuGen2RecordDecoders
         // read order must not be swapped.
         var last = r.ReadTimeReal();
         var first = r.ReadTimeReal();
-        var limit = (byte)r.ReadUInt(1);
-        return new VuOverSpeedingControlData(last, first, limit);
+        var numberOfOverspeedSince = (byte)r.ReadUInt(1);
+        return new VuOverSpeedingControlData(last, first, numberOfOverspeedSince);
     }
 
     internal static VuOverSpeedingEventRecord DecodeOverSpeedingEvent(ref TachoSpanReader r)
@@ -130,10 +130,10 @@ internal static class VuGen2RecordDecoders
     {
         var oldTime = r.ReadTimeReal();
         var newTime = r.ReadTimeReal();
-        var oldName = r.ReadName(35);
-        var newName = r.ReadName(35);
-        var card = r.ReadFullCardNumberAndGeneration();
-        return new VuTimeAdjustmentRecord(oldTime, newTime, oldName, newName, card);
+        var workshopName = r.ReadName(35);
+        var workshopAddress = r.ReadName(35);
+        var workshopCard = r.ReadFullCardNumberAndGeneration();
+        return new VuTimeAdjustmentRecord(oldTime, newTime, workshopName, workshopAddress, workshopCard);
     }
 
     internal static VuPowerSupplyInterruptionRecord DecodePowerSupplyInterruption(ref TachoSpanReader r)
@@ -142,20 +142,20 @@ internal static class VuGen2RecordDecoders
         var purpose = (EventFaultRecordPurpose)r.ReadUInt(1);
         var start = r.ReadTimeReal();
         var end = r.ReadTimeReal();
-        var c1 = r.ReadFullCardNumberAndGeneration();
-        var c2 = r.ReadFullCardNumberAndGeneration();
-        var c3 = r.ReadFullCardNumberAndGeneration();
-        var c4 = r.ReadFullCardNumberAndGeneration();
-        var unexpected = (byte)r.ReadUInt(1);
+        var driverSlotBegin = r.ReadFullCardNumberAndGeneration();
+        var driverSlotEnd = r.ReadFullCardNumberAndGeneration();
+        var coDriverSlotBegin = r.ReadFullCardNumberAndGeneration();
+        var coDriverSlotEnd = r.ReadFullCardNumberAndGeneration();
+        var similarEvents = (byte)r.ReadUInt(1);
         return new VuPowerSupplyInterruptionRecord(
-            eventFaultType, purpose, start, end, c1, c2, c3, c4, unexpected);
+            eventFaultType, purpose, start, end, driverSlotBegin, driverSlotEnd, coDriverSlotBegin, coDriverSlotEnd, similarEvents);
     }
 
     internal static VuDetailedSpeedBlock DecodeDetailedSpeedBlock(ref TachoSpanReader r)
     {
-        var oldestSequence = r.ReadTimeReal();
+        var minuteStart = r.ReadTimeReal();
         var rawSpeeds = r.ReadBytes(60).ToArray();
-        return new VuDetailedSpeedBlock(oldestSequence, rawSpeeds);
+        return new VuDetailedSpeedBlock(minuteStart, rawSpeeds);
     }
 
     /// <summary>
@@ -168,19 +168,19 @@ internal static class VuGen2RecordDecoders
         var manufacturerAddress = r.ReadName(35);
         var partNumber = r.ReadIa5(16);
         var serial = r.ReadExtendedSerial();
-        var software = r.ReadIa5(4);
-        var calibrationDate = r.ReadTimeReal();
-        var firstUse = r.ReadTimeReal();
+        var softwareVersion = r.ReadIa5(4);
+        var softwareInstallDate = r.ReadTimeReal();
+        var manufacturingDate = r.ReadTimeReal();
         // A length of zero or less is read as one byte. For example, approvalLength 0 reads a
         // one-byte approval field.
         var approval = r.ReadIa5(Math.Max(1, approvalLength));
-        var cardDownload = (byte)r.ReadUInt(1);
-        var approvalPad = (byte)r.ReadUInt(1);
+        var generation = (byte)r.ReadUInt(1);
+        var ability = (byte)r.ReadUInt(1);
 
         return new VuIdentificationRecord(
-            manufacturerName, manufacturerAddress, partNumber, serial, software,
-            calibrationDate, firstUse, approval,
-            cardDownload, approvalPad);
+            manufacturerName, manufacturerAddress, partNumber, serial, softwareVersion,
+            softwareInstallDate, manufacturingDate, approval,
+            generation, ability);
     }
 
     internal static VuSensorPairedRecord DecodeSensorPaired(ref TachoSpanReader r, int approvalLength)
@@ -198,18 +198,18 @@ internal static class VuGen2RecordDecoders
         var workshopAddress = r.ReadName(35);
         // Unlike the other decoders here, the workshop card is read without its generation.
         var workshopCard = r.ReadFullCardNumber();
-        var calibrationTime = r.ReadTimeReal();
+        var workshopCardExpiry = r.ReadTimeReal();
         var vin = r.ReadIa5(17);
         var vehicleReg = r.ReadVehicleRegistration(13);
         var wVehicle = (ushort)r.ReadUInt(2);
-        var wConst = (ushort)r.ReadUInt(2);
-        var kConst = (ushort)r.ReadUInt(2);
-        var lTyre = r.ReadIa5(15);
-        var tyreSizePad = (byte)r.ReadUInt(1);
-        var authentication = r.ReadOdometer();
-        var userOldest = r.ReadOdometer();
-        var outAfter = r.ReadTimeReal();
-        var inAfter = r.ReadTimeReal();
+        var kConstant = (ushort)r.ReadUInt(2);
+        var lTyreCircumference = (ushort)r.ReadUInt(2);
+        var tyreSize = r.ReadIa5(15);
+        var authorisedSpeed = (byte)r.ReadUInt(1);
+        var oldOdometer = r.ReadOdometer();
+        var newOdometer = r.ReadOdometer();
+        var oldTime = r.ReadTimeReal();
+        var newTime = r.ReadTimeReal();
         var nextCalibration = r.ReadTimeReal();
         // Bytes beyond the known fields are kept, for example when the block's record size is
         // larger than expected. A record that was consumed exactly yields an empty array.
@@ -217,34 +217,34 @@ internal static class VuGen2RecordDecoders
 
         return new VuCalibrationRecord(
             purpose, workshopName, workshopAddress, workshopCard,
-            calibrationTime, vin, vehicleReg,
-            wVehicle, wConst, kConst, lTyre, tyreSizePad,
-            authentication, userOldest,
-            outAfter, inAfter, nextCalibration, rest);
+            workshopCardExpiry, vin, vehicleReg,
+            wVehicle, kConstant, lTyreCircumference, tyreSize, authorisedSpeed,
+            oldOdometer, newOdometer,
+            oldTime, newTime, nextCalibration, rest);
     }
 
     internal static VuCardIwRecord DecodeCardIw(ref TachoSpanReader r)
     {
-        var holder = r.ReadName(35);
-        var holderTitle = r.ReadName(35);
+        var surname = r.ReadName(35);
+        var firstNames = r.ReadName(35);
         var cardNumber = r.ReadFullCardNumberAndGeneration();
         var expiryDate = r.ReadTimeReal();
         var insertion = r.ReadTimeReal();
-        var wVehicle = r.ReadOdometer();
+        var odometerAtInsertion = r.ReadOdometer();
         var slot = (CardSlot)r.ReadUInt(1);
         var withdrawal = r.ReadTimeReal();
-        var recordedDistance = r.ReadOdometer();
-        var vehicleReg = r.ReadVehicleRegistration(13);
-        var vuLastDownload = r.ReadTimeReal();
-        var driverLastDownload = (byte)r.ReadUInt(1);
-        var iwPad = (byte)r.ReadUInt(1);
+        var odometerAtWithdrawal = r.ReadOdometer();
+        var previousVehicleRegistration = r.ReadVehicleRegistration(13);
+        var previousVehicleWithdrawalTime = r.ReadTimeReal();
+        var previousVehicleGeneration = (byte)r.ReadUInt(1);
+        var manualInputFlag = (byte)r.ReadUInt(1);
 
         return new VuCardIwRecord(
-            holder, holderTitle, cardNumber,
-            expiryDate, insertion, wVehicle,
-            slot, withdrawal, recordedDistance,
-            vehicleReg, vuLastDownload,
-            driverLastDownload, iwPad);
+            surname, firstNames, cardNumber,
+            expiryDate, insertion, odometerAtInsertion,
+            slot, withdrawal, odometerAtWithdrawal,
+            previousVehicleRegistration, previousVehicleWithdrawalTime,
+            previousVehicleGeneration, manualInputFlag);
     }
 
     /// <summary>
@@ -277,12 +277,12 @@ internal static class VuGen2RecordDecoders
     {
         var driverCard = r.ReadFullCardNumberAndGeneration();
         var coDriverCard = r.ReadFullCardNumberAndGeneration();
-        var entrying = r.ReadNation();
-        var leaving = r.ReadNation();
+        var countryLeft = r.ReadNation();
+        var countryEntered = r.ReadNation();
         // Border crossings always use the authenticated GNSS place form.
         var gnssPlace = r.ReadGnssPlace(true);
         var odometer = r.ReadOdometer();
-        return new VuBorderCrossingRecord(driverCard, coDriverCard, entrying, leaving, gnssPlace, odometer);
+        return new VuBorderCrossingRecord(driverCard, coDriverCard, countryLeft, countryEntered, gnssPlace, odometer);
     }
 
     internal static VuLoadUnloadRecord DecodeLoadUnload(ref TachoSpanReader r)
@@ -302,8 +302,8 @@ internal static class VuGen2RecordDecoders
         var card = r.ReadFullCardNumberAndGeneration();
         var serial = r.ReadExtendedSerial();
         var version = r.ReadStructureVersion();
-        var unexpectedPartNumber = r.ReadIa5(16);
-        return new VuCardRecord(card, serial, version, unexpectedPartNumber);
+        var cardNumber = r.ReadIa5(16);
+        return new VuCardRecord(card, serial, version, cardNumber);
     }
 
     internal static VuItsConsentRecord DecodeItsConsent(ref TachoSpanReader r)
