@@ -217,19 +217,19 @@ public ref struct TachoSpanReader
     }
 
     /// <summary>
-    /// Reads a GNSS place: <c>TimeReal</c>(4) + <c>dailyWorkPeriodCountry</c>(1) + the 3-byte signed
+    /// Reads a GNSS place: <c>TimeReal</c>(4) + <c>gnssAccuracy</c>(1) + the 3-byte signed
     /// coordinates, followed by <c>positionAuthenticationStatus</c>(1) when <paramref name="authenticated"/>.
     /// </summary>
     public GnssPlaceRecord ReadGnssPlace(bool authenticated)
     {
-        DateTime? entryTime = ReadTimeReal();
-        byte dailyWorkPeriodCountry = (byte)ReadUInt(1);
+        DateTime? timestamp = ReadTimeReal();
+        byte accuracy = (byte)ReadUInt(1);
         GeoCoordinates? position = ReadGeoCoordinates();
         // The status byte exists only in the authenticated layout. Reading it for the other layout
         // would shift every later field by one byte.
         PositionAuthenticationStatus? authenticationStatus =
             authenticated ? (PositionAuthenticationStatus)(byte)ReadUInt(1) : null;
-        return new GnssPlaceRecord(entryTime, dailyWorkPeriodCountry, position, authenticationStatus);
+        return new GnssPlaceRecord(timestamp, accuracy, position, authenticationStatus);
     }
 
     /// <summary>Reads a 1-byte <see cref="ControlType"/> as stored.</summary>
