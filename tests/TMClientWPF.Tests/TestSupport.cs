@@ -23,7 +23,7 @@ internal static class TestSupport
     /// <summary>App.xaml.cs, found from the test's output folder up to the repository root.</summary>
     private static string AppSource()
     {
-        const string app = "005_TMClientWPF/src/App.xaml.cs";
+        const string app = "TMClientWPF/src/App.xaml.cs";
         var dir = new DirectoryInfo(AppContext.BaseDirectory);
         while (!File.Exists(Path.Combine(dir.FullName, app))) dir = dir.Parent!;
         return File.ReadAllText(Path.Combine(dir.FullName, app));
