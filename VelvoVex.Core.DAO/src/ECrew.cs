@@ -8,7 +8,7 @@ namespace VelvoVex.Core.DAO
         single,
         duel,
         unknown,
-        // Names the rule engines (002) and the client use for the same values.
+        // Names the rule engines (DriversHours.Main07) and the client use for the same values.
         SINGLE = single,
         Single = single,
         Alone = single,

@@ -9,7 +9,7 @@ namespace VelvoVex.Core.DAO
         driving,
         other,
         outOfScope,
-        // Names the rule engines (002, 006) and the client use for the same values.
+        // Names the rule engines (DriversHours.Main07, DriversHours.Base) and the client use for the same values.
         Rest = resting,
         REST = resting,
         rest = resting,

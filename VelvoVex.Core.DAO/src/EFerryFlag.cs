@@ -8,7 +8,7 @@ namespace VelvoVex.Core.DAO
 		none = 0,
 		flagged = 1,
         current = 2,
-        // Names the ferry/train parser (006) uses for the same values.
+        // Names the ferry/train parser (DriversHours.Base) uses for the same values.
         Idle = none,
         Flag = flagged,
         Interruption = current,

@@ -15,7 +15,7 @@ namespace VelvoVex.Core.DAO
         c1DayLimit = 1,
         [Description("c2_work_limit")]
         c2WorkLimit = 2,
-        // Names 006 and 002 use for the same values.
+        // Names DriversHours.Base and DriversHours.Main07 use for the same values.
         [Description("none")]
         None = none,
         [Description("none")]

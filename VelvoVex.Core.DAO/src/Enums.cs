@@ -139,7 +139,7 @@ public enum ERuleType : byte
     ec = 1 << 1,
     aetr = 1 << 2,
     uk_domestic_psv = 1 << 3,
-    // Names 002 and the client use for the same values.
+    // Names DriversHours.Main07 and the client use for the same values.
     None = none,
     UkDomesticGb = uk_domestic,
     UK_Only = uk_domestic,
@@ -155,7 +155,7 @@ public enum EScope
 {
     normal,
     out_scope,
-    /// <summary>UK domestic HGV: driving counts toward neither the EU week nor fortnight (002 Ep3_Week).</summary>
+    /// <summary>UK domestic HGV: driving counts toward neither the EU week nor fortnight (DriversHours.Main07 Ep3_Week).</summary>
     HgvDomestic,
     immediate = normal,
     OutOfScope = out_scope,
@@ -195,10 +195,10 @@ public enum ETachoMode : byte
     [Description("poa")] poa,
     [Description("work")] work,
     [Description("drive")] drive,
-    /// <summary>Modes 002/006 use beside the four card modes: a manual entry and a ferry/train crossing.</summary>
+    /// <summary>Modes DriversHours.Main07/DriversHours.Base use beside the four card modes: a manual entry and a ferry/train crossing.</summary>
     [Description("manual_entry")] ManualEntry,
     [Description("ferry_train")] MODE_FERRY_TRAIN,
-    // Names 002, 006 and the client use for the same values.
+    // Names DriversHours.Main07, DriversHours.Base and the client use for the same values.
     [Description("rest")] Rest = rest, [Description("rest")] Break = rest,
     [Description("poa")] Poa = poa, [Description("poa")] ShowTime = poa,
     [Description("work")] Work = work,

@@ -55,7 +55,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Base
 
 		AlFerryTrainModeBlocked					= 0x08000004,
 
-		// Names the rule engine (002 Infringments) raises the alarms under.
+		// Names the rule engine (DriversHours.Main07 Infringments) raises the alarms under.
 		ContDriveExceededInPeriodEx				= AlDailyDriveLimitExpired,
 		NotSufficientRestInPeriod				= AlCompulsoryPeriodRestDue,
 		DaysRestTooShort						= AlNoDayRest,

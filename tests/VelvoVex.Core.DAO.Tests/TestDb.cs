@@ -9,7 +9,7 @@ namespace VelvoVex.Core.DAO.Tests;
 
 /// <summary>
 /// A uniquely named database on the test server, dropped on Dispose. Tables come from
-/// 003's schema/tables.sql where it holds them, else from the table class through
+/// Core.DAO's schema/tables.sql where it holds them, else from the table class through
 /// SqlAtt.GetCreateTableQuery.
 /// </summary>
 public class TestDb : IDisposable
@@ -96,7 +96,7 @@ public class TestDb : IDisposable
     }
 
     /// <summary>
-    /// The user that 003's Purge.OpenArchiveSql logs in as, given this database.
+    /// The user that Core.DAO's Purge.OpenArchiveSql logs in as, given this database.
     /// </summary>
     public void GrantArchive()
     {
@@ -135,7 +135,7 @@ public class TestDb : IDisposable
         .Split(";\n", StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).Where(s => s.StartsWith("CREATE TABLE") || s.StartsWith("ALTER TABLE"))
         .ToDictionary(s => string.Join(' ', s.Split(' ', 4).Take(3)));
 
-    /// <summary>The widest class of 003 whose class-level SqlName is the table.</summary>
+    /// <summary>The widest class of Core.DAO whose class-level SqlName is the table.</summary>
     static object TableObject(string table)
     {
         Type t = typeof(DbSetup).Assembly.GetTypes()

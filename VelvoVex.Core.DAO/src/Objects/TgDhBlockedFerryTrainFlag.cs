@@ -81,7 +81,7 @@ namespace VelvoVex.Core.DAO.Objects
             other,
             [Description("out_of_scope")]
             outOfScope,
-            // Names 006 uses for the same values (see EDrive).
+            // Names DriversHours.Base uses for the same values (see EDrive).
             [Description("resting")] Rest = resting, [Description("driving")] Drive = driving,
             [Description("other")] Work = other, [Description("out_of_scope")] Availability = outOfScope
         }

@@ -121,11 +121,11 @@ namespace VelvoVex.Tachomaster.DriversHours.Base.Relaxation
 		IntLength,
 		AltBreak1,
 		CountLongDrivingDays,
-		// AltBreak1 read as 1 where it holds and null elsewhere: the period-rest check (002) cites
+		// AltBreak1 read as 1 where it holds and null elsewhere: the period-rest check (DriversHours.Main07) cites
 		// every relaxation whose value is not null.
 		PeriodRest,
 
-		// Names the rules (002) look relaxations up by.
+		// Names the rules (DriversHours.Main07) look relaxations up by.
 		DayRest = LongDailyRest,
 		DailyRestRequirement = LongDailyRest,
 		DriveFourHours = PeriodDrive,

@@ -1,5 +1,5 @@
 // Stand-in for the PC/SC smart-card library (namespace PCSC, not served here): its codes and flags,
-// written from the callers in 005 and 016. The values are the PC/SC ones.
+// written from the callers in TMClientWPF and SmartCard. The values are the PC/SC ones.
 namespace PCSC;
 
 public enum SCardError : uint
