@@ -249,7 +249,6 @@ public class KioskJobTests
         Assert.Equal(0, await kiosk.Outbox.CountPendingAsync());
     }
 
-    // Job 3: visitors.
     [Fact]
     public void Ending_a_break_taken_out_of_office_goes_back_to_working_out_of_office()
     {
@@ -264,6 +263,7 @@ public class KioskJobTests
         Assert.Equal(SignInStatus.WorkingOutOfOffice, kiosk.Register.PendingSignInStatus);
     }
 
+    // Job 3: visitors.
     [Fact]
     public async Task Expected_and_walk_in_visitors_sign_in_and_out()
     {

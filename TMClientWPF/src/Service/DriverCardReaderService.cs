@@ -830,12 +830,8 @@ public class DriverCardReaderService : IDriverCardReaderService, IService, IDisp
                 _logger.Log(LogLevel.Information, $"Header data read: {headerData?.Length ?? 0} bytes");
 
                 // Detect if this is a Gen2 card
-                _isGen2Card = false;
-                if (!_isGen2Card)
-                {
-                    _isGen2Card = _tachoSmartCard.IsGen2Card(_smartCardReader, _context);
-                    _logger.Log(LogLevel.Information, $"Card detected as {(_isGen2Card ? "Gen2" : "Gen1")}");
-                }
+                _isGen2Card = _tachoSmartCard.IsGen2Card(_smartCardReader, _context);
+                _logger.Log(LogLevel.Information, $"Card detected as {(_isGen2Card ? "Gen2" : "Gen1")}");
             }
             catch (Exception headerEx)
             {
