@@ -444,15 +444,15 @@ namespace TMClientWPF.ViewModels
 
         [RelayCommand]
         // Deletes all files on the device, then any still selected
-        private void DeleteFiles()
+        private async Task DeleteFiles()
         {
             int recTotal = 0;
             _logger?.Log(LogLevel.Information, "User clicked delete all files button in Digi vu reader screen.");
 
             try
             {
-                // Blocks until the confirmation has been answered and the deletions are done.
-                recTotal = DeleteChosenFiles(true).Result;
+                // Waits until the confirmation has been answered and the deletions are done.
+                recTotal = await DeleteChosenFiles(true);
             }
             finally
             {
@@ -476,7 +476,7 @@ namespace TMClientWPF.ViewModels
         }
 
         [RelayCommand(CanExecute = nameof(HasSelection))]
-        private void DeleteSelectedFiles()
+        private async Task DeleteSelectedFiles()
         {
             _logger?.Log(LogLevel.Information, "User clicked delete selected files button in digi vu reader screen.");
 
@@ -486,7 +486,7 @@ namespace TMClientWPF.ViewModels
             _suspendRefresh = true;
             try
             {
-                recTotal = DeleteChosenFiles(false).Result;
+                recTotal = await DeleteChosenFiles(false);
             }
             finally
             {
