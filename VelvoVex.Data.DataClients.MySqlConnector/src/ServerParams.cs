@@ -56,15 +56,15 @@ public class ServerParams
         => new Sql(DBHost + domainName,
             DBName,
             "latin1",
-            "webservice",
-            "webservice");
+            SqlConnections.MySqlUser,
+            SqlConnections.MySqlPass);
 
-    public ISql OpenSqlPar(string username = "webservice", string password = "webservice")
+    public ISql OpenSqlPar(string username = null, string password = null)
         => new Sql(DBHost + domainName,
             DBName,
             "latin1",
-            username,
-            password);
+            username ?? SqlConnections.MySqlUser,
+            password ?? SqlConnections.MySqlPass);
 
     /// <summary>
     /// One company lookup, then a connection to that company's database.
