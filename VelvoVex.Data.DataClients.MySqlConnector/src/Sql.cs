@@ -39,8 +39,8 @@ public class Sql : SqlBase, ISql
     }
 
     public Sql(string server, string database, string charset = "latin1",
-        string user = "webservice",
-        string pass = "webservice", int port = DefaultPort,
+        string user = DefaultUser,
+        string pass = DefaultPass, int port = DefaultPort,
         int? defaultCommandTimeout = null, int? connectionTimeout = null)
         : base(server, database, charset, user, pass, port,
             defaultCommandTimeout, connectionTimeout)
