@@ -1905,7 +1905,7 @@ public abstract class SqlBase : IDisposable
                            "database="    + database + "; " +
                            "port="        + port     + "; " +
                            "charset="     + charset  + "; " +
-                           "SslMode=None; "          +
+                           "SslMode=Preferred; "     +
                            "convert zero datetime=" + ConvertZeroDates + ";";
 
         if (commandTimeout != null)
