@@ -1994,12 +1994,12 @@ public abstract class SqlBase : IDisposable
             finally
             {
                 SetConnection(ConnectionString);
-                _conn.Open();
-                PostConnect();
             }
             
             try
             {
+                _conn.Open();
+                PostConnect();
                 success = Convert.ToInt64(ExecuteCommandScalar("SELECT 1")) == 1;
                 if (mySqlEx is not null)
                 {

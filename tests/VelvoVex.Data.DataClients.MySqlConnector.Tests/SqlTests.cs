@@ -93,8 +93,18 @@ public class SqlTests : IClassFixture<TestDb>
         Assert.True(sql.EnsureConnected());
         Assert.NotEqual(id, sql.ConnectionId);
         Assert.Equal(1, sql.ExecScInt("SELECT 1"));
+        using (var flaky = new FlakySql(_db.Name) { Fails = 1 })
+            Assert.True(flaky.EnsureConnected());
         sql.TransactionStart();
         Assert.Throws<ReconnectionOccurredDuringTransactionException>(() => sql.EnsureConnected());
+    }
+
+    /// <summary>Its next Fails opens go to a port where no server listens.</summary>
+    private sealed class FlakySql(string database) : Sql(TestDb.Host, database, "latin1", TestDb.User, TestDb.Pass)
+    {
+        public int Fails;
+        protected override void SetConnection(string connectionString)
+            => base.SetConnection(Fails-- > 0 ? connectionString.Replace("port=" + DefaultPort, "port=1") : connectionString);
     }
 
     [Fact]
