@@ -31,6 +31,7 @@ public class DbTableTests
         Assert.Contains("string cacheKey = string.Format(\"UK0_{0}_{1}\", compCode, note);", t.ClassOut);
         Assert.Contains("public string CacheTableName => \"tg_demo_log\";", t.ClassOut);
         Assert.DoesNotContain("owner", t.ClassOut);
+        Assert.Equal("TgDemoLog", new DbTable(Schema.Replace("TABLE ", "TABLE\n"), false, false).ClassName);
     }
 
     [Fact]

@@ -1169,7 +1169,7 @@ Created.ToString(""yyyy-MM-dd HH:mm:ss""), CacheKey);");
 
             // The first token that is not CREATE, TABLE, IF, NOT or EXISTS, in any letter case, is
             // the table name. Backticks were already stripped in the constructor.
-            string[] items = _tableDef.Split(new char[] { ' ', '\t' });
+            string[] items = _tableDef.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (string item in items) {
                 string itemUpper = item.ToUpper();
