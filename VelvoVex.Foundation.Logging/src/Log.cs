@@ -20,8 +20,9 @@ namespace VelvoVex.Foundation.Logging
 		/// <summary>
 		/// Gets or sets whether this instance is logging or not.
 		/// </summary>
-		public bool LogToFile { get => _logOpen; set { if (_logOpen == value) return; if (_logOpen) CloseLog(); else InitializeFileLog(true); } }
+		public bool LogToFile { get => _logOpen; set { if (_logOpen == value) return; if (_logOpen) CloseLog(); else InitializeFileLog(_sLogFile, true, _logDirectory); } }
 		private bool _logOpen;
+		private string _sLogFile = string.Empty, _logDirectory;
 
 		/// <summary>
 		/// logEvent does nothing until this shared instance is assigned.
@@ -130,6 +131,8 @@ namespace VelvoVex.Foundation.Logging
 			if (_logOpen)
 				return;
 
+			_sLogFile = sInFile;
+			_logDirectory = logDirectory;
 			string sWorkingFile;
 
 			// The directory is joined to the file name without a separator, so it must end in '/'.

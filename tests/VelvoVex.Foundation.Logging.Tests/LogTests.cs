@@ -18,6 +18,10 @@ public class LogTests
         Assert.EndsWith(": =================File Log Started=================", lines[0]);
         Assert.Matches(@"^\d{4}-\d\d-\d\d_\d\d:\d\d:\d\d: hello$", lines[1]);
         Assert.EndsWith(": File Log Ended", lines[2]);
+        Log.log.LogToFile = true;
+        Log.logEvent("again");
+        Log.log.LogToFile = false;
+        Assert.EndsWith(": again", File.ReadAllLines(dir + "app.log")[4]);
 
         var simple = new SimpleLog(dir + "simple.log", false, false);
         simple.Append("one");
