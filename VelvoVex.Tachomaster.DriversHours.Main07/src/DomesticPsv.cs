@@ -35,6 +35,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
         private Int64 activityStartDay; // this is the id of the start day
 
         private int iShortDayRestCount;
+        private int iRestDaysCounted;   // whole days of the current rest already counted in Activity
 
         private int iWeek1_24HourRest;
         private int iWeek2_24HourRest;
@@ -59,6 +60,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             x.iPeriodDrive = iPeriodDrive;
             x.activityStartDay = activityStartDay;
             x.iShortDayRestCount = iShortDayRestCount;
+            x.iRestDaysCounted = iRestDaysCounted;
             x.dtStartOfDay = dtStartOfDay;
             x.iWeek1_24HourRest = iWeek1_24HourRest;
             x.iWeek2_24HourRest = iWeek2_24HourRest;
@@ -84,6 +86,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
             iPeriodDrive = x.iPeriodDrive;
             activityStartDay = x.activityStartDay;
             iShortDayRestCount = x.iShortDayRestCount;
+            iRestDaysCounted = x.iRestDaysCounted;
             dtStartOfDay = x.dtStartOfDay;
             iWeek1_24HourRest = x.iWeek1_24HourRest;
             iWeek2_24HourRest = x.iWeek2_24HourRest;
@@ -146,7 +149,10 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
 
                     // Integer division counts whole days only, e.g. 2900 minutes adds 2.
                     if(minutes >= 1440)
+                    {
                         Period_24Hour_Rest_Count += (minutes / 1440);
+                        iRestDaysCounted += (minutes / 1440);
+                    }
 
                     break;
 
@@ -255,10 +261,11 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
 
             int iPrevRest = main.activityLengthPrev.Normal;
 
-            if (iPrevRest >= 1440)   //ONLY PREV counts ...
+            if (iPrevRest >= 1440)   //ONLY PREV counts ... less the days Activity already counted
             {
-                Period_24Hour_Rest_Count += (iPrevRest / 1440);
+                Period_24Hour_Rest_Count += (iPrevRest / 1440) - iRestDaysCounted;
             }
+            iRestDaysCounted = 0;
 
             if (iPrevRest >= Const.cDomesticPsvDayRestLong.iValue)
             {
@@ -399,6 +406,7 @@ namespace VelvoVex.Tachomaster.DriversHours.Main07
         public int iPeriodDrive;
         public long activityStartDay;
         public int iShortDayRestCount;
+        public int iRestDaysCounted;
 
         public int iWeek1_24HourRest;
         public int iWeek2_24HourRest;

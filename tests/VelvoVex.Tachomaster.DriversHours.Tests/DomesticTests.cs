@@ -1,5 +1,6 @@
 using VelvoVex.Core.DAO;
 using VelvoVex.Tachomaster.DriversHours.Base;
+using VelvoVex.Tachomaster.DriversHours.Main07;
 
 namespace VelvoVex.Tachomaster.DriversHours.Tests;
 
@@ -68,5 +69,11 @@ public class DomesticTests
 
         // One 24-hour rest in the first week covers both checks.
         Assert.Empty(new Run(ERuleType.UkPsv).Act(EDrive.Rest, 360 + 1440).Days(13, "W30 D240 R45 D240 W60").Alarms);
+
+        // A 25-hour rest taken as one activity while a day is open is one whole day of rest, also
+        // when the state is saved and reloaded during it.
+        int Count(Run r) => DHXmlSerializer.ReadString(r.Act(EDrive.Drive, 60).Dh.State2String()).DomesticPsv.i24HourRest;
+        Assert.Equal(1, Count(new Run(ERuleType.UkPsv).Act(EDrive.Rest, 360).Act(EDrive.Drive, 60).Act(EDrive.Rest, 1500)));
+        Assert.Equal(1, Count(new Run(ERuleType.UkPsv).Act(EDrive.Rest, 360).Act(EDrive.Drive, 60).Act(EDrive.Rest, 1500).Resume()));
     }
 }
