@@ -135,6 +135,15 @@ public class TableClassTests : IClassFixture<TestDb>
         Assert.NotNull(TgVuSpeedMinNew.Select(sql, "SP1", "AB12CDE", T0));
     }
 
+    [Fact]
+    public void RowsInsertedWithTheirOwnKeyAreFoundByIt()
+    {
+        _db.Create("fl_asset_tracker_battery");
+        using var sql = _db.Open();
+        new FlAssetTrackerBattery("TB1", T0, "C1", "V1", null, 0, 5, false, null, null, null, null).Insert(sql);
+        Assert.NotNull(FlAssetTrackerBattery.Select(sql, "TB1"));
+    }
+
     /// <summary>
     /// In a database of its own. A blank object of a class whose enum has no members can't give
     /// its text (README); InnoDB's strict mode is off, as tg_vehicle_audit's many VARCHAR(255)

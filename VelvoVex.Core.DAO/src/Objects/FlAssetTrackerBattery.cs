@@ -104,7 +104,7 @@ namespace VelvoVex.Core.DAO.Objects
 
 		public string Insert(ISql sql)
 		{
-			string query = SqlAtt.GetInsertQuery(this, includePrimaryKey: false);
+			string query = SqlAtt.GetInsertQuery(this, includePrimaryKey: true);
 			sql.ExecNon(query);
 			return query;
 		}
