@@ -138,10 +138,13 @@ public class TableClassTests : IClassFixture<TestDb>
     [Fact]
     public void RowsInsertedWithTheirOwnKeyAreFoundByIt()
     {
-        _db.Create("fl_asset_tracker_battery");
+        _db.Create("fl_asset_tracker_battery", "ge_company");
         using var sql = _db.Open();
         new FlAssetTrackerBattery("TB1", T0, "C1", "V1", null, 0, 5, false, null, null, null, null).Insert(sql);
         Assert.NotNull(FlAssetTrackerBattery.Select(sql, "TB1"));
+
+        new GeCompany("GC1", "one", T0).Insert(sql);
+        Assert.Equal("one", GeCompany.Select(sql, "GC1").Description);
     }
 
     /// <summary>

@@ -56,7 +56,7 @@ namespace VelvoVex.Core.DAO.Objects {
             return q;
         }
 
-        public static GeCompany? Select(ISql sql, int compCode) {
+        public static GeCompany? Select(ISql sql, string compCode) {
             // The value passes through sql.Esc before it is placed into the WHERE text.
             string where = @"comp_code = " + sql.Esc(compCode);
             List<GeCompany> list = SelectList(sql, where);
