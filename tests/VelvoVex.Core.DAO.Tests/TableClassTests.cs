@@ -138,13 +138,18 @@ public class TableClassTests : IClassFixture<TestDb>
     [Fact]
     public void RowsInsertedWithTheirOwnKeyAreFoundByIt()
     {
-        _db.Create("fl_asset_tracker_battery", "ge_company");
+        _db.Create("fl_asset_tracker_battery", "ge_company", "optifleet_download_log");
         using var sql = _db.Open();
         new FlAssetTrackerBattery("TB1", T0, "C1", "V1", null, 0, 5, false, null, null, null, null).Insert(sql);
         Assert.NotNull(FlAssetTrackerBattery.Select(sql, "TB1"));
 
         new GeCompany("GC1", "one", T0).Insert(sql);
         Assert.Equal("one", GeCompany.Select(sql, "GC1").Description);
+
+        new OptifleetDownloadLog(1, "OC1", "dl-1", T0, OptifleetDownloadLog.EDownloadType.vu, "f1.ddd").Insert(sql);
+        OptifleetDownloadLog.BulkInsert(sql, new[] { new OptifleetDownloadLog(1, "OC1", "dl-2", T0, OptifleetDownloadLog.EDownloadType.driver, "f2.ddd") });
+        Assert.Equal("OC1", OptifleetDownloadLog.Select(sql, "f1.ddd").CompCode);
+        Assert.Equal("dl-2", OptifleetDownloadLog.Select(sql, "f2.ddd").DownloadId);
     }
 
     /// <summary>

@@ -17,11 +17,11 @@ namespace VelvoVex.Core.DAO.Objects
         public int Id { get; private set; }
 
 
-        [SqlName("optifleet_comp_id", ReadOnly: true)]
+        [SqlName("optifleet_comp_id")]
         public int OptifleetCompId { get; set; }
 
 
-        [SqlName("comp_code", ReadOnly: true)]
+        [SqlName("comp_code")]
         public string CompCode { get; set; }
 
 
@@ -29,11 +29,11 @@ namespace VelvoVex.Core.DAO.Objects
         public DateTime T { get; set; }
 
 
-        [SqlName("download_id", ReadOnly: true)]
+        [SqlName("download_id")]
         public string DownloadId { get; set; }
 
 
-        [SqlName("download_t", ReadOnly: true)]
+        [SqlName("download_t")]
         public DateTime DownloadT { get; set; }
 
 
@@ -50,7 +50,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Maps the download_type text column to the enum. The getter writes the Description text.
         /// Here each Description matches its member name, so both spell the same word.
         /// </summary>
-        [SqlName("download_type", ReadOnly: true)]
+        [SqlName("download_type")]
         public string _downloadType
         { 
             get => EnumExtension.GetEnumDescription(DownloadType);
@@ -64,7 +64,7 @@ namespace VelvoVex.Core.DAO.Objects
         public EDownloadType DownloadType { get; set; }
 
 
-        [SqlName("filename", PrimaryKey: true, ReadOnly: true)]
+        [SqlName("filename", PrimaryKey: true)]
         public string Filename { get; set; }
 
 
@@ -135,7 +135,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// </summary>
         public string Insert(ISql sql, SqlAtt.EInsertOption insertOption)
         {
-            string q = SqlAtt.GetInsertQuery(this, includePrimaryKey: false, insertOption);
+            string q = SqlAtt.GetInsertQuery(this, includePrimaryKey: true, insertOption);
             sql.ExecNon(q); // This throws an exception if there was an SQL error.
 
             // Must come right after ExecNon on the same ISql, so LastInsertID refers to the row
@@ -222,7 +222,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// "16777216", which is probably unrelated.  There is a method in 'PublicMethods' class called 
         /// 'GetVariable("max_allowed_packet")'. 
         /// </summary>
-        public static void BulkInsert(ISql sql, IEnumerable<OptifleetDownloadLog> items, bool includePrimaryKey = false, 
+        public static void BulkInsert(ISql sql, IEnumerable<OptifleetDownloadLog> items, bool includePrimaryKey = true, 
                 SqlAtt.EInsertOption insertOption = SqlAtt.EInsertOption.REGULAR)
         {
             // Null or empty input does nothing. Count() walks the sequence once before the loop
