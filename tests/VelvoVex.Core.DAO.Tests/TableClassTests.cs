@@ -138,7 +138,7 @@ public class TableClassTests : IClassFixture<TestDb>
     [Fact]
     public void RowsInsertedWithTheirOwnKeyAreFoundByIt()
     {
-        _db.Create("fl_asset_tracker_battery", "ge_company", "optifleet_download_log");
+        _db.Create("fl_asset_tracker_battery", "ge_company", "optifleet_download_log", "tg_dravario_training_member");
         using var sql = _db.Open();
         new FlAssetTrackerBattery("TB1", T0, "C1", "V1", null, 0, 5, false, null, null, null, null).Insert(sql);
         Assert.NotNull(FlAssetTrackerBattery.Select(sql, "TB1"));
@@ -150,6 +150,9 @@ public class TableClassTests : IClassFixture<TestDb>
         OptifleetDownloadLog.BulkInsert(sql, new[] { new OptifleetDownloadLog(1, "OC1", "dl-2", T0, OptifleetDownloadLog.EDownloadType.driver, "f2.ddd") });
         Assert.Equal("OC1", OptifleetDownloadLog.Select(sql, "f1.ddd").CompCode);
         Assert.Equal("dl-2", OptifleetDownloadLog.Select(sql, "f2.ddd").DownloadId);
+
+        new TgDravarioTrainingMember(42, null, "Dan", "Driver", null, null, TgDravarioTrainingMember.EEmployeeStatus.employed, EEmployeeType.permanent, null, null).Insert(sql);
+        Assert.Equal("Dan", TgDravarioTrainingMember.Select(sql, 42).GivenNames);
     }
 
     /// <summary>

@@ -112,8 +112,7 @@ public class TgDravarioTrainingMember
 		      return q;
       }
 	[DebuggerStepThrough] public string Insert(ISql sql) {
-		      // Passes false to GetInsertQuery, unlike the Insert of the other records.
-		      string q = SqlAtt.GetInsertQuery(this, false);
+		      string q = SqlAtt.GetInsertQuery(this, true);
 		      sql.ExecNon(q);
 		      return q;
       }
