@@ -155,6 +155,16 @@ public class TableClassTests : IClassFixture<TestDb>
         Assert.Equal("Dan", TgDravarioTrainingMember.Select(sql, 42).GivenNames);
     }
 
+    [Fact]
+    public void DhEndParseBatchOfSkippedRowsStillAdvancesMaxId()
+    {
+        _db.Create("tg_tml_dh_end_parse");
+        _db.Exec("INSERT INTO tg_tml_dh_end_parse (id, mem_code, comp_code) VALUES (1, 1, NULL), (2, 1, NULL)");
+        using var sql = _db.Open();
+        Assert.Empty(TgTmlDhEndParse.SelectList(sql, 0, out long? maxId, out int read, 2));
+        Assert.Equal((2L, 2), (maxId, read));
+    }
+
     /// <summary>
     /// In a database of its own. A blank object of a class whose enum has no members can't give
     /// its text (README); InnoDB's strict mode is off, as tg_vehicle_audit's many VARCHAR(255)

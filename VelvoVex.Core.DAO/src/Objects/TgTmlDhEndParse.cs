@@ -244,12 +244,12 @@ namespace VelvoVex.Core.DAO.Objects {
           while (r.Read()) {
             recordsRead++;
             id = r.GetInt64(0); //0=id
-            // Rows with a null comp_code are dropped but still counted in recordsRead and do not
-            // move maxId, so recordsRead can be larger than the returned count.
-            if (r.GetStringN(2) == null) continue; //2=compCode
-            // maxId is the highest id among the kept rows. It stays null when every row was
-            // skipped or none were read.
+            // maxId is the highest id read, dropped rows included. It stays null when none were
+            // read.
             if (maxId == null || id > maxId) maxId = id;
+            // Rows with a null comp_code are dropped but still counted in recordsRead, so
+            // recordsRead can be larger than the returned count.
+            if (r.GetStringN(2) == null) continue; //2=compCode
             c = 0;
             // Arguments are read left to right, so c must follow the SELECT column order, in which
             // created comes before drive_max_today and drive_max_period. A new column has to be
