@@ -165,6 +165,17 @@ public class TableClassTests : IClassFixture<TestDb>
         Assert.Equal((2L, 2), (maxId, read));
     }
 
+    [Fact]
+    public void TimeStateInsertIgnoredAsDuplicateKeepsItsId()
+    {
+        _db.Create("tg_tml_time_state");
+        _db.Exec("INSERT INTO tg_tml_time_state (id, mem_code, t, time_related_state, descript) VALUES (5, 1, '2024-03-04 05:06:07', 2, 'x')");
+        using var sql = _db.Open();
+        TgTmlTimeState s = TgTmlTimeState.SelectList(sql).Single();
+        s.Insert(sql);
+        Assert.Equal(5, s.Id);
+    }
+
     /// <summary>
     /// In a database of its own. A blank object of a class whose enum has no members can't give
     /// its text (README); InnoDB's strict mode is off, as tg_vehicle_audit's many VARCHAR(255)

@@ -140,10 +140,10 @@ namespace VelvoVex.Core.DAO.Objects {
       // insertIgnore defaults to true, which selects the IgnoreDuplicates option; pass false for a
       // plain insert.
       string query = SqlAtt.GetInsertQuery(this, true, insertIgnore ? SqlAtt.EInsertOption.IgnoreDuplicates : SqlAtt.EInsertOption.None);
-      sqlPar.ExecNon(query);
-      // Id is overwritten with whatever LastInsertID reports after this statement, even when an
-      // ignored duplicate inserts no row. The value must fit in an int for this cast.
-      this.Id = (int)sqlPar.LastInsertID;
+      // Id is set from LastInsertID only when a row was inserted, so an ignored duplicate keeps
+      // it. The value must fit in an int for this cast.
+      if (sqlPar.ExecNon(query) > 0)
+        this.Id = (int)sqlPar.LastInsertID;
     }
 
 
