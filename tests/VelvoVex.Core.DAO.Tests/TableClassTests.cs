@@ -116,6 +116,13 @@ public class TableClassTests : IClassFixture<TestDb>
         new WsAccessControl("L1", "falcon", true, true, T0, T0).Update(sql);
         Assert.True(WsAccessControl.Select(sql, "L1", "falcon").AccessWrite);
         Assert.False(WsAccessControl.Select(sql, "L1", "predrive").AccessWrite);
+
+        _db.Create("tg_vu_card");
+        var card = new TgVuCard(1, "L1", "V1", 1, null, 0, 11, 1, 24, 0, "P", 1, "C1", "0", "0");
+        card.Insert(sql);
+        new TgVuCard(2, "L1", "V2", 2, null, 0, 12, 1, 24, 0, "P", 1, "C2", "0", "0").Insert(sql);
+        TgVuCard.Select(sql, card.Id).Update(sql);
+        Assert.Equal(new[] { "V1", "V2" }, TgVuCard.SelectList(sql).Select(c => c.VehCode).Order());
     }
 
     [Fact]

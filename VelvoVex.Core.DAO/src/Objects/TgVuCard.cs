@@ -25,7 +25,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// Stays 0 on objects built with the public constructor until Insert stores the generated
         /// key.
         /// </summary>
-        [SqlName("id", AutoIncrement: true)]
+        [SqlName("id", PrimaryKey: true, AutoIncrement: true)]
         public UInt32 Id { get; private set; }
 
         [SqlName("veh_rtid")]
@@ -80,7 +80,7 @@ namespace VelvoVex.Core.DAO.Objects
         /// <summary>
         /// Automatically stores DateTime.Now at insert
         /// </summary>
-        [SqlName("created")]
+        [SqlName("created", CreatedTimeStamp: true)]
         public DateTime Created { get; private set; }
 
         #endregion Properties
