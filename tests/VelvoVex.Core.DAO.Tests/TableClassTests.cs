@@ -43,6 +43,12 @@ public class TableClassTests : IClassFixture<TestDb>
         Assert.Equal(new[] { a.Id, b.Id }, SamsaraDownloadLog.SelectList(sql, "download_type = 'driver'").Select(x => x.Id).Order());
         _db.Exec("INSERT INTO company (comp_code, name) VALUES ('TC2', 'Two')");
         Assert.Equal(b.Id, SamsaraDownloadLog.SelectList_WithJoin(sql, "company ON company.comp_code = samsara_download_log.comp_code", "company.name = 'Two'").Single().Id);
+
+        _db.Create("vt_device");
+        new VtDevice("U1", null, null, null, null, null, "L1").Insert(sql);
+        VtDevice device = VtDevice.Select(sql, "U1");
+        Assert.Equal("L1", device.Login);
+        Assert.Null(device.CompCode ?? device.DeviceModel);
     }
 
     [Fact]

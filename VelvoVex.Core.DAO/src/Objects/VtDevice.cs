@@ -186,8 +186,8 @@ namespace VelvoVex.Core.DAO.Objects
 					var o = new VtDevice(
 						dr.GetInt32(cnt++),
 						dr.GetString(cnt++),
-						dr.GetString(cnt++),
-						dr.GetString(cnt++),
+						dr.GetStringN(cnt++),
+						dr.GetStringN(cnt++),
 						dr.GetStringN(cnt++),
 						dr.GetStringN(cnt++),
 						dr.GetStringN(cnt++),
