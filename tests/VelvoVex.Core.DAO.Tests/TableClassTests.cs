@@ -110,6 +110,10 @@ public class TableClassTests : IClassFixture<TestDb>
         _db.Exec("INSERT INTO tg_story_mp (rec_id, comp_code, mem_code, rec_type, t, c1, c2, c3, c4, c6, c8) VALUES (7, 'SM1', 1, 'act', '2024-03-04', 0, 0, 0, 0, 0, 0)");
         using var sql = _db.Open();
         Assert.Equal(7UL, TgStoryMp.Select(sql, 7).RecId);
+
+        _db.Create("tg_contested_infringe");
+        new TgContestedInfringe(5, T0, T0, 3, "W48", "contested").Insert(sql);
+        Assert.Equal("contested", TgContestedInfringe.Select(sql, 5, T0, T0, 3, "W48").Reason);
     }
 
     [Fact]

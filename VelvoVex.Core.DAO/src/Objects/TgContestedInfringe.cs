@@ -82,7 +82,7 @@ namespace VelvoVex.Core.DAO.Objects {
         /// caller. A miss queries once and stores the result even when it is null. A stored null
         /// reads back as a miss, so absent rows go to the database every time.
         /// </summary>
-        public static TgContestedInfringe Select(VelvoVex.Data.DataClients.Interface.ISql sql, int memCode, DateTime t, DateTime? time_inf, UInt64 infringe, ulong infringe_wtd, bool useCache = false) {
+        public static TgContestedInfringe Select(VelvoVex.Data.DataClients.Interface.ISql sql, int memCode, DateTime t, DateTime? time_inf, UInt64 infringe, string infringe_wtd, bool useCache = false) {
             if (useCache) {
                 string cacheKey = string.Format("PK_{0}_{1}_{2}_{3}_{4}", memCode, t.MyDate(), time_inf, infringe, infringe_wtd);
                 TgContestedInfringe cacheObj = _cache.Get(cacheKey);
