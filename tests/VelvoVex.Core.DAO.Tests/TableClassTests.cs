@@ -49,6 +49,11 @@ public class TableClassTests : IClassFixture<TestDb>
         VtDevice device = VtDevice.Select(sql, "U1");
         Assert.Equal("L1", device.Login);
         Assert.Null(device.CompCode ?? device.DeviceModel);
+
+        _db.Create("tg_dynafleet_comp");
+        Assert.Equal(0, TgDynafleetComp.SelectMaxID(sql));
+        new TgDynafleetComp(4, "DF1", true, null, null).Insert(sql);
+        Assert.Equal(4, TgDynafleetComp.SelectMaxID(sql));
     }
 
     [Fact]

@@ -97,10 +97,10 @@ namespace VelvoVex.Core.DAO.Objects
 
         public static int SelectMaxID(ISql sqlMain)
         {
-            // The subquery picks the row with the highest id.
+            // The subquery picks the row with the highest id; an empty table gives 0.
             string query = "SELECT id, comp_code, is_live, ftp_user, ftp_pass, last_run_t, last_error, created, updated, last_all, last_valid, last_added FROM tg_dynafleet_comp WHERE id = (SELECT MAX(id) FROM tg_dynafleet_comp)";
             var result = SelectList(sqlMain, query);
-            return result.FirstOrDefault().Id;
+            return result.FirstOrDefault()?.Id ?? 0;
         }
 
         public static List<TgDynafleetComp> SelectAll(ISql sqlMain)
