@@ -138,6 +138,11 @@ public class TableClassTests : IClassFixture<TestDb>
         new TgVuCard(2, "L1", "V2", 2, null, 0, 12, 1, 24, 0, "P", 1, "C2", "0", "0").Insert(sql);
         TgVuCard.Select(sql, card.Id).Update(sql);
         Assert.Equal(new[] { "V1", "V2" }, TgVuCard.SelectList(sql).Select(c => c.VehCode).Order());
+
+        _db.Create("ws_backoff");
+        new WsBackoff("L1", "web1", T0, 1, 1).Insert(sql);
+        new WsBackoff("L1", "web2", T0, 2, 5).Insert(sql);
+        Assert.Equal(5, WsBackoff.Select(sql, "L1", "web2", T0).Tally);
     }
 
     [Fact]

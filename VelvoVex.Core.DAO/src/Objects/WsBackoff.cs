@@ -73,11 +73,10 @@ namespace VelvoVex.Core.DAO.Objects {
 		}
 
 		/// <summary>
-		/// This filters on comp_code and t_hour only, not server_name. When several servers share a
-		/// company and hour, it returns whichever row MySQL lists first.
+		/// Filters on the whole key: comp_code, server_name and t_hour.
 		/// </summary>
-		public static WsBackoff Select(ISql sql, String compCode, DateTime tHour) {
-			List<WsBackoff> list = SelectList(sql, $"comp_code = {sql.Esc(compCode)} AND t_hour = {sql.Esc(tHour)}");
+		public static WsBackoff Select(ISql sql, String compCode, String serverName, DateTime tHour) {
+			List<WsBackoff> list = SelectList(sql, $"comp_code = {sql.Esc(compCode)} AND server_name = {sql.Esc(serverName)} AND t_hour = {sql.Esc(tHour)}");
 			if (list.Count == 0) return null;
 			return list[0];
 		}
