@@ -224,6 +224,14 @@ public class CacheTests : IClassFixture<TestDb>
         Assert.Equal(("VC1", "VC2", ""), (vehicles.GetIncFinalTime(new DateTime(2024, 5, 1, 10, 0, 0)), vehicles.GetIncFinalTime(new DateTime(2024, 5, 1, 14, 0, 0)), vehicles.GetIncFinalTime(new DateTime(2024, 5, 1, 12, 30, 0))));
         Assert.Equal(2, vehicles.GetVehicleDataWithinTimeRange(new DateTime(2024, 5, 1), new DateTime(2024, 5, 1, 23, 59, 0)).Count);
         Assert.Equal("VC1", vehicles.VcTgVuLog.GetPeriodWithLatestBeginBetween(new DateTime(2024, 5, 1, 7, 0, 0), new DateTime(2024, 5, 1, 9, 0, 0))?.VehCode);
+        // A span to 23:59 and the same vehicle's next from midnight come back as one, and the
+        // cached span keeps its own end.
+        var night = new VehicleCache();
+        night.AddEntry(new VehicleCacheRec_BeginEnd(new DateTime(2024, 5, 3, 20, 0, 0), new DateTime(2024, 5, 3, 23, 59, 0), "VC3"));
+        night.AddEntry(new VehicleCacheRec_BeginEnd(new DateTime(2024, 5, 4), new DateTime(2024, 5, 4, 6, 0, 0), "VC3"));
+        night.PrepareForUse();
+        Assert.Equal(new DateTime(2024, 5, 4, 6, 0, 0), night.GetAllPeriodsWithinTimeRange(new DateTime(2024, 5, 3), new DateTime(2024, 5, 5)).Single().DtEnd);
+        Assert.Equal(new DateTime(2024, 5, 3, 23, 59, 0), night.GetVehicleMatchingEndTime(new DateTime(2024, 5, 3, 23, 59, 0))?.DtEnd);
 
         Assert.True(EmploymentMap_WithStorySum_Cache.Get(sql, 850, new DateTime(2024, 5, 1)));
         Assert.False(EmploymentMap_WithStorySum_Cache.Get(sql, 850, new DateTime(2024, 5, 2)));

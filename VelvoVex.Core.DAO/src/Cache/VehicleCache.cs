@@ -372,8 +372,9 @@ namespace VelvoVex.Core.DAO.Cache
                                  result[k].Slot == _cacheByBeginAscending[i].Slot) &&
                                 result[k].DtEnd == (_cacheByBeginAscending[i].DtBegin.AddMinutes(-1)))
                             {
-                                // SetEnd changes the cached record object itself. That object is
-                                // shared by all four lists and is returned by later calls.
+                                // SetEnd works on a copy: the cached record is shared by all
+                                // four lists and is returned by later calls.
+                                result[k] = new VehicleCacheRec_BeginEnd(result[k]);
                                 result[k].SetEnd(_cacheByBeginAscending[i].DtEnd,
                                                  _cacheByBeginAscending[i].OdoEnd,
                                                  _cacheByBeginAscending[i].RecIdEnd,
