@@ -22,7 +22,8 @@ namespace VelvoVex.Foundation.Logging
 		/// </summary>
 		public bool LogToFile { get => _logOpen; set { if (_logOpen == value) return; if (_logOpen) CloseLog(); else InitializeFileLog(_sLogFile, true, _logDirectory); } }
 		private bool _logOpen;
-		private string _sLogFile = string.Empty, _logDirectory;
+		private string _sLogFile = string.Empty;
+		private string _logDirectory;
 
 		/// <summary>
 		/// logEvent does nothing until this shared instance is assigned.
