@@ -310,7 +310,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 			foreach (SqlField kv in nvs) {
 				if (kv.PrimaryKey) {
 					if (x) { sb.Append(", PRIMARY KEY ("); x = false; } else { sb.Append(", "); }
-					sb.Append(kv.SqlName);
+					sb.Append(kv.SqlName_ForQuery);
 				}
 			}
 			// Closes the key list; the next append closes the column list.

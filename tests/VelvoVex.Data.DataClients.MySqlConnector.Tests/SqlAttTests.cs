@@ -14,6 +14,13 @@ public class AttRec
     public string NotMapped { get; set; }
 }
 
+[SqlName("att_kw")]
+public class AttKeyword
+{
+    [SqlName("order", true)] public string Order { get; set; }
+    [SqlName("desc")] public string Desc { get; set; }
+}
+
 public class SqlAttTests : IClassFixture<TestDb>
 {
     private readonly TestDb _db;
@@ -57,6 +64,14 @@ public class SqlAttTests : IClassFixture<TestDb>
 
         using (var r = sql.Exec(SqlAtt.GetSelectQuery(new AttRec { Id = 8 })))
             Assert.False(SqlAtt.PopulateSingle(new AttRec(), r));
+    }
+
+    [Fact]
+    public void ReservedWordColumnsAreQuotedInTheKey()
+    {
+        using ISql sql = _db.Open();
+        sql.ExecNon(SqlAtt.GetCreateTableQuery(new AttKeyword()));
+        sql.ExecNon(SqlAtt.GetInsertQuery(new AttKeyword { Order = "a" }));
     }
 
     [Fact]
