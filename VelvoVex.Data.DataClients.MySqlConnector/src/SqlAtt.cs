@@ -95,7 +95,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector {
 		[DebuggerStepThrough]
 		public static string GetExpression_ForQuery(SqlField kv, bool useIsNull = false) {
 			if (kv.Value == null & useIsNull) {
-				return string.Format("{0} IS NULL", kv.SqlName);
+				return string.Format("{0} IS NULL", kv.SqlName_ForQuery);
 			}
 			if (kv.Nullable) {
 				return string.Format("{0} = {1}", kv.SqlName_ForQuery, SqlBase.esc(kv.Value));

@@ -67,11 +67,12 @@ public class SqlAttTests : IClassFixture<TestDb>
     }
 
     [Fact]
-    public void ReservedWordColumnsAreQuotedInTheKey()
+    public void ReservedWordColumnsAreQuotedInTheKeyAndInNullTests()
     {
         using ISql sql = _db.Open();
         sql.ExecNon(SqlAtt.GetCreateTableQuery(new AttKeyword()));
         sql.ExecNon(SqlAtt.GetInsertQuery(new AttKeyword { Order = "a" }));
+        Assert.Equal(1, sql.ExecScInt("SELECT COUNT(*) FROM att_kw WHERE " + SqlAtt.GetWhere(new AttKeyword(), "desc")));
     }
 
     [Fact]
