@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Data.Common;
+using System.Globalization;
 using System.Diagnostics;
 using VelvoVex.Data.DataClients.Interface;
 using System.Net.Sockets;
@@ -1433,7 +1434,7 @@ public abstract class SqlBase : IDisposable
         }
         else
         {
-            return " '" + escape(o.ToString()) + "' ";
+            return " '" + escape(Convert.ToString(o, CultureInfo.InvariantCulture)) + "' ";
         }
     }
 
@@ -1528,7 +1529,7 @@ public abstract class SqlBase : IDisposable
     [DebuggerStepThrough]
     public static string esc(decimal i)
     {
-        return " " + i.ToString() + " ";
+        return " " + i.ToString(CultureInfo.InvariantCulture) + " ";
     }
 
     /// <summary>
@@ -1539,7 +1540,7 @@ public abstract class SqlBase : IDisposable
     [DebuggerStepThrough]
     public static string esc(float i)
     {
-        return " " + i.ToString() + " ";
+        return " " + i.ToString(CultureInfo.InvariantCulture) + " ";
     }
 
     /// <summary>
@@ -1550,7 +1551,7 @@ public abstract class SqlBase : IDisposable
     [DebuggerStepThrough]
     public static string esc(double i)
     {
-        return " " + i.ToString() + " ";
+        return " " + i.ToString(CultureInfo.InvariantCulture) + " ";
     }
 
     /// <summary>

@@ -1,4 +1,6 @@
+using System.Globalization;
 using VelvoVex.Data.DataClients.Interface;
+using VelvoVex.Data.DataClients.Lib;
 using VelvoVex.Data.DataClients.Models.Exceptions;
 
 namespace VelvoVex.Data.DataClients.MySqlConnector.Tests;
@@ -40,6 +42,23 @@ public class SqlTests : IClassFixture<TestDb>
         Assert.True(sql.ExecScBool("SELECT b FROM q"));
         Assert.Equal(12.5m, sql.ExecScDecimal("SELECT d FROM q"));
         Assert.Equal("UTC", sql.ExecScString("SELECT @@session.time_zone"));
+    }
+
+    [Fact]
+    public void NumbersAreWrittenWithAPointInACommaCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            using ISql sql = _db.Open();
+            Assert.Equal(12.75m, sql.ExecScDecimal("SELECT " + sql.Esc(12.5m) + " + " + sql.Esc(0.25)));
+            Assert.Equal(12.5m, sql.ExecScDecimal("SELECT " + SqlBase.esc((object)12.5m) + " + 0"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
