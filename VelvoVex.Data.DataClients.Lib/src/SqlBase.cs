@@ -475,7 +475,7 @@ public abstract class SqlBase : IDisposable
     public virtual decimal ExecScDecimal(string query)
     {
         var data = ExecuteWithRetry(() => ExecuteCommandScalar(query), query);
-        if (data == null)
+        if (data == null || data is DBNull)
         {
             return 0;
         }
@@ -527,7 +527,7 @@ public abstract class SqlBase : IDisposable
     public virtual double ExecScDouble(string query)
     {
         var data = ExecuteWithRetry(() => ExecuteCommandScalar(query), query);
-        if (data == null)
+        if (data == null || data is DBNull)
         {
             return 0;
         }
@@ -579,7 +579,7 @@ public abstract class SqlBase : IDisposable
     public virtual long ExecScLong(string query)
     {
         var data = ExecuteWithRetry(() => ExecuteCommandScalar(query), query);
-        if (data == null)
+        if (data == null || data is DBNull)
         {
             return 0;
         }
@@ -631,7 +631,7 @@ public abstract class SqlBase : IDisposable
     public virtual int ExecScInt(string query)
     {
         var data = ExecuteWithRetry(() => ExecuteCommandScalar(query), query);
-        if (data == null)
+        if (data == null || data is DBNull)
         {
             return 0;
         }
@@ -702,7 +702,7 @@ public abstract class SqlBase : IDisposable
     public virtual uint ExecScUInt(string query)
     {
         var data = ExecuteWithRetry(() => ExecuteCommandScalar(query), query);
-        if (data == null)
+        if (data == null || data is DBNull)
         {
             return 0u;
         }
@@ -757,7 +757,7 @@ public abstract class SqlBase : IDisposable
     public virtual ulong ExecScULong(string query)
     {
         var data = ExecuteWithRetry(() => ExecuteCommandScalar(query), query);
-        if (data == null)
+        if (data == null || data is DBNull)
         {
             return 0u;
         }
