@@ -334,7 +334,7 @@ public abstract class SqlBase : IDisposable
     public virtual bool ExecScBool(string query)
     {
         var data = ExecuteWithRetry(() => ExecuteCommandScalar(query), query);
-        if (data == null)
+        if (data == null || data is DBNull)
         {
 	    return false;
 	}

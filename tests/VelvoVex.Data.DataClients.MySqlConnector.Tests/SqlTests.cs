@@ -36,6 +36,7 @@ public class SqlTests : IClassFixture<TestDb>
         Assert.Equal(1, sql.ExecScInt("SELECT COUNT(*) FROM q"));
         Assert.Null(sql.ExecScIntN("SELECT n FROM q"));
         Assert.Equal(0, sql.ExecScInt("SELECT n FROM q"));
+        Assert.False(sql.ExecScBool("SELECT n FROM q"));
         Assert.Equal(s, sql.ExecScString("SELECT s FROM q"));
         Assert.Equal(t, sql.ExecScDateTime("SELECT t FROM q"));
         Assert.Null(sql.ExecScDateTimeN("SELECT t FROM q WHERE id = 99"));
