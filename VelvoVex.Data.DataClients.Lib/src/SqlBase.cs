@@ -274,8 +274,7 @@ public abstract class SqlBase : IDisposable
         object? result = null;
         using (var reader = ExecuteWithRetry(() => ExecuteCommandReader(query), query))
         {
-            reader.Read();
-            result = reader.GetValue(0);
+            result = reader.Read() ? reader.GetValue(0) : null;
         }
 
         return result;

@@ -37,6 +37,7 @@ public class SqlTests : IClassFixture<TestDb>
         Assert.Null(sql.ExecScIntN("SELECT n FROM q"));
         Assert.Equal(0, sql.ExecScInt("SELECT n FROM q"));
         Assert.False(sql.ExecScBool("SELECT n FROM q"));
+        Assert.Null(((Sql)sql).ExecCommandReader("SELECT s FROM q WHERE id = 99"));
         Assert.Equal(s, sql.ExecScString("SELECT s FROM q"));
         Assert.Equal(t, sql.ExecScDateTime("SELECT t FROM q"));
         Assert.Null(sql.ExecScDateTimeN("SELECT t FROM q WHERE id = 99"));
