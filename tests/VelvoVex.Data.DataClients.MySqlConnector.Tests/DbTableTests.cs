@@ -34,12 +34,15 @@ public class DbTableTests
         Assert.Equal("TgDemoLog", new DbTable(Schema.Replace("TABLE ", "TABLE\n"), false, false).ClassName);
     }
 
-    [Fact]
-    public void GeneratedClassCompilesAgainstTheLibrary()
+    [Theory]
+    [InlineData("`uk` (`comp_code`,`note`)", "rec = Select(sql, compCode, note, useCache: false);")]
+    [InlineData("`uk` (`comp_code`),\n  UNIQUE KEY `uk_note` (`note`),\n  UNIQUE KEY `uk_id` (`rec_id`)", "rec = Select_Note(sql, note, useCache: false);")]
+    public void GeneratedClassCompilesAgainstTheLibrary(string uniqueKeys, string uniqueKeyLookup)
     {
-        var t = new DbTable(Schema, false, false, "My.Ns");
+        var t = new DbTable(Schema.Replace("`uk` (`comp_code`,`note`)", uniqueKeys), false, false, "My.Ns");
         var references = ((string)AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES")).Split(Path.PathSeparator).Select(p => MetadataReference.CreateFromFile(p));
         var compilation = CSharpCompilation.Create("Generated", new[] { CSharpSyntaxTree.ParseText(t.ClassOut) }, references, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
         Assert.Equal("", string.Join("\n", compilation.GetDiagnostics().Where(d => d.Severity == DiagnosticSeverity.Error)));
+        Assert.Contains(uniqueKeyLookup, t.ClassOut);
     }
 }

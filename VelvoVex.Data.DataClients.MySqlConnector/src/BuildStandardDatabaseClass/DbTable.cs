@@ -32,7 +32,7 @@ namespace VelvoVex.Data.DataClients.MySqlConnector.BuildStandardDatabaseClass {
 
         /// <summary>
         /// Each inner list holds the columns of one unique key. Each gets its own Select overload
-        /// and cache prefix.
+        /// (or Select_ method, where its types repeat an earlier Select's) and cache prefix.
         /// </summary>
         public List<List<DbColumn>> _uniqueKeys = new List<List<DbColumn>>();
 
@@ -638,7 +638,13 @@ else
 
             if (_uniqueKeys != null && _uniqueKeys.Count > 0) {
 
+                var signatures = new HashSet<string> { string.Join(", ", pks.Select(x => x.type)) };
                 foreach (List<DbColumn> items in _uniqueKeys) {
+                    // A key whose types repeat the primary key's or an earlier unique key's would
+                    // declare a second Select of the same signature, so it is named Select_ and
+                    // its column names, e.g. Select_Note.
+                    string select = signatures.Add(string.Join(", ", items.Select(x => x.type)))
+                        ? "Select" : "Select_" + string.Join("_", items.Select(x => x.nameProperty));
 
                     _tableOut.AppendFormat(
         @"/// <summary>
@@ -650,7 +656,7 @@ else
 
 
                     _tableOut.AppendFormat(
-                        "public static {0} Select(ISql sql, {1}, bool useCache = false) {{\r\n", ClassName, UniqueKeyMethodParameters(items)
+                        "public static {0} {2}(ISql sql, {1}, bool useCache = false) {{\r\n", ClassName, UniqueKeyMethodParameters(items), select
                     );
 
                     _tableOut.AppendLine("if (useCache) {");
@@ -663,8 +669,8 @@ else
 @"if (rec != null)
     return rec;");
                     _tableOut.AppendFormat(
-@"rec = Select(sql, {0}, useCache: false);  // Recursive
-", string.Join(", ", items.Select(x => x.nameVariable).ToArray())
+@"rec = {1}(sql, {0}, useCache: false);  // Recursive
+", string.Join(", ", items.Select(x => x.nameVariable).ToArray()), select
 );
                     _tableOut.AppendLine(
 @"_cache.Set(cacheKey, rec);");
