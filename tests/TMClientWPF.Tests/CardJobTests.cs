@@ -187,6 +187,39 @@ public class CardJobTests
         Assert.Equal(Cards.Download(gen2: false), sent["BufFileImage"]!.ToObject<byte[]>());
     }
 
+    /// <summary>The first-generation card with the data of EF <paramref name="fid"/> left out (<paramref name="keep"/> -1) or cut to <paramref name="keep"/> bytes.</summary>
+    private static byte[] Damaged(int fid, int keep)
+    {
+        var image = Cards.Image(gen2: false);
+        var records = new List<byte[]>();
+        for (int i = 0, length; i < image.Length; i += 5 + length)
+        {
+            length = image[i + 3] << 8 | image[i + 4];
+            if ((image[i] << 8 | image[i + 1]) != fid || image[i + 2] != 0) records.Add(image[i..(i + 5 + length)]);
+            else if (keep >= 0) records.Add(Ef(fid, 0, image[(i + 5)..(i + 5 + keep)]));
+        }
+        return Cat([.. records]);
+    }
+
+    [Theory]
+    // EF Places missing: the card refuses to select it, while EF Vehicles_Used, read before it, is long enough to fill it.
+    [InlineData(0x0506, -1)]
+    public void A_card_file_not_read_whole_fails_the_read_and_uploads_nothing(int fid, int keep)
+    {
+        var client = Api(HttpStatusCode.Accepted);
+        using var inbox = new Inbox();
+        Insert(client, Damaged(fid, keep));
+        using var reader = Reader(client, new Alerts());
+        reader.Initialise();
+        inbox.WaitFor<CardInsertedMessage>();
+
+        reader.ReadCard();
+
+        var end = inbox.WaitFor<CardReaderStatusMessage>(m => m.Status is CardReaderStatus.Failed or CardReaderStatus.FinishFullRead, false);
+        Assert.Equal((CardReaderStatus.Failed, "Card read incomplete — please re-insert the card and read again."), (end.Status, end.Message));
+        Assert.DoesNotContain(client.Api.Requests, r => r.Request.RequestUri!.AbsolutePath == "/PostBox/PostImageFromTMClient");
+    }
+
     [Fact]
     public async Task A_card_file_is_decoded_and_kept_when_the_upload_fails_and_a_vu_file_is_refused()
     {

@@ -831,7 +831,11 @@ namespace TMClientWPF.Models.Card
             var sDT = System.DateTime.Now;
 
             System.IO.MemoryStream fileMS = new System.IO.MemoryStream(cfd.MaxLength);
-            SelectFile(cfd.FileID, sc);
+            if (!SelectFile(cfd.FileID, sc))
+            {
+                this.ErrorMessage = string.Format("Failed to select file={0} id={1} error={2}", cfd.Name, cfd.FileName, this.LastError.ToString());
+                return false;
+            }
 
             if (cfd.SignatureLength != NoSig)
             {
