@@ -204,6 +204,8 @@ public class CardJobTests
     [Theory]
     // EF Places missing: the card refuses to select it, while EF Vehicles_Used, read before it, is long enough to fill it.
     [InlineData(0x0506, -1)]
+    // EF Specific_Conditions 200 of 280 bytes: the card answers 62 82 with the 200, then 6B 00 past its end.
+    [InlineData(0x0522, 200)]
     public void A_card_file_not_read_whole_fails_the_read_and_uploads_nothing(int fid, int keep)
     {
         var client = Api(HttpStatusCode.Accepted);

@@ -864,10 +864,10 @@ namespace TMClientWPF.Models.Card
                 int page = (readPoint / pageSize);
                 int start = readPoint - (pageSize * page);
 
-                if (!GetData(sc, page, start, count, out cardFile))
+                if (!GetData(sc, page, start, count, out cardFile) || !SmartCard.HasSuccessStatus(cardFile))
                 {
-                    this.ErrorMessage = string.Format("Failed to get data from file={0} id={1} page={2} start={3} length={4} error={5}",
-                        cfd.Name, cfd.FileName, page.ToString(), start.ToString(), count.ToString(), this.LastError.ToString());
+                    this.ErrorMessage = string.Format("Failed to get data from file={0} id={1} page={2} start={3} length={4} error={5} status={6}",
+                        cfd.Name, cfd.FileName, page.ToString(), start.ToString(), count.ToString(), this.LastError.ToString(), StatusWordText(cardFile));
                     return false;
                 }
 
@@ -1042,7 +1042,7 @@ namespace TMClientWPF.Models.Card
         }
 
         /// <summary>
-        /// True when the response ends in the 90 00 success status word - GetData does not strip it, so TLV reads have to check and trim it.
+        /// True when the response ends in the 90 00 success status word - GetData does not strip it, so reads have to check and trim it.
         /// </summary>
         internal static bool HasSuccessStatus(byte[] response)
         {
